@@ -1,0 +1,46 @@
+using UnityEngine;
+
+/// <summary>
+/// One cutscene step: an Animator state name, a trigger name and message keys. Steps without
+/// dialogue pass null messages.
+/// </summary>
+public class CutSceneObject
+{
+    private string nomEtat;
+	private string triggerName;
+	private string[] messages;
+
+	//Constructeur
+	public CutSceneObject(string nom, string trigger, string[] msgs)
+	{
+        nomEtat = nom;
+		triggerName = trigger;
+		messages = msgs;
+	}
+
+	//Accesseurs
+    public string NomEtat
+    {
+        get 
+		{ 
+			return nomEtat; 
+		}
+    }
+
+	public string TriggerName
+	{
+		get 
+		{ 
+			return triggerName; 
+		}
+	}
+
+	
+	public string[] Messages
+	{
+		get 
+		{ 
+			return messages; 
+		}
+	}
+}

@@ -1,0 +1,35 @@
+using UnityEngine;
+
+namespace Goetia
+{
+	public class CloudMoveComponent : MonoBehaviour
+	{
+		int materialIndex = 0;
+	
+		static Vector2 uvAnimationRate = new Vector2( -0.01f, 0.0f );
+		static string textureName = "_MainTex";
+	
+		/// <summary>
+		/// Static, so shared by all instances; each instance adds its own step every frame.
+		/// </summary>
+		static Vector2 uvOffset = Vector2.zero;
+	
+		Renderer r;
+	
+		// Use this for initialization
+		void Start(){
+			r = GetComponent<Renderer>();
+		}
+	
+		// Update is called once per frame
+		void LateUpdate() 
+		{
+			uvOffset += ( uvAnimationRate * Time.deltaTime );
+			// The offset keeps advancing while the renderer is hidden.
+			if( r.enabled )
+			{
+				r.materials[ materialIndex ].SetTextureOffset( textureName, uvOffset );
+			}
+		}
+	}
+}

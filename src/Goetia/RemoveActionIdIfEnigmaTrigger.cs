@@ -1,0 +1,23 @@
+using UnityEngine;
+
+namespace Goetia
+{	
+	public class RemoveActionIdIfEnigmaTrigger : DisableMessageBoxComponent
+	{
+		ActionComponent a;
+		void Start(){
+			this.gdm = GameSingleton.Instance.GameDataManager;
+			this.a = GetComponent<ActionComponent>();
+		}
+		/// <summary>
+		/// Once the enigma is solved, the prerequisite message is cleared and the component turns
+		/// itself off.
+		/// </summary>
+		void Update(){
+			if(this.gdm.Enigmas.Contains(this.enigma) && this.a.idMessagePrecTriggOk != string.Empty){
+				this.a.idMessagePrecTriggOk = string.Empty;
+				this.enabled = false;
+			}
+		}		
+	}
+}
