@@ -73,6 +73,13 @@ public class CharacterSoundComponent : MonoBehaviour
 		playSound(soundType, volume);
 	}
 
+	/// <summary>
+	/// Same as above, with the volume that playSound(int) uses for this type.
+	/// </summary>
+	public void ForcePlayAfterMute(int soundType){
+		ForcePlayAfterMute(soundType, soundType == CharacterSoundComponent.NORMAL ? 1f : 0.05f);
+	}
+
 	public void playSound(int soundType, float volume) {
 
 		if(muted) return;

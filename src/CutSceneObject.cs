@@ -18,6 +18,16 @@ public class CutSceneObject
 		messages = msgs;
 	}
 
+	//Etat sans message ni trigger
+	public CutSceneObject(string nom) : this(nom, null, null)
+	{
+	}
+
+	//Etat avec trigger, sans message
+	public CutSceneObject(string nom, string trigger) : this(nom, trigger, null)
+	{
+	}
+
 	//Accesseurs
     public string NomEtat
     {

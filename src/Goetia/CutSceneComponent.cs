@@ -97,6 +97,12 @@ namespace Goetia
 				anim.SetBool(states[indiceEtatCour].TriggerName, true);
 		}
 
+		//same as above, with the default emotion 0
+		protected void afficheDial(Vector3? speakerPos, string speakerTag)
+		{
+			afficheDial(speakerPos, speakerTag, 0);
+		}
+
 		//call to launch a message during the cutscene
 		protected void afficheDial(Vector3? speakerPos)
 		{

@@ -1,9 +1,6 @@
 using System;
 using UnityEngine;
 using Pathfinding;
-using Pathfinding.Serialization.JsonFx;
-using Pathfinding.Ionic.Zlib;
-using Pathfinding.Ionic.Zip;
 
 
 namespace Goetia

@@ -1,6 +1,5 @@
 using UnityEngine;
 using UnityEngine.UI;
-using Localization = Localization;
 
 namespace Goetia
 {

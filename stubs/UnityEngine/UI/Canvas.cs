@@ -1,0 +1,53 @@
+// Stand-in for Unity's Canvas, CanvasGroup and CanvasRenderer: state only, nothing is drawn.
+namespace UnityEngine
+{
+    public class Canvas : Behaviour
+    {
+        public string sortingLayerName = "Default";
+        public int sortingOrder;
+        public Camera worldCamera;
+        int screenW = -1, screenH = -1;
+
+        public bool isRootCanvas { get { return transform.parent == null || transform.parent.GetComponentInParent<Canvas>() == null; } }
+
+        // A root canvas covers the screen: its RectTransform takes the screen size when created and
+        // whenever the screen size changes. Sizes set in between (by a scene builder) are kept.
+        void Awake() { UI.Graphic.EnsureRect(this); FitScreen(); }
+        void Update() { FitScreen(); }
+
+        void FitScreen()
+        {
+            if (screenW == Screen.width && screenH == Screen.height) return;
+            screenW = Screen.width;
+            screenH = Screen.height;
+            RectTransform rt = transform as RectTransform;
+            if (rt != null && isRootCanvas) rt.sizeDelta = new Vector2(screenW, screenH);
+        }
+    }
+
+    public class CanvasGroup : Behaviour
+    {
+        float alphaValue = 1f;
+        public float alpha { get { return alphaValue; } set { alphaValue = Mathf.Clamp01(value); } }
+        public bool interactable = true;
+        public bool blocksRaycasts = true;
+    }
+
+    public class CanvasRenderer : Component
+    {
+        Color color = Color.white;
+        Material[] materials = new Material[0];
+
+        public void SetColor(Color c) { color = c; }
+        public Color GetColor() { return color; }
+        public void SetAlpha(float a) { color.a = a; }
+        public float GetAlpha() { return color.a; }
+
+        public int materialCount
+        {
+            get { return materials.Length; }
+            set { System.Array.Resize(ref materials, Mathf.Max(0, value)); }
+        }
+        public void SetMaterial(Material material, int index) { materials[index] = material; }
+    }
+}

@@ -1,0 +1,163 @@
+// Stand-in for Unity's UI controls (Selectable, Button, Toggle, Scrollbar, Slider, Dropdown, InputField): values and events, no input handling of their own.
+using System;
+using System.Collections.Generic;
+using UnityEngine.Events;
+
+namespace UnityEngine.UI
+{
+    [Serializable]
+    public struct ColorBlock
+    {
+        public Color normalColor, highlightedColor, pressedColor, disabledColor;
+        public float colorMultiplier, fadeDuration;
+
+        public static ColorBlock defaultColorBlock
+        {
+            get
+            {
+                return new ColorBlock
+                {
+                    normalColor = Color.white,
+                    highlightedColor = new Color(245f / 255f, 245f / 255f, 245f / 255f, 1f),
+                    pressedColor = new Color(200f / 255f, 200f / 255f, 200f / 255f, 1f),
+                    disabledColor = new Color(200f / 255f, 200f / 255f, 200f / 255f, 128f / 255f),
+                    colorMultiplier = 1f,
+                    fadeDuration = 0.1f
+                };
+            }
+        }
+    }
+
+    public class Selectable : MonoBehaviour
+    {
+        public bool interactable = true;
+        public ColorBlock colors = ColorBlock.defaultColorBlock;
+
+        // The control that has the (single) UI selection, as the event system would hold it.
+        internal static Selectable selected;
+
+        public bool IsInteractable() { return interactable; }
+        public virtual void Select() { selected = this; }
+    }
+
+    public class Button : Selectable
+    {
+        [Serializable] public class ButtonClickedEvent : UnityEvent { }
+        public ButtonClickedEvent onClick = new ButtonClickedEvent();
+    }
+
+    public class Toggle : Selectable
+    {
+        [Serializable] public class ToggleEvent : UnityEvent<bool> { }
+        public ToggleEvent onValueChanged = new ToggleEvent();
+        bool on;
+
+        public bool isOn
+        {
+            get { return on; }
+            set { if (on == value) return; on = value; onValueChanged.Invoke(on); }
+        }
+    }
+
+    public class Scrollbar : Selectable
+    {
+        [Serializable] public class ScrollEvent : UnityEvent<float> { }
+        public ScrollEvent onValueChanged = new ScrollEvent();
+        float val, sizeValue = 0.2f;
+
+        public float value
+        {
+            get { return val; }
+            set { float v = Mathf.Clamp01(value); if (v == val) return; val = v; onValueChanged.Invoke(val); }
+        }
+        public float size { get { return sizeValue; } set { sizeValue = Mathf.Clamp01(value); } }
+    }
+
+    public class Slider : Selectable
+    {
+        [Serializable] public class SliderEvent : UnityEvent<float> { }
+        public SliderEvent onValueChanged = new SliderEvent();
+        float val, min, max = 1f;
+
+        public float minValue { get { return min; } set { min = value; this.value = val; } }
+        public float maxValue { get { return max; } set { max = value; this.value = val; } }
+        public float value
+        {
+            get { return val; }
+            set { float v = Mathf.Clamp(value, min, max); if (v == val) return; val = v; onValueChanged.Invoke(val); }
+        }
+    }
+
+    public class Dropdown : Selectable
+    {
+        [Serializable]
+        public class OptionData
+        {
+            public string text;
+            public OptionData() { }
+            public OptionData(string text) { this.text = text; }
+        }
+        [Serializable] public class DropdownEvent : UnityEvent<int> { }
+
+        public DropdownEvent onValueChanged = new DropdownEvent();
+        public Text captionText;
+        public List<OptionData> options = new List<OptionData>();
+        int val;
+
+        // As in Unity, setting the value does nothing while there are no options.
+        public int value
+        {
+            get { return val; }
+            set
+            {
+                if (options.Count == 0) return;
+                int v = Mathf.Clamp(value, 0, options.Count - 1);
+                if (v == val) return;
+                val = v;
+                RefreshShownValue();
+                onValueChanged.Invoke(val);
+            }
+        }
+
+        public void RefreshShownValue()
+        {
+            if (captionText != null)
+                captionText.text = options.Count > 0 ? options[Mathf.Clamp(val, 0, options.Count - 1)].text : "";
+        }
+
+        public void AddOptions(List<OptionData> list) { options.AddRange(list); RefreshShownValue(); }
+        public void AddOptions(List<string> list) { foreach (string s in list) options.Add(new OptionData(s)); RefreshShownValue(); }
+        public void ClearOptions() { options.Clear(); val = 0; RefreshShownValue(); }
+    }
+
+    public class InputField : Selectable
+    {
+        [Serializable] public class OnChangeEvent : UnityEvent<string> { }
+        [Serializable] public class SubmitEvent : UnityEvent<string> { }
+
+        public OnChangeEvent onValueChanged = new OnChangeEvent();
+        public SubmitEvent onEndEdit = new SubmitEvent();
+        public OnChangeEvent onValueChange { get { return onValueChanged; } }
+        public int characterLimit;
+        string textValue = "";
+
+        public bool isFocused { get; private set; }
+
+        public string text
+        {
+            get { return textValue; }
+            set
+            {
+                string v = value ?? "";
+                if (characterLimit > 0 && v.Length > characterLimit) v = v.Substring(0, characterLimit);
+                if (v == textValue) return;
+                textValue = v;
+                onValueChanged.Invoke(textValue);
+            }
+        }
+
+        public void ActivateInputField() { isFocused = true; }
+        // Ends editing as Enter or a click elsewhere would: the field loses focus and onEndEdit fires.
+        public void DeactivateInputField() { if (!isFocused) return; isFocused = false; onEndEdit.Invoke(textValue); }
+    }
+}
