@@ -26,3 +26,28 @@ public abstract class Play : IDisposable
 
     protected static void Frames(int n) { for (int i = 0; i < n; i++) Engine.Step(); }
 }
+
+// A test that plays from the program's start, with the host's scenes and prefabs.
+public abstract class Game : Play
+{
+    protected Game() { Scenes.Install(); }
+
+    protected static void Start() { Engine.LoadSceneNow("Splash"); }
+
+    // Steps frames until the condition holds, at most the given seconds.
+    protected static bool Until(System.Func<bool> condition, float seconds = 20f)
+    {
+        for (float t = 0f; t < seconds; t += Engine.FrameLength)
+        {
+            if (condition()) return true;
+            Engine.Step();
+        }
+        return condition();
+    }
+
+    protected static bool Shown(string name)
+    {
+        var g = GameObject.Find(name);
+        return g != null && g.activeInHierarchy;
+    }
+}

@@ -331,6 +331,7 @@ namespace UnityEngine
             var g = new GameObject(source.name, source.transform.GetType());
             map[source] = g;
             map[source.transform] = g.transform;
+            if (source.transform is RectTransform rect) ((RectTransform)g.transform).CopyRect(rect);
             g.activeSelfField = source.activeSelfField;
             g.tagField = source.tagField;
             g.layer = source.layer;
