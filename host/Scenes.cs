@@ -17,9 +17,19 @@ public static partial class Scenes
         Engine.SceneBuilders["Splash"] = Splash;
         Engine.SceneBuilders["Menu"] = Menu;
         Engine.DefaultSceneBuilder = Room;
-        InstallMore();
+        InstallSaves(); InstallMenuSettings(); InstallExplore(); InstallObjects(); InstallEnigmas();
+        InstallMiniGames(); InstallJournal(); InstallCutScenes(); InstallSound();
     }
-    static partial void InstallMore();
+    // Each part of the game registers its own scenes and prefabs in its own file.
+    static partial void InstallSaves();
+    static partial void InstallMenuSettings();
+    static partial void InstallExplore();
+    static partial void InstallObjects();
+    static partial void InstallEnigmas();
+    static partial void InstallMiniGames();
+    static partial void InstallJournal();
+    static partial void InstallCutScenes();
+    static partial void InstallSound();
 
     // ---- input, as a player gives it ----
     public static void Wait(float seconds)
