@@ -206,6 +206,14 @@ namespace Goetia{
 
 		}
 
+		// fonction permettant de retirer un objet de l'univers de jeu (écrit au prochain SaveGame)
+		public void RemoveObject(string objectId){
+			if (registerById.Remove (objectId)) {
+				JSONArray tmpArray = saveNodes["objects"].AsArray;
+				tmpArray.Remove (tmpArray.FindIndex (objectId));
+			}
+		}
+
 		// fonction de sauvegarde du jeu dans le fichier
 		// l'ensemble des registres a été mis à jour en utilisant leur methode respective
 		// et la fonction UpdateObject

@@ -79,6 +79,8 @@ public class MenuController : MonoBehaviour {
 
 		// The save file is keyed by user name. Its existence alone decides whether Continue is
 		// shown, and StartGame builds the same path.
+		// An old shared saveFile.json becomes this player's save when they have none.
+		new SavefileMigration().migrate(SteamDRM.getUserName());
 		string fullPath = Path.Combine(Application.persistentDataPath, SteamDRM.getUserName()+"_saveFile.json");
 
 		if (!File.Exists(fullPath)){

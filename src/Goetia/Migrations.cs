@@ -247,6 +247,8 @@ namespace Goetia
         }
 
         private void Save() {
+            GameDataManager manager = GameSingleton.Instance.GameDataManager;
+            manager.SaveGame(manager.currentLevel);
         }
 
         private bool IsItemDiscovered(string itemID)
@@ -256,11 +258,12 @@ namespace Goetia
 
         private void RemoveItem(String itemID)
         {
+            GameSingleton.Instance.GameDataManager.RemoveObject(itemID);
         }
 
         private bool IsEnigmaDone(String enigmaID)
         {
-            return false;
+            return GameSingleton.Instance.GameDataManager.Enigmas.Contains(enigmaID);
         }
 
         private void RemoveEnigma(String enigmaID)
@@ -269,6 +272,7 @@ namespace Goetia
 
         private void AddEnigma(string enigmaID)
         {
+            GameSingleton.Instance.GameDataManager.UpdateEnigma(enigmaID);
         }
 
         /// <summary>
