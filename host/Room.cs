@@ -1,15 +1,73 @@
 // Any level: one plain room with what GameSingleton and the level's scripts look up.
+using System;
+using Goetia;
+using Pathfinding;
 using UnityEngine;
+using UnityEngine.UI;
 
 public static partial class Scenes
 {
+    // The rooms joined by portals, in order: each one's right portal leads to the next, its left portal back.
+    public static readonly string[] Route = { "00_01_depart", "00_03_facade", "01_01_hall" };
+    // Every room spans x -16..16 and y -7..7, larger than the view (about 17.8 × 10) on both axes.
+    public static readonly Vector2 RoomMin = new Vector2(-16f, -7f), RoomMax = new Vector2(16f, 7f);
+
     static void Room(string level)
     {
         Camera(new Vector3(0f, 0f, -10f));
-        Obj("Canvas_UI", null, typeof(RectTransform), typeof(Canvas));
+        Obj("_controller", null, typeof(LevelInfo));
+        Obj("bottomLeft").transform.position = RoomMin;
+        Obj("topRight").transform.position = RoomMax;
+        Obj("Stuff");
+        var canvas = Obj("Canvas_UI", null, typeof(RectTransform), typeof(Canvas), typeof(DisplayTutoBox)).transform;
+        // The pause menu waits off screen; GameSingleton finds it at load and brings it in on Escape.
+        var menu = Ui("PanelMenu", canvas);
+        menu.transform.localPosition = new Vector3(3225f, 156f, 0f);
+        foreach (string name in new[] { "Resume", "BackToMenu", "Quit", "Codex", "Journal" })
+            Ui(name, menu.transform, typeof(Image), typeof(Button)).GetComponent<Button>().interactable = name != "Codex" && name != "Journal";
         Fader(null);
+
+        var astar = Obj("AStar", null, typeof(AstarPath)).GetComponent<AstarPath>();
+        var grid = (GridGraph)astar.astarData.AddGraph(typeof(GridGraph));
+        grid.center = new Vector3(0f, 0f, -4f);
+        grid.nodeSize = 0.5f;
+        grid.width = (int)((RoomMax.x - RoomMin.x) / grid.nodeSize);
+        grid.depth = (int)((RoomMax.y - RoomMin.y) / grid.nodeSize);
+        grid.collision.mask = 0x1F000;
+
+        if (UnityEngine.Object.FindObjectOfType<BlackBands>() == null)
+        {
+            var bands = Obj("BlackBands").AddComponent<BlackBands>();
+            bands.leftBand = Sprite("leftBand", bands.transform, Color.black);
+            bands.rightBand = Sprite("rightBand", bands.transform, Color.black);
+            bands.leftBand.transform.localScale = bands.rightBand.transform.localScale = new Vector3(10f, 20f, 1f);
+        }
+
+        int at = Array.IndexOf(Route, level);
+        if (at > 0) Portal(level, "portalLeft", Route[at - 1], -1f);
+        if (at >= 0 && at < Route.Length - 1) Portal(level, "portalRight", Route[at + 1], 1f);
+
         RoomObjects(level); RoomEnigmas(level); RoomMiniGames(level); RoomJournal(level); RoomCutScenes(level); RoomSound(level);
     }
+
+    // A portal on the left (side -1) or right (side 1) edge, and in this room the start point of
+    // the ghost coming back through the next room's portal on the other side.
+    static void Portal(string level, string name, string next, float side)
+    {
+        var portal = Obj(name, null, typeof(BoxCollider2D), typeof(MouseComponent), typeof(PortalComponent));
+        portal.tag = "Portal";
+        portal.transform.position = new Vector3(side * (RoomMax.x - 1f), 0f, 0f);
+        portal.GetComponent<BoxCollider2D>().size = new Vector2(2f, 6f);
+        var mouse = portal.GetComponent<MouseComponent>();
+        mouse.activeMenu = false;
+        mouse.pointerName = side < 0 ? "cursor_left" : "cursor_right";
+        portal.GetComponent<PortalComponent>().nextLevel = next;
+
+        var start = Obj(next + "-" + (side < 0 ? "portalRight" : "portalLeft"));
+        start.transform.position = new Vector3(side * (RoomMax.x - 3f), 0f, -10f);
+        Obj("ghostiePosition", start.transform).transform.position = new Vector3(side * (RoomMax.x - 3f), 0f, -4f);
+    }
+
     // What each part of the game adds to a room, in its own file.
     static partial void RoomObjects(string level);
     static partial void RoomEnigmas(string level);

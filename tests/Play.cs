@@ -45,6 +45,20 @@ public abstract class Game : Play
         return condition();
     }
 
+    // A new game as MenuController.StartGame makes it (from the menu), then straight into that level.
+    protected static void NewGame(string level = "00_01_depart")
+    {
+        Engine.LoadSceneNow("Menu");
+        var helper = new GameObject();
+        helper.name = "LevelHelper";
+        helper.AddComponent<Goetia.GameSingleton>();
+        UnityEngine.Object.DontDestroyOnLoad(helper);
+        Goetia.GameSingleton.Instance.LoadGame(Path.Combine(Application.persistentDataPath, SteamDRM.getUserName() + "_saveFile.json"), true);
+        Goetia.GameSingleton.Instance.NextLevelName = level;
+        Engine.LoadSceneNow(level);
+        Frames(5);
+    }
+
     protected static bool Shown(string name)
     {
         var g = GameObject.Find(name);

@@ -17,7 +17,9 @@ namespace Pathfinding
     public class Seeker : MonoBehaviour
     {
         // Searches the active AstarPath's grid graph (scanning it first if it never was) and calls
-        // back at once. vectorPath holds cell centres from the start cell to the end cell; error
+        // back at once. vectorPath holds the cell centres from the start cell to the end cell, its
+        // ends replaced by the start and end points clamped to their cells (as the package's
+        // default start/end modifier does); error
         // with empty lists when there is no graph or the end can't be reached.
         public Path StartPath(Vector3 start, Vector3 end, OnPathDelegate callback)
         {
@@ -33,6 +35,8 @@ namespace Pathfinding
                 {
                     p.path = found;
                     foreach (GraphNode n in found) p.vectorPath.Add(n.position);
+                    p.vectorPath[0] = grid.ClosestOnNode(s, start);
+                    p.vectorPath[p.vectorPath.Count - 1] = grid.ClosestOnNode(e, end);
                 }
             }
             p.error = p.path.Count == 0;

@@ -1,0 +1,51 @@
+// Exploring a level: the ghost prefab, the fog prefab and the Reload scene (back to the menu).
+using Goetia;
+using Pathfinding;
+using UnityEngine;
+
+public static partial class Scenes
+{
+    static partial void InstallExplore()
+    {
+        Engine.SceneBuilders["Reload"] = () =>
+        {
+            Camera(new Vector3(0f, 0f, -10f));
+            Obj("reload", null, typeof(ReloadGame));
+        };
+        Resources.RegisterPrefab("Prefabs/graphic/ghostie", Ghostie);
+        Resources.RegisterPrefab("Prefabs/graphic/nature/fog", () =>
+        {
+            var fog = Obj("fog", null, typeof(ParticleEmitter), typeof(ParticleRenderer));
+            fog.tag = "Fog";
+            return fog;
+        });
+    }
+
+    // The ghost: it follows the mouse along Seeker paths (GhostieComponent), carries what it
+    // possesses, and its sprite child is what trigger zones react to. Layer 2 keeps its colliders
+    // from catching the mouse.
+    static GameObject Ghostie()
+    {
+        var g = Obj("ghostie", null, typeof(ParticleSystem), typeof(Rigidbody2D), typeof(Seeker), typeof(AudioSource),
+            typeof(PossessorComponent), typeof(CharacterSoundComponent), typeof(GhostieComponent));
+        g.tag = "Player";
+        g.layer = 2;
+        g.GetComponent<Rigidbody2D>().isKinematic = true;
+        g.GetComponent<GhostieComponent>().dureeDeplacement = 20f;
+        var sound = g.GetComponent<CharacterSoundComponent>();
+        sound.speachs = new[] { "ghost_speech" };
+        sound.laughs = new[] { "ghost_laugh" };
+        sound.angers = new[] { "ghost_angry" };
+        sound.possess = new[] { "ghost_possess" };
+        sound.unpossess = new[] { "ghost_unpossess" };
+        sound.passingThroughs = new[] { "ghost_passing" };
+        sound.passingThroughsPaper = new[] { "ghost_passing_paper" };
+        var normal = Sprite("normal", g.transform, Color.white);
+        normal.tag = "PlayerSprite";
+        normal.layer = 2;
+        var body = normal.AddComponent<CircleCollider2D>();
+        body.isTrigger = true;
+        body.radius = 0.4f;
+        return g;
+    }
+}
