@@ -32,7 +32,7 @@ public class MiniGameTests : Game
     }
 
     // Presses the left button at one screen point, moves to the other over some frames, releases.
-    static void Drag(Vector3 from, Vector3 to, int frames = 20)
+    static void Drag(Vector3 from, Vector3 to, int frames = 8)
     {
         Input.SetMousePosition(from);
         Input.SetMouseButton(0, true);
@@ -102,5 +102,68 @@ public class MiniGameTests : Game
         Click("C");
         Closes();
         Assert.True(Solved("piano_E"));
+    }
+
+    [Fact]
+    public void RadioTunedByTurningTheKnobUntilTheVoiceHoldsASecond()
+    {
+        var game = Open<MiniGameRadio>("miniGameRadio");
+        var voice = Piece("voice").GetComponent<AudioSource>();
+        Input.SetMousePosition(Screen(-2.05f, -1.05f));
+        Input.SetMouseButton(0, true);
+        for (int i = 0; i <= 80 && !game.isOk; i++) { Input.SetMousePosition(Screen(-2.05f - i * 0.011f, -1.05f - i * 0.011f)); Engine.Step(); }
+        Assert.True(game.isOk);
+        Assert.True(voice.volume > 0f);
+        Frames(60);
+        Assert.Equal(PlayerPrefs.GetFloat("Sound"), voice.volume);
+        Input.SetMouseButton(0, false);
+        Closes();
+        Assert.True(Solved("miniGameRadio_E"));
+    }
+
+    [Fact]
+    public void WriterCountsOnlyTheSymbolsTurnedAndMirroredRightAndItsPaperErases()
+    {
+        Open<MinigameWriterComponent>("writer");
+        Click("moon", "mirror", "zodiac");
+        var first = Piece("paper/symbol").GetComponent<SpriteRenderer>();
+        Assert.Equal("moon", first.sprite.name);
+        Assert.False(Solved("writer_E"));
+        Click("erase");
+        Assert.Null(first.sprite);
+        Click("rotate", "moon", "zodiac");
+        Closes();
+        Assert.True(Solved("writer_E"));
+    }
+
+    // The planchette dragged onto each letter in turn, once the board's cut scene has played.
+    static void Spell(string word)
+    {
+        NewGame(Scenes.MiniGameRooms["ouija"]);
+        GameSingleton.Instance.GameDataManager.UpdateCutScene("03_06_grenier_ouija_cutscene");
+        Open<miniGameOuiJa>("ouija");
+        foreach (char c in word) Drag(Screen("planchette"), Screen("abraham/" + c));
+    }
+
+    [Fact]
+    public void SpiritBoardSpelledTheFathersNameAnswersYesThenSolves()
+    {
+        Spell("ABRAHAM");
+        var answer = Piece("planchette").GetComponent<ouijaController>();
+        Assert.True(answer.isWriting);
+        Assert.True(Until(() => answer.currentLetter == 'y', 3f));
+        Assert.True(Until(() => !answer.isWriting, 5f));
+        Closes();
+        Assert.True(Solved("ouija_E"));
+        Assert.False(Solved("ouija_easter"));
+    }
+
+    [Fact]
+    public void SpiritBoardSpelledItsSecondWordSolvesTheHiddenOne()
+    {
+        Spell("LETHIS");
+        Closes();
+        Assert.True(Solved("ouija_easter"));
+        Assert.False(Solved("ouija_E"));
     }
 }

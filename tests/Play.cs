@@ -49,6 +49,7 @@ public abstract class Game : Play
     protected static void NewGame(string level = "00_01_depart")
     {
         Engine.LoadSceneNow("Menu");
+        Frames(1);
         var helper = new GameObject();
         helper.name = "LevelHelper";
         helper.AddComponent<Goetia.GameSingleton>();
