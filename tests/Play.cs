@@ -1,11 +1,17 @@
 using System;
+using System.Collections;
+using System.Collections.Generic;
 using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Runtime.CompilerServices;
 using UnityEngine;
 using Xunit;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
 
-// Each test starts the engine afresh, with its own folder for saves and preferences.
+// Each test starts the engine and the game's static state afresh, with its own folder for saves and
+// preferences.
 public abstract class Play : IDisposable
 {
     protected readonly string dataPath = Path.Combine(Path.GetTempPath(), "game-tests", Guid.NewGuid().ToString("N"));
@@ -16,6 +22,25 @@ public abstract class Play : IDisposable
         Environment.SetEnvironmentVariable(Application.PathVariable, dataPath);
         Debug.Output = TextWriter.Null;
         Engine.Reset();
+        ResetGameStatics();
+    }
+
+    // As at the program's start: the game's static fields get back the values they had then.
+    static List<(FieldInfo field, object value)> gameStatics;
+    static void ResetGameStatics()
+    {
+        if (gameStatics == null)
+        {
+            gameStatics = new List<(FieldInfo, object)>();
+            foreach (var type in typeof(Goetia.GameSingleton).Assembly.GetTypes().Where(t => !t.ContainsGenericParameters))
+            {
+                RuntimeHelpers.RunClassConstructor(type.TypeHandle);
+                foreach (var f in type.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+                    if (!f.IsLiteral && !f.IsInitOnly) gameStatics.Add((f, f.GetValue(null)));
+            }
+        }
+        foreach (var (f, v) in gameStatics)
+            f.SetValue(null, v is IList list && !(v is Array) ? Activator.CreateInstance(v.GetType(), list) : v);
     }
 
     public void Dispose()
