@@ -166,4 +166,118 @@ public class MiniGameTests : Game
         Assert.True(Solved("ouija_easter"));
         Assert.False(Solved("ouija_E"));
     }
+
+    [Fact]
+    public void PlacementSolvesOnceEachPieceSitsInItsOwnPlace()
+    {
+        Open<MiniGameDragNDropComponent>("placement");
+        var key = Piece("board/key").GetComponent<DragNDropComponent>();
+        Drag("board/key", -2f, 2f);
+        Assert.Equal(Piece("board/slot1_key").transform.position.x, key.transform.position.x);
+        Assert.False(key.isOk);
+        Drag("board/gem", -4f, 2f);
+        Drag("board/ring", 2f, 2f);
+        Assert.Equal(Piece("board/slot_ring").transform.position.x, key.transform.parent.Find("ring").position.x);
+        Assert.False(Solved("placement_E"));
+        Drag("board/key", 0f, 2f);
+        Closes();
+        Assert.True(Solved("placement_E"));
+    }
+
+    [Fact]
+    public void SacristieBooksSwapInPairsUntilEachStandsInItsPlace()
+    {
+        Open<MiniGameDragNDropComponent>("sacristie");
+        Click("bookC");
+        Frames(30);
+        Click("bookC");
+        Frames(30);
+        Assert.Equal(0f, Piece("bookC").transform.localPosition.y);
+        Click("bookA");
+        Frames(30);
+        Click("bookB");
+        Assert.True(Until(() => Solved("sacristie_E"), 4f));
+        Assert.Equal(-2f, Piece("bookA").transform.localPosition.x);
+        Click("exit");
+        Closes();
+    }
+
+    [Fact]
+    public void FuseBoardSwitchesTheSlotWithAFuseOnAndKeepsItForNextTime()
+    {
+        Open<MiniGameActiveTriggerComponent>("fuses");
+        Assert.True(Solved("fuse2_off"));
+        Drag("board/fuse", 2f, 1f);
+        Assert.True(Solved("fuse2_on") && !Solved("fuse2_off") && Solved("fuse1_off"));
+        Scenes.Key(KeyCode.Escape);
+        Closes();
+        Open<MiniGameActiveTriggerComponent>("fuses");
+        Assert.Equal(2f, Piece("board/fuse").transform.localPosition.x);
+        Drag("board/fuse", 4f, 1f);
+        Assert.True(Solved("fuse3_on") && Solved("fuse2_off") && !Solved("fuse2_on"));
+    }
+
+    [Fact]
+    public void CavePhotoWritesThePillarsPlaceBackToItsLevelAndShowsItThere()
+    {
+        Open<MiniGameCaveBehaviour>("cave");
+        Drag("board/pillar", 3f, 0f);
+        Scenes.Key(KeyCode.Escape);
+        Closes();
+        var pillar = GameSingleton.Instance.GameDataManager.getObject(Scenes.PillarId);
+        Assert.Equal("05_13_R-ruines", pillar.currentLevel);
+        Assert.Equal(4f + 2f / 0.81625f, pillar.position.x, 3);
+        Assert.Equal(-1f + 1f / 0.81625f, pillar.position.y, 3);
+        Open<MiniGameCaveBehaviour>("cave");
+        Assert.Equal(3f, Piece("board/pillar").transform.localPosition.x, 3);
+    }
+
+    [Fact]
+    public void TracingLayerTurnsOnAClickIsSavedAsLeftAndSolvesInItsPlace()
+    {
+        Open<MiniGameDragNDropComponent>("calque");
+        Click("board/sheet");
+        Drag(Screen("board/sheet"), Screen(0f, -2f), 20);
+        Scenes.Key(KeyCode.Escape);
+        Closes();
+        Open<MiniGameDragNDropComponent>("calque");
+        var sheet = Piece("board/sheet").transform;
+        Assert.True(sheet.localPosition == new Vector3(0f, -2f, -1f));
+        Assert.Equal(90f, sheet.localEulerAngles.z, 1);
+        Assert.False(Solved("calque_E"));
+        Drag(Screen("board/sheet"), Screen(2f, 1f), 20);
+        Closes();
+        Assert.True(Solved("calque_E"));
+    }
+
+    [Fact]
+    public void PendulumSwingsOnlyOverItsPlaceAndIsNotedWhenLeft()
+    {
+        Open<MiniGameComponent>("pendule");
+        var bob = Piece("pendulum/bob").transform;
+        var spring = Screen("spring");
+        Scenes.Mouse(spring.x, spring.y);
+        Frames(5);
+        Assert.NotEqual(0f, bob.eulerAngles.z);
+        var away = Screen(-3f, -3f);
+        Scenes.Mouse(away.x, away.y);
+        Assert.Equal(0f, bob.eulerAngles.z);
+        Scenes.Key(KeyCode.Escape);
+        Closes();
+        Assert.True(Solved("pendule_E"));
+    }
+
+    [Fact]
+    public void ScaleSolvesWhenTheWeightsOnItMakeTheRightSum()
+    {
+        Open<MiniGameComponent>("balance");
+        Drag("board/weight2", 1f, 0f);
+        Frames(10);
+        Assert.NotEqual(10f, Piece("needle").transform.eulerAngles.z);
+        Assert.False(Solved("balance_E"));
+        Drag("board/weight3", 3f, 0f);
+        Assert.True(Until(() => Solved("balance_E"), 1f));
+        Click("exit");
+        Closes();
+    }
 }

@@ -275,7 +275,10 @@ namespace UnityEngine
             if (obj is GameObject g)
             {
                 foreach (var child in g.transform.children.ToList()) DestroyNow(child.gameObject);
-                foreach (var c in g.components.ToList()) DestroyComponent(c);
+                // Its scripts all get OnDestroy while their siblings are still there, as in Unity.
+                var cs = g.components.ToList();
+                foreach (var c in cs) DestroyComponent(c, false);
+                foreach (var c in cs) c.destroyed = true;
                 g.destroyed = true;
                 g.transform.parent?.children.Remove(g.transform);
                 sceneObjects.Remove(g);
@@ -287,13 +290,13 @@ namespace UnityEngine
             else obj.destroyed = true;
         }
 
-        static void DestroyComponent(Component c)
+        static void DestroyComponent(Component c, bool mark = true)
         {
             if (enabledCalled.Remove(c)) Call(c, "OnDisable", null);
             if (awoken.Remove(c)) Call(c, "OnDestroy", null);
             started.Remove(c);
             if (c is MonoBehaviour mb) { StopCoroutines(mb, x => true); invokes.RemoveAll(i => i.owner == mb); }
-            c.destroyed = true;
+            c.destroyed = mark;
         }
 
         // Instantiate: copies the hierarchy and its components' fields; references into the copy point at the copies.
