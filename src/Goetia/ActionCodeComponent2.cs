@@ -237,6 +237,8 @@ namespace Goetia
                     caca.path = filePath;
                     caca.imgs = nameSpritesTemp;
                     caca.actionCodeComponent = this;
+                    // The wheel starts on the symbol it shows, so its first click moves to the next one.
+                    caca.index = System.Array.IndexOf(nameSpritesTemp, initCode[i - 1]);
                 }
                 imgsRend[i] = imgs[i].GetComponent<SpriteRenderer>();
 

@@ -285,7 +285,7 @@ namespace Goetia
 
 					if (portal != null) {
 						portalComponent.canIPassWithObject = true;
-						portalComponent.enabled = true;
+						portalCollider.enabled = true;
 					}
 
 				}

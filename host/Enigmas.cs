@@ -1,0 +1,204 @@
+// Enigmas, actions on objects, code panels, books and close-ups: the prefabs their scripts load and
+// the rooms that hold them, each object with only what its scripts look up.
+using System;
+using System.Collections.Generic;
+using Goetia;
+using UnityEngine;
+using UnityEngine.UI;
+
+public static partial class Scenes
+{
+    static partial void InstallEnigmas()
+    {
+        Resources.RegisterPrefab("Prefabs/InputBox", () =>
+        {
+            var box = Ui("InputBox", null, typeof(Image));
+            Ui("Label", box.transform, typeof(Text));
+            Ui("InputField", box.transform, typeof(InputField));
+            return box;
+        });
+        Resources.RegisterPrefab("Prefabs/graphic/panneau/Combi", () => Obj("Combi", null, typeof(SpriteRenderer), typeof(CombiComponent)));
+        Resources.RegisterPrefab("Prefabs/graphic/panneau/PanneauEcurie", () => CodePanel("PanneauEcurie", 3));
+        Resources.RegisterPrefab("Prefabs/graphic/panneau/PanneauSymboles", () => CodePanel("PanneauSymboles", 2));
+        Resources.RegisterPrefab("Prefabs/graphic/text/Text", () =>
+        {
+            var page = Obj("Text", null, typeof(SpriteRenderer), typeof(SubtitleController));
+            page.tag = "ImageText";
+            page.transform.position = new Vector3(0f, 0f, -5f);
+            PageButton("Previous", page, -7f, false, false);
+            PageButton("Next", page, 7f, true, false);
+            PageButton("Close", page, 7f, true, true).transform.localPosition = new Vector3(7f, 4f, -1f);
+            return page;
+        });
+        Resources.RegisterPrefab("Prefabs/graphic/stuff/Letter", () =>
+        {
+            var letter = Obj("Letter", null, typeof(SpriteRenderer));
+            With<GoetiaComponent>(letter, c => { c.objectId = "letter"; c.prefabName = "Letter"; });
+            return letter;
+        });
+        Resources.RegisterPrefab("Prefabs/subtitles", () =>
+        {
+            var box = Ui("subtitles", null, typeof(Image));
+            Ui("Text", box.transform, typeof(Text));
+            return box;
+        });
+    }
+
+    // A code panel: its sprite and one "Position_combiN" marker per wheel.
+    static GameObject CodePanel(string name, int wheels)
+    {
+        var panel = Obj(name, null, typeof(SpriteRenderer));
+        panel.transform.position = new Vector3(0f, 0f, -5f);
+        for (int i = 0; i < wheels; i++)
+            Obj("Position_combi" + i, panel.transform).transform.localPosition = new Vector3(2f * i - (wheels - 1), 0f, -1f);
+        return panel;
+    }
+
+    static GameObject PageButton(string name, GameObject page, float x, bool next, bool close)
+    {
+        var b = Obj(name, page.transform, typeof(SpriteRenderer), typeof(BoxCollider2D));
+        b.transform.localPosition = new Vector3(x, -4f, -1f);
+        var button = b.AddComponent<ChangePageButton>();
+        button.next = next;
+        button.close = close;
+        button.subtitle = page.GetComponent<SubtitleController>();
+        return b;
+    }
+
+    // ---- rooms ----
+    static partial void RoomEnigmas(string level)
+    {
+        switch (level)
+        {
+            case "01_04_bureau": Bureau(); break;
+            case "01_06_salon": Salon(); break;
+            case "03_12_ecurie": Ecurie(); break;
+            case "01_03_bibliotheque": Bibliotheque(); break;
+        }
+    }
+
+    // A thing in the room at (x, y), clickable through its collider.
+    static GameObject Thing(string name, float x, float y, params Type[] components)
+    {
+        var g = Obj(name, null, components);
+        g.transform.position = new Vector3(x, y, 0f);
+        if (g.GetComponent<Collider2D>() == null) g.AddComponent<BoxCollider2D>();
+        return g;
+    }
+
+    static EnigmaComponent Enigma(string name, float x, float y, params Type[] components)
+    {
+        return Thing(name, x, y, components).AddComponent<EnigmaComponent>();
+    }
+
+    static T With<T>(GameObject g, Action<T> set) where T : Component
+    {
+        var c = g.AddComponent<T>();
+        set(c);
+        return c;
+    }
+
+    // Job 20: the desk's drawer solves E01 and the office reacts; E02 needs E01 and E03, E04 one of
+    // them; walking onto the rug (E03) solves it; the window (E05) un-solves E01 and closes the door.
+    static void Bureau()
+    {
+        const string E = "01_04_bureau_";
+        var drawer = Enigma(E + "E01", -6f, -2f, typeof(ActionComponent));
+        With<activeEnigmasFirstTriggerComponent>(drawer.gameObject, c => c.enigmas = new[] { E + "E06" });
+        With<activeEnigmasFirstTriggerWithPrerecComponent>(drawer.gameObject, c =>
+        {
+            c.enigmas = new[] { E + "E07", E + "E08" };
+            c.enigmasPrerec = new[] { E + "E01", E + "E03" };
+        });
+        var lamp = Enigma(E + "E10", -4f, 3f, typeof(ActionComponent));
+        With<OnFirstTriggerStartAction>(drawer.gameObject, c => c.action = lamp.GetComponent<ActionComponent>());
+
+        var all = Enigma(E + "E02", 0f, 3f);
+        all.nomsTriggerPrereq = new[] { E + "E01", E + "E03" };
+        all.tryToTriggEnigma = true;
+        var any = Enigma(E + "E04", 2f, 3f);
+        any.nomsTriggerPrereq = new[] { E + "E01", E + "E03" };
+        any.activeEnigmaIfOneTriggerOk = any.tryToTriggEnigma = true;
+        var rug = Enigma(E + "E03", 6f, -3f);
+        rug.GetComponent<Collider2D>().isTrigger = true;
+        rug.triggEnigmaWhenPlayerCollide = true;
+        var window = Enigma(E + "E05", 4f, 3f, typeof(ActionComponent));
+        window.nomsTriggerToDisable = new[] { E + "E01" };
+
+        var init = Enigma(E + "E11", -2f, 4f);
+        With<ManageInitStateComponent>(init.gameObject, c => { c.enigmas = new[] { init }; c.initStates = new[] { true }; });
+        var fuse = Enigma(E + "E09", -1f, 4f);
+        With<ActiveEnigmaFuse>(fuse.gameObject, c => { c.triggerFuse = drawer; c.enigmaGenerator = E + "E11"; });
+
+        var portal = Thing("DoorPortal", -8f, 0f, typeof(MouseComponent), typeof(PortalComponent));
+        portal.tag = "Portal";
+        portal.GetComponent<Collider2D>().enabled = false;
+        portal.GetComponent<PortalComponent>().nextLevel = "01_05_couloir";
+        var door = Thing("Door", -7.5f, 0f, typeof(SpriteRenderer), typeof(Animator), typeof(AudioSource));
+        door.layer = 8;
+        With<DoorComponent>(door, c =>
+        {
+            c.enigmaName = E + "E01";
+            c.enigmaCloseName = E + "E05";
+            c.portal = portal;
+            c.spriteOpen = Resources.Load<Sprite>("door_open");
+            c.spriteClose = Resources.Load<Sprite>("door_closed");
+        });
+        With<WallComponent>(Thing("Wall", 8f, 0f), c => c.enigmaName = E + "E01");
+        With<WallComponentPicture>(Thing("PictureWall", 8f, 2f), c => c.enigmaName = E + "E04");
+        var barrier = Thing("Barrier", 3f, -1f, typeof(SpriteRenderer));
+        barrier.layer = 8;
+        barrier.GetComponent<SpriteRenderer>().color = new Color(1f, 1f, 1f, 0f);
+        With<BarrierComponent>(barrier, c => c.enigmaName = E + "E01");
+        var tube = Thing("Tube", 5f, 1f, typeof(Animator));
+        With<TubeComponent>(tube, c =>
+        {
+            c.enigmaName = E + "E01";
+            c.animator = tube.GetComponent<Animator>();
+            c.defaultPosition = new Vector3(5f, 1f, 0f);
+            c.defaultPositionOut = new Vector3(5f, 3f, 0f);
+        });
+
+        var key = Thing("Key", -5f, -3f);
+        key.SetActive(false);
+        With<activeObjectComponent>(Obj("KeyShown"), c => { c.enigmaName = E + "E01"; c.objectsToActivate = new[] { key }; });
+        var safe = Thing("Safe", -3f, -3f, typeof(ActionComponent));
+        safe.GetComponent<ActionComponent>().idMessagePrecTriggOk = "01_04_bureau_safe_hint";
+        With<ActiveActionIfAtLeast>(safe, c => { c.action = safe.GetComponent<ActionComponent>(); c.enigmas = new List<EnigmaComponent> { drawer }; });
+        With<RemoveActionIdIfEnigmaTrigger>(safe, c => c.enigma = E + "E01");
+        With<DestroyObjectWhenEnigmaOK>(Thing("Dust", -2f, -3f), c => c.EnigmaName = E + "E01");
+        var clock = Thing("Clock", -1f, -3f, typeof(AudioSource));
+        With<EnableDisableComponentAfterEnigma>(clock, c => { c.enigma = E + "E01"; c.component = clock.GetComponent<AudioSource>(); c.disable = true; });
+        With<EnablePossesIfEnigma>(Thing("Inkwell", 0f, -3f, typeof(GoetiaComponent)), c => c.enigma = E + "E01");
+        With<SpawnObjectsWhenEnigmaTrigger>(Obj("LetterSpawner"), c =>
+        {
+            c.prefabs = new[] { (GameObject)Resources.Load("Prefabs/graphic/stuff/Letter") };
+            c.positions = new[] { new Vector3(1f, -3f, 0f) };
+            c.enigmas = new[] { E + "E01" };
+        });
+        With<ChangeSpriteComponent>(Thing("Carpet", 2f, -4f, typeof(SpriteRenderer)), c => { c.enigmaName = E + "E01"; c.spriteOk = Resources.Load<Sprite>("carpet_rolled"); });
+        var vase = Obj("Vase");
+        vase.tag = "Posessible";
+        var vaseSprite = Sprite("ObjSprite", vase.transform, Color.white);
+        vaseSprite.tag = "Posessible";
+        With<ChangeObjectColorComponent>(Obj("Moonlight"), c => { c.enigmaChangeColor = E + "E01"; c.newColor = new Color(0.5f, 0.5f, 1f, 1f); });
+        With<RotateObjectIfEnigmaTriggerComponent>(Thing("Frame", 1f, 1f), c => { c.EnigmaName = E + "E01"; c.rotation = new Vector3(0f, 0f, 90f); });
+        var shelf = Sprite("Shelf", null, Color.white);
+        With<SwapLayerWithEnigma>(shelf, c =>
+        {
+            c.firstEnigma = E + "E01";
+            c.secondEnigma = E + "E05";
+            c.sprites = new List<ChangeSpriteSortingLayer.Data> { new ChangeSpriteSortingLayer.Data { sprite = shelf.GetComponent<SpriteRenderer>(), sortingLayer = "Foreground" } };
+        });
+        With<DestroyIfEnigmaElseTrigger>(Obj("FirstVisit"), c => c.enigma = E + "visited");
+        var cupboard = Thing("Cupboard", 3f, -3f, typeof(MouseComponent));
+        With<DisableMarkerIfEnigmaAbsent>(cupboard, c => { c.enigma = E + "E01"; c.mouseComponent = cupboard.GetComponent<MouseComponent>(); });
+        With<ActiveMarkerWhenEnigmaTrigger>(cupboard, c => { c.enigmaName = E + "E01"; c.mouse = cupboard.GetComponent<MouseComponent>(); });
+        var chest = Thing("Chest", 4f, -3f, typeof(MouseComponent));
+        With<DisableMarkerBetweenTwoEnigmas>(chest, c => { c.enigmaName = E + "E01"; c.secondEnigma = E + "E05"; c.mouse = chest.GetComponent<MouseComponent>(); });
+    }
+
+    static void Salon() { }
+    static void Ecurie() { }
+    static void Bibliotheque() { }
+}
