@@ -1,0 +1,101 @@
+using System.Linq;
+using Goetia;
+using UnityEngine;
+using Xunit;
+
+public class EnigmaTests : Game
+{
+    static GameDataManager Save { get { return GameSingleton.Instance.GameDataManager; } }
+    static T Get<T>(string name) where T : Component { return GameObject.Find(name).GetComponent<T>(); }
+    static bool Solved(string name) { return Save.Enigmas.Contains(name); }
+
+    // What the action bar's Action button runs on the object (MenuComponent.ActionClick).
+    static void Act(string name)
+    {
+        Get<ActionComponent>(name).doIt();
+        Frames(2);
+    }
+
+    [Fact]
+    public void TheDrawerSolvesItsEnigmaAndTheOfficeReacts()
+    {
+        NewGame("01_04_bureau");
+        var door = GameObject.Find("Door");
+        Assert.Equal(8, door.layer);
+        Assert.False(Shown("Key"));
+        Assert.True(Get<MouseComponent>("Cupboard").disableMarker);
+        Assert.Equal(new Color(0.5f, 0.5f, 1f, 1f), Get<SpriteRenderer>("ObjSprite").color);
+
+        Act("01_04_bureau_E01");
+        Assert.True(Solved("01_04_bureau_E01"));
+        Assert.True(Get<EnigmaComponent>("01_04_bureau_E01").firstActivation);
+        Assert.True(Solved("01_04_bureau_E04"));
+        Assert.False(Solved("01_04_bureau_E02"));
+        Assert.True(Solved("01_04_bureau_E06"));
+        Assert.True(Solved("01_04_bureau_E07"));
+        Assert.False(Solved("01_04_bureau_E08"));
+        Assert.Equal(0, door.layer);
+        Assert.True(GameObject.Find("DoorPortal").GetComponent<Collider2D>().enabled);
+        Assert.Null(GameObject.Find("Wall"));
+        Assert.True(Shown("Key"));
+        Assert.False(Get<ActionComponent>("Safe").actionDisabled);
+        Assert.Equal("", Get<ActionComponent>("Safe").idMessagePrecTriggOk);
+        Assert.Null(GameObject.Find("Dust"));
+        Assert.False(Get<AudioSource>("Clock").enabled);
+        Assert.True(Get<GoetiaComponent>("Inkwell").isPossessible);
+        Assert.NotNull(GameObject.Find("Letter"));
+        Assert.True(Save.ObjectExist("Letter"));
+        Assert.Equal("carpet_rolled", Get<SpriteRenderer>("Carpet").sprite.name);
+        Assert.Equal(Color.white, Get<SpriteRenderer>("ObjSprite").color);
+        Assert.Equal("Foreground", Get<SpriteRenderer>("Shelf").sortingLayerName);
+        Assert.False(Get<MouseComponent>("Cupboard").disableMarker);
+        Assert.True(Get<MouseComponent>("Chest").disableMarker);
+        Assert.True(Get<Animator>("Tube").GetBool("come"));
+        Assert.True(Until(() => Solved("01_04_bureau_E10"), 2f));
+        Assert.True(Until(() => GameObject.Find("Barrier") == null, 5f));
+    }
+
+    [Fact]
+    public void PrerequisitesInAllModeNeedEveryOneAndInAnyModeOne()
+    {
+        NewGame("01_04_bureau");
+        Scenes.Mouse(1608f, 216f);
+        Assert.True(Until(() => Solved("01_04_bureau_E03"), 10f));
+        Frames(2);
+        Assert.True(Solved("01_04_bureau_E04"));
+        Assert.False(Solved("01_04_bureau_E02"));
+
+        Act("01_04_bureau_E01");
+        Assert.True(Solved("01_04_bureau_E02"));
+        Assert.True(Solved("01_04_bureau_E08"));
+    }
+
+    [Fact]
+    public void ASolvedEnigmaIsRestoredWhenItsLevelLoadsAndUnsolvedByAnother()
+    {
+        NewGame("01_04_bureau");
+        Act("01_04_bureau_E01");
+        var before = GameObject.Find("Door");
+        GameSingleton.Instance.GoToLevel("01_04_bureau");
+        Assert.True(Until(() => before == null && GameObject.Find("Door") != null, 5f));
+        Frames(3);
+
+        var drawer = Get<EnigmaComponent>("01_04_bureau_E01");
+        Assert.True(drawer.trigger);
+        Assert.False(drawer.firstActivation);
+        Assert.Equal(0, GameObject.Find("Door").layer);
+        Assert.True(GameObject.Find("DoorPortal").GetComponent<Collider2D>().enabled);
+        Assert.Equal(90f, GameObject.Find("Frame").transform.eulerAngles.z, 3);
+        Assert.Null(GameObject.Find("FirstVisit"));
+        Assert.Null(GameObject.Find("Barrier"));
+        Assert.True(Get<EnigmaComponent>("01_04_bureau_E09").trigger);
+
+        Act("01_04_bureau_E05");
+        Assert.False(drawer.trigger);
+        Assert.False(Solved("01_04_bureau_E01"));
+        Assert.Equal(8, GameObject.Find("Door").layer);
+        Assert.False(Get<EnigmaComponent>("01_04_bureau_E09").trigger);
+        Assert.False(Solved("01_04_bureau_E09"));
+        Assert.False(Get<MouseComponent>("Chest").disableMarker);
+    }
+}
