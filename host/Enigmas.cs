@@ -199,6 +199,60 @@ public static partial class Scenes
     }
 
     static void Salon() { }
-    static void Ecurie() { }
+    // Job 22: a code panel of digit wheels (E01), one of symbol wheels (E02), the password lock
+    // (E03, its second answer E04), a timed dial fed by buttons (E05, E06 when time runs out) and an
+    // altar whose three stones go in any order (E07).
+    static void Ecurie()
+    {
+        const string E = "03_12_ecurie_";
+        With<ActionCodeComponent>(Enigma(E + "E01", -6f, 0f, typeof(MessageBoxComponent), typeof(AudioSource)).gameObject, c =>
+        {
+            c.nomPrefabPanneau = "PanneauEcurie";
+            c.imgName = new[] { "panneau_ecurie", "0", "1", "2", "3" };
+            c.nbImage = 4;
+            c.nbCombi = 4;
+            c.initCode = "000";
+            c.code = "213";
+        });
+        With<ActionCodeComponent2>(Enigma(E + "E02", -4f, 0f, typeof(MessageBoxComponent), typeof(AudioSource)).gameObject, c =>
+        {
+            c.nomPrefabPanneau = "PanneauSymboles";
+            c.imgName = new[] { "sun", "moon", "star" };
+            c.nbImage = 3;
+            c.nbCombi = 3;
+            c.initCode = new[] { "moon", "sun" };
+            c.code = new[] { "star", "moon" };
+        });
+        var easter = Enigma(E + "E04", 6f, 4f);
+        With<ActionAskForInputComponent>(Enigma(E + "E03", 6f, 2f, typeof(MessageBoxComponent), typeof(InputBoxComponent)).gameObject, c =>
+        {
+            c.correctInput = "ASTAROTH";
+            c.enigmaEaster = easter;
+        });
+        Enigma(E + "E05", 6f, 0f);
+        var dial = With<CodeObjectComponent>(Obj("Dial", null, typeof(AudioSource)), c =>
+        {
+            c.finalCode = "312";
+            c.enigmaName = E + "E05";
+            c.countdown = 5f;
+            c.enigmaToEnableIfWrongName = E + "E06";
+        });
+        Enigma(E + "E07", 6f, -2f);
+        var altar = With<CodeObjectComponent>(Obj("Altar", null, typeof(AudioSource)), c =>
+        {
+            c.finalCode = "ABC";
+            c.codeWithoutOrder = new[] { "A", "B", "C" };
+            c.enigmaName = E + "E07";
+            c.isTimed = false;
+        });
+        string[] keys = { "1", "2", "3", "A", "B", "C" };
+        for (int i = 0; i < keys.Length; i++)
+        {
+            var button = Thing(keys[i], i - 3f, -3f, typeof(SpriteRenderer), typeof(AudioSource)).AddComponent<ButtonComponent>();
+            button.controller = i < 3 ? dial.gameObject : altar.gameObject;
+            button.function = i < 3 ? "updateCode" : "updateCodeWithoutOrder";
+            button.spriteOn = Resources.Load<Sprite>("button_on");
+        }
+    }
     static void Bibliotheque() { }
 }

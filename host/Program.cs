@@ -29,7 +29,7 @@ public static class Program
         return 0;
     }
 
-    // One command: wait SECONDS | key KEYCODE | mouse X Y | click X Y | button NAME | quit.
+    // One command: wait SECONDS | key KEYCODE | mouse X Y | click X Y | button NAME | type TEXT | quit.
     public static string Run(string command)
     {
         string[] words = command.Split(' ', 2, StringSplitOptions.RemoveEmptyEntries);
@@ -53,6 +53,8 @@ public static class Program
                 return null;
             case "button":
                 return Scenes.Button(arg) ? null : "no active button " + arg;
+            case "type":
+                return Scenes.Type(arg) ? null : "no input field";
             case "quit":
                 Engine.Quit();
                 return null;

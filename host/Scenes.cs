@@ -60,6 +60,14 @@ public static partial class Scenes
         Engine.Step();
         return true;
     }
+    // Types the text into the focused input field, a character a frame.
+    public static bool Type(string text)
+    {
+        var field = UnityEngine.Object.FindObjectsOfType<InputField>().FirstOrDefault(f => f.isFocused);
+        if (field == null) return false;
+        foreach (char c in text) { field.text += c; Engine.Step(); }
+        return true;
+    }
     // The panels on screen: the active children of each root canvas.
     public static IEnumerable<string> ShownPanels()
     {

@@ -16,6 +16,14 @@ public class EnigmaTests : Game
         Frames(2);
     }
 
+    static void ClickOn(string name)
+    {
+        var p = Camera.main.WorldToScreenPoint(GameObject.Find(name).transform.position);
+        Scenes.Click(p.x, p.y);
+    }
+
+    static void ClickOn(string name, int times) { for (int i = 0; i < times; i++) ClickOn(name); }
+
     [Fact]
     public void TheDrawerSolvesItsEnigmaAndTheOfficeReacts()
     {
@@ -97,5 +105,27 @@ public class EnigmaTests : Game
         Assert.False(Get<EnigmaComponent>("01_04_bureau_E09").trigger);
         Assert.False(Solved("01_04_bureau_E09"));
         Assert.False(Get<MouseComponent>("Chest").disableMarker);
+    }
+
+    [Fact]
+    public void CodePanelsOpenAndTheirWheelsSolveThem()
+    {
+        NewGame("03_12_ecurie");
+        Act("03_12_ecurie_E01");
+        Assert.True(Until(() => Shown("combi_2") && Get<ActionCodeComponent>("03_12_ecurie_E01").Active, 3f));
+        Frames(60);
+        ClickOn("combi_0", 2);
+        ClickOn("combi_1", 1);
+        Assert.False(Solved("03_12_ecurie_E01"));
+        ClickOn("combi_2", 3);
+        Assert.True(Solved("03_12_ecurie_E01"));
+        Assert.True(Until(() => GameObject.Find("panneau_ecurie") == null, 3f));
+
+        Act("03_12_ecurie_E02");
+        Frames(70);
+        Assert.Equal("moon", Get<SpriteRenderer>("combi_0").sprite.name);
+        ClickOn("combi_0");
+        ClickOn("combi_1");
+        Assert.True(Solved("03_12_ecurie_E02"));
     }
 }
