@@ -128,4 +128,40 @@ public class EnigmaTests : Game
         ClickOn("combi_1");
         Assert.True(Solved("03_12_ecurie_E02"));
     }
+
+    [Fact]
+    public void ThePasswordTypedInTheBoxSolvesItsEnigmaAndSoDoesTheSecondAnswer()
+    {
+        NewGame("03_12_ecurie");
+        Act("03_12_ecurie_E03");
+        Assert.True(Shown("InputBox"));
+        Assert.True(Scenes.Type("astaroth"));
+        Assert.True(Until(() => !Shown("InputBox"), 1f));
+        Assert.True(Solved("03_12_ecurie_E03"));
+        Assert.False(Solved("03_12_ecurie_E04"));
+
+        Act("03_12_ecurie_E03");
+        Scenes.Type("taco-san");
+        Assert.True(Until(() => Solved("03_12_ecurie_E04"), 1f));
+    }
+
+    [Fact]
+    public void ButtonsFeedCodeObjectsAndAWrongOrLateCodeStartsOver()
+    {
+        NewGame("03_12_ecurie");
+        ClickOn("3");
+        Scenes.Wait(5.1f);
+        Assert.True(Solved("03_12_ecurie_E06"));
+        Assert.Equal("", Get<CodeObjectComponent>("Dial").currentCode);
+        ClickOn("3"); ClickOn("2");
+        Assert.Equal("2", Get<CodeObjectComponent>("Dial").currentCode);
+        ClickOn("3"); ClickOn("1"); ClickOn("2");
+        Assert.True(Solved("03_12_ecurie_E05"));
+        Assert.True(Until(() => GameObject.Find("Dial") == null, 2f));
+
+        ClickOn("A"); ClickOn("A"); ClickOn("C");
+        Assert.False(Solved("03_12_ecurie_E07"));
+        ClickOn("C"); ClickOn("B"); ClickOn("A");
+        Assert.True(Solved("03_12_ecurie_E07"));
+    }
 }
