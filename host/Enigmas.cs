@@ -169,7 +169,9 @@ public static partial class Scenes
         With<DestroyObjectWhenEnigmaOK>(Thing("Dust", -2f, -3f), c => c.EnigmaName = E + "E01");
         var clock = Thing("Clock", -1f, -3f, typeof(AudioSource));
         With<EnableDisableComponentAfterEnigma>(clock, c => { c.enigma = E + "E01"; c.component = clock.GetComponent<AudioSource>(); c.disable = true; });
-        With<EnablePossesIfEnigma>(Thing("Inkwell", 0f, -3f, typeof(GoetiaComponent)), c => c.enigma = E + "E01");
+        var inkwell = Thing("Inkwell", 0f, -3f);
+        With<GoetiaComponent>(inkwell, c => { c.objectId = "inkwell"; c.prefabName = "Inkwell"; });
+        With<EnablePossesIfEnigma>(inkwell, c => c.enigma = E + "E01");
         With<SpawnObjectsWhenEnigmaTrigger>(Obj("LetterSpawner"), c =>
         {
             c.prefabs = new[] { (GameObject)Resources.Load("Prefabs/graphic/stuff/Letter") };

@@ -61,6 +61,7 @@ public class EnigmaTests : Game
         Assert.True(Get<Animator>("Tube").GetBool("come"));
         Assert.True(Until(() => Solved("01_04_bureau_E10"), 2f));
         Assert.True(Until(() => GameObject.Find("Barrier") == null, 5f));
+        Assert.Empty(Engine.Errors);
     }
 
     [Fact]
@@ -76,6 +77,7 @@ public class EnigmaTests : Game
         Act("01_04_bureau_E01");
         Assert.True(Solved("01_04_bureau_E02"));
         Assert.True(Solved("01_04_bureau_E08"));
+        Assert.Empty(Engine.Errors);
     }
 
     [Fact]
@@ -105,6 +107,7 @@ public class EnigmaTests : Game
         Assert.False(Get<EnigmaComponent>("01_04_bureau_E09").trigger);
         Assert.False(Solved("01_04_bureau_E09"));
         Assert.False(Get<MouseComponent>("Chest").disableMarker);
+        Assert.Empty(Engine.Errors);
     }
 
     [Fact]
@@ -127,6 +130,7 @@ public class EnigmaTests : Game
         ClickOn("combi_0");
         ClickOn("combi_1");
         Assert.True(Solved("03_12_ecurie_E02"));
+        Assert.Empty(Engine.Errors);
     }
 
     [Fact]
@@ -143,6 +147,7 @@ public class EnigmaTests : Game
         Act("03_12_ecurie_E03");
         Scenes.Type("taco-san");
         Assert.True(Until(() => Solved("03_12_ecurie_E04"), 1f));
+        Assert.Empty(Engine.Errors);
     }
 
     [Fact]
@@ -163,5 +168,6 @@ public class EnigmaTests : Game
         Assert.False(Solved("03_12_ecurie_E07"));
         ClickOn("C"); ClickOn("B"); ClickOn("A");
         Assert.True(Solved("03_12_ecurie_E07"));
+        Assert.Empty(Engine.Errors);
     }
 }

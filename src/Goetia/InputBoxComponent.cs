@@ -55,7 +55,8 @@ namespace Goetia
 					GameSingleton.Instance.disableHUD = false;
 					boxOn = false;
 
-					HideMessage ();
+					// Only a wrong-input message that is shown has a box to remove.
+					if (MessageIsDisplay) HideMessage ();
 				}
 				// The label stays hidden for the first 0.0125 s. Its alpha then rises by 2 per
 				// second, so it reaches full opacity after about half a second.
