@@ -51,12 +51,16 @@ public static partial class Scenes
         Input.SetMouseButton(0, true); Engine.Step();
         Input.SetMouseButton(0, false); Engine.Step();
     }
-    // Clicks the active, interactable UI button of that name.
+    // Clicks the active, interactable UI button or toggle of that name, or the option of that text
+    // in an active dropdown's list.
     public static bool Button(string name)
     {
-        var button = UnityEngine.Object.FindObjectsOfType<Button>().FirstOrDefault(b => b.name == name && b.IsInteractable());
-        if (button == null) return false;
-        button.onClick.Invoke();
+        var control = UnityEngine.Object.FindObjectsOfType<Selectable>().Where(s => s.IsInteractable())
+            .FirstOrDefault(s => s is Button || s is Toggle ? s.name == name : s is Dropdown d && d.options.Any(o => o.text == name));
+        if (control is Button button) button.onClick.Invoke();
+        else if (control is Toggle toggle) toggle.isOn = !toggle.isOn;
+        else if (control is Dropdown dropdown) dropdown.value = dropdown.options.FindIndex(o => o.text == name);
+        else return false;
         Engine.Step();
         return true;
     }

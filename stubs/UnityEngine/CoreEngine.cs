@@ -81,7 +81,7 @@ namespace UnityEngine
             awakeQueue.Clear(); awoken.Clear(); enabledCalled.Clear(); started.Clear(); asyncLoads.Clear();
             touching.Clear(); hovered = pressed = null; pendingScene = null; loading = buildingAsset = 0;
             SceneBuilders.Clear(); DefaultSceneBuilder = null; SceneNames.Clear(); SceneLoading = null; Errors.Clear();
-            Resources.Clear(); Input.Reset(); Time.Reset(); Application.loadedLevelName = ""; QuitRequested = false;
+            Resources.Clear(); Input.Reset(); Time.Reset(); Screen.Reset(); Application.loadedLevelName = ""; QuitRequested = false;
             fixedTime = 0f; FrameCount = 0;
         }
 
@@ -116,11 +116,12 @@ namespace UnityEngine
             }
             MouseEvents();
             ForEachBehaviour(b => { if (started.Add(b)) Call(b, "Start", null); });
-            ForEachBehaviour(b => Call(b, "Update", null));
+            // A behaviour enabled during this frame's Update gets its Start first, next frame.
+            ForEachBehaviour(b => { if (started.Contains(b)) Call(b, "Update", null); });
             RunInvokes();
             foreach (var c in coroutines.ToList())
                 if (!c.done && !c.endOfFrame && c.steppedFrame != FrameCount && Ready(c)) StepCoroutine(c);
-            ForEachBehaviour(b => Call(b, "LateUpdate", null));
+            ForEachBehaviour(b => { if (started.Contains(b)) Call(b, "LateUpdate", null); });
             foreach (var c in coroutines.ToList()) if (!c.done && c.endOfFrame) { c.endOfFrame = false; StepCoroutine(c); }
             coroutines.RemoveAll(c => c.done);
             foreach (var o in destroyQueue.ToList()) DestroyNow(o);

@@ -78,12 +78,15 @@ namespace UnityEngine
         public static bool fullScreen { get; set; } = true;
         public static Resolution[] resolutions { get; set; } =
         {
+            new Resolution { width = 800, height = 600, refreshRate = 60 },
+            new Resolution { width = 1024, height = 768, refreshRate = 60 },
             new Resolution { width = 1280, height = 720, refreshRate = 60 },
             new Resolution { width = 1600, height = 900, refreshRate = 60 },
             new Resolution { width = 1920, height = 1080, refreshRate = 60 },
         };
         public static Resolution currentResolution { get { return new Resolution { width = width, height = height, refreshRate = 60 }; } }
         public static void SetResolution(int w, int h, bool full) { width = w; height = h; fullScreen = full; }
+        internal static void Reset() { SetResolution(1920, 1080, true); }
     }
 
     public enum CursorMode { Auto, ForceSoftware }
