@@ -116,8 +116,11 @@ namespace UnityEngine
             }
             MouseEvents();
             ForEachBehaviour(b => { if (started.Add(b)) Call(b, "Start", null); });
-            // A behaviour enabled during this frame's Update gets its Start first, next frame.
-            ForEachBehaviour(b => { if (started.Contains(b)) Call(b, "Update", null); });
+            // Update goes to the behaviours started and enabled as the pass begins: one enabled
+            // during it (e.g. a panel shown by a key press) waits for the next frame.
+            var updating = new List<Behaviour>();
+            ForEachBehaviour(b => { if (started.Contains(b)) updating.Add(b); });
+            foreach (var b in updating) if (b && b.isActiveAndEnabled) Call(b, "Update", null);
             RunInvokes();
             foreach (var c in coroutines.ToList())
                 if (!c.done && !c.endOfFrame && c.steppedFrame != FrameCount && Ready(c)) StepCoroutine(c);
