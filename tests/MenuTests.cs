@@ -53,8 +53,8 @@ public class MenuTests : Game
         Menu();
         Assert.True(Scenes.Button("Continue"));
         Assert.True(Until(() => Application.loadedLevelName == "00_02_jardin", 3f));
-        Assert.Equal("00_02_jardin", GameSingleton.Instance.NextLevelName);
         Assert.Equal(new[] { "00_02_jardin_E01" }, GameSingleton.Instance.GameDataManager.Enigmas);
+        Assert.True(Until(() => GameObject.FindWithTag("Player") != null, 1f));
     }
 
     [Fact]
@@ -77,7 +77,9 @@ public class MenuTests : Game
         Assert.True(Until(() => text.color.a > 0.9f, 2f));
         Scenes.Click(960, 540);
         Assert.True(Until(() => Application.loadedLevelName == "00_01_depart", 2f));
-        Assert.Equal("00_01_depart", GameSingleton.Instance.NextLevelName);
+        Assert.True(Until(() => GameObject.FindWithTag("Player") != null, 1f));
+        Assert.DoesNotContain("00_02_jardin_E01", File.ReadAllText(SavePath));
+        Assert.Contains("00_01_depart", File.ReadAllText(SavePath));
     }
 
     [Fact]
