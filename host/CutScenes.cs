@@ -1,0 +1,60 @@
+// Cut scenes, the ending and the credits: the "Credit" scene, the cinema bars of every room and the
+// cut-scene objects of the rooms they belong to, each with the Animator controller whose states
+// its script names.
+using System.Linq;
+using Goetia;
+using UnityEngine;
+using UnityEngine.UI;
+
+public static partial class Scenes
+{
+    static partial void InstallCutScenes()
+    {
+        Engine.SceneBuilders["Credit"] = Credit;
+    }
+
+    // The credits: each background is drawn, then wetted (animation events relayed by
+    // DrawController), then the next; last the scrolling text, then back to the menu.
+    static void Credit()
+    {
+        Camera(new Vector3(0f, 0f, -10f));
+        Fader(null);
+        var credit = Obj("Credit").AddComponent<CreditController>();
+        credit.blackTop = Sprite("blackTop", null, Color.black).GetComponent<SpriteRenderer>();
+        credit.mainImage = Sprite("mainImage", null, Color.white).GetComponent<SpriteRenderer>();
+        credit.backgroundImages = Enumerable.Range(1, 3).Select(i => Resources.Load<UnityEngine.Sprite>("Credit/credit0" + i)).ToArray();
+        // A camera canvas: 1080 canvas units span the 10 world units of the view.
+        var canvas = Obj("Canvas", null, typeof(RectTransform), typeof(Canvas)).transform;
+        canvas.localScale = Vector3.one * (10f / 1080f);
+        credit.texts = Enumerable.Range(1, 3).Select(i => Ui("text0" + i, canvas, typeof(Text))).ToArray();
+        credit.scrollText = Ui("scrollText", canvas, typeof(Text));
+        foreach (var t in credit.texts.Append(credit.scrollText)) t.SetActive(false);
+
+        var draw = new RuntimeAnimatorController().AddState("idle", 1f, true).AddState("drawn", 1f, true);
+        for (int i = 1; i <= credit.backgroundImages.Length; i++)
+            draw.AddState("draw0" + i, 2f).AddTransition("idle", "draw0" + i, "0" + i).AddTransition("draw0" + i, "drawn").AddEvent("draw0" + i, 1f, "drawEnding");
+        draw.AddTransition("Any State", "idle", "reset");
+        var wet = new RuntimeAnimatorController().AddState("idle", 1f, true).AddState("wet", 1.5f).AddState("wetted", 1f, true)
+            .AddTransition("idle", "wet", "go").AddTransition("wet", "wetted").AddEvent("wet", 1f, "wetEnding").AddTransition("Any State", "idle", "reset");
+        credit.drawAnimator = Relay("draw", credit, draw);
+        credit.wetAnimator = Relay("wet", credit, wet);
+    }
+
+    static Animator Relay(string name, CreditController credit, RuntimeAnimatorController controller)
+    {
+        var g = Obj(name, null, typeof(Animator), typeof(DrawController));
+        g.GetComponent<DrawController>().creditController = credit;
+        g.GetComponent<Animator>().runtimeAnimatorController = controller;
+        return g.GetComponent<Animator>();
+    }
+
+    static partial void RoomCutScenes(string level)
+    {
+        // The cinema bars under the camera: "goIn" brings them in, its clearing takes them out.
+        var bars = new RuntimeAnimatorController().AddState("out", 1f, true).AddState("in", 0.5f, true)
+            .AddTransition("out", "in", "goIn").AddTransition("in", "out", "!goIn");
+        var cam = UnityEngine.Camera.main.transform;
+        foreach (var name in new[] { "blackDown", "blackUp" })
+            Sprite(name, cam, Color.black).AddComponent<Animator>().runtimeAnimatorController = bars;
+    }
+}
