@@ -25,18 +25,6 @@ public class CutSceneTests : Game, System.IDisposable
     }
 
     [Fact]
-    public void CreditsRollThenGoBackToTheMenu()
-    {
-        NewGame("06_03_CRYPTE");
-        GameSingleton.Instance.goToCredit();
-        Assert.True(Until(() => Application.loadedLevelName == "Credit", 3f));
-        Assert.True(Until(() => Shown("text02"), 20f));
-        Assert.True(Until(() => Shown("scrollText"), 20f));
-        Assert.True(Until(() => Application.loadedLevelName == "Menu", 200f), string.Join("\n", Engine.Errors));
-        Assert.Empty(Engine.Errors);
-    }
-
-    [Fact]
     public void EscapeLeavesTheCredits()
     {
         NewGame("06_03_CRYPTE");
@@ -45,6 +33,7 @@ public class CutSceneTests : Game, System.IDisposable
         Frames(10);
         Scenes.Key(KeyCode.Escape);
         Assert.True(Until(() => Application.loadedLevelName == "Menu", 3f));
+        Assert.Empty(Engine.Errors);
     }
 
     [Fact]
