@@ -22,7 +22,8 @@ public static partial class Scenes
         Resources.RegisterPrefab("Prefabs/graphic/panneau/PanneauSymboles", () => CodePanel("PanneauSymboles", 2));
         Resources.RegisterPrefab("Prefabs/graphic/text/Text", () =>
         {
-            var page = Obj("Text", null, typeof(SpriteRenderer), typeof(SubtitleController));
+            var page = Sprite("Text", null, new Color(1f, 1f, 1f, 0f));
+            page.AddComponent<SubtitleController>();
             page.tag = "ImageText";
             page.transform.position = new Vector3(0f, 0f, -5f);
             PageButton("Previous", page, -7f, false, false);
@@ -56,7 +57,8 @@ public static partial class Scenes
 
     static GameObject PageButton(string name, GameObject page, float x, bool next, bool close)
     {
-        var b = Obj(name, page.transform, typeof(SpriteRenderer), typeof(BoxCollider2D));
+        var b = Sprite(name, page.transform, new Color(1f, 1f, 1f, 0f));
+        b.AddComponent<BoxCollider2D>();
         b.transform.localPosition = new Vector3(x, -4f, -1f);
         var button = b.AddComponent<ChangePageButton>();
         button.next = next;
@@ -70,7 +72,7 @@ public static partial class Scenes
     {
         switch (level)
         {
-            case "01_04_bureau": Bureau(); break;
+            case "01_05_cuisine": Cuisine(); break;
             case "01_06_salon": Salon(); break;
             case "03_12_ecurie": Ecurie(); break;
             case "01_03_bibliotheque": Bibliotheque(); break;
@@ -98,11 +100,11 @@ public static partial class Scenes
         return c;
     }
 
-    // Job 20: the desk's drawer solves E01 and the office reacts; E02 needs E01 and E03, E04 one of
+    // Job 20: the dresser's drawer solves E01 and the kitchen reacts; E02 needs E01 and E03, E04 one of
     // them; walking onto the rug (E03) solves it; the window (E05) un-solves E01 and closes the door.
-    static void Bureau()
+    static void Cuisine()
     {
-        const string E = "01_04_bureau_";
+        const string E = "01_05_cuisine_";
         var drawer = Enigma(E + "E01", -6f, -2f, typeof(ActionComponent));
         With<activeEnigmasFirstTriggerComponent>(drawer.gameObject, c => c.enigmas = new[] { E + "E06" });
         With<activeEnigmasFirstTriggerWithPrerecComponent>(drawer.gameObject, c =>
@@ -163,7 +165,7 @@ public static partial class Scenes
         key.SetActive(false);
         With<activeObjectComponent>(Obj("KeyShown"), c => { c.enigmaName = E + "E01"; c.objectsToActivate = new[] { key }; });
         var safe = Thing("Safe", -3f, -3f, typeof(ActionComponent));
-        safe.GetComponent<ActionComponent>().idMessagePrecTriggOk = "01_04_bureau_safe_hint";
+        safe.GetComponent<ActionComponent>().idMessagePrecTriggOk = "01_05_cuisine_safe_hint";
         With<ActiveActionIfAtLeast>(safe, c => { c.action = safe.GetComponent<ActionComponent>(); c.enigmas = new List<EnigmaComponent> { drawer }; });
         With<RemoveActionIdIfEnigmaTrigger>(safe, c => c.enigma = E + "E01");
         With<DestroyObjectWhenEnigmaOK>(Thing("Dust", -2f, -3f), c => c.EnigmaName = E + "E01");
@@ -256,5 +258,36 @@ public static partial class Scenes
             button.spriteOn = Resources.Load<Sprite>("button_on");
         }
     }
-    static void Bibliotheque() { }
+    // Job 23: a book of three pages (E01), a stele's texts (E02), the portrait's close-up (E03),
+    // after which the book shows its annotated page.
+    static void Bibliotheque()
+    {
+        const string E = "01_03_bibliotheque_";
+        var book = With<ActionShowImageComponent>(Enigma(E + "E01", -6f, 0f, typeof(MessageBoxComponent), typeof(AudioSource)).gameObject, c =>
+        {
+            c.imgName = new[] { "grimoire_p1", "grimoire_p2", "grimoire_p3" };
+            c.soundPath = "page";
+        });
+        With<ChangeSpriteToDisplayActionComponent>(book.gameObject, c => { c.enigma = E + "E03"; c.imgToChange = new[] { "grimoire_annote" }; c.asic = book; });
+        var canvas = GameObject.Find("Canvas_UI").transform;
+        With<ActionSteleComponent>(Enigma(E + "E02", -3f, 0f, typeof(MessageBoxComponent), typeof(AudioSource)).gameObject, c =>
+        {
+            c.imgName = new[] { "stele" };
+            c.isLocalized = false;
+            c.namesToDisplay = new[] { "stele_text1", "stele_text2", "stele_text3" };
+            c.uiTextL = Ui("SteleLeft", canvas, typeof(Text)).GetComponent<Text>();
+            c.uiTextR = Ui("SteleRight", canvas, typeof(Text)).GetComponent<Text>();
+            c.uiTextTitle = Ui("SteleTitle", canvas, typeof(Text)).GetComponent<Text>();
+        });
+        Enigma(E + "E03", 6f, 4f);
+        With<OnClickCallFunctionComponent>(Thing("Portrait", 3f, 1f), c => { c.objName = "PortraitCloseup"; c.className = "showSpriteComponent"; c.functionName = "show"; });
+        var closeup = Sprite("PortraitCloseup", null, new Color(1f, 1f, 1f, 0f));
+        closeup.transform.position = new Vector3(0f, 0f, -5f);
+        var box = closeup.AddComponent<BoxCollider2D>();
+        box.size = new Vector2(16f, 9f);
+        box.enabled = false;
+        closeup.AddComponent<MessageBoxComponent>();
+        closeup.AddComponent<AudioSource>();
+        With<showSpriteComponent>(closeup, c => { c.enigmaName = E + "E03"; c.imgName = "portrait_closeup"; });
+    }
 }

@@ -1,6 +1,7 @@
 using System.Linq;
 using Goetia;
 using UnityEngine;
+using UnityEngine.UI;
 using Xunit;
 
 public class EnigmaTests : Game
@@ -25,23 +26,23 @@ public class EnigmaTests : Game
     static void ClickOn(string name, int times) { for (int i = 0; i < times; i++) ClickOn(name); }
 
     [Fact]
-    public void TheDrawerSolvesItsEnigmaAndTheOfficeReacts()
+    public void TheDrawerSolvesItsEnigmaAndTheKitchenReacts()
     {
-        NewGame("01_04_bureau");
+        NewGame("01_05_cuisine");
         var door = GameObject.Find("Door");
         Assert.Equal(8, door.layer);
         Assert.False(Shown("Key"));
         Assert.True(Get<MouseComponent>("Cupboard").disableMarker);
         Assert.Equal(new Color(0.5f, 0.5f, 1f, 1f), Get<SpriteRenderer>("ObjSprite").color);
 
-        Act("01_04_bureau_E01");
-        Assert.True(Solved("01_04_bureau_E01"));
-        Assert.True(Get<EnigmaComponent>("01_04_bureau_E01").firstActivation);
-        Assert.True(Solved("01_04_bureau_E04"));
-        Assert.False(Solved("01_04_bureau_E02"));
-        Assert.True(Solved("01_04_bureau_E06"));
-        Assert.True(Solved("01_04_bureau_E07"));
-        Assert.False(Solved("01_04_bureau_E08"));
+        Act("01_05_cuisine_E01");
+        Assert.True(Solved("01_05_cuisine_E01"));
+        Assert.True(Get<EnigmaComponent>("01_05_cuisine_E01").firstActivation);
+        Assert.True(Solved("01_05_cuisine_E04"));
+        Assert.False(Solved("01_05_cuisine_E02"));
+        Assert.True(Solved("01_05_cuisine_E06"));
+        Assert.True(Solved("01_05_cuisine_E07"));
+        Assert.False(Solved("01_05_cuisine_E08"));
         Assert.Equal(0, door.layer);
         Assert.True(GameObject.Find("DoorPortal").GetComponent<Collider2D>().enabled);
         Assert.Null(GameObject.Find("Wall"));
@@ -59,7 +60,7 @@ public class EnigmaTests : Game
         Assert.False(Get<MouseComponent>("Cupboard").disableMarker);
         Assert.True(Get<MouseComponent>("Chest").disableMarker);
         Assert.True(Get<Animator>("Tube").GetBool("come"));
-        Assert.True(Until(() => Solved("01_04_bureau_E10"), 2f));
+        Assert.True(Until(() => Solved("01_05_cuisine_E10"), 2f));
         Assert.True(Until(() => GameObject.Find("Barrier") == null, 5f));
         Assert.Empty(Engine.Errors);
     }
@@ -67,30 +68,30 @@ public class EnigmaTests : Game
     [Fact]
     public void PrerequisitesInAllModeNeedEveryOneAndInAnyModeOne()
     {
-        NewGame("01_04_bureau");
+        NewGame("01_05_cuisine");
         Scenes.Mouse(1608f, 216f);
-        Assert.True(Until(() => Solved("01_04_bureau_E03"), 10f));
+        Assert.True(Until(() => Solved("01_05_cuisine_E03"), 10f));
         Frames(2);
-        Assert.True(Solved("01_04_bureau_E04"));
-        Assert.False(Solved("01_04_bureau_E02"));
+        Assert.True(Solved("01_05_cuisine_E04"));
+        Assert.False(Solved("01_05_cuisine_E02"));
 
-        Act("01_04_bureau_E01");
-        Assert.True(Solved("01_04_bureau_E02"));
-        Assert.True(Solved("01_04_bureau_E08"));
+        Act("01_05_cuisine_E01");
+        Assert.True(Solved("01_05_cuisine_E02"));
+        Assert.True(Solved("01_05_cuisine_E08"));
         Assert.Empty(Engine.Errors);
     }
 
     [Fact]
     public void ASolvedEnigmaIsRestoredWhenItsLevelLoadsAndUnsolvedByAnother()
     {
-        NewGame("01_04_bureau");
-        Act("01_04_bureau_E01");
+        NewGame("01_05_cuisine");
+        Act("01_05_cuisine_E01");
         var before = GameObject.Find("Door");
-        GameSingleton.Instance.GoToLevel("01_04_bureau");
+        GameSingleton.Instance.GoToLevel("01_05_cuisine");
         Assert.True(Until(() => before == null && GameObject.Find("Door") != null, 5f));
         Frames(3);
 
-        var drawer = Get<EnigmaComponent>("01_04_bureau_E01");
+        var drawer = Get<EnigmaComponent>("01_05_cuisine_E01");
         Assert.True(drawer.trigger);
         Assert.False(drawer.firstActivation);
         Assert.Equal(0, GameObject.Find("Door").layer);
@@ -98,14 +99,14 @@ public class EnigmaTests : Game
         Assert.Equal(90f, GameObject.Find("Frame").transform.eulerAngles.z, 3);
         Assert.Null(GameObject.Find("FirstVisit"));
         Assert.Null(GameObject.Find("Barrier"));
-        Assert.True(Get<EnigmaComponent>("01_04_bureau_E09").trigger);
+        Assert.True(Get<EnigmaComponent>("01_05_cuisine_E09").trigger);
 
-        Act("01_04_bureau_E05");
+        Act("01_05_cuisine_E05");
         Assert.False(drawer.trigger);
-        Assert.False(Solved("01_04_bureau_E01"));
+        Assert.False(Solved("01_05_cuisine_E01"));
         Assert.Equal(8, GameObject.Find("Door").layer);
-        Assert.False(Get<EnigmaComponent>("01_04_bureau_E09").trigger);
-        Assert.False(Solved("01_04_bureau_E09"));
+        Assert.False(Get<EnigmaComponent>("01_05_cuisine_E09").trigger);
+        Assert.False(Solved("01_05_cuisine_E09"));
         Assert.False(Get<MouseComponent>("Chest").disableMarker);
         Assert.Empty(Engine.Errors);
     }
@@ -169,5 +170,54 @@ public class EnigmaTests : Game
         ClickOn("C"); ClickOn("B"); ClickOn("A");
         Assert.True(Solved("03_12_ecurie_E07"));
         Assert.Empty(Engine.Errors);
+    }
+
+    [Fact]
+    public void ABookShowsItsPagesInTheLanguageAddsThemToTheCodexAndClosesSolved()
+    {
+        PlayerPrefs.SetString("language", "French");
+        NewGame("01_03_bibliotheque");
+        Act("01_03_bibliotheque_E01");
+        var page = Get<SpriteRenderer>("Text(Clone)");
+        Assert.Equal("grimoire_p1_French", page.sprite.name);
+        Assert.Contains("grimoire_p3", Save.Codex);
+        Assert.True(Until(() => page.color.a >= 1f, 2f));
+        Frames(15);
+        ClickOn("Previous");
+        Assert.Equal("grimoire_p1_French", page.sprite.name);
+        ClickOn("Next"); Frames(15); ClickOn("Next"); Frames(15);
+        Assert.Equal("grimoire_p3_French", page.sprite.name);
+        Assert.False(Get<SpriteRenderer>("Next").enabled);
+        Assert.Null(GameObject.Find("subtitles"));
+        ClickOn("Close");
+        Assert.True(Until(() => Solved("01_03_bibliotheque_E01"), 2f));
+        Assert.Null(GameObject.Find("Text(Clone)"));
+    }
+
+    [Fact]
+    public void TheSteleShowsItsTextsAndTheCloseUpChangesTheBook()
+    {
+        NewGame("01_03_bibliotheque");
+        Act("01_03_bibliotheque_E02");
+        Assert.Equal("stele_text1", Get<Text>("SteleLeft").text);
+        Assert.Equal("stele_text2", Get<Text>("SteleRight").text);
+        Frames(60);
+        ClickOn("Next");
+        Assert.Equal("stele_text3", Get<Text>("SteleLeft").text);
+        Assert.Equal("", Get<Text>("SteleRight").text);
+        Assert.False(Get<SpriteRenderer>("Next").enabled);
+        ClickOn("Close");
+        Assert.True(Until(() => Solved("01_03_bibliotheque_E02"), 2f));
+
+        ClickOn("Portrait");
+        var closeup = Get<SpriteRenderer>("PortraitCloseup");
+        Assert.True(Until(() => closeup.color.a >= 1f, 2f));
+        Assert.Contains("portrait_closeup", Save.Codex);
+        ClickOn("PortraitCloseup");
+        Assert.True(Until(() => Solved("01_03_bibliotheque_E03"), 2f));
+        Frames(2);
+        Act("01_03_bibliotheque_E01");
+        Assert.Equal("grimoire_annote_English", Get<SpriteRenderer>("Text(Clone)").sprite.name);
+        Assert.DoesNotContain("grimoire_annote", Save.Codex);
     }
 }
