@@ -103,6 +103,28 @@ public class MenuTests : Game
     }
 
     [Fact]
+    public void LocalizedSpritesAndPlacesFollowTheLanguageTheMenuSet()
+    {
+        PlayerPrefs.SetString("language", "French");
+        Menu();
+        GameObject sign = null;
+        Engine.Build(() =>
+        {
+            sign = Scenes.Sprite("Sign", null, Color.white);
+            sign.AddComponent<BoxCollider2D>();
+            var place = sign.AddComponent<ChangeTransformWithLocalization>();
+            place.positions = new[] { Vector3.left, Vector3.right };
+            place.scales = new[] { Vector3.one, Vector3.one * 2f };
+            place.colliderSizes = new[] { Vector2.one, Vector2.one * 2f };
+            sign.AddComponent<miniGameLocalisationComponent>().spriteLanguage = new[] { Resources.Load<Sprite>("sign_en"), Resources.Load<Sprite>("sign_fr") };
+        });
+        var sprites = sign.GetComponent<miniGameLocalisationComponent>().spriteLanguage;
+        Frames(1);
+        Assert.Equal(Vector3.left, sign.transform.localPosition);
+        Assert.Same(sprites[1], sign.GetComponent<SpriteRenderer>().sprite);
+    }
+
+    [Fact]
     public void BrightnessSetOnFirstLaunchLightsTheMenuAndLaterScenes()
     {
         Engine.LoadSceneNow("Menu");
