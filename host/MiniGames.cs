@@ -13,7 +13,7 @@ public static partial class Scenes
     // The room of each mini-game; its start object is "<name>_E", whose enigma the game solves.
     public static readonly Dictionary<string, string> MiniGameRooms = new Dictionary<string, string>
     {
-        ["codeOrder"] = "01_04_bureau", ["rotationDial"] = "01_13_BILLARD", ["switches"] = "01_09_remise",
+        ["codeOrder"] = "01_17_CAVE-A-VIN", ["rotationDial"] = "01_13_BILLARD", ["switches"] = "01_19_CAVE-AUTEL",
         ["piano"] = "01_27_BUREAU-IMPROVISE", ["musicBox"] = "03_17_CAVE_MAISON", ["miniGameRadio"] = "04_02_ARCHIVES",
         ["writer"] = "04_05_ATELIER-ALCHIMIE", ["ouija"] = "03_06_grenier", ["placement"] = "04_07_SANCTUAIRE",
         ["sacristie"] = "02_07_SACRISTIE", ["fuses"] = "04_03_COULOIR-BUNKER", ["cave"] = "04_09_CAVERNE",
