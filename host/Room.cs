@@ -30,11 +30,22 @@ public static partial class Scenes
         var astar = Obj("AStar", null, typeof(AstarPath)).GetComponent<AstarPath>();
         var grid = (GridGraph)astar.astarData.AddGraph(typeof(GridGraph));
         grid.center = new Vector3(0f, 0f, -4f);
-        grid.nodeSize = 0.5f;
+        grid.nodeSize = 0.25f;
         grid.width = (int)((RoomMax.x - RoomMin.x) / grid.nodeSize);
         grid.depth = (int)((RoomMax.y - RoomMin.y) / grid.nodeSize);
         grid.collision.mask = 0x1F000;
 
+        // Two background layers: one moved by each scroll step, one placed by the camera's progress.
+        var hills = Sprite("hills", null, Color.gray);
+        hills.tag = "Parallax";
+        var parallax = hills.AddComponent<ParallaxComponent>();
+        parallax.speed = 1f;
+        parallax.altHorizontale = parallax.altVerticale = 0.5f;
+        var sky = Sprite("sky", null, Color.blue).AddComponent<CameraParallaxComponent>();
+        sky.leftPosition = -4f;
+        sky.rightPosition = 4f;
+
+        // The bands are made once and then kept from room to room.
         if (UnityEngine.Object.FindObjectOfType<BlackBands>() == null)
         {
             var bands = Obj("BlackBands").AddComponent<BlackBands>();

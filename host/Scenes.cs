@@ -72,11 +72,12 @@ public static partial class Scenes
         foreach (char c in text) { field.text += c; Engine.Step(); }
         return true;
     }
-    // The panels on screen: the active children of each root canvas.
+    // The panels on screen: the active children of each root canvas, but those parked far off screen.
     public static IEnumerable<string> ShownPanels()
     {
         return UnityEngine.Object.FindObjectsOfType<Canvas>().Where(c => c.transform.parent == null)
-            .SelectMany(c => c.transform.Cast<Transform>()).Where(t => t.gameObject.activeSelf).Select(t => t.name);
+            .SelectMany(c => c.transform.Cast<Transform>()).Where(t => t.gameObject.activeSelf && Mathf.Abs(t.localPosition.x) < Screen.width)
+            .Select(t => t.name);
     }
 
     // ---- building blocks ----

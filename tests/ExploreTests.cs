@@ -1,16 +1,201 @@
+using System.IO;
+using System.Linq;
 using Goetia;
 using UnityEngine;
 using Xunit;
 
+// Exploring a level from a new game: ghost movement, camera, portals, pause menu.
 public class ExploreTests : Game
 {
+    static GameObject Ghost { get { return GameObject.FindWithTag("Player"); } }
+    static Vector3 Cam { get { return Camera.main.transform.position; } }
+    static float HalfWidth { get { return Camera.main.orthographicSize * Camera.main.aspect; } }
+
+    static string SaveFile { get { return Path.Combine(Application.persistentDataPath, SteamDRM.getUserName() + "_saveFile.json"); } }
+
+    static void MouseAt(float x, float y)
+    {
+        Vector3 s = Camera.main.WorldToScreenPoint(new Vector3(x, y, 0f));
+        Scenes.Mouse(s.x, s.y);
+    }
+
+    // Steps until the ghost is near (x, y), the largest |y| it passed through is given back.
+    static bool GhostReaches(float x, float y, out float maxY)
+    {
+        float m = 0f;
+        bool ok = Until(() => { m = Mathf.Max(m, Mathf.Abs(Ghost.transform.position.y)); return Vector2.Distance(Ghost.transform.position, new Vector2(x, y)) < 0.4f; }, 8f);
+        maxY = m;
+        return ok;
+    }
+
     [Fact]
-    public void ANewGameOpensARoomWithTheGhost()
+    public void TheGhostGoesAroundAWallUntilItsEnigmaOpensItThenBobs()
     {
         NewGame();
-        Assert.Empty(Engine.Errors);
-        var ghost = GameObject.FindWithTag("Player");
-        Assert.NotNull(ghost);
         Assert.Equal("00_01_depart", GameSingleton.Instance.CurrentLevelName);
+        MouseAt(-4f, 0f);
+        Assert.True(GhostReaches(-4f, 0f, out _));
+
+        var wall = Scenes.Obj("wall", null, typeof(SpriteRenderer), typeof(BoxCollider2D), typeof(ChangeSpriteComponent));
+        wall.layer = 12;
+        wall.GetComponent<BoxCollider2D>().size = new Vector2(1f, 6f);
+        wall.GetComponent<ChangeSpriteComponent>().enigmaName = "00_01_depart_E01";
+        AstarPath.active.Scan();
+        MouseAt(4f, 0f);
+        Assert.True(GhostReaches(4f, 0f, out float around));
+        Assert.True(around > 2.5f, "went around, up to |y| " + around);
+
+        GameSingleton.Instance.GameDataManager.UpdateEnigma("00_01_depart_E01");
+        Frames(2);
+        Assert.Equal(0, wall.layer);
+        MouseAt(-4f, 0f);
+        Assert.True(GhostReaches(-4f, 0f, out float through));
+        Assert.True(through < 0.5f, "went straight, up to |y| " + through);
+
+        Frames(50);
+        var ys = Enumerable.Range(0, 200).Select(i => { Engine.Step(); return Ghost.transform.position.y; }).ToList();
+        Assert.InRange(ys.Max() - ys.Min(), 0.2f, 0.4f);
+        Assert.Empty(Engine.Errors);
+    }
+
+    [Fact]
+    public void APathGoesAroundABlockedCellOnlyOnALayerInTheMask()
+    {
+        NewGame();
+        var block = Scenes.Obj("block", null, typeof(BoxCollider2D));
+        block.transform.position = new Vector3(0.125f, 0.125f, 0f);
+        block.GetComponent<BoxCollider2D>().size = new Vector2(0.2f, 0.2f);
+        block.layer = 8;
+        var seeker = Ghost.GetComponent<Pathfinding.Seeker>();
+        Vector3 from = new Vector3(-0.625f, 0.125f, -4f), to = new Vector3(0.875f, 0.125f, -4f);
+        AstarPath.active.Scan();
+        Assert.All(seeker.StartPath(from, to, null).vectorPath, p => Assert.Equal(0.125f, p.y, 3));
+
+        block.layer = 13;
+        AstarPath.active.Scan();
+        var path = seeker.StartPath(from, to, null).vectorPath;
+        Assert.DoesNotContain(path, p => Vector2.Distance(p, block.transform.position) < 0.15f);
+        Assert.Equal(to, path.Last());
+        Assert.Equal(7, path.Count);
+    }
+
+    [Fact]
+    public void EdgeScrollingStopsAtTheRoomBoundsAndMovesTheBackgroundLayers()
+    {
+        NewGame();
+        var hills = GameObject.Find("hills").transform;
+        var sky = GameObject.Find("sky").transform;
+        float maxRight = 0f, maxTop = 0f;
+        Input.SetMousePosition(new Vector3(Screen.width - 5f, Screen.height - 5f, 0f));
+        for (int i = 0; i < 300; i++)
+        {
+            Engine.Step();
+            maxRight = Mathf.Max(maxRight, Cam.x + HalfWidth);
+            maxTop = Mathf.Max(maxTop, Cam.y + Camera.main.orthographicSize);
+        }
+        Assert.Equal(Scenes.RoomMax.x, maxRight, 2);
+        Assert.Equal(Scenes.RoomMax.y, maxTop, 2);
+        Assert.Equal(Scenes.RoomMax.x - HalfWidth, Cam.x, 2);
+        Assert.InRange(hills.position.x, Cam.x * 0.5f - 0.2f, Cam.x * 0.5f);
+        Assert.Equal(4f, sky.position.x, 3);
+        Assert.Equal(Cam.y, GameObject.Find("leftBand").transform.position.y, 3);
+
+        Input.SetMousePosition(new Vector3(2f, Screen.height / 2f, 0f));
+        Frames(300);
+        Assert.Equal(Scenes.RoomMin.x + HalfWidth, Cam.x, 2);
+        Assert.Equal(-4f, sky.position.x, 3);
+    }
+
+    [Fact]
+    public void ARoomThatRestrainsScrollingKeepsTheCameraNearItsStart()
+    {
+        NewGame();
+        Scenes.Obj("restrain").AddComponent<RestrainScrolling>().maxDistance = 2f;
+        Input.SetMousePosition(new Vector3(Screen.width - 5f, Screen.height / 2f, 0f));
+        Frames(300);
+        Assert.Equal(2f, Cam.x, 3);
+        Assert.Equal(0f, Cam.y, 3);
+    }
+
+    // Scrolls to the room's edge on that side (-1 left, 1 right), then clicks the portal there.
+    static void ClickPortal(float side)
+    {
+        Input.SetMousePosition(new Vector3(side < 0 ? 2f : Screen.width - 2f, Screen.height / 2f, 0f));
+        Assert.True(Until(() => Mathf.Abs(Cam.x - side * (Scenes.RoomMax.x - HalfWidth)) < 0.01f, 10f));
+        Vector3 s = Camera.main.WorldToScreenPoint(new Vector3(side * (Scenes.RoomMax.x - 1f), 0f, 0f));
+        Scenes.Click(s.x, s.y);
+    }
+
+    [Fact]
+    public void APortalTakesTheGhostToTheNextRoomAndTheSaveRecordsIt()
+    {
+        NewGame();
+        ClickPortal(1f);
+        Assert.True(Until(() => Application.loadedLevelName == "00_03_facade", 5f));
+        Assert.Equal(new Vector3(-13f, 0f, -4f), Ghost.transform.position);
+        Assert.Equal(new Vector3(Scenes.RoomMin.x + HalfWidth, 0f, -10f), Cam);
+        Assert.False(Ghost.GetComponent<GhostieComponent>().enabled);
+        Frames(30);
+        Assert.True(Ghost.GetComponent<GhostieComponent>().enabled);
+
+        var save = new GameDataManager(SaveFile, false);
+        Assert.Equal("00_03_facade", save.LoadGame());
+        Assert.Equal(new[] { "00_01_depart", "00_03_facade" }, save.rooms);
+        Assert.Empty(Engine.Errors);
+    }
+
+    [Fact]
+    public void TheStartPointIsTheOneOfThePortalComeThrough()
+    {
+        NewGame("00_03_facade");
+        ClickPortal(-1f);
+        Assert.True(Until(() => Application.loadedLevelName == "00_01_depart", 5f));
+        Assert.Equal(new Vector3(13f, 0f, -4f), Ghost.transform.position);
+        Assert.Equal(Scenes.RoomMax.x - HalfWidth, Cam.x, 3);
+
+        GameSingleton.Instance.GoToLevel("00_03_facade");
+        Assert.True(Until(() => Application.loadedLevelName == "00_03_facade", 5f));
+        Assert.Equal(new Vector3(0f, 0f, -4f), Ghost.transform.position);
+    }
+
+    [Fact]
+    public void EscapeOpensThePauseMenuWhichResumesOrGoesBackToTheMenu()
+    {
+        NewGame();
+        var menu = GameObject.Find("PanelMenu");
+        var ghost = Ghost.GetComponent<GhostieComponent>();
+        Scenes.Key(KeyCode.Escape);
+        Frames(10);
+        Assert.True(menu.activeSelf);
+        Assert.Equal(Vector3.zero, menu.transform.localPosition);
+        Assert.True(ghost.disabled);
+        Assert.True(Scenes.Button("Resume"));
+        Assert.False(menu.activeSelf);
+        Assert.False(ghost.disabled);
+
+        Frames(10);
+        Scenes.Key(KeyCode.Escape);
+        Frames(10);
+        Scenes.Key(KeyCode.Escape);
+        Assert.False(menu.activeSelf);
+        Frames(10);
+        Scenes.Key(KeyCode.Escape);
+        Frames(10);
+        Assert.True(Scenes.Button("BackToMenu"));
+        Assert.True(Until(() => Application.loadedLevelName == "Menu", 5f));
+        Assert.Null(GameObject.Find("LevelHelper"));
+        Assert.True(File.Exists(SaveFile));
+    }
+
+    [Fact]
+    public void QuitFromThePauseMenuSavesAndEndsTheProgram()
+    {
+        NewGame();
+        Scenes.Key(KeyCode.Escape);
+        Frames(10);
+        Assert.True(Scenes.Button("Quit"));
+        Assert.True(Engine.QuitRequested);
+        var save = new GameDataManager(SaveFile, false);
+        Assert.Equal("00_01_depart", save.LoadGame());
     }
 }

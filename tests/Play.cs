@@ -70,9 +70,11 @@ public abstract class Game : Play
         return condition();
     }
 
-    // A new game as MenuController.StartGame makes it (from the menu), then straight into that level.
+    // A new game as MenuController.StartGame makes it (from the menu), then straight into that
+    // level, the mouse resting in the middle of the screen.
     protected static void NewGame(string level = "00_01_depart")
     {
+        Input.SetMousePosition(new Vector3(Screen.width / 2f, Screen.height / 2f, 0f));
         Engine.LoadSceneNow("Menu");
         Frames(1);
         var helper = new GameObject();
