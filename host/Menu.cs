@@ -13,6 +13,7 @@ public static partial class Scenes
         Camera(new Vector3(0f, 0f, -10f));
         var canvas = Obj("Canvas_UI", null, typeof(RectTransform), typeof(Canvas)).transform;
         Fader(null);
+        SoundManager(MusicSingleton.Ambiants.none);
         var menu = Obj("MenuController").AddComponent<MenuController>();
         var music = Obj("SoundManager", null, typeof(AudioSource));
         Obj("Ambiant", music.transform, typeof(AudioSource));
