@@ -107,6 +107,7 @@ namespace UnityEngine
             Time.Advance(FrameLength);
             Input.NextFrame();
             foreach (var d in delayed.Where(d => d.time <= Time.time).ToList()) { delayed.Remove(d); Guard(d.action); }
+            ForEachBehaviour(b => { if (started.Add(b)) Call(b, "Start", null); });
             fixedTime += Time.deltaTime;
             while (fixedTime >= Time.fixedDeltaTime - 1e-6f)
             {
@@ -127,11 +128,17 @@ namespace UnityEngine
             ForEachBehaviour(b => { if (started.Contains(b)) Call(b, "LateUpdate", null); });
             foreach (var c in coroutines.ToList()) if (!c.done && c.endOfFrame) { c.endOfFrame = false; StepCoroutine(c); }
             coroutines.RemoveAll(c => c.done);
-            foreach (var o in destroyQueue.ToList()) DestroyNow(o);
-            destroyQueue.Clear();
+            FlushDestroys();
             foreach (var op in asyncLoads.ToList())
                 if (op.allowSceneActivation && pendingScene == null) { asyncLoads.Remove(op); pendingScene = op.scene; op.isDone = true; }
             if (pendingScene != null) DoSceneLoad();
+        }
+
+        // Destroy takes effect at the end of the frame; what a scene load destroys goes before its first Update.
+        static void FlushDestroys()
+        {
+            foreach (var o in destroyQueue.ToList()) DestroyNow(o);
+            destroyQueue.Clear();
         }
 
         public static void Quit()
@@ -155,6 +162,7 @@ namespace UnityEngine
             });
             int index = SceneNames.IndexOf(name);
             ForEachBehaviour(b => Call(b, "OnLevelWasLoaded", index));
+            FlushDestroys();
         }
 
         internal static void Register(GameObject g) { if (!g.isAsset) sceneObjects.Add(g); }
