@@ -18,6 +18,32 @@ public class SaveTests : Game
         Assert.True(Scenes.Button("Continue"));
     }
 
+    const string Torch = "02_08_tour_OBJETS.drapeau-torche";
+
+    static string Save(string level, params string[] objects)
+    {
+        return "{version:10,currentLevel:\"" + level + "\",enigmas:[],cutScenes:[],codex:[],rooms:[],readJournalEntries:[],objects:[" + string.Join(",", objects) + "]}";
+    }
+
+    // Continue on this save, into its level.
+    void Resume(string save, string level)
+    {
+        File.WriteAllText(SaveFile, save);
+        Continue();
+        Assert.True(Until(() => GameSingleton.Instance.CurrentLevelName == level, 5f));
+    }
+
+    // Scrolls to the right edge and clicks the portal there, into the next room.
+    static void TakeTheRightPortal()
+    {
+        Scenes.Mouse(1910f, 540f);
+        var portal = GameObject.Find("portalRight").transform.position;
+        Assert.True(Until(() => Camera.main.WorldToScreenPoint(portal).x < 1820f, 8f));
+        var p = Camera.main.WorldToScreenPoint(portal);
+        Scenes.Click(p.x, p.y);
+        Assert.True(Until(() => GameSingleton.Instance.CurrentLevelName == "00_03_facade", 10f));
+    }
+
     static JSONNode Saved(string file, string id)
     {
         var objects = JSONNode.Parse(File.ReadAllText(file))["objects"];
@@ -127,5 +153,53 @@ public class SaveTests : Game
         Assert.Equal("B", Assert.Single(manager.GetObjectFromLevel("A")).currentLevel);
         Assert.Empty(manager.GetObjectFromLevel("B"));
         Assert.Single(JSONNode.Parse(File.ReadAllText(SaveFile))["objects"].AsArray);
+    }
+
+    [Fact]
+    public void ObjectsAndTheLevelAreSavedWhenThePlayerTakesAPortal()
+    {
+        Resume(Save("00_01_depart", Obj(Torch, "00_01_depart", "02_08_TOUR")), "00_01_depart");
+        var torch = GameObject.Find("Stuff/" + Torch);
+        Assert.Equal(new Vector3(1f, 2f, 0f), torch.transform.localPosition);
+        torch.transform.localPosition = new Vector3(5f, -2f, 0f);
+
+        TakeTheRightPortal();
+
+        Assert.Equal("00_03_facade", JSONNode.Parse(File.ReadAllText(SaveFile))["currentLevel"].Value);
+        var saved = Saved(SaveFile, Torch);
+        Assert.Equal(new[] { "00_01_depart", "02_08_TOUR", "5" }, new[] { saved["currentLevel"].Value, saved["originLevel"].Value, saved["transform"][0].Value });
+    }
+
+    [Fact]
+    public void QuittingSavesTheObjectsWhereTheyAre()
+    {
+        Resume(Save("00_01_depart", Obj(Torch, "00_01_depart", "02_08_TOUR")), "00_01_depart");
+        GameObject.Find("Stuff/" + Torch).transform.localPosition = new Vector3(5f, -2f, 0f);
+        Engine.Quit();
+        Assert.Equal(5f, Saved(SaveFile, Torch)["transform"][0].AsFloat);
+    }
+
+    [Fact]
+    public void BackToMenuSavesAndContinuePutsTheObjectBack()
+    {
+        Resume(Save("00_01_depart", Obj(Torch, "00_01_depart", "02_08_TOUR")), "00_01_depart");
+        GameObject.Find("Stuff/" + Torch).transform.localPosition = new Vector3(5f, -2f, 0f);
+        Scenes.Key(KeyCode.Escape);
+        Frames(10);
+        Assert.True(Scenes.Button("BackToMenu"));
+        Assert.True(Until(() => Application.loadedLevelName == "Menu", 10f));
+        Engine.Step();
+        Assert.True(Scenes.Button("Continue"));
+        Assert.True(Until(() => GameSingleton.Instance.CurrentLevelName == "00_01_depart", 5f));
+        Assert.Equal(new Vector3(5f, -2f, 0f), GameObject.Find("Stuff/" + Torch).transform.localPosition);
+    }
+
+    [Fact]
+    public void TheCreditsComeAfterASave()
+    {
+        Resume(Save("00_01_depart", Obj(Torch, "00_01_depart", "02_08_TOUR")), "00_01_depart");
+        GameObject.Find("Stuff/" + Torch).transform.localPosition = new Vector3(5f, -2f, 0f);
+        GameSingleton.Instance.goToCredit();
+        Assert.Equal(5f, Saved(SaveFile, Torch)["transform"][0].AsFloat);
     }
 }
