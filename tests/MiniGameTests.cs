@@ -159,7 +159,16 @@ public class MiniGameTests : Game
     }
 
     [Fact]
-    public void SpiritBoardSpelledItsSecondWordSolvesTheHiddenOne()
+    public void SpiritBoardTakesTheFatherWordOfThePlayersLanguageToo()
+    {
+        Spell("FATHER");
+        Assert.True(Until(() => !Piece("planchette").GetComponent<ouijaController>().isWriting, 6f));
+        Closes();
+        Assert.True(Solved("ouija_E"));
+    }
+
+    [Fact]
+    public void SpiritBoardSpelledItsHiddenWordSolvesTheHiddenEnigma()
     {
         Spell("LETHIS");
         Closes();
