@@ -15,8 +15,6 @@ public static partial class Scenes
         Fader(null);
         SoundManager(MusicSingleton.Ambiants.none);
         var menu = Obj("MenuController").AddComponent<MenuController>();
-        var music = Obj("SoundManager", null, typeof(AudioSource));
-        Obj("Ambiant", music.transform, typeof(AudioSource));
 
         var panelMenu = Ui("PanelMenu", canvas, typeof(KeyController), typeof(AssetRatioController));
         var buttons = Ui("Buttons", panelMenu.transform);
