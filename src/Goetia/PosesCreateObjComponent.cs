@@ -13,9 +13,9 @@ namespace Goetia {
 					if (possessor.Possessed == this) {
 						possessor.Unpossess ();}}
 				
-				else if (!noEnigma) {
+				else {
 					var e = gameObject.GetComponent<EnigmaComponent>();
-					if(e != null && e.verifTrigg()){
+					if(!noEnigma && e != null && e.verifTrigg()){
 						e.activTrigg ();}
 
 					var p = GameObject.FindGameObjectWithTag ("Player");

@@ -1,4 +1,5 @@
-// Stand-in for Unity's UnityEngine.Events: UnityAction delegates and UnityEvent with runtime listeners.
+// Stand-in for Unity's UnityEngine.Events: UnityAction delegates and UnityEvent with runtime listeners
+// and persistent ones (wired in a scene or prefab, kept by Instantiate with the target remapped).
 using System;
 using System.Collections.Generic;
 
@@ -11,6 +12,17 @@ namespace UnityEngine.Events
     public abstract class UnityEventBase
     {
         readonly List<Delegate> calls = new List<Delegate>();
+        List<PersistentCall> persistent = new List<PersistentCall>();
+
+        [Serializable]
+        public class PersistentCall { public Object target; public System.Reflection.MethodInfo method; }
+
+        // The editor's side: a call on a scene object, invoked before the runtime listeners.
+        protected void AddPersistent(Delegate call) { persistent.Add(new PersistentCall { target = (Object)call.Target, method = call.Method }); }
+        protected IEnumerable<Delegate> Persistent(Type type)
+        {
+            foreach (var p in persistent.ToArray()) if (p.target) yield return Delegate.CreateDelegate(type, p.target, p.method);
+        }
 
         protected void Add(Delegate call) { if (call != null) calls.Add(call); }
         protected void Remove(Delegate call) { int i = calls.LastIndexOf(call); if (i >= 0) calls.RemoveAt(i); }
@@ -24,7 +36,8 @@ namespace UnityEngine.Events
     {
         public void AddListener(UnityAction call) { Add(call); }
         public void RemoveListener(UnityAction call) { Remove(call); }
-        public void Invoke() { foreach (UnityAction a in Snapshot()) a(); }
+        public void AddPersistentListener(UnityAction call) { AddPersistent(call); }
+        public void Invoke() { foreach (UnityAction a in Persistent(typeof(UnityAction))) a(); foreach (UnityAction a in Snapshot()) a(); }
     }
 
     [Serializable]
