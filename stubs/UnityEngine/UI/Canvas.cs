@@ -1,11 +1,16 @@
-// Stand-in for Unity's Canvas, CanvasGroup and CanvasRenderer: state only, nothing is drawn.
+// Stand-in for Unity's Canvas, CanvasGroup and CanvasRenderer: state only, nothing is drawn; a camera
+// canvas follows its camera.
 namespace UnityEngine
 {
+    public enum RenderMode { ScreenSpaceOverlay, ScreenSpaceCamera, WorldSpace }
+
     public class Canvas : Behaviour
     {
         public string sortingLayerName = "Default";
         public int sortingOrder;
         public Camera worldCamera;
+        public RenderMode renderMode;
+        public float planeDistance = 100f;
         int screenW = -1, screenH = -1;
 
         public bool isRootCanvas { get { return transform.parent == null || transform.parent.GetComponentInParent<Canvas>() == null; } }
@@ -17,6 +22,13 @@ namespace UnityEngine
 
         void FitScreen()
         {
+            // A root camera canvas fills its camera's view at planeDistance in front of it, one unit a pixel.
+            if (renderMode == RenderMode.ScreenSpaceCamera && worldCamera != null && isRootCanvas)
+            {
+                transform.position = worldCamera.transform.position + worldCamera.transform.forward * planeDistance;
+                float scale = 2f * worldCamera.orthographicSize / Screen.height;
+                transform.localScale = new Vector3(scale, scale, scale);
+            }
             if (screenW == Screen.width && screenH == Screen.height) return;
             screenW = Screen.width;
             screenH = Screen.height;
