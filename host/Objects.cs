@@ -54,10 +54,10 @@ public static partial class Scenes
             return subtitles;
         });
         Resources.RegisterPrefab("Prefabs/Marker", () => Sprite("Marker", null, Color.white).AddComponent<LinkTwoObjects>().gameObject);
-        foreach (string name in new[] { "Lantern", "Candlestick", "Statue", "Branch" })
+        foreach (string name in new[] { "Lantern", "Candlestick" })
         {
             string n = name;
-            Resources.RegisterPrefab("Prefabs/graphic/stuff/" + n, () => Stuff(n, Vector3.zero, null));
+            Resources.RegisterPrefab("Prefabs/graphic/stuff/" + n, () => Stuff<PosessibleComponent>(n, Vector3.zero, null));
         }
     }
 
@@ -67,24 +67,77 @@ public static partial class Scenes
         var box = Ui(name, null, typeof(Image));
         box.tag = "MessageBox";
         box.GetComponent<Image>().sprite = Resources.Load<UnityEngine.Sprite>("UI/textbox");
-        Ui("Label", box.transform, typeof(Text));
+        Ui("Label", box.transform, typeof(Text)).GetComponent<Text>().color = new Color(1f, 1f, 1f, 0f);
         return box;
     }
 
     // What a room holds for pointing at, looking at and possessing objects.
     static partial void RoomObjects(string level)
     {
-        GameObject.Find("Canvas_UI").AddComponent<DisplayTutoBox>().tutoBox = Resources.Load<GameObject>("Prefabs/TutoBox");
+        var canvas = GameObject.Find("Canvas_UI");
+        canvas.GetComponent<DisplayTutoBox>().tutoBox = Resources.Load<GameObject>("Prefabs/TutoBox");
+        // The boxes are placed in the canvas's pixels, in front of the room, over the camera's view.
+        canvas.GetComponent<Canvas>().renderMode = RenderMode.ScreenSpaceCamera;
+        canvas.GetComponent<Canvas>().planeDistance = 1f;
+        canvas.GetComponent<Canvas>().worldCamera = UnityEngine.Camera.main;
         var highlight = Obj("hightlightObject").AddComponent<HightlightObjectController>();
         highlight.nbToCreate = 4;
         highlight.markerPrefab = Resources.Load<GameObject>("Prefabs/Marker");
-        var stuff = (GameObject.Find("Stuff") ?? Obj("Stuff")).transform;
-        Zone("Floor", stuff, new Vector3(0f, -4f, 0f), new Vector2(18f, 2f)).AddComponent<GroundSoundComponent>().materialSound = GroundSoundComponent.ObjectMaterialSound.Wood;
-        switch (level)
+        var stuff = GameObject.Find("Stuff").transform;
+        if (level == "01_09_remise")
         {
-            case "01_09_remise":
-                Stuff("Lantern", new Vector3(4f, -2f, 0f), stuff);
-                break;
+            var floor = Zone("Floor", stuff, new Vector3(0f, -4f, 0f), new Vector2(18f, 2f));
+            floor.tag = "SoundDetection";
+            floor.AddComponent<GroundSoundComponent>().materialSound = GroundSoundComponent.ObjectMaterialSound.Wood;
+            Stuff<PosessibleComponent>("Lantern", new Vector3(4f, -2f, 0f), stuff).GetComponent<MessageBoxComponent>().idMessage = "01_09_remise_lantern";
+            var painting = Thing<MessageBoxComponent>("Painting", new Vector3(-4f, 2f, 0f), stuff);
+            painting.idMessage = "01_09_remise_painting";
+            painting.enigmas = new[] { "01_09_remise_E02", "01_09_remise_E03" };
+            painting.idMessAlternatif = new[] { "01_09_remise_painting_E02", "01_09_remise_painting_E03" };
+            painting.objectsToPosses = new[] { "Lantern" };
+            painting.idMessAlternatifObjects = new[] { "01_09_remise_painting_lantern" };
+            painting.gameObject.AddComponent<DisableMessageBoxComponent>().enigma = "01_09_remise_E04";
+            var note = Thing<MessageBoxComponent>("Note", new Vector3(-4f, -2f, 0f), stuff);
+            note.idMessage = "01_09_remise_note";
+            note.GetComponent<MouseComponent>().activeMenu = false;
+            note.gameObject.AddComponent<InstantMessageComponent>();
+            Thing<MultiMessageBoxComponent>("Diary", new Vector3(0f, 3f, 0f), stuff).idMess = new[] { "01_09_remise_diary1", "01_09_remise_diary2" };
+            var chest = Stuff<PosesCreateObjComponent>("Chest", new Vector3(-1f, -2f, 0f), stuff).GetComponent<PosesCreateObjComponent>();
+            chest.objToInstantiate = "Candlestick";
+            chest.objPosition = new Vector3(-1f, -1f, 0f);
+            Zone("TutoMap", stuff, new Vector3(-6f, 3f, 0f), Vector2.one).AddComponent<TutoLauncher>();
+
+            var orb = Stuff<PosessiblePowerComponent>("VisionOrb", new Vector3(6f, 2f, 0f), stuff);
+            var power = orb.GetComponent<PosessiblePowerComponent>();
+            power.enigmaName = "01_09_remise_E01-S-";
+            power.triggerName = "take";
+            power.idMess = "01_09_remise_orb";
+            power.idMessDescriptionPouvoir = "tuto_vision";
+            orb.AddComponent<Light>();
+            orb.AddComponent<ParticleSystem>();
+            orb.AddComponent<Animator>().runtimeAnimatorController = new RuntimeAnimatorController()
+                .AddState("idle", 1f, true).AddState("take", 2f).AddTransition("idle", "take", "take").AddEvent("take", 0.5f, "showDescPower");
+            Obj(power.enigmaName, stuff, typeof(EnigmaComponent)).tag = "Enigma";
+
+            var sign = Sprite("HiddenSign", stuff, Color.clear);
+            sign.transform.position = new Vector3(-6f, 0f, 0f);
+            sign.AddComponent<BoxCollider2D>().enabled = false;
+            sign.AddComponent<EnigmaComponent>();
+            sign.AddComponent<showSpriteVisionComponent>().objNameReq = "Lantern";
+            var ferry = Obj("Ferry", stuff, typeof(BoxCollider2D), typeof(EnigmaComponent));
+            ferry.transform.position = new Vector3(-6f, -2f, 0f);
+            ferry.GetComponent<BoxCollider2D>().enabled = false;
+            var ferryman = ferry.AddComponent<showSpritePasserComponent>().ferrymanSprite = Sprite("Ferryman", ferry.transform, Color.white);
+            ferryman.SetActive(false);
+        }
+        else if (level == "02_17_CAVERNE-VEGETALE")
+        {
+            var statue = Stuff<BigPosessibleComponent>("Statue", new Vector3(4f, -2f, 0f), stuff).GetComponent<BigPosessibleComponent>();
+            statue.idMessageSoulLess = "02_17_CAVERNE-VEGETALE_statue";
+            var branch = Stuff<PosessibleBranchComponent>("Branch", new Vector3(-4.187f, 1.665f, 0f), stuff);
+            branch.GetComponent<GoetiaComponent>().originLevel = level;
+            branch.GetComponent<PosessibleBranchComponent>().enigmaBranchOut = "02_17_CAVERNE-VEGETALE_E02";
+            Obj("02_17_CAVERNE-VEGETALE_E02", stuff, typeof(EnigmaComponent)).tag = "Enigma";
         }
     }
 
@@ -92,7 +145,6 @@ public static partial class Scenes
     static GameObject Zone(string name, Transform parent, Vector3 at, Vector2 size)
     {
         var zone = Obj(name, parent, typeof(BoxCollider2D));
-        zone.tag = "SoundDetection";
         zone.layer = 2;
         zone.transform.position = at;
         var box = zone.GetComponent<BoxCollider2D>();
@@ -101,21 +153,30 @@ public static partial class Scenes
         return zone;
     }
 
-    // An object the ghost can possess and carry: its sprite, glow, body and sounds.
-    static GameObject Stuff(string name, Vector3 at, Transform parent)
+    // Something to point at and click, with the component that says what it does.
+    static T Thing<T>(string name, Vector3 at, Transform parent) where T : Component
     {
         var g = Sprite(name, parent, Color.white);
         g.tag = "Object";
         g.transform.position = at;
-        foreach (var t in new[] { typeof(BoxCollider2D), typeof(Rigidbody2D), typeof(AudioSource), typeof(MessageBoxComponent), typeof(MouseComponent) }) g.AddComponent(t);
+        g.AddComponent<BoxCollider2D>();
+        g.AddComponent<MouseComponent>().pointerName = "cursor_action";
+        return g.AddComponent<T>();
+    }
+
+    // An object the ghost can possess and carry: its sprite, glow, body, save record and sounds.
+    static GameObject Stuff<T>(string name, Vector3 at, Transform parent) where T : PosessibleComponent
+    {
+        var g = Thing<MessageBoxComponent>(name, at, parent).gameObject;
+        g.GetComponent<MouseComponent>().pointerName = "cursor_possess";
+        g.AddComponent<Rigidbody2D>();
+        g.AddComponent<AudioSource>();
         var goetia = g.AddComponent<GoetiaComponent>();
         goetia.objectId = goetia.prefabName = name;
         goetia.isPossessible = true;
-        g.GetComponent<MouseComponent>().pointerName = "cursor_possess";
         Sprite("ObjSprite", g.transform, Color.white);
         Sprite("Glow", g.transform, Color.clear);
-        var p = g.AddComponent<PosessibleComponent>();
-        p.materialSound = PosessibleComponent.ObjectMaterialSound.Metal;
+        g.AddComponent<T>().materialSound = PosessibleComponent.ObjectMaterialSound.Metal;
         return g;
     }
 }

@@ -1,0 +1,243 @@
+using System.IO;
+using System.Linq;
+using Goetia;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+
+public class ObjectTests : Game
+{
+    static GhostieComponent Ghost { get { return GameObject.FindWithTag("Player").GetComponent<GhostieComponent>(); } }
+    static PosessibleComponent Possessed { get { return Ghost.GetComponent<PossessorComponent>().Possessed; } }
+    static GameObject Box { get { return GameObject.FindWithTag("MessageBox"); } }
+    static string Said(string id) { return Localization.GetTextFromKey(id).Second; }
+    static string BoxText { get { return Box.transform.Find("Label").GetComponent<Text>().text; } }
+
+    static Vector3 At(GameObject g) { return Camera.main.WorldToScreenPoint(g.transform.position); }
+    static void Click(Vector3 p) { Scenes.Click(p.x, p.y); }
+    static void Point(float x, float y) { var p = Camera.main.WorldToScreenPoint(new Vector3(x, y, 0f)); Scenes.Mouse(p.x, p.y); }
+    // Clicks an object, then one of the buttons of the action bar that opens on it.
+    static void Choose(string name, string button)
+    {
+        Click(At(GameObject.Find(name)));
+        Frames(10);
+        Click(At(MenuComponent.Instance.transform.Find(button).gameObject));
+    }
+    // Closes a message box with a click on an empty spot once it has been shown long enough.
+    static void Dismiss() { Frames(110); Click(new Vector3(1176f, 540f, 0f)); Frames(2); }
+
+    // A saved game with these enigmas solved, continued from the menu.
+    void Continue(string level, params string[] enigmas)
+    {
+        var save = new GameDataManager(Path.Combine(dataPath, SteamDRM.getUserName() + "_saveFile.json"), true);
+        save.LoadGame();
+        foreach (var e in enigmas) save.UpdateEnigma(e);
+        save.SaveGame(level);
+        PlayerPrefs.SetFloat("brightness", 0.5f);
+        Engine.LoadSceneNow("Menu");
+        Frames(2);
+        Assert.True(Scenes.Button("Continue"));
+        Assert.True(Until(() => Application.loadedLevelName == level && Ghost != null));
+        Frames(5);
+    }
+
+    [Fact]
+    public void HoverSetsTheCursorAndAClickOpensTheActionBarWithWhatTheObjectAllows()
+    {
+        NewGame("01_09_remise");
+        var lantern = At(GameObject.Find("Lantern"));
+        Scenes.Mouse(lantern.x, lantern.y);
+        Assert.Equal("cursor_possess", Cursor.texture.name);
+        Scenes.Mouse(lantern.x, lantern.y + 200f);
+        Assert.Equal("cursor_normal", Cursor.texture.name);
+
+        Click(lantern);
+        var bar = MenuComponent.Instance;
+        Assert.True(bar.gameObject.activeInHierarchy);
+        Assert.Equal(new[] { true, false, true }, new[] { "Posses", "Action", "Look" }.Select(b => bar.transform.Find(b).GetComponent<MenuButtonComponent>().interactable));
+        Assert.True(Ghost.disabled);
+        Frames(10);
+        Click(lantern + new Vector3(0f, 300f, 0f));
+        Assert.False(bar.gameObject.activeInHierarchy);
+        Assert.False(Ghost.disabled);
+        Assert.Empty(Engine.Errors);
+    }
+
+    [Fact]
+    public void HoldingCtrlMarksTheObjectsThatCanBeUsed()
+    {
+        NewGame("01_09_remise");
+        Input.SetKey(KeyCode.LeftControl, true);
+        Frames(2);
+        var shown = Object.FindObjectsOfType<LinkTwoObjects>().Where(m => m.GetComponent<SpriteRenderer>().enabled).ToList();
+        Assert.Contains(shown, m => m.link.name == "Note" && m.transform.position == new Vector3(-4f, -2f, -8f));
+        Assert.Contains(shown, m => m.link.name == "Lantern");
+        Assert.DoesNotContain(shown, m => m.link.GetComponent<PortalComponent>() != null);
+        Input.SetKey(KeyCode.LeftControl, false);
+        Frames(2);
+        Assert.DoesNotContain(Object.FindObjectsOfType<LinkTwoObjects>(), m => m.GetComponent<SpriteRenderer>().enabled);
+    }
+
+    [Fact]
+    public void AnInstantMessageObjectShowsItsMessageOnAClick()
+    {
+        NewGame("01_09_remise");
+        Click(At(GameObject.Find("Note")));
+        Assert.Equal(Said("01_09_remise_note"), BoxText);
+        Assert.False(MenuComponent.Active);
+    }
+
+    [Fact]
+    public void LookShowsTheMessageInTheSpeakersBoxAndHoldsTheGhostUntilAClick()
+    {
+        PlayerPrefs.SetInt("FontSize", 18);
+        NewGame("01_09_remise");
+        Choose("Painting", "Look");
+        Assert.Equal(Said("01_09_remise_painting"), BoxText);
+        Assert.Equal(18, Box.transform.Find("Label").GetComponent<Text>().fontSize);
+        Assert.NotNull(Box.GetComponent<Image>().sprite);
+        Assert.Equal(GlobalSettings.Instance.abigailTextBox, Box.GetComponent<Image>().sprite);
+        Assert.True(Ghost.disabled);
+        Dismiss();
+        Assert.Null(Box);
+        Assert.False(Ghost.disabled);
+    }
+
+    [Fact]
+    public void AMultiMessageObjectChainsItsLines()
+    {
+        NewGame("01_09_remise");
+        Choose("Diary", "Look");
+        Frames(2);
+        Assert.Equal(Said("01_09_remise_diary1"), BoxText);
+        Assert.True(Ghost.disabled);
+        Dismiss();
+        Assert.Equal(Said("01_09_remise_diary2"), BoxText);
+        Dismiss();
+        Assert.Null(Box);
+        Assert.False(Ghost.disabled);
+    }
+
+    [Fact]
+    public void TheMapTutorialShowsOnceAndIsRecorded()
+    {
+        NewGame("01_09_remise");
+        Point(-6f, 3f);
+        Assert.True(Until(() => GameObject.Find("TutoBox(Clone)") != null, 10f));
+        Assert.Contains("cutsceneTutoMap", GameSingleton.Instance.GameDataManager.CutScenes);
+        GameSingleton.Instance.GoToLevel("01_09_remise", true);
+        Frames(3);
+        Assert.Null(GameObject.Find("TutoMap"));
+    }
+
+    [Fact]
+    public void APossessedObjectIsCarriedThenLeftWithARightClickAndSoundsOnTheFloor()
+    {
+        NewGame("01_09_remise");
+        Choose("Lantern", "Posses");
+        var lantern = GameObject.Find("Lantern");
+        Assert.Equal(lantern, Possessed.gameObject);
+        Assert.True(Until(() => Ghost.transform.localScale.x == 0f && GameObject.Find("TutoBox(Clone)") != null, 10f));
+        Assert.Contains("tutoPosessible", GameSingleton.Instance.GameDataManager.CutScenes);
+
+        Point(2f, -3.5f);
+        Assert.True(Until(() => lantern.transform.position.y < -3.2f, 10f));
+        Assert.Equal(Ghost.transform.position, lantern.transform.position);
+        Scenes.Key(KeyCode.Mouse1);
+        Assert.True(Until(() => Possessed == null, 5f));
+        Frames(2);
+        Assert.Equal(1f, Ghost.transform.localScale.x, 3);
+        Assert.Null(GameObject.Find("TutoBox(Clone)"));
+        Assert.Equal("Metal_WOOD", lantern.GetComponent<AudioSource>().clip.name);
+        Assert.Empty(Engine.Errors);
+    }
+
+    [Fact]
+    public void PossessingTheChestCreatesAnObjectAndPossessesIt()
+    {
+        NewGame("01_09_remise");
+        Choose("Chest", "Posses");
+        Assert.Equal("Candlestick(Clone)", Possessed.name);
+        Assert.Equal(new Vector3(-1f, -1f, 0f), Possessed.transform.position);
+    }
+
+    [Fact]
+    public void TakingThePowerGrantsVisionAndRecordsIt()
+    {
+        NewGame("01_09_remise");
+        Choose("VisionOrb", "Posses");
+        Frames(2);
+        Assert.Equal(Said("01_09_remise_orb"), BoxText);
+        Dismiss();
+        Assert.True(Until(() => GameObject.Find("TutoBox(Clone)") != null, 10f));
+        Assert.Equal(Said("tuto_vision"), GameObject.Find("TutoBox(Clone)/Label").GetComponent<Text>().text);
+        Assert.False(Ghost.vision);
+        Dismiss();
+        Assert.True(Ghost.vision);
+        Assert.Contains("01_09_remise_E01-S-", GameSingleton.Instance.GameDataManager.Enigmas);
+        Assert.True(Until(() => GameObject.Find("VisionOrb") == null, 5f));
+    }
+
+    [Fact]
+    public void PowersComeBackFromTheSaveAndShowWhatTheyReveal()
+    {
+        Continue("01_09_remise", "01_09_remise_E01-S-", "03_17_CAVE_MAISON_E02-S-");
+        Assert.True(Ghost.vision);
+        Assert.True(Ghost.passer);
+        Assert.False(Ghost.strongSoul);
+        Assert.Null(GameObject.Find("VisionOrb"));
+        Assert.True(Shown("Ferryman"));
+        var sign = GameObject.Find("HiddenSign");
+        Assert.Equal(0f, sign.GetComponent<SpriteRenderer>().color.a);
+        Choose("Lantern", "Posses");
+        Assert.True(Until(() => sign.GetComponent<SpriteRenderer>().color.a >= 1f, 5f));
+        Assert.True(sign.GetComponent<Collider2D>().enabled);
+    }
+
+    [Fact]
+    public void ABigObjectIsRefusedWithoutTheStrongSoul()
+    {
+        NewGame("02_17_CAVERNE-VEGETALE");
+        Choose("Statue", "Posses");
+        Assert.Equal("Statue", Possessed.name);
+        Assert.True(Until(() => Possessed == null && Box != null, 10f));
+        Assert.Equal(Said("02_17_CAVERNE-VEGETALE_statue"), BoxText);
+        Dismiss();
+
+        Ghost.strongSoul = true;
+        Choose("Statue", "Posses");
+        Frames(300);
+        Assert.Equal("Statue", Possessed.name);
+    }
+
+    [Fact]
+    public void PullingTheStuckBranchFreesIt()
+    {
+        Continue("02_17_CAVERNE-VEGETALE", "02_17_CAVERNE-VEGETALE_E01-S-");
+        Choose("Branch", "Posses");
+        Assert.True(Until(() => Ghost.disableWandering, 10f));
+        Point(4f, -3f);
+        Assert.True(Until(() => GameSingleton.Instance.GameDataManager.Enigmas.Contains("02_17_CAVERNE-VEGETALE_E02"), 5f));
+        Assert.False(Ghost.disabled);
+    }
+
+    [Fact]
+    public void TheLookMessageFollowsSolvedEnigmasAndThePossessedObject()
+    {
+        NewGame("01_09_remise");
+        var painting = GameObject.Find("Painting").GetComponent<MessageBoxComponent>();
+        var data = GameSingleton.Instance.GameDataManager;
+        string Shows() { painting.Display(); string t = BoxText; painting.destroyMessageBox(); Frames(1); return t; }
+
+        Assert.Equal(Said("01_09_remise_painting"), Shows());
+        data.UpdateEnigma("01_09_remise_E03");
+        Assert.Equal(Said("01_09_remise_painting_E03"), Shows());
+        data.UpdateEnigma("01_09_remise_E02");
+        Assert.Equal(Said("01_09_remise_painting_E03"), Shows());
+        GameObject.Find("Lantern").GetComponent<PosessibleComponent>().RunPosses();
+        Assert.Equal(Said("01_09_remise_painting_lantern"), Shows());
+        data.UpdateEnigma("01_09_remise_E04");
+        Frames(1);
+        Assert.True(painting.messageBoxDisabled);
+    }
+}
