@@ -1,4 +1,4 @@
-// Objects in the rooms: the action bar, message, tutorial and subtitle boxes, the Ctrl markers, the
+// Objects in the rooms: the action bar, message and tutorial boxes, the Ctrl markers, the
 // global settings asset, and the objects placed in rooms to point at, look at, possess and carry.
 using Goetia;
 using UnityEngine;
@@ -41,17 +41,13 @@ public static partial class Scenes
             return bar;
         });
         Resources.RegisterPrefab("Prefabs/MessageBox", () => TextBox("MessageBox"));
+        // A tutorial box is a hint shown while the game goes on: it blocks nothing (untagged).
         Resources.RegisterPrefab("Prefabs/TutoBox", () =>
         {
             var box = TextBox("TutoBox");
+            box.tag = "Untagged";
             Ui("picto", box.transform.Find("Label"), typeof(Image));
             return box;
-        });
-        Resources.RegisterPrefab("Prefabs/subtitles", () =>
-        {
-            var subtitles = Ui("subtitles", null);
-            Ui("Label", Ui("Box", subtitles.transform, typeof(Image)).transform, typeof(Text));
-            return subtitles;
         });
         Resources.RegisterPrefab("Prefabs/Marker", () => Sprite("Marker", null, Color.white).AddComponent<LinkTwoObjects>().gameObject);
         foreach (string name in new[] { "Lantern", "Candlestick" })
@@ -90,18 +86,18 @@ public static partial class Scenes
             floor.tag = "SoundDetection";
             floor.AddComponent<GroundSoundComponent>().materialSound = GroundSoundComponent.ObjectMaterialSound.Wood;
             Stuff<PosessibleComponent>("Lantern", new Vector3(4f, -2f, 0f), stuff).GetComponent<MessageBoxComponent>().idMessage = "01_09_remise_lantern";
-            var painting = Thing<MessageBoxComponent>("Painting", new Vector3(-4f, 2f, 0f), stuff);
+            var painting = Clickable<MessageBoxComponent>("Painting", new Vector3(-4f, 2f, 0f), stuff);
             painting.idMessage = "01_09_remise_painting";
             painting.enigmas = new[] { "01_09_remise_E02", "01_09_remise_E03" };
             painting.idMessAlternatif = new[] { "01_09_remise_painting_E02", "01_09_remise_painting_E03" };
             painting.objectsToPosses = new[] { "Lantern" };
             painting.idMessAlternatifObjects = new[] { "01_09_remise_painting_lantern" };
             painting.gameObject.AddComponent<DisableMessageBoxComponent>().enigma = "01_09_remise_E04";
-            var note = Thing<MessageBoxComponent>("Note", new Vector3(-4f, -2f, 0f), stuff);
+            var note = Clickable<MessageBoxComponent>("Note", new Vector3(-4f, -2f, 0f), stuff);
             note.idMessage = "01_09_remise_note";
             note.GetComponent<MouseComponent>().activeMenu = false;
             note.gameObject.AddComponent<InstantMessageComponent>();
-            Thing<MultiMessageBoxComponent>("Diary", new Vector3(0f, 3f, 0f), stuff).idMess = new[] { "01_09_remise_diary1", "01_09_remise_diary2" };
+            Clickable<MultiMessageBoxComponent>("Diary", new Vector3(0f, 3f, 0f), stuff).idMess = new[] { "01_09_remise_diary1", "01_09_remise_diary2" };
             var chest = Stuff<PosesCreateObjComponent>("Chest", new Vector3(-1f, -2f, 0f), stuff).GetComponent<PosesCreateObjComponent>();
             chest.objToInstantiate = "Candlestick";
             chest.objPosition = new Vector3(-1f, -1f, 0f);
@@ -154,7 +150,7 @@ public static partial class Scenes
     }
 
     // Something to point at and click, with the component that says what it does.
-    static T Thing<T>(string name, Vector3 at, Transform parent) where T : Component
+    static T Clickable<T>(string name, Vector3 at, Transform parent) where T : Component
     {
         var g = Sprite(name, parent, Color.white);
         g.tag = "Object";
@@ -167,7 +163,7 @@ public static partial class Scenes
     // An object the ghost can possess and carry: its sprite, glow, body, save record and sounds.
     static GameObject Stuff<T>(string name, Vector3 at, Transform parent) where T : PosessibleComponent
     {
-        var g = Thing<MessageBoxComponent>(name, at, parent).gameObject;
+        var g = Clickable<MessageBoxComponent>(name, at, parent).gameObject;
         g.GetComponent<MouseComponent>().pointerName = "cursor_possess";
         g.AddComponent<Rigidbody2D>();
         g.AddComponent<AudioSource>();

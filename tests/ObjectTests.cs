@@ -171,9 +171,7 @@ public class ObjectTests : Game
         Dismiss();
         Assert.True(Until(() => GameObject.Find("TutoBox(Clone)") != null, 10f));
         Assert.Equal(Said("tuto_vision"), GameObject.Find("TutoBox(Clone)/Label").GetComponent<Text>().text);
-        Assert.False(Ghost.vision);
-        Dismiss();
-        Assert.True(Ghost.vision);
+        Assert.True(Until(() => Ghost.vision, 1f));
         Assert.Contains("01_09_remise_E01-S-", GameSingleton.Instance.GameDataManager.Enigmas);
         Assert.True(Until(() => GameObject.Find("VisionOrb") == null, 5f));
     }
