@@ -37,12 +37,6 @@ public static partial class Scenes
             With<GoetiaComponent>(letter, c => { c.objectId = "letter"; c.prefabName = "Letter"; });
             return letter;
         });
-        Resources.RegisterPrefab("Prefabs/subtitles", () =>
-        {
-            var box = Ui("subtitles", null, typeof(Image));
-            Ui("Text", box.transform, typeof(Text));
-            return box;
-        });
     }
 
     // A code panel: its sprite and one "Position_combiN" marker per wheel.
@@ -202,7 +196,84 @@ public static partial class Scenes
         With<DisableMarkerBetweenTwoEnigmas>(chest, c => { c.enigmaName = E + "E01"; c.secondEnigma = E + "E05"; c.mouse = chest.GetComponent<MouseComponent>(); });
     }
 
-    static void Salon() { }
+    // Job 21: three switches feed the fuse box's code (E01), the rune's glow notifies the statue
+    // (E02), the bell's click rings through Clickable (E02 off, E03 on), the painting swings and
+    // uncovers E04, the chest opens, the wardrobe keeps its state in E05, the lift's door opens (E06)
+    // and closes (E07).
+    static void Salon()
+    {
+        const string E = "01_06_salon_";
+        Enigma(E + "E01", 6f, 4f);
+        With<CodeObjectRuinComponent>(Obj("Fusebox"), c => { c.finalCode = "13"; c.enigmaName = E + "E01"; });
+        for (int i = 1; i <= 3; i++)
+        {
+            string code = i.ToString();
+            With<ActionOnOffComponent>(Thing("Switch" + i, i - 8f, 3f, typeof(SpriteRenderer)), c =>
+            {
+                c.gameObjectToCall = "Fusebox";
+                c.classToCall = "CodeObjectRuinComponent";
+                c.functionToCall = "updateCode";
+                c.codeId = code;
+                c.spriteOn = Resources.Load<Sprite>("switch_on");
+                c.spriteOff = Resources.Load<Sprite>("switch_off");
+            });
+        }
+        Enigma(E + "E02", 5f, 4f);
+        Enigma(E + "E03", 4f, 4f);
+        var statue = Thing("Statue", -2f, 3f);
+        var statueTrigger = With<EnigmaTriggerComponent>(statue, c => c.enigmaID = E + "E02");
+        With<NotifiableComponent>(statue, c => c.OnNotify.AddListener(statueTrigger.Trigger));
+        With<ActionGlowComponent>(Sprite("Rune", null, new Color(1f, 1f, 1f, 0f)), c =>
+        {
+            c.gameObjectToCall = "Statue";
+            c.classToCall = "NotifiableComponent";
+            c.functionToCall = "NotifyEvent";
+        }).gameObject.AddComponent<BoxCollider2D>().transform.position = new Vector3(-3f, 3f, 0f);
+        var bell = Thing("Bell", 0f, 3f);
+        var bellTrigger = With<EnigmaTriggerComponent>(bell, c => { c.enigmaID = E + "E02"; c.secondEnigmaID = E + "E03"; });
+        With<Clickable>(bell, c => c.onClick.AddListener(bellTrigger.UntriggerFirstTriggerSecond));
+        With<OnClickCallFunctionComponent>(bell, c => { c.objName = "Bell"; c.className = "Clickable"; c.functionName = "OnClick"; });
+
+        Enigma(E + "E04", 3f, 4f);
+        With<ActionStartAnimComponent>(Thing("Painting", 2f, 3f, typeof(Animator)), c =>
+        {
+            c.gameObjectToCall = E + "E04";
+            c.classToCall = "EnigmaComponent";
+            c.functionToCall = "activTrigg";
+            c.idTrigger = "swing";
+            c.idStateAnim = "swung";
+            c.GetComponent<Animator>().runtimeAnimatorController = new RuntimeAnimatorController()
+                .AddState("still").AddState("swung", 1f, true).AddTransition("still", "swung", "swing");
+        });
+        var chest = Thing("Chest", 4f, 3f, typeof(ActionComponent), typeof(Animator));
+        chest.GetComponent<Animator>().enabled = false;
+        With<ActionStartAnimation>(chest, c => c.anim = chest.GetComponent<Animator>());
+
+        var wardrobe = Thing("Wardrobe", 6f, 3f, typeof(Animator), typeof(MessageBoxComponent), typeof(InstantiateAudioSource));
+        With<GabrielsWardrobe>(wardrobe, c => c.enigma = E + "E05");
+
+        var open = Enigma(E + "E06", -8f, -4f);
+        var close = Enigma(E + "E07", -7f, -4f);
+        var cage = Thing("LiftCage", -6f, -2f);
+        cage.GetComponent<BoxCollider2D>().enabled = false;
+        cage.GetComponent<BoxCollider2D>().isTrigger = true;
+        cage.GetComponent<BoxCollider2D>().size = new Vector2(2f, 2f);
+        var bottom = Obj("bottom", cage.transform, typeof(BoxCollider2D));
+        bottom.transform.localPosition = new Vector3(0f, -1f, 0f);
+        var lift = Thing("Lift", -4f, -2f, typeof(AudioSource), typeof(MessageBoxComponent));
+        With<ColliderLiftComponent>(cage, c => c.lift = lift);
+        With<ActionLiftComponent>(lift, c =>
+        {
+            c.liftDoor = Sprite("LiftDoor", null, Color.white);
+            c.liftDoor.transform.position = new Vector3(-6f, -2f, 0f);
+            c.colliderLift = cage;
+            c.ptRef = Obj("LiftFloor");
+            c.ptRef.transform.position = new Vector3(-7f, -3f, 0f);
+            c.liftName = "lift_manoir";
+            c.enigmaDoorOpen = open;
+            c.enigmaDoorClose = close;
+        });
+    }
     // Job 22: a code panel of digit wheels (E01), one of symbol wheels (E02), the password lock
     // (E03, its second answer E04), a timed dial fed by buttons (E05, E06 when time runs out) and an
     // altar whose three stones go in any order (E07).

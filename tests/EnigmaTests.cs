@@ -220,4 +220,51 @@ public class EnigmaTests : Game
         Assert.Equal("grimoire_annote_English", Get<SpriteRenderer>("Text(Clone)").sprite.name);
         Assert.DoesNotContain("grimoire_annote", Save.Codex);
     }
+
+    [Fact]
+    public void SwitchesRunesBellsAndPaintingsActOnWhatTheyAreWiredTo()
+    {
+        NewGame("01_06_salon");
+        Act("Switch1"); Act("Switch2"); Act("Switch2");
+        Assert.Equal("switch_off", Get<SpriteRenderer>("Switch2").sprite.name);
+        Assert.False(Solved("01_06_salon_E01"));
+        Act("Switch3");
+        Assert.True(Solved("01_06_salon_E01"));
+
+        Act("Rune");
+        Assert.True(Solved("01_06_salon_E02"));
+        Assert.True(Until(() => Get<SpriteRenderer>("Rune").color.a > 0.5f, 1f));
+        ClickOn("Bell");
+        Assert.False(Solved("01_06_salon_E02"));
+        Assert.True(Solved("01_06_salon_E03"));
+
+        Act("Painting");
+        Assert.True(Solved("01_06_salon_E04"));
+        Frames(2);
+        Assert.True(Get<Animator>("Painting").GetCurrentAnimatorStateInfo(0).IsName("swung"));
+        Assert.False(Get<Animator>("Painting").GetBool("swing"));
+        Act("Chest");
+        Assert.True(Get<Animator>("Chest").GetBool("play"));
+        Assert.True(Get<Animator>("Chest").enabled);
+        Assert.Empty(Engine.Errors);
+    }
+
+    [Fact]
+    public void TheWardrobeKeepsItsStateInTheSaveAndTheLiftComesUp()
+    {
+        NewGame("01_06_salon");
+        Act("Wardrobe");
+        Assert.True(Solved("01_06_salon_E05"));
+        Assert.True(Get<Animator>("Wardrobe").GetBool("open"));
+        Act("Wardrobe");
+        Assert.False(Solved("01_06_salon_E05"));
+
+        Act("Lift");
+        Scenes.Wait(3f);
+        Assert.False(Solved("01_06_salon_E06"));
+        Assert.True(Until(() => Solved("01_06_salon_E06"), 2f));
+        Assert.True(GameObject.Find("LiftCage").GetComponent<Collider2D>().enabled);
+        Assert.Equal(-0.8f, GameObject.Find("LiftDoor").transform.position.y, 1);
+        Assert.Empty(Engine.Errors);
+    }
 }
