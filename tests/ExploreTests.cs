@@ -131,7 +131,17 @@ public class ExploreTests : Game
     {
         NewGame();
         ClickPortal(1f);
-        Assert.True(Until(() => Application.loadedLevelName == "00_03_facade", 5f));
+        float ghostX = 0f, fade = 0f;
+        Assert.True(Until(() =>
+        {
+            if (Application.loadedLevelName != "00_01_depart") return true;
+            ghostX = Ghost.transform.position.x;
+            fade = GameObject.FindWithTag("Fader").GetComponent<SpriteRenderer>().color.a;
+            return false;
+        }, 5f));
+        Assert.Equal("00_03_facade", Application.loadedLevelName);
+        Assert.True(ghostX > Scenes.RoomMax.x - 1f, "the ghost went out to x " + ghostX);
+        Assert.True(fade > 0.95f, "faded to " + fade);
         Assert.Equal(new Vector3(-13f, 0f, -4f), Ghost.transform.position);
         Assert.Equal(new Vector3(Scenes.RoomMin.x + HalfWidth, 0f, -10f), Cam);
         Assert.False(Ghost.GetComponent<GhostieComponent>().enabled);
