@@ -80,6 +80,11 @@ public static partial class Scenes
         highlight.nbToCreate = 4;
         highlight.markerPrefab = Resources.Load<GameObject>("Prefabs/Marker");
         var stuff = GameObject.Find("Stuff").transform;
+        // The shed and the plant cave lie left of the first room, through portals.
+        string[] west = { Route[0], "01_09_remise", "02_17_CAVERNE-VEGETALE" };
+        int at = System.Array.IndexOf(west, level);
+        if (at > 0) Portal(level, "portalRight", west[at - 1], 1f);
+        if (at >= 0 && at < west.Length - 1) Portal(level, "portalLeft", west[at + 1], -1f);
         if (level == "01_09_remise")
         {
             var floor = Zone("Floor", stuff, new Vector3(0f, -4f, 0f), new Vector2(18f, 2f));
@@ -97,7 +102,14 @@ public static partial class Scenes
             note.idMessage = "01_09_remise_note";
             note.GetComponent<MouseComponent>().activeMenu = false;
             note.gameObject.AddComponent<InstantMessageComponent>();
-            Clickable<MultiMessageBoxComponent>("Diary", new Vector3(0f, 3f, 0f), stuff).idMess = new[] { "01_09_remise_diary1", "01_09_remise_diary2" };
+            var diary = Clickable<MultiMessageBoxComponent>("01_09_remise_E05", new Vector3(0f, 3f, 0f), stuff);
+            diary.idMess = new[] { "01_09_remise_diary1", "01_09_remise_diary2" };
+            diary.isLookingTriggEnigma = true;
+            var tuto = diary.gameObject.AddComponent<EnigmaSpawnMapTutoBox>();
+            tuto.enigma = diary.gameObject.AddComponent<EnigmaComponent>();
+            tuto.nbMessage = 0;
+            tuto.CutsceneName = "tutoJournal";
+            tuto.idTutoBox = "tuto_journal";
             var chest = Stuff<PosesCreateObjComponent>("Chest", new Vector3(-1f, -2f, 0f), stuff).GetComponent<PosesCreateObjComponent>();
             chest.objToInstantiate = "Candlestick";
             chest.objPosition = new Vector3(-1f, -1f, 0f);

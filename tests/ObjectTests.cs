@@ -104,10 +104,10 @@ public class ObjectTests : Game
     }
 
     [Fact]
-    public void AMultiMessageObjectChainsItsLines()
+    public void AMultiMessageObjectChainsItsLinesThenItsTutorialShowsOnce()
     {
         NewGame("01_09_remise");
-        Choose("Diary", "Look");
+        Choose("01_09_remise_E05", "Look");
         Frames(2);
         Assert.Equal(Said("01_09_remise_diary1"), BoxText);
         Assert.True(Ghost.disabled);
@@ -116,6 +116,8 @@ public class ObjectTests : Game
         Dismiss();
         Assert.Null(Box);
         Assert.False(Ghost.disabled);
+        Assert.True(Until(() => GameObject.Find("TutoBox(Clone)") != null, 2f));
+        Assert.Contains("tutoJournal", GameSingleton.Instance.GameDataManager.CutScenes);
     }
 
     [Fact]
