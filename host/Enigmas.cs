@@ -31,6 +31,12 @@ public static partial class Scenes
             PageButton("Close", page, 7f, true, true).transform.localPosition = new Vector3(7f, 4f, -1f);
             return page;
         });
+        Resources.RegisterPrefab("Prefabs/subtitles", () =>
+        {
+            var box = Ui("subtitles", null, typeof(Image));
+            Ui("Text", box.transform, typeof(Text));
+            return box;
+        });
         Resources.RegisterPrefab("Prefabs/graphic/stuff/Letter", () =>
         {
             var letter = Obj("Letter", null, typeof(SpriteRenderer));
@@ -73,23 +79,28 @@ public static partial class Scenes
         }
     }
 
-    // A thing in the room at (x, y), clickable through its collider.
+    // A thing in the room at (x, y), clickable through its collider; one with an action opens the
+    // action bar.
     static GameObject Thing(string name, float x, float y, params Type[] components)
     {
         var g = Obj(name, null, components);
         g.transform.position = new Vector3(x, y, 0f);
         if (g.GetComponent<Collider2D>() == null) g.AddComponent<BoxCollider2D>();
+        if (g.GetComponent<ActionComponent>() != null) g.AddComponent<MouseComponent>().pointerName = "cursor_action";
         return g;
     }
 
     static EnigmaComponent Enigma(string name, float x, float y, params Type[] components)
     {
-        return Thing(name, x, y, components).AddComponent<EnigmaComponent>();
+        var g = Thing(name, x, y, components);
+        g.tag = "Enigma";
+        return g.AddComponent<EnigmaComponent>();
     }
 
     static T With<T>(GameObject g, Action<T> set) where T : Component
     {
         var c = g.AddComponent<T>();
+        if (c is ActionComponent && g.GetComponent<MouseComponent>() == null) g.AddComponent<MouseComponent>().pointerName = "cursor_action";
         set(c);
         return c;
     }

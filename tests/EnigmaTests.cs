@@ -10,19 +10,8 @@ public class EnigmaTests : Game
     static T Get<T>(string name) where T : Component { return GameObject.Find(name).GetComponent<T>(); }
     static bool Solved(string name) { return Save.Enigmas.Contains(name); }
 
-    // What the action bar's Action button runs on the object (MenuComponent.ActionClick).
-    static void Act(string name)
-    {
-        Get<ActionComponent>(name).doIt();
-        Frames(2);
-    }
-
-    static void ClickOn(string name)
-    {
-        var p = Camera.main.WorldToScreenPoint(GameObject.Find(name).transform.position);
-        Scenes.Click(p.x, p.y);
-    }
-
+    static void Act(string name) { Choose(name, "Action"); Frames(2); }
+    static void ClickOn(string name) { ClickOn(GameObject.Find(name)); }
     static void ClickOn(string name, int times) { for (int i = 0; i < times; i++) ClickOn(name); }
 
     [Fact]
@@ -192,6 +181,7 @@ public class EnigmaTests : Game
         ClickOn("Close");
         Assert.True(Until(() => Solved("01_03_bibliotheque_E01"), 2f));
         Assert.Null(GameObject.Find("Text(Clone)"));
+        Assert.Empty(Engine.Errors);
     }
 
     [Fact]
@@ -219,6 +209,7 @@ public class EnigmaTests : Game
         Act("01_03_bibliotheque_E01");
         Assert.Equal("grimoire_annote_English", Get<SpriteRenderer>("Text(Clone)").sprite.name);
         Assert.DoesNotContain("grimoire_annote", Save.Codex);
+        Assert.Empty(Engine.Errors);
     }
 
     [Fact]

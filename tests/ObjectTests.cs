@@ -16,13 +16,6 @@ public class ObjectTests : Game
     static Vector3 At(GameObject g) { return Camera.main.WorldToScreenPoint(g.transform.position); }
     static void Click(Vector3 p) { Scenes.Click(p.x, p.y); }
     static void Point(float x, float y) { var p = Camera.main.WorldToScreenPoint(new Vector3(x, y, 0f)); Scenes.Mouse(p.x, p.y); }
-    // Clicks an object, then one of the buttons of the action bar that opens on it.
-    static void Choose(string name, string button)
-    {
-        Click(At(GameObject.Find(name)));
-        Frames(10);
-        Click(At(MenuComponent.Instance.transform.Find(button).gameObject));
-    }
     // Closes a message box with a click on an empty spot once it has been shown long enough.
     static void Dismiss() { Frames(110); Click(new Vector3(1176f, 540f, 0f)); Frames(2); }
 

@@ -87,6 +87,20 @@ public abstract class Game : Play
         Frames(5);
     }
 
+    protected static void ClickOn(GameObject g)
+    {
+        var p = Camera.main.WorldToScreenPoint(g.transform.position);
+        Scenes.Click(p.x, p.y);
+    }
+
+    // Clicks an object, then one of the buttons of the action bar that opens on it.
+    protected static void Choose(string name, string button)
+    {
+        ClickOn(GameObject.Find(name));
+        Frames(10);
+        ClickOn(Goetia.MenuComponent.Instance.transform.Find(button).gameObject);
+    }
+
     protected static bool Shown(string name)
     {
         var g = GameObject.Find(name);
