@@ -84,6 +84,7 @@ namespace Goetia
 		/// </summary>
 		public void showMapSigil(int zone) {
 			mapIsShown = true;
+			currentLvlId = zone - 1;
 
 	        if(mapsInstanciate[zone - 1] == null) {
 	            
