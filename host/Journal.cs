@@ -120,7 +120,7 @@ public static partial class Scenes
             spawn.CutsceneName = "cutsceneSigil_" + s.enigma;
         }
         // Books not yet read in the codex sparkle.
-        foreach (var book in Object.FindObjectsOfType<ActionShowImageComponent>().Where(b => !b.dontAddThisToTheCodex))
+        foreach (var book in Object.FindObjectsOfType<ActionShowImageComponent>().Where(b => b.GetType() == typeof(ActionShowImageComponent) && !b.dontAddThisToTheCodex))
             book.gameObject.AddComponent<BookParticles>().particlesPrefab = Resources.Load<GameObject>("Prefabs/graphic/bookParticles");
     }
 
@@ -184,6 +184,7 @@ public static partial class Scenes
 
         var zoom = Ui("zoom", panel.transform, typeof(Image), typeof(CodexZoomComponent)).GetComponent<CodexZoomComponent>();
         scroll.zoom = zoom;
+        zoom.img = zoom.GetComponent<Image>();
         zoom.exitButton = UiButton("ZoomExit", zoom.transform, zoom.Quit).GetComponent<Image>();
         zoom.nextButton = UiButton("ZoomNext", zoom.transform, zoom.Next).GetComponent<Image>();
         zoom.previousButton = UiButton("ZoomPrevious", zoom.transform, zoom.Previous).GetComponent<Image>();

@@ -1,0 +1,201 @@
+using System.IO;
+using System.Linq;
+using Goetia;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+
+// The journal (J), the codex (C) and the map (Tab) in a level, and the rules they rest on.
+public class JournalTests : Game
+{
+    static GameDataManager Save => GameSingleton.Instance.GameDataManager;
+    static bool Open(string panel) => GameObject.Find(panel).transform.localPosition == Vector3.zero;
+    static string Text(string name) => GameObject.Find(name).GetComponent<Text>().text;
+    static Text[] Steps => GameObject.Find("Panel - journal/TextView/Content").GetComponentsInChildren<Text>();
+    static Transform Maps => GameObject.Find("Maps").transform;
+    static GameObject ShownMap => Maps.Cast<Transform>().Select(t => t.gameObject).SingleOrDefault(m => m.activeSelf);
+
+    // The ghost goes onto the enigma that the room builder puts at (6, -3).
+    static void WalkOntoTheEnigma(string enigma)
+    {
+        Scenes.Mouse(1608f, 216f);
+        Assert.True(Until(() => Save.Enigmas.Contains(enigma), 10f));
+    }
+
+    [Fact]
+    public void TheFacadeSignBringsTheJournalItsFirstStepWhichJShowsUnreadThenRecordsRead()
+    {
+        NewGame("00_03_facade");
+        Scenes.Key(KeyCode.J);
+        Assert.False(Open("Panel - journal"));
+        Assert.False(Shown("JournalFeather"));
+
+        WalkOntoTheEnigma(Scenes.MapEnigma);
+        Assert.True(Shown("JournalFeather"));
+        Assert.Contains("cutsceneTutoJournal", Save.CutScenes);
+
+        Scenes.Key(KeyCode.J);
+        Frames(2);
+        Assert.True(Open("Panel - journal"));
+        Assert.Equal("journal_manor-title", Text("Title"));
+        var step = Assert.Single(Steps);
+        Assert.Equal("journal_manor_step1", step.text);
+        Assert.Equal(Color.black, step.color);
+        Assert.True(Save.IsJournalEntryRead("journal_manor_step1"));
+
+        Frames(6);
+        Scenes.Key(KeyCode.J);
+        Assert.False(Open("Panel - journal"));
+        Assert.Empty(Engine.Errors);
+    }
+
+    [Fact]
+    public void TheSignAddsPagesToTheCodexWhereAPageIsChosenZoomedAndTurned()
+    {
+        NewGame("00_03_facade");
+        Scenes.Key(KeyCode.C);
+        Assert.False(Open("Panel - codex"));
+
+        WalkOntoTheEnigma(Scenes.MapEnigma);
+        Frames(1);
+        Assert.Equal(new[] { "00_plan_1", "00_plan_2" }, Save.Codex);
+        Scenes.Key(KeyCode.C);
+        Frames(2);
+        Assert.True(Open("Panel - codex"));
+        Assert.Equal(2, GameObject.Find("Panel - codex/Scroll View/Viewport/Content").transform.childCount);
+
+        Assert.True(Scenes.Button("page"));
+        Assert.True(Scenes.Button("MainImage"));
+        Assert.True(GameSingleton.Instance.IsZoomOn);
+        var zoom = GameObject.Find("zoom").GetComponent<Image>();
+        Assert.Equal("00_plan_1", zoom.sprite.name);
+        Assert.True(Until(() => GameObject.Find("ZoomExit").GetComponent<Image>().color.a >= 1f, 2f));
+        Assert.True(Scenes.Button("ZoomNext"));
+        Assert.Equal("00_plan_2", zoom.sprite.name);
+        Assert.False(Shown("ZoomNext"));
+
+        Scenes.Key(KeyCode.Escape);
+        Assert.False(GameSingleton.Instance.IsZoomOn);
+        Assert.True(Until(() => !Shown("zoom"), 2f));
+        Assert.True(Open("Panel - codex"));
+        Scenes.Key(KeyCode.C);
+        Frames(6);
+        Assert.False(Open("Panel - codex"));
+    }
+
+    [Fact]
+    public void TabShowsNoMapBeforeTheFacadeSignThenTheZonesMapWithItsVisitedRooms()
+    {
+        NewGame("00_03_facade");
+        Scenes.Key(KeyCode.Tab);
+        Assert.Equal(0, Maps.childCount);
+        Assert.False(GameSingleton.Instance.isMapOn);
+
+        WalkOntoTheEnigma(Scenes.MapEnigma);
+        Save.UpdateRooms("02_05_NEF-EGLISE");
+        Scenes.Key(KeyCode.Tab);
+        Frames(1);
+        Assert.Equal("map01(Clone)", ShownMap.name);
+        Assert.Equal("map_zone01", Text("mapTitle"));
+        Assert.True(Shown("MapOverlay"));
+        Assert.Equal(new[] { "00_03_facade" }, ShownMap.GetComponentsInChildren<SpriteRenderer>().Select(r => r.name));
+
+        Scenes.Key(KeyCode.RightArrow);
+        Assert.Equal("map_zone02", Text("mapTitle"));
+        Assert.Equal("map02(Clone)", ShownMap.name);
+        Scenes.Key(KeyCode.RightArrow);
+        Assert.Equal("map01(Clone)", ShownMap.name);
+
+        Frames(6);
+        Scenes.Key(KeyCode.Tab);
+        Assert.Null(ShownMap);
+        Assert.False(Shown("MapOverlay"));
+        Assert.Equal("", Text("mapTitle"));
+    }
+
+    [Fact]
+    public void SolvingASigilsEnigmaShowsItsMapWithTheSigilGlowingThenClosesIt()
+    {
+        NewGame("01_16_CHAMBRE-GABRIEL");
+        WalkOntoTheEnigma("01_16_CHAMBRE-GABRIEL_E02");
+        Assert.True(Until(() => ShownMap != null, 2f));
+        Assert.Equal("map01(Clone)", ShownMap.name);
+        Assert.True(GameSingleton.Instance.disableHUD);
+        var glow = ShownMap.transform.Find("sigil_01_16_CHAMBRE-GABRIEL_E02/glow").GetComponent<SpriteRenderer>();
+        Assert.True(Until(() => glow.color.a >= 1f, 3f));
+
+        Assert.True(Until(() => Save.CutScenes.Contains("cutsceneSigil_01_16_CHAMBRE-GABRIEL_E02"), 5f));
+        Assert.Null(ShownMap);
+        Assert.False(GameSingleton.Instance.disableHUD);
+        Assert.Contains("cutsceneTutoSigil", Save.CutScenes);
+        Assert.Empty(Engine.Errors);
+    }
+
+    [Fact]
+    public void AZoneRevealedOnASigilsMapIsOnTheMapThatTabThenShows()
+    {
+        NewGame("02_15_TOMBEAU");
+        WalkOntoTheEnigma("02_15_TOMBEAU_E01");
+        Assert.True(Until(() => ShownMap != null, 2f));
+        var revealed = ShownMap;
+        Assert.True(Until(() => Save.rooms.Contains("02_17_CAVERNE-VEGETALE"), 5f));
+        Assert.Null(ShownMap);
+
+        Save.UpdateEnigma(Scenes.MapEnigma);
+        Scenes.Key(KeyCode.Tab);
+        Assert.Same(revealed, ShownMap);
+        Assert.Equal("map_zone02", Text("mapTitle"));
+        Assert.Equal(1f, ShownMap.transform.Find("sigil_02_15_TOMBEAU_E01").GetComponent<SpriteRenderer>().color.a);
+    }
+
+    [Fact]
+    public void AStepFoundLaterShowsUnreadBesideTheReadOneAndMarksItsZone()
+    {
+        NewGame("00_03_facade");
+        WalkOntoTheEnigma(Scenes.MapEnigma);
+        for (int i = 0; i < 4; i++) { Scenes.Key(KeyCode.J); Frames(6); }
+        Assert.False(Shown("Zone1/asterisque"));
+
+        Save.UpdateEnigma("01_04_bureau_E05");
+        Assert.True(Shown("Zone1/asterisque"));
+        Assert.False(Save.IsJournalEntryRead("journal_manor_step2"));
+        Scenes.Key(KeyCode.J);
+        Frames(2);
+        Assert.Equal(new[] { Color.gray, Color.black }, Steps.Select(t => t.color));
+        Assert.True(Save.IsJournalEntryRead("journal_manor_step2"));
+    }
+
+    [Fact]
+    public void AContinuedGameOpensJournalCodexAndMapOnTheZoneOfItsLevel()
+    {
+        var save = new GameDataManager(Path.Combine(dataPath, SteamDRM.getUserName() + "_saveFile.json"), true);
+        save.LoadGame();
+        foreach (var e in new[] { Scenes.MapEnigma, "02_05_NEF-EGLISE_E01", "02_11_CAVERNE_E02" }) save.UpdateEnigma(e);
+        save.UpdateCodex(new[] { "00_plan_1", "02_fresco_1" });
+        save.UpdateRooms("00_03_facade");
+        save.SaveGame("02_05_NEF-EGLISE");
+        PlayerPrefs.SetFloat("brightness", 0.5f);
+        Engine.LoadSceneNow("Menu");
+        Engine.Step();
+        Assert.True(Scenes.Button("Continue"));
+        Assert.True(Until(() => GameSingleton.Instance.CurrentLevelName == "02_05_NEF-EGLISE", 10f));
+        Frames(2);
+
+        Scenes.Key(KeyCode.J);
+        Frames(6);
+        Assert.Equal("journal_church-title", Text("Title"));
+        Assert.Equal("11%", Text("Progress"));
+        Scenes.Key(KeyCode.J);
+        Frames(6);
+
+        Scenes.Key(KeyCode.C);
+        Frames(6);
+        var item = Assert.Single(GameObject.Find("Panel - codex/Scroll View/Viewport/Content").GetComponentsInChildren<ItemCodexComponent>());
+        Assert.Equal("02_fresco_1", item.myImg.sprite.name);
+        Scenes.Key(KeyCode.C);
+        Frames(6);
+
+        Scenes.Key(KeyCode.Tab);
+        Assert.Equal("map_zone02", Text("mapTitle"));
+    }
+}
