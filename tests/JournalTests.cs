@@ -198,4 +198,18 @@ public class JournalTests : Game
         Scenes.Key(KeyCode.Tab);
         Assert.Equal("map_zone02", Text("mapTitle"));
     }
+
+    [Fact]
+    public void AnUnreadBookSparklesUntilItsFirstPageIsInTheCodex()
+    {
+        NewGame("01_03_bibliotheque");
+        var book = GameObject.Find("01_03_bibliotheque_E01");
+        var particles = book.transform.Find("bookParticles(Clone)").GetComponent<ParticleSystem>();
+        Assert.True(particles.loop);
+
+        book.GetComponent<ActionComponent>().doIt();
+        Frames(2);
+        Assert.False(particles.loop);
+        Assert.True(Until(() => particles == null, 6f));
+    }
 }
