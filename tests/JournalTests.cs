@@ -46,6 +46,12 @@ public class JournalTests : Game
         Frames(6);
         Scenes.Key(KeyCode.J);
         Assert.False(Open("Panel - journal"));
+
+        Frames(6);
+        Scenes.Key(KeyCode.Escape);
+        Assert.True(Scenes.Button("Journal"));
+        Assert.True(Open("Panel - journal"));
+        Assert.False(Shown("PanelMenu"));
         Assert.Empty(Engine.Errors);
     }
 
@@ -81,6 +87,10 @@ public class JournalTests : Game
         Scenes.Key(KeyCode.C);
         Frames(6);
         Assert.False(Open("Panel - codex"));
+
+        Scenes.Key(KeyCode.Escape);
+        Assert.True(Scenes.Button("Codex"));
+        Assert.True(Open("Panel - codex"));
     }
 
     [Fact]
