@@ -57,6 +57,7 @@ public static partial class Scenes
         int at = Array.IndexOf(Route, level);
         if (at > 0) Portal(level, "portalLeft", Route[at - 1], -1f);
         if (at >= 0 && at < Route.Length - 1) Portal(level, "portalRight", Route[at + 1], 1f);
+        ExploreRoom(level);
 
         RoomObjects(level); RoomEnigmas(level); RoomMiniGames(level); RoomJournal(level); RoomCutScenes(level); RoomSound(level);
     }
