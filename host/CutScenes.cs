@@ -56,5 +56,36 @@ public static partial class Scenes
         var cam = UnityEngine.Camera.main.transform;
         foreach (var name in new[] { "blackDown", "blackUp" })
             Sprite(name, cam, Color.black).AddComponent<Animator>().runtimeAnimatorController = bars;
+
+        if (level == "00_01_depart")
+        {
+            // The new game's intro: the ghost wakes and crosses the start, between the ground and the crossing.
+            Sprite("background", null, Color.white);
+            Sprite("00_01_depart_z5_cross", null, Color.white);
+            CutScene<CutSceneDepComponent>("CutSceneIntro").animCutScene = Chain("Waiting", "intr1", "text1 okText1", "intr2",
+                "text2 okText2", "intr3", "text3 okText3", "intr4", "text4 okText4", "intr5", "text5");
+        }
+    }
+
+    // A cut-scene object: its script, and the message box it shows its texts with.
+    static T CutScene<T>(string name, params System.Type[] more) where T : Component
+    {
+        return Obj(name, null, more.Prepend(typeof(MessageBoxComponent)).Append(typeof(T)).ToArray()).GetComponent<T>();
+    }
+
+    // A cut scene's controller: its states ("name" or "name bool") in order, each going on to the
+    // next when its bool is set, or else once played (2 s); the last one stays.
+    public static RuntimeAnimatorController Chain(params string[] states)
+    {
+        var c = new RuntimeAnimatorController();
+        string last = null;
+        foreach (var s in states)
+        {
+            var w = s.Split(' ');
+            c.AddState(w[0], 2f, s == states[^1]);
+            if (last != null) { var lw = last.Split(' '); c.AddTransition(lw[0], w[0], lw.Skip(1).ToArray()); }
+            last = s;
+        }
+        return c;
     }
 }

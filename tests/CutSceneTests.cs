@@ -24,6 +24,49 @@ public class CutSceneTests : Game, System.IDisposable
         foreach (var e in enigmas) GameSingleton.Instance.GameDataManager.UpdateEnigma(e);
     }
 
+    // Reads the message boxes as a player does (a click once each has shown a second) until the
+    // condition holds; gives the number read.
+    static int Read(System.Func<bool> done, float seconds = 60f)
+    {
+        int read = 0;
+        while (Until(() => done() || GameObject.FindWithTag("MessageBox") != null, seconds) && !done())
+        {
+            Scenes.Wait(1.1f);
+            Scenes.Click(100, 100);
+            read++;
+        }
+        return read;
+    }
+    static bool Seen(string scene) { return GameSingleton.Instance.GameDataManager.CutScenes.Contains(scene); }
+    static bool Locked { get { return GameObject.FindWithTag("Player").GetComponent<GhostieComponent>().disabled; } }
+
+    [Fact]
+    public void TheIntroPlaysOnceFromANewGame()
+    {
+        PlayerPrefs.SetFloat("brightness", 0.5f);
+        Engine.LoadSceneNow("Menu");
+        Frames(1);
+        Assert.True(Scenes.Button("NewGame"));
+        Assert.True(Until(() => Application.loadedLevelName == "SoundDisclaimer", 3f));
+        Scenes.Wait(1f);
+        Scenes.Click(960, 540);
+        Assert.True(Until(() => Application.loadedLevelName == "00_01_depart", 3f));
+        Frames(2);
+        Assert.True(Locked);
+        Assert.True(GameObject.Find("blackUp").GetComponent<Animator>().GetBool("goIn"));
+        Assert.Equal(8, Read(() => Seen("CutSceneIntro")));
+        Frames(2);
+        Assert.False(Locked);
+        Assert.False(GameObject.Find("blackUp").GetComponent<Animator>().GetBool("goIn"));
+        Assert.Null(GameObject.FindWithTag("Player").GetComponent<Animator>());
+
+        GameSingleton.Instance.GoToLevel("00_01_depart");
+        Assert.True(Until(() => Application.loadedLevelName == "00_01_depart" && GameObject.Find("CutSceneIntro") != null, 3f));
+        Assert.Equal(0, Read(() => false, 3f));
+        Assert.False(Locked);
+        Assert.Empty(Engine.Errors);
+    }
+
     [Fact]
     public void EscapeLeavesTheCredits()
     {
