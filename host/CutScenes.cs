@@ -65,6 +65,41 @@ public static partial class Scenes
             CutScene<CutSceneDepComponent>("CutSceneIntro").animCutScene = Chain("Waiting", "intr1", "text1 okText1", "intr2",
                 "text2 okText2", "intr3", "text3 okText3", "intr4", "text4 okText4", "intr5", "text5");
         }
+        else if (level == "01_02_vestibule")
+        {
+            // Said once the ghost lingers in the zone.
+            var said = CutScene<CutSceneStatic>("01_02_vestibule_cutscene");
+            Trigger(said.gameObject, new Vector3(5f, 0f, 0f));
+            said.texts = new[] { "01_02_vestibule_cutscene1", "01_02_vestibule_cutscene2" };
+            said.animCutScene = Chain("Text");
+            // A hidden thing playing its own animation when the ghost passes.
+            var egg = CutScene<CutSceneEasterEgg>("01_02_vestibule_easteregg", typeof(Animator));
+            Trigger(egg.gameObject, new Vector3(-5f, 0f, 0f));
+            egg.animCutScene = Chain("EasterEgg", "End");
+        }
+        else if (level == "01_11_NEXUS")
+        {
+            // The family's objects speak once their enigma is solved, the second after the first.
+            var first = CutScene<CutSceneNexusObjects>("01_11_NEXUS_cutscene_E07");
+            first.requireEnigma = "01_11_NEXUS_E07";
+            var second = CutScene<CutSceneNexusObjects>("01_11_NEXUS_cutscene_E08");
+            second.requireEnigma = "01_11_NEXUS_E08";
+            second.dependsOn = first;
+            foreach (var n in new[] { first, second })
+            {
+                Trigger(n.gameObject, new Vector3(n == first ? -8f : 8f, 5f, 0f));
+                n.texts = new[] { n.name + "1" };
+                n.animCutScene = Chain("Text");
+            }
+        }
+    }
+
+    static void Trigger(GameObject g, Vector3 at)
+    {
+        g.transform.position = at;
+        var zone = g.AddComponent<BoxCollider2D>();
+        zone.isTrigger = true;
+        zone.size = new Vector2(2f, 2f);
     }
 
     // A cut-scene object: its script, and the message box it shows its texts with.

@@ -67,6 +67,34 @@ public class CutSceneTests : Game, System.IDisposable
         Assert.Empty(Engine.Errors);
     }
 
+    static void MouseAt(float x, float y)
+    {
+        Vector3 s = Camera.main.WorldToScreenPoint(new Vector3(x, y, 0f));
+        Scenes.Mouse(s.x, s.y);
+    }
+
+    // The cut scenes that start from the room: the ghost going to (x, y), or an enigma solved.
+    [Theory]
+    [InlineData("01_02_vestibule", "01_02_vestibule_cutscene", 5f, 0f, null, 2)]
+    [InlineData("01_02_vestibule", "01_02_vestibule_easteregg", -5f, 0f, null, 0)]
+    [InlineData("01_11_NEXUS", "01_11_NEXUS_cutscene_E07", 0f, 0f, "01_11_NEXUS_E07", 1)]
+    public void ACutSceneFromTheRoomPlaysOnce(string level, string scene, float x, float y, string enigma, int boxes)
+    {
+        NewGame(level);
+        MouseAt(x, y);
+        if (enigma != null) Solve(enigma);
+        Assert.True(Until(() => Locked, 5f));
+        Assert.Equal(boxes, Read(() => Seen(scene)));
+        Frames(2);
+        Assert.False(Locked);
+        Assert.Empty(Engine.Errors);
+
+        GameSingleton.Instance.GoToLevel(level);
+        Assert.True(Until(() => Application.loadedLevelName == level && GameObject.Find(scene) != null, 3f));
+        MouseAt(x, y);
+        Assert.False(Until(() => Locked, 3f));
+    }
+
     [Fact]
     public void EscapeLeavesTheCredits()
     {
