@@ -92,6 +92,49 @@ public static partial class Scenes
                 n.animCutScene = Chain("Text");
             }
         }
+        else if (level == "01_05_cage-escalier")
+        {
+            // Malphas's first words as the ghost comes in, which open his introduction.
+            var intro = Staged<CutSceneMalphas>("01_05_cage-escalier_cutscene", "Intro", Dialog(9, 4), "MalphasLaugh10 OkMalphas10",
+                "Outro", "Text10 OkText10", "Malphas11");
+            intro.enigmaPrereq = "01_05_cage-escalier_E01";
+            var diner = Staged<CutsceneMalphasDinerIntro>("01_05_cage-escalier_diner", "Intro", "Text1 OkText1", "End");
+            Trigger(diner.gameObject, new Vector3(5f, 0f, 0f));
+            diner.enigmaToActivate = Enigma(intro.enigmaPrereq, -8f, 5f);
+            diner.enigmaToActivate.tag = "Enigma";
+        }
+        else if (level == "02_08_rdc-tour")
+            Trigger(Staged<CutsceneMalphasChurchComponent>("02_08_rdc-tour_cutscene", "IntroChurch", Dialog(3), "Malphas4 OkMalphas4",
+                "Outro", "Text4 OkText4", "End").gameObject, new Vector3(5f, 0f, 0f));
+        else if (level == "04_12_salle-des-statues")
+            Trigger(Staged<CutsceneMalphasStatues>("04_12_salle-des-statues_cutscene", "IntroStatue", Dialog(4), "Malphas5 OkMalphas5",
+                "Malphas6 OkMalphas6", "Outro", "Text5 OkText5", "End").gameObject, new Vector3(5f, 0f, 0f));
+    }
+
+    // The Malphas dialogues: Malphas then the ghost, n times, Malphas laughing at the given turns.
+    static string[] Dialog(int n, params int[] laughs)
+    {
+        return Enumerable.Range(1, n).SelectMany(i => new[] { (laughs.Contains(i) ? "MalphasLaugh" : "Malphas") + i + " OkMalphas" + i, "Text" + i + " OkText" + i }).ToArray();
+    }
+
+    // A scene played on Malphas's animator ("AnimCutSceneMalphas", which carries the ghost), once
+    // the ghost is at initPosition and the camera at initPositionCam; Malphas speaks from his
+    // DialogPosition.
+    static T Staged<T>(string name, params object[] states) where T : CutSceneMalphas
+    {
+        var scene = CutScene<T>(name);
+        scene.animatorObject = Obj("AnimCutSceneMalphas", null, typeof(Animator));
+        scene.animCutScene = Chain(states.SelectMany(s => s as string[] ?? new[] { (string)s }).ToArray());
+        scene.initPosition = new Vector3(-2f, -1f, -4f);
+        scene.initPositionCam = new Vector3(0f, 0f, -10f);
+        if (GameObject.FindWithTag("Malphas") == null)
+        {
+            var malphas = Sprite("Malphas", null, Color.white);
+            malphas.tag = "Malphas";
+            malphas.transform.position = new Vector3(3f, 0f, 0f);
+            Obj("DialogPosition", malphas.transform).transform.localPosition = new Vector3(0f, 2f, 0f);
+        }
+        return scene;
     }
 
     static void Trigger(GameObject g, Vector3 at)

@@ -78,6 +78,9 @@ public class CutSceneTests : Game, System.IDisposable
     [InlineData("01_02_vestibule", "01_02_vestibule_cutscene", 5f, 0f, null, 2)]
     [InlineData("01_02_vestibule", "01_02_vestibule_easteregg", -5f, 0f, null, 0)]
     [InlineData("01_11_NEXUS", "01_11_NEXUS_cutscene_E07", 0f, 0f, "01_11_NEXUS_E07", 1)]
+    [InlineData("01_05_cage-escalier", "01_05_cage-escalier_cutscene", 5f, 0f, null, 30)]
+    [InlineData("02_08_rdc-tour", "02_08_rdc-tour_cutscene", 5f, 0f, null, 10)]
+    [InlineData("04_12_salle-des-statues", "04_12_salle-des-statues_cutscene", 5f, 0f, null, 11)]
     public void ACutSceneFromTheRoomPlaysOnce(string level, string scene, float x, float y, string enigma, int boxes)
     {
         NewGame(level);
