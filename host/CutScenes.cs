@@ -109,6 +109,19 @@ public static partial class Scenes
         else if (level == "04_12_salle-des-statues")
             Trigger(Staged<CutsceneMalphasStatues>("04_12_salle-des-statues_cutscene", "IntroStatue", Dialog(4), "Malphas5 OkMalphas5",
                 "Malphas6 OkMalphas6", "Outro", "Text5 OkText5", "End").gameObject, new Vector3(5f, 0f, 0f));
+        else if (level == "06_03_CRYPTE")
+        {
+            // The ending, good or bad by the enigma solved last, then the credits.
+            var end = Staged<CutsceneMalphasEnd>("06_03_crypt_cutscene", "Intro", Dialog(7), "outro", "Text8 OkText8", "Text9 OkText9",
+                "Text10 OkText10", "Text11", "end");
+            end.animCutSceneBad = Chain(new[] { "Intro" }.Concat(Dialog(8, 8)).Concat(Enumerable.Range(9, 5).Select(i => "Text" + i + " OkText" + i))
+                .Concat(new[] { "Text14", "Text15" }).ToArray());
+            end.enigmaPrereq = "06_03_CRYPTE_E01";
+            end.enigmaPrereqBad = "06_03_CRYPTE_E02";
+            end.unlockAchievement = true;
+            end.achievementUnlocked = Achievement.Freed;
+            end.badEndingAchievement = Achievement.Labyrinth;
+        }
     }
 
     // The Malphas dialogues: Malphas then the ghost, n times, Malphas laughing at the given turns.

@@ -98,6 +98,22 @@ public class CutSceneTests : Game, System.IDisposable
         Assert.False(Until(() => Locked, 3f));
     }
 
+    [Theory]
+    [InlineData("06_03_CRYPTE_E01", 23, Achievement.Freed)]
+    [InlineData("06_03_CRYPTE_E02", 24, Achievement.Labyrinth)]
+    public void TheEndingByItsEnigmaThenTheCreditsThenTheMenu(string enigma, int boxes, Achievement achievement)
+    {
+        NewGame("06_03_CRYPTE");
+        Solve(enigma);
+        Assert.Equal(boxes, Read(() => Seen("06_03_crypt_cutscene")));
+        Assert.Equal(new[] { achievement }, store.unlocked);
+        Assert.True(Until(() => Application.loadedLevelName == "Credit", 10f));
+        Assert.True(Until(() => Shown("text02"), 20f));
+        Assert.True(Until(() => Shown("scrollText"), 20f));
+        Assert.True(Until(() => Application.loadedLevelName == "Menu", 200f));
+        Assert.Empty(Engine.Errors);
+    }
+
     [Fact]
     public void EscapeLeavesTheCredits()
     {
