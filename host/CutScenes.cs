@@ -19,6 +19,8 @@ public static partial class Scenes
     {
         Camera(new Vector3(0f, 0f, -10f));
         Fader(null);
+        // The credits' own music set.
+        SoundManager(MusicSingleton.Ambiants.none).GetComponent<MusicSingleton>().idxSetMusics = 8;
         var credit = Obj("Credit").AddComponent<CreditController>();
         credit.blackTop = Sprite("blackTop", null, Color.black).GetComponent<SpriteRenderer>();
         credit.mainImage = Sprite("mainImage", null, Color.white).GetComponent<SpriteRenderer>();
