@@ -82,6 +82,8 @@ public abstract class Game : Play
         helper.AddComponent<Goetia.GameSingleton>();
         UnityEngine.Object.DontDestroyOnLoad(helper);
         Goetia.GameSingleton.Instance.LoadGame(Path.Combine(Application.persistentDataPath, SteamDRM.getUserName() + "_saveFile.json"), true);
+        // A game past the new game's intro (CutSceneTests plays it from the menu).
+        Goetia.GameSingleton.Instance.GameDataManager.UpdateCutScene("CutSceneIntro");
         Goetia.GameSingleton.Instance.NextLevelName = level;
         Engine.LoadSceneNow(level);
         Frames(5);
