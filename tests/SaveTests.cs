@@ -22,7 +22,7 @@ public class SaveTests : Game
 
     static string Save(string level, params string[] objects)
     {
-        return "{version:10,currentLevel:\"" + level + "\",enigmas:[],cutScenes:[],codex:[],rooms:[],readJournalEntries:[],objects:[" + string.Join(",", objects) + "]}";
+        return "{version:10,currentLevel:\"" + level + "\",enigmas:[],cutScenes:[{id:CutSceneIntro}],codex:[],rooms:[],readJournalEntries:[],objects:[" + string.Join(",", objects) + "]}";
     }
 
     // Continue on this save, into its level.
