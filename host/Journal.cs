@@ -92,9 +92,11 @@ public static partial class Scenes
         var feather = Ui("JournalFeather", canvas, typeof(Image), typeof(JournalFeather));
         Ui("positionTuto", feather.transform).transform.localPosition = new Vector3(-100f, 0f, 0f);
 
-        Ui("mapTitle", canvas, typeof(Text));
-        var maps = Obj("Maps", UnityEngine.Camera.main.transform, typeof(MapInstantiator)).GetComponent<MapInstantiator>();
+        // The maps hang in front of the camera, their title on a canvas of their own.
+        var maps = Obj("Maps", UnityEngine.Camera.main.transform, typeof(MapInstantiator), typeof(Canvas)).GetComponent<MapInstantiator>();
         maps.transform.localPosition = new Vector3(0f, 0f, 5f);
+        maps.GetComponent<Canvas>().renderMode = RenderMode.WorldSpace;
+        Ui("mapTitle", maps.transform, typeof(Text)).transform.localPosition = new Vector3(0f, 4f, 0f);
         maps.maps = Enumerable.Range(1, MapRooms.Length).Select(z => Resources.Load<GameObject>("Prefabs/maps/map0" + z)).ToArray();
         maps.overlay = Ui("MapOverlay", canvas, typeof(Image));
         maps.prev = UiButton("MapPrevious", canvas, maps.previousMap).gameObject;

@@ -12,8 +12,7 @@ public class JournalTests : Game
     static bool Open(string panel) => GameObject.Find(panel).transform.localPosition == Vector3.zero;
     static string Text(string name) => GameObject.Find(name).GetComponent<Text>().text;
     static Text[] Steps => GameObject.Find("Panel - journal/TextView/Content").GetComponentsInChildren<Text>();
-    static Transform Maps => GameObject.Find("Maps").transform;
-    static GameObject ShownMap => Maps.Cast<Transform>().Select(t => t.gameObject).SingleOrDefault(m => m.activeSelf);
+    static GameObject ShownMap => GameObject.Find("Maps").GetComponentsInChildren<MapManager>().SingleOrDefault()?.gameObject;
 
     // The ghost goes onto the enigma that the room builder puts at (6, -3).
     static void WalkOntoTheEnigma(string enigma)
@@ -98,7 +97,7 @@ public class JournalTests : Game
     {
         NewGame("00_03_facade");
         Scenes.Key(KeyCode.Tab);
-        Assert.Equal(0, Maps.childCount);
+        Assert.Null(ShownMap);
         Assert.False(GameSingleton.Instance.isMapOn);
 
         WalkOntoTheEnigma(Scenes.MapEnigma);
