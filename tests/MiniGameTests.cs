@@ -9,12 +9,12 @@ public class MiniGameTests : Game
 {
     static GameObject root;
 
-    // A new game in the mini-game's room, the game started as the action bar's Action button does,
-    // until it is fully shown.
+    // A new game in the mini-game's room, the game started from its object's action bar, until it is
+    // fully shown.
     static T Open<T>(string name) where T : MiniGameComponent
     {
         if (Application.loadedLevelName != Scenes.MiniGameRooms[name]) NewGame(Scenes.MiniGameRooms[name]);
-        GameObject.Find(name + "_E").GetComponent<ActionComponent>().doIt();
+        Choose(name + "_E", "Action");
         root = GameObject.Find(name);
         Assert.True(Until(() => root.GetComponent<SpriteRenderer>().color.a >= 1f, 3f));
         Frames(1);
@@ -102,6 +102,20 @@ public class MiniGameTests : Game
         Click("C");
         Closes();
         Assert.True(Solved("piano_E"));
+    }
+
+    [Fact]
+    public void MusicBoxPlaysTheNotesInTheirSlotsAndOpensAfterTheRightTune()
+    {
+        var game = Open<MiniGameMusicBoxCOmponent>("musicBox");
+        Click("03", "01", "02", "04", "play");
+        Assert.Equal("2", Piece("01").GetComponentInChildren<UnityEngine.UI.Text>().text);
+        Assert.True(Until(() => game.musicGo && root.GetComponent<AudioSource>().clip.name == "04", 5f));
+        Assert.True(Until(() => !game.musicGo, 3f));
+        Assert.False(Solved("musicBox_E"));
+        Click("02", "04", "04", "02", "play");
+        Assert.True(Until(() => Solved("musicBox_E"), 6f));
+        Closes();
     }
 
     [Fact]
