@@ -1,5 +1,5 @@
-// Saved objects: the stuff prefab that GameSingleton.LoadObjects makes again in the level where the
-// player left the object, holding its id and the level it comes from as its prefab does.
+// Saved objects: a stuff prefab that GameSingleton.LoadObjects makes again in the level where the
+// player left the object, holding the level it comes from as the prefab does.
 using Goetia;
 using UnityEngine;
 
@@ -10,8 +10,7 @@ public static partial class Scenes
         const string torch = "02_08_tour_OBJETS.drapeau-torche";
         Resources.RegisterPrefab("Prefabs/graphic/stuff/" + torch, () =>
         {
-            var goetia = Sprite(torch, null, Color.white).AddComponent<GoetiaComponent>();
-            goetia.objectId = goetia.prefabName = torch;
+            var goetia = Stuff<PosessibleComponent>(torch, Vector3.zero, null).GetComponent<GoetiaComponent>();
             goetia.originLevel = "02_08_TOUR";
             return goetia.gameObject;
         });

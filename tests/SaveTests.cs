@@ -202,4 +202,20 @@ public class SaveTests : Game
         GameSingleton.Instance.goToCredit();
         Assert.Equal(5f, Saved(SaveFile, Torch)["transform"][0].AsFloat);
     }
+
+    [Fact]
+    public void ASavedObjectOfTheSceneIsMovedWhereItWasLeft()
+    {
+        Resume(Save("01_09_remise", Obj("Lantern", "01_09_remise", "01_09_remise")), "01_09_remise");
+        var lantern = Assert.Single(Object.FindObjectsOfType<GoetiaComponent>(), g => g.name == "Lantern");
+        Assert.Equal(new Vector3(1f, 2f, 0f), lantern.transform.localPosition);
+    }
+
+    [Fact]
+    public void AnObjectSavedInAnotherLevelLeavesTheSceneThatHoldsIt()
+    {
+        Resume(Save("01_09_remise", Obj("Lantern", "00_01_depart", "00_01_depart")), "01_09_remise");
+        Frames(2);
+        Assert.Null(GameObject.Find("Lantern"));
+    }
 }
