@@ -88,8 +88,8 @@ public static partial class Scenes
             g.wheel = Piece("wheel", g.transform, 0f, 2f, 0f, 0f);
             g.buttons = Buttons<ButtonComponent>(g, "checkCode", "01", "02", "03", "04");
             foreach (var b in g.buttons) Ui("slot", b.transform, typeof(Text));
-            Fades(g, g.wheel, Buttons<ButtonComponent>(g, "PlayMusic", "play")[0]);
-            g.transform.Find("play").localPosition = new Vector3(0f, -3f, -1f);
+            Buttons<ButtonComponent>(g, "PlayMusic", "play")[0].transform.localPosition = new Vector3(0f, -3f, -1f);
+            Fades(g, g.wheel);
         });
         Prefab<MiniGameRadio>("miniGameRadio", g =>
         {
