@@ -2,6 +2,7 @@
 // the rooms that hold them, each object with only what its scripts look up.
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using Goetia;
 using UnityEngine;
 using UnityEngine.UI;
@@ -31,6 +32,11 @@ public static partial class Scenes
             PageButton("Close", page, 7f, true, true).transform.localPosition = new Vector3(7f, 4f, -1f);
             return page;
         });
+        foreach (string name in new[] { "Key", "Candle", "Crate" })
+        {
+            string n = name;
+            Resources.RegisterPrefab("Prefabs/graphic/stuff/" + n, () => Carried(n, Vector3.zero, null));
+        }
         Resources.RegisterPrefab("Prefabs/subtitles", () =>
         {
             var box = Ui("subtitles", null, typeof(Image));
@@ -68,10 +74,18 @@ public static partial class Scenes
     }
 
     // ---- rooms ----
+    // The rooms of this part, after the mini-games' last room, each one's right portal leading to the next.
+    public static readonly string[] EnigmaRooms = { "01_05_cuisine", "01_06_salon", "01_08_cellier", "03_12_ecurie", "01_03_bibliotheque" };
+
     static partial void RoomEnigmas(string level)
     {
+        var chain = new[] { MiniGameRooms.Values.Last() }.Concat(EnigmaRooms).ToArray();
+        int at = Array.IndexOf(chain, level);
+        if (at > 0) Portal(level, "portalLeft", chain[at - 1], -1f);
+        if (at >= 0 && at < chain.Length - 1) Portal(level, "portalRight", chain[at + 1], 1f);
         switch (level)
         {
+            case "01_08_cellier": Cellier(); break;
             case "01_05_cuisine": Cuisine(); break;
             case "01_06_salon": Salon(); break;
             case "03_12_ecurie": Ecurie(); break;
@@ -95,6 +109,17 @@ public static partial class Scenes
         var g = Thing(name, x, y, components);
         g.tag = "Enigma";
         return g.AddComponent<EnigmaComponent>();
+    }
+
+    // Something to carry, whose glow (layer 23 while left alone) is what trigger zones feel.
+    static GameObject Carried(string name, Vector3 at, Transform parent)
+    {
+        var g = Stuff<PosessibleComponent>(name, at, parent);
+        var glow = g.transform.Find("Glow").gameObject;
+        glow.layer = 23;
+        glow.transform.localPosition = new Vector3(0f, 0f, 0.1f);
+        glow.AddComponent<CircleCollider2D>().isTrigger = true;
+        return g;
     }
 
     static T With<T>(GameObject g, Action<T> set) where T : Component
@@ -260,6 +285,7 @@ public static partial class Scenes
         chest.GetComponent<Animator>().enabled = false;
         With<ActionStartAnimation>(chest, c => c.anim = chest.GetComponent<Animator>());
 
+        Niche(0f);
         var wardrobe = Thing("Wardrobe", 6f, 3f, typeof(Animator), typeof(MessageBoxComponent), typeof(InstantiateAudioSource));
         With<GabrielsWardrobe>(wardrobe, c => c.enigma = E + "E05");
 
@@ -285,6 +311,93 @@ public static partial class Scenes
             c.enigmaDoorClose = close;
         });
     }
+    // Job 21 with things carried: the lock opens with the key (E01), possessing the candle solves
+    // E02, the cracked wall needs the passer power (else E04 goes to the journal), the candle goes on
+    // its holder (E05), the bottle is pushed out when possessed (E06), the lever (E07) opens the
+    // trapdoor that sends the crate to the drawing room and wakes the crate's spot (E08) and lights
+    // the torch (E09) that the water puts out; the niche stores things for the drawing room's niche;
+    // the urn stands on its pedestal; the arch lets the key through its detector.
+    static void Cellier()
+    {
+        const string E = "01_08_cellier_";
+        var stuff = GameObject.Find("Stuff").transform;
+        Carried("Key", new Vector3(-6f, -3f, 0f), stuff);
+        Carried("Candle", new Vector3(-4f, 1f, 0f), stuff);
+        Carried("Bottle", new Vector3(-2f, 1f, 0f), stuff);
+        var crate = Carried("Crate", new Vector3(-4f, -3f, 0f), stuff);
+        With<ActionWithObjectComponent>(Enigma(E + "E01", 0f, 2f, typeof(MessageBoxComponent)).gameObject, c =>
+        {
+            c.objectNameRequired = "Key";
+            c.idMessWrongObject = E + "wrong_object";
+        });
+        Enigma(E + "E02", 6f, 4f).objToPossessToTriggEnigma = "Candle";
+        var journal = Enigma(E + "E04", 7f, 4f);
+        With<ActionWithPowerComponent>(Enigma(E + "E03", 2f, 2f, typeof(MessageBoxComponent)).gameObject, c =>
+        {
+            c.needPasser = true;
+            c.messageNoPower = E + "no_power";
+            c.journalEnigmaNoPower = journal;
+        });
+        With<ActionPlacesObjectAtCorrectLocationComponent>(Enigma(E + "E05", 4f, -2f, typeof(MessageBoxComponent)).gameObject, c =>
+        {
+            c.objectNameRequired = "Candle";
+            c.correctLocation = new Vector3(4f, -1f, -4f);
+        });
+        Enigma(E + "E06", 8f, 4f);
+        With<ActiveEnigmaWithPossessorComponent>(Obj("BottleWatch"), c => { c.enigmaName = E + "E06"; c.objectToPossess = "Bottle"; });
+
+        var lever = Enigma(E + "E07", -7f, 1f, typeof(ActionComponent));
+        With<activeEnigmasFirstTriggerComponent>(lever.gameObject, c => c.enigmas = new[] { E + "E09" });
+        var trapdoor = Thing("Trapdoor", -4f, -3f);
+        trapdoor.GetComponent<Collider2D>().isTrigger = true;
+        With<TeleportObjWhenHitTrigger>(trapdoor, c => { c.nextLvl = "01_06_salon"; c.spawnLocation = new Vector3(5f, -3f, 0f); });
+        trapdoor.SetActive(false);
+        With<activeObjectComponent>(Obj("TrapdoorHinge"), c => { c.enigmaName = E + "E07"; c.objectsToActivate = new[] { trapdoor }; });
+        var spot = Enigma(E + "E08", -4f, -3.5f);
+        spot.GetComponent<Collider2D>().isTrigger = true;
+        spot.objToCollideToTriggEnigma = "Crate";
+        spot.nomsTriggerPrereq = new[] { E + "E07" };
+        spot.disableEnigmaBeforePrereq = true;
+
+        var torch = Carried("Torch", new Vector3(0f, -3f, 0f), stuff);
+        Obj("TorchCollider", torch.transform, typeof(CircleCollider2D)).layer = 2;
+        var fire = Sprite("Fire", torch.transform, Color.white);
+        With<activeObjectComponent>(torch, c => { c.enigmaName = E + "E09"; c.objectsToActivate = new[] { fire }; });
+        var water = Thing("Water", 2f, -4f);
+        water.GetComponent<Collider2D>().isTrigger = true;
+        water.AddComponent<DisableTorchsFire>();
+
+        Niche(-1f);
+        Carried("Urn", new Vector3(6f, -3f, 0f), stuff);
+        With<NexusPlaceObjectComponent>(Obj("Pedestal"), c => { c.objectName = "Urn"; c.position = new Vector3(7f, -1f, 0f); });
+
+        var open = Thing("ArchOpen", 7f, 2f);
+        var shut = Thing("ArchShut", 7f, 2.5f);
+        var far = Thing("FarDetector", 8f, 0f);
+        far.GetComponent<Collider2D>().isTrigger = true;
+        var detector = Thing("Detector", 6f, 0f);
+        detector.GetComponent<Collider2D>().isTrigger = true;
+        With<TowerPortalController>(detector, c =>
+        {
+            c.PortalWhoLetObjectPass = new[] { open };
+            c.PortalWhoDoesntLetObjectPass = new[] { shut };
+            c.Objects = new[] { "Key" };
+            c.otherDetector = far;
+        });
+    }
+
+    // A niche that keeps one thing in the save under "niche_manoir", shared by two rooms.
+    static void Niche(float x)
+    {
+        With<ActionTeleportItem>(Thing("Niche", x, -2f, typeof(MessageBoxComponent)), c =>
+        {
+            c.TeleportName = "niche_manoir";
+            c.spawnLocation = new Vector3(x, -2.5f, 0f);
+            c.objectsToTeleport = new[] { "Key", "Candle" };
+            c.idMessageFull = "niche_full";
+        });
+    }
+
     // Job 22: a code panel of digit wheels (E01), one of symbol wheels (E02), the password lock
     // (E03, its second answer E04), a timed dial fed by buttons (E05, E06 when time runs out) and an
     // altar whose three stones go in any order (E07).

@@ -258,4 +258,49 @@ public class EnigmaTests : Game
         Assert.Equal(-0.8f, GameObject.Find("LiftDoor").transform.position.y, 1);
         Assert.Empty(Engine.Errors);
     }
+
+    static void Possess(string name)
+    {
+        Choose(name, "Posses");
+        Assert.True(Until(() => Possessed != null && Possessed.name == name && Utils.callersObject.Count == 0, 5f));
+    }
+
+    // Carries the possessed object to (x, y) and leaves it there.
+    static void DropAt(float x, float y)
+    {
+        var p = Camera.main.WorldToScreenPoint(new Vector3(x, y, 0f));
+        Scenes.Mouse(p.x, p.y);
+        Assert.True(Until(() => Vector2.Distance(Possessed.transform.position, new Vector2(x, y)) < 0.1f, 5f));
+        Scenes.Key(KeyCode.Mouse1);
+        Assert.True(Until(() => Possessed == null, 5f));
+    }
+
+    [Fact]
+    public void WhatTheGhostCarriesAndItsPowersDecideWhatActionsDo()
+    {
+        NewGame("01_08_cellier");
+        Possess("Candle");
+        Assert.True(Until(() => Solved("01_08_cellier_E02"), 1f));
+        Act("01_08_cellier_E01");
+        Assert.NotNull(Box);
+        Assert.False(Solved("01_08_cellier_E01"));
+        Dismiss();
+        DropAt(-2f, -1f);
+        Possess("Key");
+        Act("01_08_cellier_E01");
+        Assert.True(Solved("01_08_cellier_E01"));
+        DropAt(-6f, -3f);
+
+        Act("01_08_cellier_E03");
+        Assert.NotNull(Box);
+        Assert.False(Solved("01_08_cellier_E03"));
+        Assert.True(Solved("01_08_cellier_E04"));
+        Dismiss();
+
+        Possess("Bottle");
+        Assert.False(Solved("01_08_cellier_E06"));
+        DropAt(-2f, 3f);
+        Assert.True(Until(() => Solved("01_08_cellier_E06"), 1f));
+        Assert.Empty(Engine.Errors);
+    }
 }

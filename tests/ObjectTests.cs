@@ -8,16 +8,12 @@ using Xunit;
 public class ObjectTests : Game
 {
     static GhostieComponent Ghost { get { return GameObject.FindWithTag("Player").GetComponent<GhostieComponent>(); } }
-    static PosessibleComponent Possessed { get { return Ghost.GetComponent<PossessorComponent>().Possessed; } }
-    static GameObject Box { get { return GameObject.FindWithTag("MessageBox"); } }
     static string Said(string id) { return Localization.GetTextFromKey(id).Second; }
     static string BoxText { get { return Box.transform.Find("Label").GetComponent<Text>().text; } }
 
     static Vector3 At(GameObject g) { return Camera.main.WorldToScreenPoint(g.transform.position); }
     static void Click(Vector3 p) { Scenes.Click(p.x, p.y); }
     static void Point(float x, float y) { var p = Camera.main.WorldToScreenPoint(new Vector3(x, y, 0f)); Scenes.Mouse(p.x, p.y); }
-    // Closes a message box with a click on an empty spot once it has been shown long enough.
-    static void Dismiss() { Frames(110); Click(new Vector3(1176f, 540f, 0f)); Frames(2); }
 
     // A saved game with these enigmas solved, continued from the menu.
     void Continue(string level, params string[] enigmas)

@@ -103,6 +103,11 @@ public abstract class Game : Play
         ClickOn(Goetia.MenuComponent.Instance.transform.Find(button).gameObject);
     }
 
+    protected static Goetia.PosessibleComponent Possessed { get { return GameObject.FindWithTag("Player").GetComponent<Goetia.PossessorComponent>().Possessed; } }
+    protected static GameObject Box { get { return GameObject.FindWithTag("MessageBox"); } }
+    // Closes a message box with a click on an empty spot once it has been shown long enough.
+    protected static void Dismiss() { Frames(110); Scenes.Click(1176f, 540f); Frames(2); }
+
     protected static bool Shown(string name)
     {
         var g = GameObject.Find(name);
