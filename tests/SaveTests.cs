@@ -156,18 +156,20 @@ public class SaveTests : Game
     }
 
     [Fact]
-    public void ObjectsAndTheLevelAreSavedWhenThePlayerTakesAPortal()
+    public void TheLevelAndTheCarriedObjectAreSavedWhenThePlayerTakesAPortal()
     {
         Resume(Save("00_01_depart", Obj(Torch, "00_01_depart", "02_08_TOUR")), "00_01_depart");
-        var torch = GameObject.Find("Stuff/" + Torch);
-        Assert.Equal(new Vector3(1f, 2f, 0f), torch.transform.localPosition);
-        torch.transform.localPosition = new Vector3(5f, -2f, 0f);
+        Assert.Equal(new Vector3(1f, 2f, 0f), GameObject.Find("Stuff/" + Torch).transform.localPosition);
+        var possessor = GameObject.FindWithTag("Player").GetComponent<PossessorComponent>();
+        Choose(Torch, "Posses");
+        Assert.True(Until(() => possessor.transform.localScale.x == 0f, 10f));
 
         TakeTheRightPortal();
-
+        Frames(2);
+        Assert.Equal(Torch, possessor.Possessed.name);
         Assert.Equal("00_03_facade", JSONNode.Parse(File.ReadAllText(SaveFile))["currentLevel"].Value);
         var saved = Saved(SaveFile, Torch);
-        Assert.Equal(new[] { "00_01_depart", "02_08_TOUR", "5" }, new[] { saved["currentLevel"].Value, saved["originLevel"].Value, saved["transform"][0].Value });
+        Assert.Equal(new[] { "00_03_facade", "02_08_TOUR" }, new[] { saved["currentLevel"].Value, saved["originLevel"].Value });
     }
 
     [Fact]
