@@ -97,24 +97,47 @@ public static partial class Scenes
         else if (level == "01_05_cage-escalier")
         {
             // Malphas's first words as the ghost comes in, which open his introduction.
-            var intro = Staged<CutSceneMalphas>("01_05_cage-escalier_cutscene", "Intro", Dialog(9, 4), "MalphasLaugh10 OkMalphas10",
+            var intro = Staged<CutSceneMalphas>("01_05_cage-escalier_cutscene", null, "Intro", Dialog(9, 4), "MalphasLaugh10 OkMalphas10",
                 "Outro", "Text10 OkText10", "Malphas11");
             intro.enigmaPrereq = "01_05_cage-escalier_E01";
-            var diner = Staged<CutsceneMalphasDinerIntro>("01_05_cage-escalier_diner", "Intro", "Text1 OkText1", "End");
+            var diner = Staged<CutsceneMalphasDinerIntro>("01_05_cage-escalier_diner", null, "Intro", "Text1 OkText1", "End");
             Trigger(diner.gameObject, new Vector3(5f, 0f, 0f));
             diner.enigmaToActivate = Enigma(intro.enigmaPrereq, -8f, 5f);
             diner.enigmaToActivate.tag = "Enigma";
         }
         else if (level == "02_08_rdc-tour")
-            Trigger(Staged<CutsceneMalphasChurchComponent>("02_08_rdc-tour_cutscene", "IntroChurch", Dialog(3), "Malphas4 OkMalphas4",
+            Trigger(Staged<CutsceneMalphasChurchComponent>("02_08_rdc-tour_cutscene", null, "IntroChurch", Dialog(3), "Malphas4 OkMalphas4",
                 "Outro", "Text4 OkText4", "End").gameObject, new Vector3(5f, 0f, 0f));
         else if (level == "04_12_salle-des-statues")
-            Trigger(Staged<CutsceneMalphasStatues>("04_12_salle-des-statues_cutscene", "IntroStatue", Dialog(4), "Malphas5 OkMalphas5",
+            Trigger(Staged<CutsceneMalphasStatues>("04_12_salle-des-statues_cutscene", null, "IntroStatue", Dialog(4), "Malphas5 OkMalphas5",
                 "Malphas6 OkMalphas6", "Outro", "Text5 OkText5", "End").gameObject, new Vector3(5f, 0f, 0f));
+        else if (level == "02_11_caverne-cachee")
+        {
+            // Elrias comes out to the ghost, and leaves once the cave's enigma is solved; the
+            // ghost rides on his animator ("elrimator").
+            var elrimator = Obj("elrimator", null, typeof(Animator));
+            Obj("elriasRender", elrimator.transform, typeof(MeshRenderer));
+            Obj("Elrias").tag = "Elrias";
+            var start = Staged<CutSceneElriasStart>("02_11_caverne-cachee_elrias", elrimator, "enterElrias", "idle OkText1",
+                Enumerable.Range(1, 6).SelectMany(i => new[] { "ElriasTalk" + (i > 1 ? (i - 1).ToString() : "") + " OkElrias" + i, "idle" + i + " OkText" + (i + 1) }).ToArray(), "End");
+            Trigger(start.gameObject, new Vector3(5f, 0f, 0f));
+            var end = Staged<CutSceneElriasEnd>("02_11_caverne-cachee_elrias-end", elrimator, "SilentHillElrias", "SpeakElrias1 OkElrias1",
+                "ExitElrias", "Idle1 OkText1", "End");
+            end.enigmaPrereq = "02_11_caverne-cachee_E01";
+            PlayerEnigma(end.enigmaPrereq, new Vector3(-5f, 0f, 0f));
+        }
+        else if (level == "04_09_caverne")
+        {
+            // The red ivy draws back once its enigma is solved.
+            var ivy = Staged<CutsceneRedIvyComponent>("04_09_caverne_ivy", null, "wait go", "cutscene", "Text1 OkText1", "end");
+            ivy.gameObject.AddComponent<SkeletonAnimation>();
+            ivy.enigmaPrereq = "04_09_caverne_E01";
+            PlayerEnigma(ivy.enigmaPrereq, new Vector3(-5f, 0f, 0f));
+        }
         else if (level == "06_03_CRYPTE")
         {
             // The ending, good or bad by the enigma solved last, then the credits.
-            var end = Staged<CutsceneMalphasEnd>("06_03_crypt_cutscene", "Intro", Dialog(7), "outro", "Text8 OkText8", "Text9 OkText9",
+            var end = Staged<CutsceneMalphasEnd>("06_03_crypt_cutscene", null, "Intro", Dialog(7), "outro", "Text8 OkText8", "Text9 OkText9",
                 "Text10 OkText10", "Text11", "end");
             end.animCutSceneBad = Chain(new[] { "Intro" }.Concat(Dialog(8, 8)).Concat(Enumerable.Range(9, 5).Select(i => "Text" + i + " OkText" + i))
                 .Concat(new[] { "Text14", "Text15" }).ToArray());
@@ -135,10 +158,10 @@ public static partial class Scenes
     // A scene played on Malphas's animator ("AnimCutSceneMalphas", which carries the ghost), once
     // the ghost is at initPosition and the camera at initPositionCam; Malphas speaks from his
     // DialogPosition.
-    static T Staged<T>(string name, params object[] states) where T : CutSceneMalphas
+    static T Staged<T>(string name, GameObject animator, params object[] states) where T : CutSceneMalphas
     {
         var scene = CutScene<T>(name);
-        scene.animatorObject = Obj("AnimCutSceneMalphas", null, typeof(Animator));
+        scene.animatorObject = animator ?? Obj("AnimCutSceneMalphas", null, typeof(Animator));
         scene.animCutScene = Chain(states.SelectMany(s => s as string[] ?? new[] { (string)s }).ToArray());
         scene.initPosition = new Vector3(-2f, -1f, -4f);
         scene.initPositionCam = new Vector3(0f, 0f, -10f);
@@ -150,6 +173,15 @@ public static partial class Scenes
             Obj("DialogPosition", malphas.transform).transform.localPosition = new Vector3(0f, 2f, 0f);
         }
         return scene;
+    }
+
+    // An enigma solved by the ghost going over it.
+    static void PlayerEnigma(string name, Vector3 at)
+    {
+        var enigma = Obj(name, null, typeof(EnigmaComponent));
+        enigma.tag = "Enigma";
+        Trigger(enigma, at);
+        enigma.GetComponent<EnigmaComponent>().triggEnigmaWhenPlayerCollide = true;
     }
 
     static void Trigger(GameObject g, Vector3 at)

@@ -81,6 +81,9 @@ public class CutSceneTests : Game, System.IDisposable
     [InlineData("01_05_cage-escalier", "01_05_cage-escalier_cutscene", 5f, 0f, null, 30)]
     [InlineData("02_08_rdc-tour", "02_08_rdc-tour_cutscene", 5f, 0f, null, 10)]
     [InlineData("04_12_salle-des-statues", "04_12_salle-des-statues_cutscene", 5f, 0f, null, 11)]
+    [InlineData("02_11_caverne-cachee", "02_11_caverne-cachee_elrias", 5f, 0f, null, 13)]
+    [InlineData("02_11_caverne-cachee", "02_11_caverne-cachee_elrias-end", -5f, 0f, null, 4)]
+    [InlineData("04_09_caverne", "04_09_caverne_ivy", -5f, 0f, null, 1)]
     public void ACutSceneFromTheRoomPlaysOnce(string level, string scene, float x, float y, string enigma, int boxes)
     {
         NewGame(level);
