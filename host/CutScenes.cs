@@ -67,6 +67,21 @@ public static partial class Scenes
             CutScene<CutSceneDepComponent>("CutSceneIntro").animCutScene = Chain("Waiting", "intr1", "text1 okText1", "intr2",
                 "text2 okText2", "intr3", "text3 okText3", "intr4", "text4 okText4", "intr5", "text5");
         }
+        else if (level == "00_03_facade")
+        {
+            // A word before the house, off the way between the portals.
+            var facade = CutScene<CutSceneFacadeEntrance>("00_03_facade_cutscene");
+            Trigger(facade.gameObject, new Vector3(5f, 4f, 0f));
+            facade.animCutScene = Chain("Text");
+        }
+        else if (level == "01_01_hall" || level == "02_01_foret")
+        {
+            // A zone's name, shown on the first visit.
+            var zoneName = Ui("ZoneName", GameObject.Find("Canvas_UI").transform, typeof(Text)).GetComponent<Text>();
+            zoneName.color = new Color(1f, 1f, 1f, 0f);
+            if (level == "01_01_hall") CutScene<CutSceneHallComponent>("01_01_hall_title").animCutScene = Chain("Waiting");
+            else Obj("02_01_foret_title", null, typeof(CutSceneTitleComponent));
+        }
         else if (level == "01_02_vestibule")
         {
             // Said once the ghost lingers in the zone.

@@ -84,6 +84,7 @@ public class CutSceneTests : Game, System.IDisposable
     [InlineData("02_11_caverne-cachee", "02_11_caverne-cachee_elrias", 5f, 0f, null, 13)]
     [InlineData("02_11_caverne-cachee", "02_11_caverne-cachee_elrias-end", -5f, 0f, null, 4)]
     [InlineData("04_09_caverne", "04_09_caverne_ivy", -5f, 0f, null, 1)]
+    [InlineData("00_03_facade", "00_03_facade_cutscene", 5f, 4f, null, 1)]
     public void ACutSceneFromTheRoomPlaysOnce(string level, string scene, float x, float y, string enigma, int boxes)
     {
         NewGame(level);
@@ -99,6 +100,24 @@ public class CutSceneTests : Game, System.IDisposable
         Assert.True(Until(() => Application.loadedLevelName == level && GameObject.Find(scene) != null, 3f));
         MouseAt(x, y);
         Assert.False(Until(() => Locked, 3f));
+    }
+
+    [Theory]
+    [InlineData("01_01_hall", "01_01_hall_title")]
+    [InlineData("02_01_foret", "02_01_foret_title")]
+    public void AZoneNameShowsOnTheFirstVisitOnly(string level, string scene)
+    {
+        NewGame(level);
+        var zoneName = GameObject.Find("ZoneName").GetComponent<UnityEngine.UI.Text>();
+        Assert.True(Until(() => zoneName.color.a >= 1f, 2f));
+        Assert.True(Until(() => zoneName.color.a <= 0f, 10f));
+        Assert.True(Seen(scene));
+        Assert.False(Locked);
+
+        GameSingleton.Instance.GoToLevel(level);
+        Assert.True(Until(() => Application.loadedLevelName == level && GameObject.Find(scene) != null, 3f));
+        zoneName = GameObject.Find("ZoneName").GetComponent<UnityEngine.UI.Text>();
+        Assert.False(Until(() => zoneName.color.a > 0f, 2f));
     }
 
     [Theory]
