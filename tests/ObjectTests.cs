@@ -144,6 +144,21 @@ public class ObjectTests : Game
     }
 
     [Fact]
+    public void ACarriedObjectGoesThroughAPortalWithTheGhost()
+    {
+        NewGame("01_09_remise");
+        Choose("Lantern", "Posses");
+        Assert.True(Until(() => Ghost.transform.localScale.x == 0f, 10f));
+        Scenes.Mouse(1900f, 540f);
+        Frames(300);
+        Click(At(GameObject.Find("portalRight")));
+        Assert.True(Until(() => Application.loadedLevelName == "00_01_depart", 10f));
+        Frames(5);
+        Assert.Equal("Lantern", Possessed.name);
+        Assert.Equal(Ghost.transform.position, Possessed.transform.position);
+    }
+
+    [Fact]
     public void PossessingTheChestCreatesAnObjectAndPossessesIt()
     {
         NewGame("01_09_remise");
