@@ -313,9 +313,10 @@ public static partial class Scenes
     }
     // Job 21 with things carried: the lock opens with the key (E01), possessing the candle solves
     // E02, the cracked wall needs the passer power (else E04 goes to the journal), the candle goes on
-    // its holder (E05), the bottle is pushed out when possessed (E06), the lever (E07) opens the
-    // trapdoor that sends the crate to the drawing room and wakes the crate's spot (E08) and lights
-    // the torch (E09) that the water puts out; the niche stores things for the drawing room's niche;
+    // its holder (E05), the bottle solves E06 once possessed and left, the lever (E07) opens the
+    // trapdoor that sends the crate to the drawing room and wakes the crate's spot (E08), the torch
+    // burns from the first visit (E09) until the water puts it out; the niche stores things for the
+    // drawing room's niche;
     // the urn stands on its pedestal; the arch lets the key through its detector.
     static void Cellier()
     {
@@ -346,8 +347,7 @@ public static partial class Scenes
         Enigma(E + "E06", 8f, 4f);
         With<ActiveEnigmaWithPossessorComponent>(Obj("BottleWatch"), c => { c.enigmaName = E + "E06"; c.objectToPossess = "Bottle"; });
 
-        var lever = Enigma(E + "E07", -7f, 1f, typeof(ActionComponent));
-        With<activeEnigmasFirstTriggerComponent>(lever.gameObject, c => c.enigmas = new[] { E + "E09" });
+        Enigma(E + "E07", -7f, 1f, typeof(ActionComponent));
         var trapdoor = Thing("Trapdoor", -4f, -3f);
         trapdoor.GetComponent<Collider2D>().isTrigger = true;
         With<TeleportObjWhenHitTrigger>(trapdoor, c => { c.nextLvl = "01_06_salon"; c.spawnLocation = new Vector3(5f, -3f, 0f); });
@@ -363,7 +363,8 @@ public static partial class Scenes
         Obj("TorchCollider", torch.transform, typeof(CircleCollider2D)).layer = 2;
         var fire = Sprite("Fire", torch.transform, Color.white);
         With<activeObjectComponent>(torch, c => { c.enigmaName = E + "E09"; c.objectsToActivate = new[] { fire }; });
-        var water = Thing("Water", 2f, -4f);
+        With<DestroyIfEnigmaElseTrigger>(Obj("TorchLit"), c => c.enigma = E + "E09");
+        var water = Thing("Water", 2f, -3f);
         water.GetComponent<Collider2D>().isTrigger = true;
         water.AddComponent<DisableTorchsFire>();
 

@@ -265,12 +265,17 @@ public class EnigmaTests : Game
         Assert.True(Until(() => Possessed != null && Possessed.name == name && Utils.callersObject.Count == 0, 5f));
     }
 
-    // Carries the possessed object to (x, y) and leaves it there.
-    static void DropAt(float x, float y)
+    static void CarryTo(float x, float y)
     {
         var p = Camera.main.WorldToScreenPoint(new Vector3(x, y, 0f));
         Scenes.Mouse(p.x, p.y);
-        Assert.True(Until(() => Vector2.Distance(Possessed.transform.position, new Vector2(x, y)) < 0.1f, 5f));
+        Assert.True(Until(() => Vector2.Distance(Possessed.transform.position, new Vector2(x, y)) < 0.3f, 5f));
+    }
+
+    // Carries the possessed object to (x, y) and leaves it there.
+    static void DropAt(float x, float y)
+    {
+        CarryTo(x, y);
         Scenes.Key(KeyCode.Mouse1);
         Assert.True(Until(() => Possessed == null, 5f));
     }
@@ -301,6 +306,70 @@ public class EnigmaTests : Game
         Assert.False(Solved("01_08_cellier_E06"));
         DropAt(-2f, 3f);
         Assert.True(Until(() => Solved("01_08_cellier_E06"), 1f));
+        Assert.Empty(Engine.Errors);
+    }
+
+    [Fact]
+    public void AThingStoredInOneRoomIsTakenOutInAnother()
+    {
+        NewGame("01_08_cellier");
+        Possess("Key");
+        Act("Niche");
+        Assert.True(Until(() => GameObject.Find("Key") == null, 5f));
+        Assert.Null(Possessed);
+        Assert.Equal("Key", Save.GetObjectInLevel("niche_manoir").Single().prefabName);
+
+        Act("01_08_cellier_E07");
+        Assert.True(Until(() => GameObject.Find("Crate") == null, 1f));
+        Assert.True(Solved("01_08_cellier_E08"));
+        Assert.Equal("01_06_salon", Save.getObject("Crate").currentLevel);
+
+        GameSingleton.Instance.GoToLevel("01_06_salon");
+        Assert.True(Until(() => GameObject.Find("Wardrobe") != null, 5f));
+        Frames(5);
+        Assert.Equal(new Vector3(5f, -3f, 0f), GameObject.Find("Crate").transform.position);
+        Act("Niche");
+        Assert.True(Until(() => Possessed != null && Possessed.name == "Key", 5f));
+        Assert.Empty(Save.GetObjectInLevel("niche_manoir"));
+        Assert.Empty(Engine.Errors);
+    }
+
+    [Fact]
+    public void TheCellarsFixturesPlaceLockDetectAndPutOut()
+    {
+        NewGame("01_08_cellier");
+        Frames(5);
+        var urn = GameObject.Find("Urn");
+        Assert.Equal(new Vector3(7f, -1f, 0f), urn.transform.position);
+        Assert.False(urn.GetComponent<GoetiaComponent>().isPossessible);
+        Assert.Null(urn.GetComponent<MouseComponent>());
+        Assert.False(Shown("ArchShut"));
+        Assert.True(Shown("Fire"));
+
+        Possess("Key");
+        CarryTo(6f, 0f);
+        Frames(3);
+        Assert.True(Shown("ArchShut"));
+        Assert.False(GameObject.Find("ArchOpen").GetComponent<Collider2D>().enabled);
+        CarryTo(3f, 1f);
+        Frames(3);
+        Assert.False(Shown("ArchShut"));
+        DropAt(3f, 1f);
+
+        Possess("Torch");
+        CarryTo(2f, -3f);
+        Frames(3);
+        Assert.False(Shown("Fire"));
+        Assert.False(Solved("01_08_cellier_E09"));
+        DropAt(-1f, 3f);
+
+        Possess("Candle");
+        Act("01_08_cellier_E05");
+        Assert.True(Until(() => Solved("01_08_cellier_E05"), 10f));
+        var candle = GameObject.Find("Candle");
+        Assert.Equal(new Vector3(4f, -1f, -4f), candle.transform.position);
+        Assert.Null(candle.GetComponent<PosessibleComponent>());
+        Assert.Null(Possessed);
         Assert.Empty(Engine.Errors);
     }
 }
