@@ -11,6 +11,8 @@ public static partial class Scenes
     static partial void InstallCutScenes()
     {
         Engine.SceneBuilders["Credit"] = Credit;
+        // The priest's spirit that the priest scenes bring in; its animation moves the camera.
+        Resources.RegisterPrefab("Prefabs/graphic/priest", () => Sprite("priest", null, Color.white).AddComponent<AnimatorTravellingComponent>().gameObject);
     }
 
     // The credits: each background is drawn, then wetted (animation events relayed by
@@ -149,6 +151,20 @@ public static partial class Scenes
             ivy.enigmaPrereq = "04_09_caverne_E01";
             PlayerEnigma(ivy.enigmaPrereq, new Vector3(-5f, 0f, 0f));
         }
+        else if (Priests.ContainsKey(level))
+        {
+            // The priest's spirit passes once the room's enigma is solved, the camera following it.
+            var (type, state) = Priests[level];
+            var scene = Obj(level + "_priest", null, typeof(AudioSource), typeof(MessageBoxComponent), type);
+            string enigma = level + "_E01";
+            PlayerEnigma(enigma, new Vector3(-5f, 0f, 0f));
+            var controller = new RuntimeAnimatorController().AddState(state, 6f).AddState("End", 1f, true).AddTransition(state, "End")
+                .AddEvent(state, 0.1f, "startTraveling", 1);
+            // The six scripts have these fields each (the sacristy's also the camera's start), from no common class.
+            var fields = new System.Collections.Generic.Dictionary<string, object> { ["animCutScene"] = controller, ["enigmaPrereq"] = enigma,
+                ["priestPrefab"] = Resources.Load("Prefabs/graphic/priest"), ["CameraFinAnimPos"] = new Vector3(4f, 2f, -10f), ["initPosition"] = new Vector3(0f, -1f, -10f) };
+            foreach (var f in fields) type.GetField(f.Key)?.SetValue(scene.GetComponent(type), f.Value);
+        }
         else if (level == "06_03_CRYPTE")
         {
             // The ending, good or bad by the enigma solved last, then the credits.
@@ -163,6 +179,13 @@ public static partial class Scenes
             end.badEndingAchievement = Achievement.Labyrinth;
         }
     }
+
+    static readonly System.Collections.Generic.Dictionary<string, (System.Type, string)> Priests = new System.Collections.Generic.Dictionary<string, (System.Type, string)>
+    {
+        ["02_08_TOUR-HAUT"] = (typeof(CutSceneTower), "priestTower1"), ["02_09_SOUS-SOL-TOUR"] = (typeof(CutSceneSSTowerComponent), "priestSS1"),
+        ["02_10_TUNNEL"] = (typeof(CutSceneTunnelComponent), "priestTunnel1"), ["01_02_ENTREE-MAISON"] = (typeof(CutSceneEntreeMaison), "fatherMovement"),
+        ["02_06_SACRISTIE"] = (typeof(CutsceneSacristieComponent), "priestSacristie1"), ["03_05_GRENIER"] = (typeof(CutSceneGrenierComponent), "spiritGrenier"),
+    };
 
     // The Malphas dialogues: Malphas then the ghost, n times, Malphas laughing at the given turns.
     static string[] Dialog(int n, params int[] laughs)

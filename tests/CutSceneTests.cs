@@ -87,6 +87,24 @@ public class CutSceneTests : Game, System.IDisposable
     [InlineData("00_03_facade", "00_03_facade_cutscene", 5f, 4f, null, 1)]
     public void ACutSceneFromTheRoomPlaysOnce(string level, string scene, float x, float y, string enigma, int boxes)
     {
+        PlaysOnce(level, scene, x, y, enigma, boxes, () => true);
+    }
+
+    // The priest's spirit comes once the room's enigma is solved; the camera follows it.
+    [Theory]
+    [InlineData("02_08_TOUR-HAUT")]
+    [InlineData("02_09_SOUS-SOL-TOUR")]
+    [InlineData("02_10_TUNNEL")]
+    [InlineData("01_02_ENTREE-MAISON")]
+    [InlineData("02_06_SACRISTIE")]
+    [InlineData("03_05_GRENIER")]
+    public void ThePriestPassesOnceItsEnigmaIsSolved(string level)
+    {
+        PlaysOnce(level, level + "_priest", -5f, 0f, null, 0, () => Vector2.Distance(Camera.main.transform.position, new Vector2(4f, 2f)) < 0.2f);
+    }
+
+    void PlaysOnce(string level, string scene, float x, float y, string enigma, int boxes, System.Func<bool> after)
+    {
         NewGame(level);
         MouseAt(x, y);
         if (enigma != null) Solve(enigma);
@@ -94,6 +112,7 @@ public class CutSceneTests : Game, System.IDisposable
         Assert.Equal(boxes, Read(() => Seen(scene)));
         Frames(2);
         Assert.False(Locked);
+        Assert.True(after());
         Assert.Empty(Engine.Errors);
 
         GameSingleton.Instance.GoToLevel(level);
