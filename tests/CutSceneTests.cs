@@ -24,17 +24,11 @@ public class CutSceneTests : Game, System.IDisposable
         foreach (var e in enigmas) GameSingleton.Instance.GameDataManager.UpdateEnigma(e);
     }
 
-    // Reads the message boxes as a player does (a click once each has shown a second) until the
-    // condition holds; gives the number read.
+    // Reads the message boxes as a player does until the condition holds; gives the number read.
     static int Read(System.Func<bool> done, float seconds = 60f)
     {
         int read = 0;
-        while (Until(() => done() || GameObject.FindWithTag("MessageBox") != null, seconds) && !done())
-        {
-            Scenes.Wait(1.1f);
-            Scenes.Click(100, 100);
-            read++;
-        }
+        for (; Until(() => done() || Box != null, seconds) && !done(); read++) Dismiss();
         return read;
     }
     static bool Seen(string scene) { return GameSingleton.Instance.GameDataManager.CutScenes.Contains(scene); }
