@@ -235,7 +235,7 @@ public static partial class Scenes
     // Job 21: three switches feed the fuse box's code (E01), the rune's glow notifies the statue
     // (E02), the bell's click rings through Clickable (E02 off, E03 on), the painting swings and
     // uncovers E04, the chest opens, the wardrobe keeps its state in E05, the lift's door opens (E06)
-    // and closes (E07).
+    // and closes (E07); the niche and the coffer store things, the gramophone plays over the music.
     static void Salon()
     {
         const string E = "01_06_salon_";
@@ -286,6 +286,16 @@ public static partial class Scenes
         With<ActionStartAnimation>(chest, c => c.anim = chest.GetComponent<Animator>());
 
         Niche(0f);
+        With<ActionTeleportItemBox>(Thing("Coffer", -2f, -2f, typeof(SpriteRenderer), typeof(MessageBoxComponent)), c =>
+        {
+            c.TeleportName = "coffre_salon";
+            c.spawnLocation = new Vector3(-2f, -2f, 0f);
+            c.positionUp = new Vector3(-2f, -0.5f, -4f);
+            c.objectsToTeleport = new[] { "Key" };
+            c.boxSprite = c.GetComponent<SpriteRenderer>();
+            c.idMessageFull = "coffre_full";
+        });
+        Thing("Gramophone", 8f, 1f, typeof(AudioSource), typeof(ActionPlayMusic)).GetComponent<AudioSource>().clip = Resources.Load<AudioClip>("sounds/gramophone");
         var wardrobe = Thing("Wardrobe", 6f, 3f, typeof(Animator), typeof(MessageBoxComponent), typeof(InstantiateAudioSource));
         With<GabrielsWardrobe>(wardrobe, c => c.enigma = E + "E05");
 

@@ -63,6 +63,7 @@ public class EnigmaTests : Game
         Frames(2);
         Assert.True(Solved("01_05_cuisine_E04"));
         Assert.False(Solved("01_05_cuisine_E02"));
+        Assert.Null(GameObject.Find("PictureWall"));
 
         Act("01_05_cuisine_E01");
         Assert.True(Solved("01_05_cuisine_E02"));
@@ -101,13 +102,20 @@ public class EnigmaTests : Game
     }
 
     [Fact]
-    public void CodePanelsOpenAndTheirWheelsSolveThem()
+    public void CodePanelsOpenKeepAWrongCodeAndTheirWheelsSolveThem()
     {
         NewGame("03_12_ecurie");
         Act("03_12_ecurie_E01");
         Assert.True(Until(() => Shown("combi_2") && Get<ActionCodeComponent>("03_12_ecurie_E01").Active, 3f));
         Frames(60);
-        ClickOn("combi_0", 2);
+        ClickOn("combi_0");
+        Scenes.Key(KeyCode.Escape);
+        Assert.True(Until(() => GameObject.Find("panneau_ecurie") == null, 3f));
+        Assert.False(Solved("03_12_ecurie_E01"));
+        Act("03_12_ecurie_E01");
+        Frames(60);
+        Assert.Equal("1", Get<SpriteRenderer>("combi_0").sprite.name);
+        ClickOn("combi_0");
         ClickOn("combi_1", 1);
         Assert.False(Solved("03_12_ecurie_E01"));
         ClickOn("combi_2", 3);
@@ -124,9 +132,16 @@ public class EnigmaTests : Game
     }
 
     [Fact]
-    public void ThePasswordTypedInTheBoxSolvesItsEnigmaAndSoDoesTheSecondAnswer()
+    public void AWrongPasswordIsToldAndTheRightOneOrTheSecondAnswerSolves()
     {
         NewGame("03_12_ecurie");
+        Act("03_12_ecurie_E03");
+        Scenes.Type("wrong");
+        Scenes.Key(KeyCode.Return);
+        Assert.NotNull(Box);
+        Dismiss();
+        Assert.False(Shown("InputBox"));
+        Assert.False(Solved("03_12_ecurie_E03"));
         Act("03_12_ecurie_E03");
         Assert.True(Shown("InputBox"));
         Assert.True(Scenes.Type("astaroth"));
@@ -241,9 +256,13 @@ public class EnigmaTests : Game
     }
 
     [Fact]
-    public void TheWardrobeKeepsItsStateInTheSaveAndTheLiftComesUp()
+    public void TheWardrobeKeepsItsStateTheGramophoneHushesTheMusicAndTheLiftComesUp()
     {
         NewGame("01_06_salon");
+        Act("Gramophone");
+        var gramophone = Get<AudioSource>("Gramophone");
+        Assert.True(Until(() => gramophone.isPlaying, 2f));
+        Assert.True(MusicSingleton.Instance.Source.volume < MusicSingleton.MusicVolume);
         Act("Wardrobe");
         Assert.True(Solved("01_06_salon_E05"));
         Assert.True(Get<Animator>("Wardrobe").GetBool("open"));
@@ -329,8 +348,15 @@ public class EnigmaTests : Game
         Frames(5);
         Assert.Equal(new Vector3(5f, -3f, 0f), GameObject.Find("Crate").transform.position);
         Act("Niche");
-        Assert.True(Until(() => Possessed != null && Possessed.name == "Key", 5f));
+        Assert.True(Until(() => Possessed != null && Possessed.name == "Key" && Utils.callersObject.Count == 0, 5f));
         Assert.Empty(Save.GetObjectInLevel("niche_manoir"));
+
+        Act("Coffer");
+        Assert.True(Until(() => GameObject.Find("Key") == null, 10f));
+        Assert.Single(Save.GetObjectInLevel("coffre_salon"));
+        Assert.True(Until(() => Utils.callersObject.Count == 0, 5f));
+        Act("Coffer");
+        Assert.True(Until(() => Possessed != null && Possessed.name == "Key", 10f));
         Assert.Empty(Engine.Errors);
     }
 
