@@ -35,6 +35,8 @@ public static partial class Scenes
             Ui("Tick", tab.transform, typeof(Image)).GetComponent<Image>().color = Color.clear;
             Ui("Text", tab.transform, typeof(Text));
             jt.asterisque = Ui("asterisque", tab.transform, typeof(Image));
+            jt.activeTexture_Main = jt.activeTexture_Secondary = Resources.Load<UnityEngine.Sprite>("UI/journal_tab_on");
+            jt.inactiveTexture_Main = jt.inactiveTexture_Secondary = Resources.Load<UnityEngine.Sprite>("UI/journal_tab_off");
             jt.activeColor_Main = jt.activeColor_Secondary = Color.white;
             jt.inactiveColor_Main = jt.inactiveColor_Secondary = Color.gray;
             tab.GetComponent<Button>().onClick.AddPersistentListener(jt.Select);
@@ -149,6 +151,8 @@ public static partial class Scenes
         {
             var zone = Ui("Zone" + z, panel.transform, typeof(Image), typeof(JournalZoneSelector), typeof(Button)).GetComponent<JournalZoneSelector>();
             zone.asterisque = Ui("asterisque", zone.transform, typeof(Image));
+            zone.spriteActive = Resources.Load<UnityEngine.Sprite>("UI/journal_zone_on");
+            zone.spriteInactive = Resources.Load<UnityEngine.Sprite>("UI/journal_zone_off");
             zone.GetComponent<Button>().onClick.AddListener(zone.Select);
             return zone;
         }).ToArray();
@@ -180,6 +184,8 @@ public static partial class Scenes
         {
             var zone = Ui("Codex0" + z, panel.transform, typeof(Image), typeof(CodexZoneSelector), typeof(Button)).GetComponent<CodexZoneSelector>();
             zone.zoneId = "0" + z;
+            zone.on = Resources.Load<UnityEngine.Sprite>("UI/codex_zone_on");
+            zone.GetComponent<Image>().sprite = zone.off = Resources.Load<UnityEngine.Sprite>("UI/codex_zone_off");
             zone.sc = scroll;
             zone.GetComponent<Button>().onClick.AddListener(zone.click);
         }

@@ -12,6 +12,7 @@ public class JournalTests : Game
     static bool Open(string panel) => GameObject.Find(panel).transform.localPosition == Vector3.zero;
     static string Text(string name) => GameObject.Find(name).GetComponent<Text>().text;
     static Text[] Steps => GameObject.Find("Panel - journal/TextView/Content").GetComponentsInChildren<Text>();
+    static string[] Pages => GameObject.Find("Panel - codex/Scroll View/Viewport/Content").GetComponentsInChildren<ItemCodexComponent>().Select(i => i.myImg.sprite.name).ToArray();
     static GameObject ShownMap => GameObject.Find("Maps").GetComponentsInChildren<MapManager>().SingleOrDefault()?.gameObject;
 
     // The ghost goes onto the enigma that the room builder puts at (6, -3).
@@ -67,7 +68,7 @@ public class JournalTests : Game
         Scenes.Key(KeyCode.C);
         Frames(2);
         Assert.True(Open("Panel - codex"));
-        Assert.Equal(2, GameObject.Find("Panel - codex/Scroll View/Viewport/Content").transform.childCount);
+        Assert.Equal(new[] { "00_plan_1", "00_plan_2" }, Pages);
 
         Assert.True(Scenes.Button("page"));
         Assert.True(Scenes.Button("MainImage"));
@@ -194,13 +195,17 @@ public class JournalTests : Game
         Frames(6);
         Assert.Equal("journal_church-title", Text("Title"));
         Assert.Equal("11%", Text("Progress"));
+        Assert.True(Scenes.Button("Zone1"));
+        Assert.Equal("journal_manor-title", Text("Title"));
         Scenes.Key(KeyCode.J);
         Frames(6);
 
         Scenes.Key(KeyCode.C);
         Frames(6);
-        var item = Assert.Single(GameObject.Find("Panel - codex/Scroll View/Viewport/Content").GetComponentsInChildren<ItemCodexComponent>());
-        Assert.Equal("02_fresco_1", item.myImg.sprite.name);
+        Assert.Equal(new[] { "02_fresco_1" }, Pages);
+        Assert.True(Scenes.Button("Codex01"));
+        Frames(1);
+        Assert.Equal(new[] { "00_plan_1" }, Pages);
         Scenes.Key(KeyCode.C);
         Frames(6);
 
@@ -216,7 +221,7 @@ public class JournalTests : Game
         var particles = book.transform.Find("bookParticles(Clone)").GetComponent<ParticleSystem>();
         Assert.True(particles.loop);
 
-        book.GetComponent<ActionComponent>().doIt();
+        Choose(book.name, "Action");
         Frames(2);
         Assert.False(particles.loop);
         Assert.True(Until(() => particles == null, 6f));
