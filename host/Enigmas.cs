@@ -32,7 +32,7 @@ public static partial class Scenes
             PageButton("Close", page, 7f, true, true).transform.localPosition = new Vector3(7f, 4f, -1f);
             return page;
         });
-        foreach (string name in new[] { "Key", "Candle", "Crate" })
+        foreach (string name in new[] { "Key", "Candle", "Crate", "Candelabra" })
         {
             string n = name;
             Resources.RegisterPrefab("Prefabs/graphic/stuff/" + n, () => Carried(n, Vector3.zero, null));
@@ -115,7 +115,9 @@ public static partial class Scenes
     static GameObject Carried(string name, Vector3 at, Transform parent)
     {
         var g = Stuff<PosessibleComponent>(name, at, parent);
+        g.tag = "Posessible";
         var glow = g.transform.Find("Glow").gameObject;
+        glow.AddComponent<glowEffectComponent>();
         glow.layer = 23;
         glow.transform.localPosition = new Vector3(0f, 0f, 0.1f);
         glow.AddComponent<CircleCollider2D>().isTrigger = true;
@@ -235,7 +237,8 @@ public static partial class Scenes
     // Job 21: three switches feed the fuse box's code (E01), the rune's glow notifies the statue
     // (E02), the bell's click rings through Clickable (E02 off, E03 on), the painting swings and
     // uncovers E04, the chest opens, the wardrobe keeps its state in E05, the lift's door opens (E06)
-    // and closes (E07); the niche and the coffer store things, the gramophone plays over the music.
+    // and closes (E07), taking the candelabra left in it; the niche and the coffer store things, the
+    // gramophone plays over the music.
     static void Salon()
     {
         const string E = "01_06_salon_";
@@ -286,6 +289,7 @@ public static partial class Scenes
         With<ActionStartAnimation>(chest, c => c.anim = chest.GetComponent<Animator>());
 
         Niche(0f);
+        Carried("Candelabra", new Vector3(-3f, -3f, 0f), GameObject.Find("Stuff").transform);
         With<ActionTeleportItemBox>(Thing("Coffer", -2f, -2f, typeof(SpriteRenderer), typeof(MessageBoxComponent)), c =>
         {
             c.TeleportName = "coffre_salon";

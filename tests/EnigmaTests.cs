@@ -256,7 +256,7 @@ public class EnigmaTests : Game
     }
 
     [Fact]
-    public void TheWardrobeKeepsItsStateTheGramophoneHushesTheMusicAndTheLiftComesUp()
+    public void TheWardrobeKeepsItsStateTheGramophoneHushesTheMusicAndTheLiftCarriesThings()
     {
         NewGame("01_06_salon");
         Act("Gramophone");
@@ -275,6 +275,17 @@ public class EnigmaTests : Game
         Assert.True(Until(() => Solved("01_06_salon_E06"), 2f));
         Assert.True(GameObject.Find("LiftCage").GetComponent<Collider2D>().enabled);
         Assert.Equal(-0.8f, GameObject.Find("LiftDoor").transform.position.y, 1);
+        Assert.True(Until(() => Utils.callersObject.Count == 0, 1f));
+
+        Possess("Candelabra");
+        DropAt(-6f, -2f);
+        Frames(3);
+        Act("Lift");
+        Assert.True(Until(() => GameObject.Find("Candelabra") == null, 3f));
+        Assert.Equal("lift_manoir", Save.getObject("Candelabra").currentLevel);
+        Assert.True(Until(() => Utils.callersObject.Count == 0, 6f));
+        Act("Lift");
+        Assert.NotNull(GameObject.Find("Candelabra(Clone)"));
         Assert.Empty(Engine.Errors);
     }
 
