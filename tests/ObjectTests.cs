@@ -71,7 +71,7 @@ public class ObjectTests : Game
     public void AnInstantMessageObjectShowsItsMessageOnAClick()
     {
         NewGame("01_09_remise");
-        Click(At(GameObject.Find("Note")));
+        ClickOn(GameObject.Find("Note"));
         Assert.Equal(Said("01_09_remise_note"), BoxText);
         Assert.False(MenuComponent.Active);
     }
@@ -151,7 +151,7 @@ public class ObjectTests : Game
         Assert.True(Until(() => Ghost.transform.localScale.x == 0f, 10f));
         Scenes.Mouse(1900f, 540f);
         Frames(300);
-        Click(At(GameObject.Find("portalRight")));
+        ClickOn(GameObject.Find("portalRight"));
         Assert.True(Until(() => Application.loadedLevelName == "00_01_depart", 10f));
         Frames(5);
         Assert.Equal("Lantern", Possessed.name);
