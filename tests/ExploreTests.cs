@@ -144,6 +144,7 @@ public class ExploreTests : Game
         Assert.True(fade > 0.95f, "faded to " + fade);
         Assert.Equal(new Vector3(-13f, 0f, -4f), Ghost.transform.position);
         Assert.Equal(new Vector3(Scenes.RoomMin.x + HalfWidth, 0f, -10f), Cam);
+        Assert.Equal(Scenes.RoomMin.x - 5f, GameObject.Find("leftBand").transform.position.x, 3);
         Assert.False(Ghost.GetComponent<GhostieComponent>().enabled);
         Frames(30);
         Assert.True(Ghost.GetComponent<GhostieComponent>().enabled);
