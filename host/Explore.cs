@@ -13,7 +13,7 @@ public static partial class Scenes
             Obj("reload", null, typeof(ReloadGame));
         };
         Resources.RegisterPrefab("Prefabs/graphic/ghostie", Ghostie);
-        Resources.RegisterPrefab("Prefabs/graphic/stuff/Urn", () => Stuff<PosessibleComponent>("Urn", Vector3.zero, null));
+        Resources.RegisterPrefab("Prefabs/graphic/stuff/Amphora", () => Stuff<PosessibleComponent>("Amphora", Vector3.zero, null));
         Resources.RegisterPrefab("Prefabs/graphic/nature/fog", () =>
         {
             var fog = Obj("fog", null, typeof(ParticleEmitter), typeof(ParticleRenderer));
@@ -22,23 +22,23 @@ public static partial class Scenes
         });
     }
 
-    // The other ways out of the route's last room, to the first room: a trapdoor to use and an urn
+    // The other ways out of the route's last room, to the first room: a hatch to use and an amphora
     // that takes the ghost along once possessed. The first room holds their start points.
     static void ExploreRoom(string level)
     {
         if (level == Route[Route.Length - 1])
         {
             var stuff = GameObject.Find("Stuff").transform;
-            var trapdoor = Clickable<ActionChangeZoneComponent>("Trapdoor", new Vector3(-4f, -3f, 0f), stuff);
-            trapdoor.nextLevel = Route[0];
-            trapdoor.from = "Trapdoor";
-            trapdoor.idMessWrongObject = "trapdoor_wrong";
-            var urn = Stuff<PosessibleComponent>("Urn", new Vector3(4f, -3f, 0f), stuff).AddComponent<TeleportPlayerWhenPosses>();
-            urn.levelToTp = Route[0];
+            var hatch = Clickable<ActionChangeZoneComponent>("Hatch", new Vector3(-4f, -3f, 0f), stuff);
+            hatch.nextLevel = Route[0];
+            hatch.from = "Hatch";
+            hatch.idMessWrongObject = "hatch_wrong";
+            var amphora = Stuff<PosessibleComponent>("Amphora", new Vector3(4f, -3f, 0f), stuff).AddComponent<TeleportPlayerWhenPosses>();
+            amphora.levelToTp = Route[0];
         }
         else if (level == Route[0])
         {
-            foreach (var (way, x) in new[] { ("Trapdoor", -6f), ("Urn", 6f) })
+            foreach (var (way, x) in new[] { ("Hatch", -6f), ("Amphora", 6f) })
             {
                 var start = Obj(Route[Route.Length - 1] + "-" + way);
                 start.transform.position = new Vector3(x, -2f, -10f);

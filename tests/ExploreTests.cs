@@ -170,32 +170,22 @@ public class ExploreTests : Game
     }
 
     [Fact]
-    public void ATrapdoorAndAPossessedUrnLeadToTheirStartPoints()
+    public void AHatchAndAPossessedAmphoraLeadToTheirStartPoints()
     {
         NewGame("01_01_hall");
-        Choose("Trapdoor", "Action");
+        Choose("Hatch", "Action");
         Assert.True(Until(() => Application.loadedLevelName == "00_01_depart", 5f));
         Assert.Equal(new Vector3(-6f, -2f, -4f), Ghost.transform.position);
 
         GameSingleton.Instance.GoToLevel("01_01_hall");
         Assert.True(Until(() => Application.loadedLevelName == "01_01_hall", 5f));
         Frames(30);
-        Choose("Urn", "Posses");
+        Choose("Amphora", "Posses");
         Assert.True(Until(() => Application.loadedLevelName == "00_01_depart", 8f));
         Frames(2);
         Assert.Equal(new Vector3(6f, -2f, -4f), Ghost.transform.position);
-        Assert.Equal("Urn", Ghost.GetComponent<PossessorComponent>().Possessed.name);
+        Assert.Equal("Amphora", Ghost.GetComponent<PossessorComponent>().Possessed.name);
         Assert.Empty(Engine.Errors);
-    }
-
-    // Clicks an object, then a button of the action bar that opens on it.
-    static void Choose(string name, string button)
-    {
-        Vector3 at = Camera.main.WorldToScreenPoint(GameObject.Find(name).transform.position);
-        Scenes.Click(at.x, at.y);
-        Frames(10);
-        at = Camera.main.WorldToScreenPoint(MenuComponent.Instance.transform.Find(button).position);
-        Scenes.Click(at.x, at.y);
     }
 
     [Fact]
