@@ -74,12 +74,7 @@ public class EnigmaTests : Game
     [Fact]
     public void ASolvedEnigmaIsRestoredWhenItsLevelLoadsAndUnsolvedByAnother()
     {
-        NewGame("01_05_cuisine");
-        Act("01_05_cuisine_E01");
-        var before = GameObject.Find("Door");
-        GameSingleton.Instance.GoToLevel("01_05_cuisine");
-        Assert.True(Until(() => before == null && GameObject.Find("Door") != null, 5f));
-        Frames(3);
+        Continue("01_05_cuisine", "01_05_cuisine_E01", "01_05_cuisine_E11", "01_05_cuisine_visited");
 
         var drawer = Get<EnigmaComponent>("01_05_cuisine_E01");
         Assert.True(drawer.trigger);

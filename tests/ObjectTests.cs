@@ -15,21 +15,6 @@ public class ObjectTests : Game
     static void Click(Vector3 p) { Scenes.Click(p.x, p.y); }
     static void Point(float x, float y) { var p = Camera.main.WorldToScreenPoint(new Vector3(x, y, 0f)); Scenes.Mouse(p.x, p.y); }
 
-    // A saved game with these enigmas solved, continued from the menu.
-    void Continue(string level, params string[] enigmas)
-    {
-        var save = new GameDataManager(Path.Combine(dataPath, SteamDRM.getUserName() + "_saveFile.json"), true);
-        save.LoadGame();
-        foreach (var e in enigmas) save.UpdateEnigma(e);
-        save.SaveGame(level);
-        PlayerPrefs.SetFloat("brightness", 0.5f);
-        Engine.LoadSceneNow("Menu");
-        Frames(2);
-        Assert.True(Scenes.Button("Continue"));
-        Assert.True(Until(() => Application.loadedLevelName == level && Ghost != null));
-        Frames(5);
-    }
-
     [Fact]
     public void HoverSetsTheCursorAndAClickOpensTheActionBarWithWhatTheObjectAllows()
     {

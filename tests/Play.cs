@@ -108,6 +108,21 @@ public abstract class Game : Play
     // Closes a message box with a click on an empty spot once it has been shown long enough.
     protected static void Dismiss() { Frames(110); Scenes.Click(1176f, 540f); Frames(2); }
 
+    // A saved game with these enigmas solved, continued from the menu.
+    protected void Continue(string level, params string[] enigmas)
+    {
+        var save = new Goetia.GameDataManager(Path.Combine(dataPath, SteamDRM.getUserName() + "_saveFile.json"), true);
+        save.LoadGame();
+        foreach (var e in enigmas) save.UpdateEnigma(e);
+        save.SaveGame(level);
+        PlayerPrefs.SetFloat("brightness", 0.5f);
+        Engine.LoadSceneNow("Menu");
+        Frames(2);
+        Assert.True(Scenes.Button("Continue"));
+        Assert.True(Until(() => Application.loadedLevelName == level && GameObject.FindWithTag("Player") != null));
+        Frames(5);
+    }
+
     protected static bool Shown(string name)
     {
         var g = GameObject.Find(name);
