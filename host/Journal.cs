@@ -25,6 +25,8 @@ public static partial class Scenes
         (2, "02_15_TOMBEAU_E01", "02_17_CAVERNE-VEGETALE"),
     };
 
+    static string SigilCutscene(string enigma) => "cutsceneSigil_" + enigma;
+
     static partial void InstallJournal()
     {
         Resources.RegisterPrefab("Prefabs/UI/journalTab", () =>
@@ -70,7 +72,7 @@ public static partial class Scenes
         {
             var controller = map.AddComponent<SigilMapController>();
             controller.enigmaName = s.enigma;
-            controller.cutsceneName = "cutsceneSigil_" + s.enigma;
+            controller.cutsceneName = SigilCutscene(s.enigma);
             var sigil = Sprite("sigil_" + s.enigma, map.transform, Color.white);
             var anim = s.reveal == null ? sigil.AddComponent<MapSigilAnimation>() : sigil.AddComponent<MapZoneAnimation>();
             anim.enigmaName = s.enigma;
@@ -109,7 +111,7 @@ public static partial class Scenes
         // the grounds' plan to the codex.
         if (level == "00_03_facade")
         {
-            if (GameObject.Find(MapEnigma) == null) WalkOnto(MapEnigma);
+            WalkOnto(MapEnigma);
             var codex = Obj("codexFacade").AddComponent<AddElementCodex>();
             codex.enigmasPrerec = new[] { MapEnigma };
             codex.elementToAdd = new[] { "00_plan_1", "00_plan_2" };
@@ -121,7 +123,7 @@ public static partial class Scenes
             spawn.enigma = spawn.GetComponent<EnigmaComponent>();
             spawn.zoneId = s.zone;
             spawn.nbMessage = 0;
-            spawn.CutsceneName = "cutsceneSigil_" + s.enigma;
+            spawn.CutsceneName = SigilCutscene(s.enigma);
         }
         // Books not yet read in the codex sparkle.
         foreach (var book in Object.FindObjectsOfType<ActionShowImageComponent>().Where(b => b.GetType() == typeof(ActionShowImageComponent) && !b.dontAddThisToTheCodex))
