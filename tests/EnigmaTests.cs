@@ -24,6 +24,7 @@ public class EnigmaTests : Game
         Assert.True(Get<MouseComponent>("Cupboard").disableMarker);
         Assert.Equal(new Color(0.5f, 0.5f, 1f, 1f), Get<SpriteRenderer>("ObjSprite").color);
 
+        Assert.True(Solved("01_05_cuisine_E11"));
         Act("01_05_cuisine_E01");
         Assert.True(Solved("01_05_cuisine_E01"));
         Assert.True(Get<EnigmaComponent>("01_05_cuisine_E01").firstActivation);
@@ -331,6 +332,16 @@ public class EnigmaTests : Game
         Assert.False(Solved("01_08_cellier_E06"));
         DropAt(-2f, 3f);
         Assert.True(Until(() => Solved("01_08_cellier_E06"), 1f));
+        Assert.Empty(Engine.Errors);
+    }
+
+    [Fact]
+    public void WithThePowerItNeedsThePowerActionSolves()
+    {
+        Continue("01_08_cellier", "03_17_CAVE_MAISON_E02-S-");
+        Act("01_08_cellier_E03");
+        Assert.True(Solved("01_08_cellier_E03"));
+        Assert.False(Solved("01_08_cellier_E04"));
         Assert.Empty(Engine.Errors);
     }
 
