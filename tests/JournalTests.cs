@@ -1,4 +1,3 @@
-using System.IO;
 using System.Linq;
 using Goetia;
 using UnityEngine;
@@ -178,23 +177,13 @@ public class JournalTests : Game
     [Fact]
     public void AContinuedGameOpensJournalCodexAndMapOnTheZoneOfItsLevel()
     {
-        var save = new GameDataManager(Path.Combine(dataPath, SteamDRM.getUserName() + "_saveFile.json"), true);
-        save.LoadGame();
-        foreach (var e in new[] { Scenes.MapEnigma, "02_05_NEF-EGLISE_E01", "02_11_CAVERNE_E02" }) save.UpdateEnigma(e);
-        save.UpdateCodex(new[] { "00_plan_1", "02_fresco_1" });
-        save.UpdateRooms("00_03_facade");
-        save.SaveGame("02_05_NEF-EGLISE");
-        PlayerPrefs.SetFloat("brightness", 0.5f);
-        Engine.LoadSceneNow("Menu");
-        Engine.Step();
-        Assert.True(Scenes.Button("Continue"));
-        Assert.True(Until(() => GameSingleton.Instance.CurrentLevelName == "02_05_NEF-EGLISE", 10f));
-        Frames(2);
+        Continue("02_05_NEF-EGLISE", Scenes.MapEnigma, "02_05_NEF-EGLISE_E01", "02_11_CAVERNE_E02");
+        Save.UpdateCodex(new[] { "00_plan_1", "02_fresco_1" });
 
         Scenes.Key(KeyCode.J);
         Frames(6);
         Assert.Equal("journal_church-title", Text("Title"));
-        Assert.Equal("11%", Text("Progress"));
+        Assert.Equal("10%", Text("Progress"));
         Assert.True(Scenes.Button("Zone1"));
         Assert.Equal("journal_manor-title", Text("Title"));
         Scenes.Key(KeyCode.J);
