@@ -32,7 +32,7 @@ public static partial class Scenes
             PageButton("Close", page, 7f, true, true).transform.localPosition = new Vector3(7f, 4f, -1f);
             return page;
         });
-        foreach (string name in new[] { "Key", "Candle", "Crate", "Candelabra" })
+        foreach (string name in new[] { "Key", "Crate", "Candelabra" })
         {
             string n = name;
             Resources.RegisterPrefab("Prefabs/graphic/stuff/" + n, () => Carried(n, Vector3.zero, null));
@@ -85,9 +85,9 @@ public static partial class Scenes
         if (at >= 0 && at < chain.Length - 1) Portal(level, "portalRight", chain[at + 1], 1f);
         switch (level)
         {
-            case "01_08_cellier": Cellier(); break;
             case "01_05_cuisine": Cuisine(); break;
             case "01_06_salon": Salon(); break;
+            case "01_08_cellier": Cellier(); break;
             case "03_12_ecurie": Ecurie(); break;
             case "01_03_bibliotheque": Bibliotheque(); break;
         }
@@ -132,8 +132,11 @@ public static partial class Scenes
         return c;
     }
 
-    // Job 20: the dresser's drawer solves E01 and the kitchen reacts; E02 needs E01 and E03, E04 one of
-    // them; walking onto the rug (E03) solves it; the window (E05) un-solves E01 and closes the door.
+    // Job 20: the dresser's drawer solves E01 and the kitchen reacts (the door and its portal, the
+    // walls, barrier, tube, key, safe, dust, clock, inkwell, letter, carpet, moonlight, frame, shelf,
+    // markers, the lamp E10 a second later, E06-E08 recorded with it); E02 needs E01 and E03, E04 one
+    // of them; walking onto the rug solves E03; E11 starts solved and powers the fuse E09 that follows
+    // E01; the window (E05) un-solves E01 and closes the door.
     static void Cuisine()
     {
         const string E = "01_05_cuisine_";
