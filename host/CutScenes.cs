@@ -151,6 +151,38 @@ public static partial class Scenes
             ivy.enigmaPrereq = "04_09_caverne_E01";
             PlayerEnigma(ivy.enigmaPrereq, new Vector3(-5f, 0f, 0f));
         }
+        else if (level == "01_38_cabinet-of-curiosities")
+        {
+            // Haborym's three heads (Spine), their scenes driven by one animator on the scene object, and
+            // the bust that speaks for them when looked at.
+            string[] heads = { "cat", "snake", "woman" };
+            var spines = heads.Select(h => Obj(h, null, typeof(SkeletonAnimation)).GetComponent<SkeletonAnimation>()).ToArray();
+            foreach (var head in spines) { head.tag = "Haborym"; head.AnimationName = "idle"; head.loop = true; }
+            var haborym = Obj("Haborym", null, typeof(Animator), typeof(MessageBoxComponent), typeof(cutSceneHaborim1Controller),
+                typeof(CutsceneHaborim2Controller), typeof(CutsceneHaborymSigilComponent));
+            haborym.GetComponent<CutsceneHaborim2Controller>().enabled = false;
+            int turn = 0;
+            foreach (var scene in haborym.GetComponents<cutSceneHaborim1Controller>())
+            {
+                scene.cat = spines[0]; scene.snake = spines[1]; scene.woman = spines[2];
+                scene.animatorObject = haborym;
+                scene.initPosition = new Vector3(-2f, -2f, -4f);
+                scene.initPositionCam = new Vector3(0f, 0f, -10f);
+                scene.cutsceneName = "01_38_cabinet-of-curiosities_haborym" + (++turn);
+                scene.enigmaPrereq = "01_38_cabinet-of-curiosities_E0" + turn;
+                PlayerEnigma(scene.enigmaPrereq, new Vector3(-5f, 6f - 4f * turn, 0f));
+                // Each speaking state starts its head's talk (an animation event calling the controller).
+                var states = HaborymStates[turn - 1].Split(' ').SelectMany(s => s.StartsWith("Text") ? new[] { s + " ok" + s }
+                    : char.IsDigit(s[^1]) ? new[] { s + "Start", s + "Speak ok" + s, s + "End" } : new[] { s }).ToArray();
+                scene.animCutScene = Chain(states);
+                foreach (var st in states.Where(x => x.Contains("Start")))
+                    foreach (var h in heads.Where(h => st.StartsWith(char.ToUpper(h[0]) + h.Substring(1)) || st.StartsWith("All")))
+                        scene.animCutScene.AddEvent(st.Split(' ')[0], 0.5f, "changeAnimation" + char.ToUpper(h[0]) + h.Substring(1), "talk");
+            }
+            var bust = Clickable<MultiMessageBoxHaborimComponent>("Bust", new Vector3(5f, 2f, 0f), null);
+            bust.idMess = new[] { "01_38_cabinet-of-curiosities_bust1", "01_38_cabinet-of-curiosities_bust2" };
+            bust.speakers = spines.Select(h => h.gameObject).ToArray();
+        }
         else if (Priests.ContainsKey(level))
         {
             // The priest's spirit passes once the room's enigma is solved, the camera following it.
@@ -179,6 +211,14 @@ public static partial class Scenes
             end.badEndingAchievement = Achievement.Labyrinth;
         }
     }
+
+    // The order of Haborym's scenes: the heads' turns (each start, speak, end) and the ghost's texts.
+    static readonly string[] HaborymStates =
+    {
+        "Awake Snake1 Cat1 Woman1 Text1 Cat2 Woman2 Snake2 Text2 Woman3 Cat3 Snake3 Text3 Snake4 All1 Text4 All2 Cat4 Woman4 Snake5 Text5",
+        "Awake Snake1 Cat1 Woman1 Text1 All1 Woman2 End",
+        "Awake Text1 All1 End",
+    };
 
     static readonly System.Collections.Generic.Dictionary<string, (System.Type, string)> Priests = new System.Collections.Generic.Dictionary<string, (System.Type, string)>
     {

@@ -1,3 +1,4 @@
+using System.Linq;
 using System.Collections.Generic;
 using System.Reflection;
 using Goetia;
@@ -24,12 +25,13 @@ public class CutSceneTests : Game, System.IDisposable
         foreach (var e in enigmas) GameSingleton.Instance.GameDataManager.UpdateEnigma(e);
     }
 
-    // Reads the message boxes as a player does until the condition holds; gives the number read.
+    // Reads the message boxes as a player does until the condition holds; gives the number read
+    // (-1 if it never holds).
     static int Read(System.Func<bool> done, float seconds = 60f)
     {
         int read = 0;
         for (; Until(() => done() || Box != null, seconds) && !done(); read++) Dismiss();
-        return read;
+        return done() ? read : -1;
     }
     static bool Seen(string scene) { return GameSingleton.Instance.GameDataManager.CutScenes.Contains(scene); }
     static bool Locked { get { return GameObject.FindWithTag("Player").GetComponent<GhostieComponent>().disabled; } }
@@ -56,7 +58,7 @@ public class CutSceneTests : Game, System.IDisposable
 
         GameSingleton.Instance.GoToLevel("00_01_depart");
         Assert.True(Until(() => Application.loadedLevelName == "00_01_depart" && GameObject.Find("CutSceneIntro") != null, 3f));
-        Assert.Equal(0, Read(() => false, 3f));
+        Assert.False(Until(() => Box != null, 3f));
         Assert.False(Locked);
         Assert.Empty(Engine.Errors);
     }
@@ -113,6 +115,31 @@ public class CutSceneTests : Game, System.IDisposable
         Assert.True(Until(() => Application.loadedLevelName == level && GameObject.Find(scene) != null, 3f));
         MouseAt(x, y);
         Assert.False(Until(() => Locked, 3f));
+    }
+
+    [Fact]
+    public void HaborymsHeadsSpeakInTheirScenesAndThroughTheBust()
+    {
+        const string room = "01_38_cabinet-of-curiosities";
+        NewGame(room);
+        var snake = GameObject.Find("snake").GetComponent<SkeletonAnimation>();
+        MouseAt(-5f, 2f);
+        Assert.True(Until(() => snake.AnimationName == "talk", 20f));
+        Assert.Equal(23, Read(() => Seen(room + "_haborym1")));
+        Assert.Contains("01_38_CABINET-OF-CURIOSITIES-J-", GameSingleton.Instance.GameDataManager.Enigmas);
+
+        snake.AnimationName = "idle";
+        Choose("Bust", "Look");
+        Assert.True(Until(() => snake.AnimationName == "talk", 3f));
+        Assert.Equal(2, Read(() => snake.AnimationName != "talk", 10f));
+        Assert.True(Until(() => snake.AnimationName == "idle" && snake.timeScale == 0f, 3f));
+
+        MouseAt(-5f, -2f);
+        Assert.Equal(6, Read(() => Seen(room + "_haborym2")));
+        MouseAt(-5f, -6f);
+        Assert.Equal(2, Read(() => Seen(room + "_haborym3")));
+        Assert.False(Locked);
+        Assert.Empty(Engine.Errors);
     }
 
     [Theory]

@@ -120,6 +120,8 @@ namespace UnityEngine
             {
                 if (value == controller) return;
                 controller = value;
+                // The parameters are the controller's: a new one starts from its defaults.
+                bools.Clear(); triggers.Clear(); floats.Clear(); ints.Clear();
                 Enter(controller != null && controller.states.Count > 0 ? controller.states[0] : null);
             }
         }
