@@ -78,7 +78,7 @@ public class ObjectTests : Game
     }
 
     [Fact]
-    public void AMultiMessageObjectChainsItsLinesThenItsTutorialShowsOnce()
+    public void AMultiMessageObjectChainsItsLinesThenItsTutorialIsRecorded()
     {
         NewGame("01_09_remise");
         Choose("01_09_remise_E05", "Look");
