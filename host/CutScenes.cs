@@ -86,10 +86,12 @@ public static partial class Scenes
         }
         else if (level == "01_02_vestibule")
         {
-            // Said once the ghost lingers in the zone.
-            var said = CutScene<CutSceneStatic>("01_02_vestibule_cutscene");
+            // Said once the ghost lingers in the zone, with a tutorial box between the two texts.
+            var said = CutScene<CutSceneStatic>("01_02_vestibule_cutscene", typeof(tutoBoxComponent));
             Trigger(said.gameObject, new Vector3(5f, 0f, 0f));
-            said.texts = new[] { "01_02_vestibule_cutscene1", "01_02_vestibule_cutscene2" };
+            said.texts = new[] { "01_02_vestibule_cutscene1", "TUTO", "01_02_vestibule_cutscene2" };
+            said.GetComponent<tutoBoxComponent>().idMessage = "tuto_possess";
+            said.GetComponent<tutoBoxComponent>().cutsceneTutoName = "01_02_vestibule_tuto";
             said.animCutScene = Chain("Text");
             // A hidden thing playing its own animation when the ghost passes.
             var egg = CutScene<CutSceneEasterEgg>("01_02_vestibule_easteregg", typeof(Animator));

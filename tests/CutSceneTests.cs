@@ -83,7 +83,7 @@ public class CutSceneTests : Game, System.IDisposable
     [InlineData("00_03_facade", "00_03_facade_cutscene", 5f, 4f, null, 1)]
     public void ACutSceneFromTheRoomPlaysOnce(string level, string scene, float x, float y, string enigma, int boxes)
     {
-        PlaysOnce(level, scene, x, y, enigma, boxes, () => true);
+        PlaysOnce(level, scene, x, y, enigma, boxes, () => scene != "01_02_vestibule_cutscene" || Seen("01_02_vestibule_tuto"));
     }
 
     // The priest's spirit comes once the room's enigma is solved; the camera follows it.
