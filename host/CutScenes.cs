@@ -101,10 +101,10 @@ public static partial class Scenes
         else if (level == "01_11_NEXUS")
         {
             // The family's objects speak once their enigma is solved, the second after the first.
-            var first = CutScene<CutSceneNexusObjects>("01_11_NEXUS_cutscene_E07");
-            first.requireEnigma = "01_11_NEXUS_E07";
-            var second = CutScene<CutSceneNexusObjects>("01_11_NEXUS_cutscene_E08");
-            second.requireEnigma = "01_11_NEXUS_E08";
+            var first = CutScene<CutSceneNexusObjects>("01_11_NEXUS_cutscene_E01");
+            first.requireEnigma = "01_11_NEXUS_E01";
+            var second = CutScene<CutSceneNexusObjects>("01_11_NEXUS_cutscene_E02");
+            second.requireEnigma = "01_11_NEXUS_E02";
             second.dependsOn = first;
             foreach (var n in new[] { first, second })
             {
@@ -112,6 +112,18 @@ public static partial class Scenes
                 n.texts = new[] { n.name + "1" };
                 n.animCutScene = Chain("Text");
             }
+            // With the family's four enigmas the way out opens: the family cheers (Spine, chosen by
+            // the animation through the ghost's MultipleSpineManager).
+            var family = Obj("01_11_NEXUS_E11", null, typeof(EnigmaComponent));
+            family.tag = "Enigma";
+            family.GetComponent<EnigmaComponent>().nomsTriggerPrereq = Enumerable.Range(7, 4).Select(i => "01_11_NEXUS_E" + i.ToString("00")).ToArray();
+            var outro = CutScene<CutSceneOutroComponent>("01_11_NEXUS_outro", typeof(AudioSource));
+            outro.enigmaPrereq = family.name;
+            outro.initPosition = new Vector3(0f, -2f, -4f);
+            outro.spines = new[] { "mother", "father" }.Select(n => Obj(n, null, typeof(SkeletonAnimation)).GetComponent<SkeletonAnimation>()).ToArray();
+            outro.animCutScene = Chain("text1 okText1", "outro1", "text2 okText2", "outro2", "text3 okText3", "sound", "text4")
+                .AddEvent("outro1", 0.1f, "SelectSpine", 0).AddEvent("outro1", 0.2f, "PlayOnce", "bravo")
+                .AddEvent("outro2", 0.1f, "SelectSpine", 1).AddEvent("outro2", 0.2f, "PlayOnce", "go");
         }
         else if (level == "01_05_cage-escalier")
         {

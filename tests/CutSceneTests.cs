@@ -73,7 +73,7 @@ public class CutSceneTests : Game, System.IDisposable
     [Theory]
     [InlineData("01_02_vestibule", "01_02_vestibule_cutscene", 5f, 0f, null, 2)]
     [InlineData("01_02_vestibule", "01_02_vestibule_easteregg", -5f, 0f, null, 0)]
-    [InlineData("01_11_NEXUS", "01_11_NEXUS_cutscene_E07", 0f, 0f, "01_11_NEXUS_E07", 1)]
+    [InlineData("01_11_NEXUS", "01_11_NEXUS_cutscene_E01", 0f, 0f, "01_11_NEXUS_E01", 1)]
     [InlineData("01_05_cage-escalier", "01_05_cage-escalier_cutscene", 5f, 0f, null, 30)]
     [InlineData("02_08_rdc-tour", "02_08_rdc-tour_cutscene", 5f, 0f, null, 10)]
     [InlineData("04_12_salle-des-statues", "04_12_salle-des-statues_cutscene", 5f, 0f, null, 11)]
@@ -81,6 +81,7 @@ public class CutSceneTests : Game, System.IDisposable
     [InlineData("02_11_caverne-cachee", "02_11_caverne-cachee_elrias-end", -5f, 0f, null, 4)]
     [InlineData("04_09_caverne", "04_09_caverne_ivy", -5f, 0f, null, 1)]
     [InlineData("00_03_facade", "00_03_facade_cutscene", 5f, 4f, null, 1)]
+    [InlineData("01_11_NEXUS", "01_11_NEXUS_outro", 0f, 0f, "01_11_NEXUS_E07,01_11_NEXUS_E08,01_11_NEXUS_E09,01_11_NEXUS_E10", 4)]
     public void ACutSceneFromTheRoomPlaysOnce(string level, string scene, float x, float y, string enigma, int boxes)
     {
         PlaysOnce(level, scene, x, y, enigma, boxes, () => scene != "01_02_vestibule_cutscene" || Seen("01_02_vestibule_tuto"));
@@ -103,7 +104,7 @@ public class CutSceneTests : Game, System.IDisposable
     {
         NewGame(level);
         MouseAt(x, y);
-        if (enigma != null) Solve(enigma);
+        if (enigma != null) Solve(enigma.Split(','));
         Assert.True(Until(() => Locked, 5f));
         Assert.Equal(boxes, Read(() => Seen(scene)));
         Frames(2);
