@@ -11,6 +11,7 @@ public static partial class Scenes
     static partial void InstallCutScenes()
     {
         Engine.SceneBuilders["Credit"] = Credit;
+        Resources.RegisterPrefab("Prefabs/graphic/stuff/Violin", () => Stuff<PosessibleComponent>("Violin", Vector3.zero, null));
         // The priest's spirit that the priest scenes bring in; its animation moves the camera.
         Resources.RegisterPrefab("Prefabs/graphic/priest", () => Sprite("priest", null, Color.white).AddComponent<AnimatorTravellingComponent>().gameObject);
     }
@@ -83,6 +84,26 @@ public static partial class Scenes
             zoneName.color = new Color(1f, 1f, 1f, 0f);
             if (level == "01_01_hall") CutScene<CutSceneHallComponent>("01_01_hall_title").animCutScene = Chain("Waiting");
             else Obj("02_01_foret_title", null, typeof(CutSceneTitleComponent));
+            if (level != "01_01_hall") return;
+            // Nothing carried goes up the stairs: the ghost is told to leave what it holds.
+            Stuff<PosessibleComponent>("Candle", new Vector3(-5f, -3f, 0f), null);
+            var stairs = CutScene<CutSceneHall2Component>("01_01_hall_stairs");
+            Trigger(stairs.gameObject, new Vector3(5f, 0f, 0f));
+            stairs.initPosition = new Vector3(3f, -2f, -4f);
+            stairs.initPositionCam = new Vector3(0f, 0f, -10f);
+            stairs.animCutScene = Chain("cutScene1", "Text1");
+        }
+        else if (level == "03_10_salon-musique")
+        {
+            // Carrying the violin, the ghost hears its son, then is taken where the violin leads.
+            var violin = Stuff<PosessibleComponent>("Violin", new Vector3(-5f, -3f, 0f), null);
+            var teleport = violin.AddComponent<TeleportPlayerWhenPosses>();
+            teleport.levelToTp = "03_11_chambre-fils";
+            teleport.enabled = false;
+            var son = CutScene<CutSceneObjectSon>("03_10_salon-musique_son");
+            son.objectSonName = violin.name;
+            son.texts = new[] { "03_10_salon-musique_son1" };
+            son.animCutScene = Chain("Text");
         }
         else if (level == "01_02_vestibule")
         {

@@ -143,6 +143,38 @@ public class CutSceneTests : Game, System.IDisposable
         Assert.Empty(Engine.Errors);
     }
 
+    static void Carry(string level, string thing)
+    {
+        NewGame(level);
+        Choose(thing, "Posses");
+        Assert.True(Until(() => Possessed != null && Possessed.name == thing, 5f));
+    }
+
+    [Fact]
+    public void CarryingTheViolinPlaysItsSonThenTakesTheGhostAway()
+    {
+        Carry("03_10_salon-musique", "Violin");
+        Assert.Equal(1, Read(() => Seen("03_10_salon-musique_son")));
+        Assert.True(Until(() => Application.loadedLevelName == "03_11_chambre-fils", 5f));
+        Assert.Empty(Engine.Errors);
+    }
+
+    [Fact]
+    public void TheStairsWaitUntilTheCarriedThingIsLeft()
+    {
+        Carry("01_01_hall", "Candle");
+        MouseAt(5f, 0f);
+        Assert.True(Until(() => Box != null, 10f));
+        Dismiss();
+        Assert.False(Until(() => Seen("01_01_hall_stairs"), 2f));
+        Scenes.Key(KeyCode.Mouse1);
+        Assert.True(Until(() => Seen("01_01_hall_stairs"), 5f));
+        Assert.NotNull(Box);
+        Dismiss();
+        Assert.False(Locked);
+        Assert.Empty(Engine.Errors);
+    }
+
     [Theory]
     [InlineData("01_01_hall", "01_01_hall_title")]
     [InlineData("02_01_foret", "02_01_foret_title")]
