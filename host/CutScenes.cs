@@ -105,6 +105,38 @@ public static partial class Scenes
             son.texts = new[] { "03_10_salon-musique_son1" };
             son.animCutScene = Chain("Text");
         }
+        else if (level == "03_04_combles")
+        {
+            // The cat walks off once the ghost comes near (its animation calls the Spine, camera,
+            // enigma and sound helpers), then sits and says why; bats fly up as the ghost passes.
+            string e = level + "_E0";
+            PlayerEnigma(e + 1, new Vector3(-5f, 0f, 0f));
+            foreach (int i in new[] { 2, 3 }) Obj(e + i, null, typeof(EnigmaComponent));
+            var scene = Obj(level + "_cat", null, typeof(Animator), typeof(AudioSource), typeof(MessageBoxComponent),
+                typeof(SpineAnimatorCatAtticController), typeof(AnimatorTriggEnigma), typeof(AnimatorPlaySound));
+            Obj("cat", scene.transform, typeof(SkeletonAnimation), typeof(SpineController));
+            scene.GetComponent<Animator>().runtimeAnimatorController = new RuntimeAnimatorController().AddState("idle", 1f, true)
+                .AddState("walk", 4f).AddState("sit", 1f, true).AddTransition("idle", "walk", "go").AddTransition("walk", "sit")
+                .AddEvent("walk", 0.05f, "changeAnimation", "walk").AddEvent("walk", 0.05f, "startTraveling", 1)
+                .AddEvent("walk", 0.5f, "triggEnigma").AddEvent("walk", 0.5f, "playSound", "cat_meow").AddEvent("sit", 0.1f, "changeAnimation", "sit");
+            var cat = scene.GetComponent<SpineAnimatorCatAtticController>();
+            cat.EnigmaNameGo = e + 1;
+            cat.EnigmaToTriggerAtTheEnd = e + 2;
+            cat.boolGoName = "go";
+            cat.AnimatorLastState = "sit";
+            cat.messageEnd = level + "_cat";
+            cat.cutsceneName = scene.name;
+            cat.cameraEndPosition = new Vector3(4f, 2f, -10f);
+            scene.GetComponent<AnimatorTriggEnigma>().enigmaToTrigg = GameObject.Find(e + 3).GetComponent<EnigmaComponent>();
+            scene.GetComponent<AnimatorPlaySound>().sourceObject = new[] { scene };
+
+            var bats = Obj(level + "_bats", null, typeof(AnimTriggerComponent));
+            Trigger(bats, new Vector3(5f, 0f, 0f));
+            bats.GetComponent<AnimTriggerComponent>().triggerName = "fly";
+            bats.GetComponent<AnimTriggerComponent>().endStateName = "Base Layer.flown"; // compared with the full path hash
+            Obj("bat", bats.transform, typeof(Animator)).GetComponent<Animator>().runtimeAnimatorController = new RuntimeAnimatorController()
+                .AddState("hang", 1f, true).AddState("fly", 1f).AddState("flown", 1f, true).AddTransition("hang", "fly", "fly").AddTransition("fly", "flown");
+        }
         else if (level == "01_02_vestibule")
         {
             // Said once the ghost lingers in the zone, with a tutorial box between the two texts.

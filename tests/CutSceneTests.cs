@@ -175,6 +175,32 @@ public class CutSceneTests : Game, System.IDisposable
         Assert.Empty(Engine.Errors);
     }
 
+    [Fact]
+    public void TheCatWalksOffThroughItsAnimationEventsThenTheBatsFly()
+    {
+        NewGame("03_04_combles");
+        var cat = GameObject.Find("03_04_combles_cat/cat").GetComponent<SkeletonAnimation>();
+        MouseAt(-5f, 0f);
+        Assert.True(Until(() => cat.AnimationName == "walk", 5f));
+        Assert.True(Locked);
+        Assert.True(Until(() => GameObject.Find("03_04_combles_cat").GetComponent<AudioSource>().isPlaying, 3f));
+        Assert.Equal("cat_meow", GameObject.Find("03_04_combles_cat").GetComponent<AudioSource>().clip.name);
+        Assert.Contains("03_04_combles_E03", GameSingleton.Instance.GameDataManager.Enigmas);
+        Assert.Equal(1, Read(() => Seen("03_04_combles_cat") && Box == null));
+        Assert.Equal("sit", cat.AnimationName);
+        Assert.Contains("03_04_combles_E02", GameSingleton.Instance.GameDataManager.Enigmas);
+        Assert.True(Vector2.Distance(Camera.main.transform.position, new Vector2(4f, 2f)) < 0.5f);
+        Assert.False(Locked);
+
+        var bat = GameObject.Find("03_04_combles_bats/bat").GetComponent<Animator>();
+        MouseAt(5f, 0f);
+        Assert.True(Until(() => bat.GetCurrentAnimatorStateInfo(0).IsName("flown"), 5f));
+        Frames(1);
+        Assert.False(bat.GetBool("fly"));
+        Assert.True(Seen("03_04_combles_bats"));
+        Assert.Empty(Engine.Errors);
+    }
+
     [Theory]
     [InlineData("01_01_hall", "01_01_hall_title")]
     [InlineData("02_01_foret", "02_01_foret_title")]
