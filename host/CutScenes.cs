@@ -137,6 +137,18 @@ public static partial class Scenes
             Obj("bat", bats.transform, typeof(Animator)).GetComponent<Animator>().runtimeAnimatorController = new RuntimeAnimatorController()
                 .AddState("hang", 1f, true).AddState("fly", 1f).AddState("flown", 1f, true).AddTransition("hang", "fly", "fly").AddTransition("fly", "flown");
         }
+        else if (level == "02_04_jardin")
+        {
+            // Solving the garden's enigma shows the well, where it opens something, then comes back.
+            PlayerEnigma("02_04_jardin_E01", new Vector3(-5f, 0f, 0f));
+            var see = Obj("02_04_jardin_see", null, typeof(CutsceneSeeWhatsGoingOnComponent)).GetComponent<CutsceneSeeWhatsGoingOnComponent>();
+            see.EnigmaName = "02_04_jardin_E01";
+            see.EnigmaToActivate = "02_05_puits_E01";
+            see.levelToSee = "02_05_puits";
+            see.initialLevel = level;
+        }
+        else if (level == "02_05_puits")
+            Obj("02_05_puits_E01", null, typeof(EnigmaComponent));
         else if (level == "01_02_vestibule")
         {
             // Said once the ghost lingers in the zone, with a tutorial box between the two texts.

@@ -201,6 +201,20 @@ public class CutSceneTests : Game, System.IDisposable
         Assert.Empty(Engine.Errors);
     }
 
+    [Fact]
+    public void TheGardensEnigmaShowsWhatItDoesInTheWellThenComesBack()
+    {
+        NewGame("02_04_jardin");
+        MouseAt(-5f, 0f);
+        Assert.True(Until(() => Application.loadedLevelName == "02_05_puits", 5f));
+        Assert.True(Until(() => GameSingleton.Instance.GameDataManager.Enigmas.Contains("02_05_puits_E01"), 5f));
+        Assert.True(Until(() => Application.loadedLevelName == "02_04_jardin", 8f));
+        Frames(2);
+        Assert.Null(GameObject.Find("02_04_jardin_see"));
+        Assert.False(Locked);
+        Assert.Empty(Engine.Errors);
+    }
+
     [Theory]
     [InlineData("01_01_hall", "01_01_hall_title")]
     [InlineData("02_01_foret", "02_01_foret_title")]
