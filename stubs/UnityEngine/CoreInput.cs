@@ -9,12 +9,11 @@ namespace UnityEngine
 {
     public enum KeyCode
     {
-        None = 0, Backspace = 8, Tab = 9, Return = 13, Escape = 27, Space = 32,
-        Alpha0 = 48, Alpha1, Alpha2, Alpha3, Alpha4, Alpha5, Alpha6, Alpha7, Alpha8, Alpha9,
-        A = 97, B, C, D, E, F, G, H, I, J, K, L, M, N, O, P, Q, R, S, T, U, V, W, X, Y, Z,
+        Tab = 9, Return = 13, Escape = 27,
+        A = 97, C = 99, J = 106,
         UpArrow = 273, DownArrow, RightArrow, LeftArrow,
-        RightShift = 303, LeftShift, RightControl, LeftControl, RightAlt, LeftAlt,
-        Mouse0 = 323, Mouse1, Mouse2
+        RightControl = 305, LeftControl,
+        Mouse0 = 323, Mouse1
     }
 
     public static class Input
@@ -50,10 +49,8 @@ namespace UnityEngine
         public static float unscaledDeltaTime { get; private set; }
         public static float time { get; private set; }
         public static float unscaledTime { get; private set; }
-        public static float realtimeSinceStartup { get { return unscaledTime; } }
         public static float timeScale { get; set; } = 1f;
         public static float fixedDeltaTime { get; set; } = 0.02f;
-        public static int frameCount { get { return Engine.FrameCount; } }
 
         internal static void Advance(float frame)
         {
@@ -84,27 +81,23 @@ namespace UnityEngine
             new Resolution { width = 1600, height = 900, refreshRate = 60 },
             new Resolution { width = 1920, height = 1080, refreshRate = 60 },
         };
-        public static Resolution currentResolution { get { return new Resolution { width = width, height = height, refreshRate = 60 }; } }
         public static void SetResolution(int w, int h, bool full) { width = w; height = h; fullScreen = full; }
         internal static void Reset() { SetResolution(1920, 1080, true); }
     }
 
-    public enum CursorMode { Auto, ForceSoftware }
+    public enum CursorMode { ForceSoftware = 1 }
 
     public static class Cursor
     {
         public static Texture2D texture { get; private set; }
         public static Vector2 hotspot { get; private set; }
-        public static bool visible { get; set; } = true;
         public static void SetCursor(Texture2D tex, Vector2 hot, CursorMode mode) { texture = tex; hotspot = hot; }
     }
 
     public class Camera : Behaviour
     {
-        public bool orthographic = true;
         public float orthographicSize = 5f;
         public Color backgroundColor;
-        public float depth;
 
         public static Camera main
         {
@@ -139,14 +132,12 @@ namespace UnityEngine
             var o = ViewportToWorldPoint(new Vector3(v.x, v.y, 0f));
             return new Ray(o, transform.forward);
         }
-        public Ray ScreenPointToRay(Vector3 s) { return ViewportPointToRay(new Vector3(s.x / pixelWidth, s.y / pixelHeight, 0f)); }
     }
 
     public static class Application
     {
         public const string PathVariable = "GAME_PERSISTENT_DATA_PATH";
         public static string loadedLevelName { get; internal set; } = "";
-        public static int loadedLevel { get { return Engine.SceneNames.IndexOf(loadedLevelName); } }
         public static bool isEditor { get { return false; } }
         public static string dataPath { get { return AppContext.BaseDirectory; } }
         public static string persistentDataPath
@@ -161,7 +152,6 @@ namespace UnityEngine
             }
         }
         public static void LoadLevel(string name) { Engine.LoadScene(name); }
-        public static void LoadLevel(int index) { Engine.LoadScene(Engine.SceneNames[index]); }
         public static AsyncOperation LoadLevelAsync(string name) { return Engine.LoadSceneAsync(name); }
         public static void Quit() { Engine.Quit(); }
     }
@@ -177,12 +167,9 @@ namespace UnityEngine
         public static TextWriter Output = Console.Out;
         static void Write(string line) { Output?.WriteLine(line); }
         public static void Log(object message) { Write(message?.ToString() ?? "Null"); }
-        public static void Log(object message, Object context) { Log(message); }
         public static void LogWarning(object message) { Write("Warning: " + message); }
-        public static void LogWarning(object message, Object context) { LogWarning(message); }
         public static void LogError(object message) { Write("Error: " + message); }
         public static void LogError(object message, Object context) { LogError(message); }
-        public static void LogException(Exception e) { Write("Exception: " + e); }
     }
 }
 
@@ -191,6 +178,5 @@ namespace UnityEngine.SceneManagement
     public static class SceneManager
     {
         public static void LoadScene(string name) { Engine.LoadScene(name); }
-        public static void LoadScene(int index) { Engine.LoadScene(Engine.SceneNames[index]); }
     }
 }
