@@ -149,6 +149,18 @@ public static partial class Scenes
         }
         else if (level == "02_05_puits")
             Obj("02_05_puits_E01", null, typeof(EnigmaComponent));
+        else if (level == "02_14_scierie")
+        {
+            // The saw carried to the bench swings to its place and cuts (an enigma solved at the end).
+            Stuff<PosessibleComponent>("Saw", new Vector3(-5f, -3f, 0f), null);
+            PlayerEnigma("02_14_scierie_E01", new Vector3(5f, 0f, 0f));
+            var saw = CutScene<CutSceneSawComponent>("02_14_scierie_saw", typeof(AudioSource));
+            saw.enigmaPrereq = "02_14_scierie_E01";
+            saw.enigmaToTrigg = Obj("02_14_scierie_E02", null, typeof(EnigmaComponent)).GetComponent<EnigmaComponent>();
+            saw.initPosition = new Vector3(2f, 0f, -4f);
+            saw.initRotation = new Vector3(0f, 0f, 90f);
+            saw.animCutScene = Chain("saw", "End");
+        }
         else if (level == "01_02_vestibule")
         {
             // Said once the ghost lingers in the zone, with a tutorial box between the two texts.

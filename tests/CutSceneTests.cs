@@ -215,6 +215,19 @@ public class CutSceneTests : Game, System.IDisposable
         Assert.Empty(Engine.Errors);
     }
 
+    [Fact]
+    public void TheSawCarriedToTheBenchSwingsToItsPlace()
+    {
+        Carry("02_14_scierie", "Saw");
+        MouseAt(5f, 0f);
+        Assert.True(Until(() => Locked, 30f));
+        Assert.Equal(0, Read(() => Seen("02_14_scierie_saw")));
+        Assert.Contains("02_14_scierie_E02", GameSingleton.Instance.GameDataManager.Enigmas);
+        Assert.Equal(7.2156f, GameObject.Find("Saw").transform.eulerAngles.z, 3);
+        Assert.False(Locked);
+        Assert.Empty(Engine.Errors);
+    }
+
     [Theory]
     [InlineData("01_01_hall", "01_01_hall_title")]
     [InlineData("02_01_foret", "02_01_foret_title")]
