@@ -287,5 +287,16 @@ public class CutSceneTests : Game, System.IDisposable
         Assert.Equal(new[] { Achievement.Family, Achievement.Eldwitch }, store.unlocked);
         Solve("03_14_CHAMBRE-ALEXANDER_E01");
         Assert.Equal(new[] { Achievement.Family, Achievement.Eldwitch, Achievement.Curiosity, Achievement.Oakmarsh }, store.unlocked);
+        store.unlocked.Clear();
+
+        // Explorator: every room but the three of the end; Reader: every codex entry.
+        var data = GameSingleton.Instance.GameDataManager;
+        foreach (var room in new[] { "06_01_NEXUS2", "06_03_CRYPTE" }.Concat(Enumerable.Range(data.rooms.Count, ProgressIndicator.TotalRooms - data.rooms.Count - 1).Select(i => "room" + i)))
+            data.UpdateRooms(room);
+        data.UpdateCodex(Enumerable.Range(0, ProgressIndicator.TotalCodexEntries - 1).Select(i => "codex" + i).ToArray());
+        Assert.Empty(store.unlocked);
+        data.UpdateRooms("last room");
+        data.UpdateCodex("last entry");
+        Assert.Equal(new[] { Achievement.Explorator, Achievement.Reader }, store.unlocked);
     }
 }
