@@ -1,4 +1,6 @@
+using System.Linq;
 using Goetia;
+using UnityStandardAssets.ImageEffects;
 using UnityEngine;
 using Xunit;
 
@@ -79,5 +81,54 @@ public class SoundTests : Game
         }
         Assert.True(high >= 0.6f && low <= 0.35f);
         Assert.NotEqual(start, firefly.position);
+    }
+
+    // Scrolls to that side's edge (-1 left, 1 right) and clicks the portal there, into the next room.
+    static void TakePortal(float side, string to)
+    {
+        Scenes.Mouse(side < 0 ? 10f : 1910f, 540f);
+        var portal = GameObject.Find(side < 0 ? "portalLeft" : "portalRight").transform.position;
+        Assert.True(Until(() => Mathf.Abs(Camera.main.WorldToScreenPoint(portal).x - 960f) < 860f, 8f));
+        var p = Camera.main.WorldToScreenPoint(portal);
+        Scenes.Click(p.x, p.y);
+        Assert.True(Until(() => Application.loadedLevelName == to && GameObject.FindWithTag("Player") != null, 10f));
+    }
+
+    static T Get<T>(string name) where T : Component { return GameObject.Find(name).GetComponent<T>(); }
+
+    [Fact]
+    public void TheGreenhouseComesAliveAndAnswersItsEnigma()
+    {
+        NewGame(Scenes.EnigmaRooms.Last());
+        TakePortal(1f, Scenes.AmbientRoom);
+        Assert.True(Until(() => GameObject.Find("wave(Clone)") != null, 1f));
+        var flock = GameObject.Find("Flock").transform;
+        float flockX = flock.position.x;
+        var bulb = Get<Light>("bulb");
+        float darkest = 2f;
+        for (int i = 0; i < 300; i++) { Frames(1); darkest = Mathf.Min(darkest, bulb.intensity); }
+        Assert.Empty(Engine.Errors);
+        Assert.NotEqual(flockX, flock.position.x);
+        Assert.Equal("base_2", Get<SkeletonAnimation>("Crow").AnimationName);
+        Assert.Equal(0f, Get<SkeletonAnimation>("Bug").skeleton.FindSlot("body").r);
+        Assert.Equal(0f, darkest);
+        Assert.True(Get<Light>("moonlight").intensity < 1f && Get<Light>("spot").intensity > 0f);
+        Assert.True(UnityEngine.Camera.main.GetComponent<VignetteAndChromaticAberration>().axialAberration > 0f);
+        Assert.True(Get<SpriteRenderer>("fog0").color.a > 0f);
+        Assert.Equal(1f, Get<SpriteRenderer>("z0").color.a);
+        Assert.True(GameObject.Find("Stones").activeSelf);
+        Assert.Equal("kneel", Get<SkeletonAnimation>("statue1").AnimationName);
+        Assert.NotEqual(1f, Get<SkeletonAnimation>("Reeds").timeScale);
+        Assert.Equal("Foreground", Get<SpriteRenderer>("Pot").sortingLayerName);
+        Assert.NotEqual(Vector2.zero, Get<MeshRenderer>("Clouds").materials[0].GetTextureOffset("_MainTex"));
+
+        GameObject.Find(Scenes.GreenhouseEnigma).GetComponent<EnigmaComponent>().activTrigg();
+        Frames(30);
+        Assert.Empty(Engine.Errors);
+        Assert.True(GameObject.Find("SoundEnigma(Clone)").GetComponent<AudioSource>().isPlaying);
+        Assert.Equal(0f, Get<ParticleSystem>("Feathers").emissionRate);
+        Assert.True(Get<SpriteRenderer>("FogFront").color.a < 1f);
+        Assert.Equal(new Vector3(2f, 0f, 0f), Get<Cloth>("Curtain").randomAcceleration);
+        Assert.Equal("bloom", Get<SkeletonAnimation>("IvyBloom").AnimationName);
     }
 }

@@ -12,6 +12,11 @@ namespace UnityEngine
             this.name = name;
             this.length = length;
         }
+
+        public static AudioClip Create(string name, int lengthSamples, int channels, int frequency, bool stream)
+        {
+            return new AudioClip(name, (float)lengthSamples / frequency);
+        }
     }
 
     public class AudioSource : Behaviour
