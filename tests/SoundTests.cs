@@ -131,4 +131,52 @@ public class SoundTests : Game
         Assert.Equal(new Vector3(2f, 0f, 0f), Get<Cloth>("Curtain").randomAcceleration);
         Assert.Equal("bloom", Get<SkeletonAnimation>("IvyBloom").AnimationName);
     }
+
+    [Fact]
+    public void LastingMusicHushesTheZonesFollowsItsRoomVolumesThenGivesTheMusicBack()
+    {
+        NewGame(Scenes.EnigmaRooms.Last());
+        TakePortal(1f, Scenes.AmbientRoom);
+        var lasting = Get<AudioSource>("LastingMusic");
+        Assert.True(Until(() => lasting.isPlaying, 1f));
+        Assert.True(Music.mute);
+        Assert.Equal(MusicSingleton.MusicVolume, lasting.volume);
+        Assert.True(Until(() => Music.volume == 0f && !Music.isPlaying, 3f));
+
+        TakePortal(-1f, Scenes.EnigmaRooms.Last());
+        Assert.True(Until(() => lasting.volume == 0.5f * MusicSingleton.MusicVolume, 2f));
+        Assert.True(Until(() => !lasting, 10f));
+        Assert.False(Music.mute);
+        Assert.Equal(MusicSingleton.MusicVolume, Music.volume);
+    }
+
+    [Fact]
+    public void TheMusicRoomsPhonographBellAndMusicBoxPlay()
+    {
+        NewGame(Scenes.MusicRoom);
+        var phonograph = Get<AudioSource>("Phonograph");
+        Assert.True(Until(() => phonograph.isPlaying, 1f));
+        Assert.Equal("wind", phonograph.clip.name);
+        bool silent = false;
+        Assert.True(Until(() => (silent |= Music.volume == 0f) && Music.clip.name == "oakm_event_01_(alexanders-room)", 3f));
+        Assert.True(Until(() => Get<AudioSource>("Horn").isPlaying, 2f));
+        Assert.True(Until(() => Music.volume == MusicSingleton.MusicVolume, 3f));
+        Assert.True(Get<AudioSource>("Bell").isPlaying);
+        var box = Get<AudioSource>("MusicBox");
+        Assert.True(Until(() => box.clip.name == "tune" && box.isPlaying && box.loop, 2f));
+        Assert.Empty(Engine.Errors);
+    }
+
+    [Fact]
+    public void TheGramophonesRecordEndsAndTheMusicComesBack()
+    {
+        NewGame("01_06_salon");
+        var record = Get<AudioSource>("Gramophone");
+        Assert.True(Until(() => !record.isPlaying, 2f));
+        Choose("Gramophone", "Action");
+        Assert.True(Until(() => record.isPlaying, 2f));
+        Assert.True(Until(() => Music.volume == 0f, 2f));
+        Assert.True(Until(() => Music.volume == MusicSingleton.MusicVolume, 4f));
+        Assert.False(record.isPlaying || MusicSingleton.Instance.muteMusic);
+    }
 }

@@ -49,7 +49,7 @@ namespace Goetia {
     static float fadeinDuration = 1.5f;
     string musicToPlay;
 
-    float oldFadeout;
+    float oldFadeout = 1.5f;
 
     static int dureeMin = 30;
     static int dureeMax = 120;
