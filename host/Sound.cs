@@ -75,9 +75,9 @@ public static partial class Scenes
         flock.speed = 2f;
         foreach (var bird in new[] { "bird1", "bird2" }) Skeleton(bird, 4f, 5f, flock.transform).gameObject.AddComponent<SpineManager>();
         Skeleton("Crow", -6f, 3f).gameObject.AddComponent<CrowAnimator>().crow = 2;
-        Skeleton("Bug", 2f, -3f, null, "body").gameObject.AddComponent<BugAnimator>().color = Color.green;
+        Skeleton("Bug", 2f, -3f, null, "body").gameObject.AddComponent<BugAnimator>().color = new Color(0f, 1f, 0f);
         Skeleton("Owl", 0f, 4f).gameObject.AddComponent<OwlAnimator>();
-        Skeleton("Ivy", 6f, 2f, null, "leaves").gameObject.AddComponent<ChangeSpineTint>().color = Color.red;
+        Skeleton("Ivy", 6f, 2f, null, "leaves").gameObject.AddComponent<ChangeSpineTint>().color = new Color(1f, 0f, 0f);
         var ivy = Skeleton("IvyBloom", 7f, 2f).gameObject.AddComponent<SpineController>();
         ivy.enigma = GreenhouseEnigma; ivy.animName = "bloom"; ivy.isLooping = true;
         var reeds = Skeleton("Reeds", -12f, 0.5f);
