@@ -14,7 +14,9 @@ public static partial class Scenes
 
     static void Room(string level)
     {
-        Camera(new Vector3(0f, 0f, -10f));
+        // The tower's summit, as its scene holds it, leaves the camera up and to the right, the view
+        // past the room's top right corner: at the level's start GameSingleton's rebound pulls it in.
+        Camera(level == "02_14_TOUR-SOMMET" ? new Vector3(12f, 5f, -10f) : new Vector3(0f, 0f, -10f));
         Obj("_controller", null, typeof(LevelInfo));
         Obj("bottomLeft").transform.position = RoomMin;
         Obj("topRight").transform.position = RoomMax;

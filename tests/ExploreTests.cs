@@ -117,6 +117,15 @@ public class ExploreTests : Game
         Assert.Equal(0f, Cam.y, 3);
     }
 
+    [Fact]
+    public void AGameContinuedWithTheViewPastTheBoundsStartsWithTheCameraPulledBackIn()
+    {
+        Input.SetMousePosition(new Vector3(Screen.width / 2f, Screen.height / 2f, 0f));
+        Continue("02_14_TOUR-SOMMET");
+        Assert.Equal(Scenes.RoomMax.x - HalfWidth, Cam.x, 3);
+        Assert.Equal(Scenes.RoomMax.y - Camera.main.orthographicSize, Cam.y, 3);
+    }
+
     // Scrolls to the room's edge on that side (-1 left, 1 right), then clicks the portal there.
     static void ClickPortal(float side)
     {
