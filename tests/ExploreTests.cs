@@ -19,11 +19,11 @@ public class ExploreTests : Game
         Scenes.Mouse(s.x, s.y);
     }
 
-    // Steps until the ghost is near (x, y), the largest |y| it passed through is given back.
+    // Steps until the ghost is near (x, y), the farthest it strayed from the line at height y is given back.
     static bool GhostReaches(float x, float y, out float maxY)
     {
         float m = 0f;
-        bool ok = Until(() => { m = Mathf.Max(m, Mathf.Abs(Ghost.transform.position.y)); return Vector2.Distance(Ghost.transform.position, new Vector2(x, y)) < 0.4f; }, 8f);
+        bool ok = Until(() => { m = Mathf.Max(m, Mathf.Abs(Ghost.transform.position.y - y)); return Vector2.Distance(Ghost.transform.position, new Vector2(x, y)) < 0.4f; }, 8f);
         maxY = m;
         return ok;
     }
@@ -55,6 +55,34 @@ public class ExploreTests : Game
         Frames(50);
         var ys = Enumerable.Range(0, 200).Select(i => { Engine.Step(); return Ghost.transform.position.y; }).ToList();
         Assert.InRange(ys.Max() - ys.Min(), 0.2f, 0.4f);
+        Assert.Empty(Engine.Errors);
+    }
+
+    // The barrier's layer 8 is in the grid's mask only while the ghost carries something.
+    [Fact]
+    public void CarryingACrateTheGhostGoesAroundTheKitchensBarrierUntilItsEnigmaLiftsIt()
+    {
+        NewGame("01_08_cellier");
+        Choose("Crate", "Posses");
+        Assert.True(Until(() => Possessed != null && Utils.callersObject.Count == 0, 5f));
+        GameSingleton.Instance.GoToLevel("01_05_cuisine");
+        Assert.True(Until(() => Application.loadedLevelName == "01_05_cuisine", 5f));
+        Frames(5);
+        Assert.Equal("Crate", Possessed.name);
+        MouseAt(0f, -1f);
+        Assert.True(GhostReaches(0f, -1f, out _));
+        MouseAt(6f, -1f);
+        Assert.True(GhostReaches(6f, -1f, out float around));
+        Assert.True(around > 0.9f, "went around, up to " + around);
+
+        Choose("01_05_cuisine_E01", "Action");
+        var barrier = GameObject.Find("Barrier");
+        Assert.True(Until(() => barrier.layer == 0, 5f));
+        MouseAt(6f, -1f);
+        Assert.True(GhostReaches(6f, -1f, out _));
+        MouseAt(0f, -1f);
+        Assert.True(GhostReaches(0f, -1f, out float through));
+        Assert.True(through < 0.5f, "went straight, up to " + through);
         Assert.Empty(Engine.Errors);
     }
 
