@@ -137,6 +137,33 @@ public static partial class Scenes
             Obj("bat", bats.transform, typeof(Animator)).GetComponent<Animator>().runtimeAnimatorController = new RuntimeAnimatorController()
                 .AddState("hang", 1f, true).AddState("fly", 1f).AddState("flown", 1f, true).AddTransition("hang", "fly", "fly").AddTransition("fly", "flown");
         }
+        else if (level == "03_07_chambre-chat")
+        {
+            // The cat's two parts, one enigma each: it comes down, then goes to sleep in its place.
+            string e = level + "_E0";
+            PlayerEnigma(e + 1, new Vector3(-5f, 0f, 0f));
+            PlayerEnigma(e + 3, new Vector3(-5f, 4f, 0f));
+            foreach (int i in new[] { 2, 4 }) Obj(e + i, null, typeof(EnigmaComponent));
+            var scene = Obj(level + "_cat", null, typeof(Animator), typeof(SpineAnimatorCatFirstPartComponent), typeof(SpineAnimatorCatLastPartComponent));
+            Obj("cat", scene.transform, typeof(SkeletonAnimation), typeof(MeshRenderer), typeof(SpineController));
+            scene.GetComponent<SpineAnimatorCatLastPartComponent>().enabled = false;
+            int part = 0;
+            foreach (var cat in scene.GetComponents<SpineAnimatorCatFirstPartComponent>())
+            {
+                string walk = part == 0 ? "down" : "toBed";
+                var controller = new RuntimeAnimatorController().AddState("wait", 1f, true).AddState(walk, 2f).AddState("end", 1f, true)
+                    .AddTransition("wait", walk, "go").AddTransition(walk, "end").AddEvent(walk, 0.1f, "changeAnimation", walk);
+                if (part == 0) scene.GetComponent<Animator>().runtimeAnimatorController = controller;
+                else ((SpineAnimatorCatLastPartComponent)cat).controller = controller;
+                cat.EnigmaNameGo = e + (2 * part + 1);
+                cat.EnigmaToTriggerAtTheEnd = e + (2 * part + 2);
+                cat.boolGoName = "go";
+                cat.AnimatorLastState = "end";
+                cat.cutsceneName = scene.name + ++part;
+                cat.endAnim = "sleep";
+                cat.endPosition = new Vector3(3f, 0f, 0f);
+            }
+        }
         else if (level == "02_04_jardin")
         {
             // Solving the garden's enigma shows the well, where it opens something, then comes back.

@@ -33,6 +33,14 @@ public class CutSceneTests : Game, System.IDisposable
         for (; Until(() => done() || Box != null, seconds) && !done(); read++) Dismiss();
         return done() ? read : -1;
     }
+    // Goes into the level again (through the fade, as a portal does) and waits for its new objects.
+    static void Reenter(string level)
+    {
+        var old = Camera.main.gameObject;
+        GameSingleton.Instance.GoToLevel(level);
+        Assert.True(Until(() => old == null, 5f));
+        Frames(2);
+    }
     static bool Seen(string scene) { return GameSingleton.Instance.GameDataManager.CutScenes.Contains(scene); }
     static bool Locked { get { return GameObject.FindWithTag("Player").GetComponent<GhostieComponent>().disabled; } }
 
@@ -56,8 +64,7 @@ public class CutSceneTests : Game, System.IDisposable
         Assert.False(GameObject.Find("blackUp").GetComponent<Animator>().GetBool("goIn"));
         Assert.Null(GameObject.FindWithTag("Player").GetComponent<Animator>());
 
-        GameSingleton.Instance.GoToLevel("00_01_depart");
-        Assert.True(Until(() => Application.loadedLevelName == "00_01_depart" && GameObject.Find("CutSceneIntro") != null, 3f));
+        Reenter("00_01_depart");
         Assert.False(Until(() => Box != null, 3f));
         Assert.False(Locked);
         Assert.Empty(Engine.Errors);
@@ -112,8 +119,7 @@ public class CutSceneTests : Game, System.IDisposable
         Assert.True(after());
         Assert.Empty(Engine.Errors);
 
-        GameSingleton.Instance.GoToLevel(level);
-        Assert.True(Until(() => Application.loadedLevelName == level && GameObject.Find(scene) != null, 3f));
+        Reenter(level);
         MouseAt(x, y);
         Assert.False(Until(() => Locked, 3f));
     }
@@ -202,6 +208,31 @@ public class CutSceneTests : Game, System.IDisposable
     }
 
     [Fact]
+    public void TheCatsTwoPartsPlayInTurnThenItStaysInItsPlace()
+    {
+        const string room = "03_07_chambre-chat";
+        NewGame(room);
+        var cat = GameObject.Find(room + "_cat/cat");
+        MouseAt(-5f, 0f);
+        Assert.True(Until(() => cat.GetComponent<SkeletonAnimation>().AnimationName == "down", 5f));
+        Assert.True(Until(() => Seen(room + "_cat1"), 5f));
+        Assert.Contains(room + "_E02", GameSingleton.Instance.GameDataManager.Enigmas);
+        MouseAt(-5f, 4f);
+        Assert.True(Until(() => cat.GetComponent<SkeletonAnimation>().AnimationName == "toBed", 5f));
+        Assert.True(Until(() => Seen(room + "_cat2"), 5f));
+        Assert.Contains(room + "_E04", GameSingleton.Instance.GameDataManager.Enigmas);
+        Frames(2);
+        Assert.Equal(new Vector3(3f, 0f, 0f), cat.transform.localPosition);
+        Assert.False(Locked);
+
+        Reenter(room);
+        cat = GameObject.Find(room + "_cat/cat");
+        Assert.Equal(new Vector3(3f, 0f, 0f), cat.transform.localPosition);
+        Assert.Equal("sleep", cat.GetComponent<SkeletonAnimation>().AnimationName);
+        Assert.Empty(Engine.Errors);
+    }
+
+    [Fact]
     public void TheGardensEnigmaShowsWhatItDoesInTheWellThenComesBack()
     {
         NewGame("02_04_jardin");
@@ -240,8 +271,7 @@ public class CutSceneTests : Game, System.IDisposable
         Assert.True(Seen(scene));
         Assert.False(Locked);
 
-        GameSingleton.Instance.GoToLevel(level);
-        Assert.True(Until(() => Application.loadedLevelName == level && GameObject.Find(scene) != null, 3f));
+        Reenter(level);
         zoneName = GameObject.Find("ZoneName").GetComponent<UnityEngine.UI.Text>();
         Assert.False(Until(() => zoneName.color.a > 0f, 2f));
     }
