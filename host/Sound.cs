@@ -42,6 +42,18 @@ public static partial class Scenes
         var flicker = candle.GetComponent<CanddleComponent>();
         flicker.limitBas = 0.6f; flicker.limitHaut = 1f; flicker.pas = 0.05f; flicker.minIntens = 0.3f;
         Sprite("Firefly", null, Color.yellow).AddComponent<FireflyAnimation>().speed = 0.5f;
+        // The sounds of the doors and lifts that the room holds: a door's played by its animations' events.
+        foreach (var door in UnityEngine.Object.FindObjectsOfType<DoorComponent>())
+        {
+            door.soundDoorOpenPath = "Sounds FX/door_open"; door.soundDoorClosePath = "Sounds FX/door_close";
+            door.animatorOpen = new RuntimeAnimatorController().AddState("open").AddEvent("open", 0f, "playOpenSound");
+            door.animatorClose = new RuntimeAnimatorController().AddState("close").AddEvent("close", 0f, "playCloseSound");
+        }
+        foreach (var lift in UnityEngine.Object.FindObjectsOfType<ActionLiftComponent>())
+        {
+            lift.pathSoundComing = "Sounds FX/lift_coming"; lift.pathSoundGoing = "Sounds FX/lift_going";
+            lift.pathSoundOpen = "Sounds FX/lift_open"; lift.pathSoundClose = "Sounds FX/lift_close"; lift.pathSoundInterrupt = "Sounds FX/lift_stop";
+        }
         var chain = new[] { EnigmaRooms.Last(), AmbientRoom, MusicRoom };
         int at = Array.IndexOf(chain, level);
         if (at > 0) Portal(level, "portalLeft", chain[at - 1], -1f);
@@ -191,17 +203,16 @@ public static partial class Scenes
         c.AddEvent("clear", 0f, "resetLight").AddEvent("clear", 0f, "StopSpinning").AddEvent("clear", 0f, "stopAberation");
         storm.GetComponent<Animator>().runtimeAnimatorController = c;
 
-        // Music lasting over the next rooms, softer in the library, louder towards the greenhouse in the music room
+        // Music lasting over the next rooms: softer in the library, fading across the greenhouse when back
         if (UnityEngine.Object.FindObjectOfType<PlayLastingMusicOnce>() == null)
         {
             var lasting = Obj("LastingMusic", null, typeof(AudioSource)).AddComponent<PlayLastingMusicOnce>();
             lasting.GetComponent<AudioSource>().playOnAwake = false;
-            lasting.clip = AudioClip.Create("oakm_event_02", 44100 * 8, 2, 44100, false);
+            lasting.clip = AudioClip.Create("oakm_event_02", 44100 * 20, 2, 44100, false);
             lasting.volumePerRoom = new List<RoomVolumePair>
             {
-                new RoomVolumePair { room = AmbientRoom, volume = 1f },
+                new RoomVolumePair { room = AmbientRoom, volume = 1f, volumeGradient = true, volumeTo = 0.2f },
                 new RoomVolumePair { room = EnigmaRooms.Last(), volume = 0.5f },
-                new RoomVolumePair { room = MusicRoom, volume = 1f, volumeGradient = true, volumeTo = 0.2f },
             };
         }
     }
@@ -226,5 +237,14 @@ public static partial class Scenes
         box.previousSound = box.GetComponent<AudioSource>().clip = Resources.Load<AudioClip>("sounds/Sounds FX/winding");
         box.soundToPlay = Resources.Load<AudioClip>("sounds/musicbox/tune");
         box.loop = true;
+        // A chest that opens while its action bar is shown, its animations' events playing its sounds.
+        var chest = Clickable<MessageBoxComponent>("Chest", new Vector3(5f, -2f, 0f), null).gameObject;
+        chest.AddComponent<AudioSource>().playOnAwake = false;
+        var lid = new RuntimeAnimatorController().AddState("closed", 1f, true).AddState("open", 0.5f).AddState("opened", 1f, true).AddState("close", 0.5f);
+        lid.AddTransition("closed", "open", "open").AddTransition("open", "opened").AddTransition("opened", "close", "close").AddTransition("close", "closed");
+        lid.AddEvent("open", 0f, "playOpenSound").AddEvent("close", 0f, "playCloseSound");
+        chest.AddComponent<Animator>().runtimeAnimatorController = lid;
+        var look = chest.AddComponent<OpenStuffLookComponent>();
+        look.openSoundPath = "Sounds FX/chest_open"; look.closeSoundPath = "Sounds FX/chest_close";
     }
 }

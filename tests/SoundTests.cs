@@ -145,7 +145,14 @@ public class SoundTests : Game
 
         TakePortal(-1f, Scenes.EnigmaRooms.Last());
         Assert.True(Until(() => lasting.volume == 0.5f * MusicSingleton.MusicVolume, 2f));
-        Assert.True(Until(() => !lasting, 10f));
+        TakePortal(1f, Scenes.AmbientRoom);
+        Frames(70);
+        float left = lasting.volume;
+        Assert.True(left > 0.5f * MusicSingleton.MusicVolume);
+        Scenes.Mouse(1910f, 540f);
+        Frames(100);
+        Assert.True(lasting.volume < left);
+        Assert.True(Until(() => !lasting, 20f));
         Assert.False(Music.mute);
         Assert.Equal(MusicSingleton.MusicVolume, Music.volume);
     }
@@ -178,5 +185,48 @@ public class SoundTests : Game
         Assert.True(Until(() => Music.volume == 0f, 2f));
         Assert.True(Until(() => Music.volume == MusicSingleton.MusicVolume, 4f));
         Assert.False(record.isPlaying || MusicSingleton.Instance.muteMusic);
+    }
+
+    [Fact]
+    public void DoorsLiftsAndChestsSoundAsTheyMove()
+    {
+        NewGame("01_05_cuisine");
+        Choose("01_05_cuisine_E01", "Action");
+        var door = Get<AudioSource>("Door");
+        Assert.True(Until(() => door.isPlaying && door.clip.name == "door_open", 1f));
+
+        GameSingleton.Instance.GoToLevel("01_06_salon");
+        Assert.True(Until(() => Application.loadedLevelName == "01_06_salon" && GameObject.FindWithTag("Player") != null, 5f));
+        Frames(5);
+        Choose("Lift", "Action");
+        var lift = Get<AudioSource>("Lift");
+        Assert.True(Until(() => lift.isPlaying && lift.clip.name == "lift_coming", 1f));
+        Assert.True(Until(() => lift.clip.name == "lift_open", 5f));
+
+        GameSingleton.Instance.GoToLevel(Scenes.MusicRoom);
+        Assert.True(Until(() => Application.loadedLevelName == Scenes.MusicRoom && GameObject.FindWithTag("Player") != null, 5f));
+        Frames(5);
+        ClickOn(GameObject.Find("Chest"));
+        var chest = Get<AudioSource>("Chest");
+        Assert.True(Until(() => chest.isPlaying && chest.clip.name == "chest_open", 1f));
+        Frames(10);
+        Scenes.Click(100f, 100f);
+        Assert.True(Until(() => chest.clip.name == "chest_close", 2f));
+        Assert.Empty(Engine.Errors);
+    }
+
+    [Fact]
+    public void TheSoundAndMusicPreferencesSetTheVolumes()
+    {
+        PlayerPrefs.SetFloat("Sound", 0.3f);
+        PlayerPrefs.SetFloat("Music", 0.6f);
+        NewGame("01_05_cuisine");
+        Assert.True(Until(() => Music.volume == 0.6f && GameObject.Find("Ambiant").GetComponent<AudioSource>().volume == 0.3f, 5f));
+        var voice = GameObject.FindWithTag("Player").GetComponent<CharacterSoundComponent>();
+        voice.playSound(CharacterSoundComponent.LAUGH);
+        var source = voice.GetComponent<AudioSource>();
+        Assert.True(Until(() => source.volume >= 0.3f, 2f));
+        Frames(10);
+        Assert.Equal(0.3f, source.volume, 2);
     }
 }
