@@ -286,6 +286,8 @@ public class CutSceneTests : Game, System.IDisposable
         Assert.Equal(boxes, Read(() => Seen("06_03_crypt_cutscene")));
         Assert.Equal(new[] { achievement }, store.unlocked);
         Assert.True(Until(() => Application.loadedLevelName == "Credit", 10f));
+        var save = SimpleJSON.JSONNode.Parse(System.IO.File.ReadAllText(System.IO.Path.Combine(Application.persistentDataPath, SteamDRM.getUserName() + "_saveFile.json")));
+        Assert.Equal("06_03_CRYPTE", save["currentLevel"].Value);
         Assert.True(Until(() => Shown("text02"), 20f));
         Assert.True(Until(() => Shown("scrollText"), 20f));
         Assert.True(Until(() => Application.loadedLevelName == "Menu", 200f));
