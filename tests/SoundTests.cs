@@ -130,6 +130,10 @@ public class SoundTests : Game
         Assert.True(Get<SpriteRenderer>("FogFront").color.a < 1f);
         Assert.Equal(new Vector3(2f, 0f, 0f), Get<Cloth>("Curtain").randomAcceleration);
         Assert.Equal("bloom", Get<SkeletonAnimation>("IvyBloom").AnimationName);
+        Assert.True(Get<SpriteRenderer>("CandleLabel").color.a > 0f && Get<ParticleSystem>("flame").startColor.r < 1f);
+        var dust = new ParticleSystem.Particle[1];
+        Get<ParticleSystem>("Dust").GetParticles(dust);
+        Assert.Equal(0f, dust[0].velocity.z);
     }
 
     [Fact]
@@ -228,5 +232,15 @@ public class SoundTests : Game
         Assert.True(Until(() => source.volume >= 0.3f, 2f));
         Frames(10);
         Assert.Equal(0.3f, source.volume, 2);
+    }
+
+    [Fact]
+    public void AMilestoneReachedTheOtherWayAlreadyPlaysNoSound()
+    {
+        Continue(Scenes.AmbientRoom, Scenes.GreenhouseEnigma + "-S-");
+        GameObject.Find(Scenes.GreenhouseEnigma).GetComponent<EnigmaComponent>().activTrigg();
+        Frames(5);
+        Assert.Contains(Scenes.GreenhouseEnigma, GameSingleton.Instance.GameDataManager.Enigmas);
+        Assert.False(GameObject.Find("SoundEnigma(Clone)").GetComponent<AudioSource>().isPlaying);
     }
 }
