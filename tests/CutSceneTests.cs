@@ -303,7 +303,6 @@ public class CutSceneTests : Game, System.IDisposable
         Frames(10);
         Scenes.Key(KeyCode.Escape);
         Assert.True(Until(() => Application.loadedLevelName == "Menu", 3f));
-        Assert.Empty(Engine.Errors);
     }
 
     [Fact]

@@ -30,9 +30,7 @@ namespace Goetia
 			StartCoroutine ("fadeOutBlack");
 			GameObject player = GameObject.FindWithTag ("Player");
 			Destroy (player);
-			// The credits have no pause menu: Escape is theirs.
 			gameSingl = GameSingleton.Instance;
-			gameSingl.disableHUD = true;
 		}
 		
 		void FixedUpdate () {
