@@ -330,6 +330,18 @@ public static partial class Scenes
         }
     }
 
+    // The spirit board's scene, part of its mini-game: once the board is shown, texts and the
+    // words the planchette spells; the letters are read only after it.
+    static void OuiJaCutScene(Transform board)
+    {
+        var scene = CutScene<CutSceneOuiJa>("03_06_grenier_ouija_cutscene", typeof(Animator));
+        scene.transform.SetParent(board, false);
+        scene.animatorObject = scene.gameObject;
+        scene.animCutScene = Chain("Text1 OkText1", "Text2 OkText2", "Text3 OkText3", "OuiJa1 OkOuiJa1", "Text4 OkText4", "ouijaVibrating1",
+            "Text5 OkText5", "Text6 OkText6", "OuiJa2 OkOuiJa2", "Text7 OkText7", "OuiJa3 OkOuiJa3", "Text8 OkText8", "ouijaVibrating2",
+            "Text9 OkText9", "Text10");
+    }
+
     // The order of Haborym's scenes: the heads' turns (each start, speak, end) and the ghost's texts.
     static readonly string[] HaborymStates =
     {

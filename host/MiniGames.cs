@@ -15,7 +15,7 @@ public static partial class Scenes
     {
         ["codeOrder"] = "01_17_CAVE-A-VIN", ["rotationDial"] = "01_13_BILLARD", ["switches"] = "01_19_CAVE-AUTEL",
         ["piano"] = "01_27_BUREAU-IMPROVISE", ["musicBox"] = "03_17_CAVE_MAISON", ["miniGameRadio"] = "04_02_ARCHIVES",
-        ["writer"] = "04_05_ATELIER-ALCHIMIE", ["ouija"] = "03_06_grenier", ["placement"] = "04_07_SANCTUAIRE",
+        ["writer"] = "04_05_ATELIER-ALCHIMIE", ["miniGameOuiJa"] = "03_06_grenier", ["placement"] = "04_07_SANCTUAIRE",
         ["sacristie"] = "02_07_SACRISTIE", ["fuses"] = "04_03_COULOIR-BUNKER", ["cave"] = "04_09_CAVERNE",
         ["calque"] = "04_10_RUINE", ["pendule"] = "04_12_SALLE-DES-STATUES", ["balance"] = "02_12_SALLE-DES-COFFRES",
     };
@@ -40,7 +40,7 @@ public static partial class Scenes
             if (game == "pendule") action.journalEnigma = start.GetComponent<EnigmaComponent>();
         }
         // What the spirit board's hidden word and the fuse board's slots switch on and off.
-        var enigmas = level == MiniGameRooms["ouija"] ? new[] { "ouija_easter" }
+        var enigmas = level == MiniGameRooms["miniGameOuiJa"] ? new[] { "ouija_easter" }
             : level == MiniGameRooms["fuses"] ? new[] { 1, 2, 3 }.SelectMany(i => new[] { "fuse" + i + "_on", "fuse" + i + "_off" }) : new string[0];
         foreach (var name in enigmas) Obj(name, null, typeof(EnigmaComponent));
     }
@@ -134,9 +134,11 @@ public static partial class Scenes
             erase.function = "clear";
             Fades(g, symbols.Concat(new[] { rotate.gameObject, mirror.gameObject, erase.gameObject }).ToArray());
         });
-        Prefab<miniGameOuiJa>("ouija", g =>
+        // The board's planchette is "ouija" and its letter detector "ColliderOuiJa", as the board's
+        // cut scene looks them up.
+        Prefab<miniGameOuiJa>("miniGameOuiJa", g =>
         {
-            g.enigmaToTrigger = "ouija_E";
+            g.enigmaToTrigger = g.enigmaName;
             g.easterToTrigger = "ouija_easter";
             // The board's bounds hold the planchette; the collider itself stays off.
             var bounds = g.gameObject.AddComponent<BoxCollider2D>();
@@ -149,7 +151,7 @@ public static partial class Scenes
                 places[i] = i < 26 ? new Vector3(-6f + i % 13, 2f - i / 13, -0.5f) : new Vector3(-6f + (i - 26), -1f, -0.5f);
                 if (i < 26) Piece(((char)('A' + i)).ToString(), letters.transform, 0f, 0f, 0.5f, 0.5f).transform.localPosition = places[i];
             }
-            var planchette = Piece("planchette", g.transform, 0.62f, -2.02f, 1f, 1f, typeof(AudioSource),
+            var planchette = Piece("ouija", g.transform, 0.62f, -2.02f, 1f, 1f, typeof(AudioSource),
                 typeof(MiniGameDragNDropOuiJa), typeof(ouijaController));
             planchette.transform.localPosition = new Vector3(0.62f, -2.02f, -1f);
             planchette.GetComponent<MiniGameDragNDropOuiJa>().cutSceneDisableDragNDrop = "03_06_grenier_ouija_cutscene";
@@ -157,11 +159,12 @@ public static partial class Scenes
             planchette.GetComponent<ouijaController>().positions = places;
             var light = Obj("light", g.transform, typeof(Light), typeof(OuijaLightCursor)).GetComponent<OuijaLightCursor>();
             light.lightCursor = light.GetComponent<Light>();
-            var detector = Piece("detector", planchette.transform, 0f, 0f, 0.2f, 0.2f, typeof(OuiJaDetectLetter));
+            var detector = Piece("ColliderOuiJa", planchette.transform, 0f, 0f, 0.2f, 0.2f, typeof(OuiJaDetectLetter));
             detector.layer = 2;
             detector.GetComponent<Collider2D>().isTrigger = true;
             detector.GetComponent<OuiJaDetectLetter>().lightCursor = light;
             Fades(g, planchette);
+            OuiJaCutScene(g.transform);
         });
         Prefab<MiniGameDragNDropComponent>("placement", g =>
         {

@@ -124,6 +124,34 @@ public class CutSceneTests : Game, System.IDisposable
         Assert.False(Until(() => Locked, 3f));
     }
 
+    // The spirit board's scene plays as its mini-game first opens, the planchette spelling its
+    // words between the texts; the letters are read only after it, and it does not play again.
+    [Fact]
+    public void TheSpiritBoardSpeaksWhenFirstOpenedThenReadsLetters()
+    {
+        const string game = "miniGameOuiJa", scene = "03_06_grenier_ouija_cutscene";
+        NewGame(Scenes.MiniGameRooms[game]);
+        Choose(game + "_E", "Action");
+        Frames(1);
+        var detect = GameObject.Find(game + "/ouija/ColliderOuiJa").GetComponent<OuiJaDetectLetter>();
+        var exit = GameObject.Find(game + "/exit").GetComponent<Collider2D>();
+        Assert.True(detect.disable);
+        Assert.True(Until(() => Box != null, 5f));
+        Assert.False(exit.enabled);
+        Assert.Equal(10, Read(() => Seen(scene), 120f));
+        Frames(60);
+        Assert.False(detect.disable);
+        Assert.True(exit.enabled);
+        Assert.Empty(Engine.Errors);
+
+        Scenes.Key(KeyCode.Escape);
+        Assert.True(Until(() => GameObject.Find(game) == null, 5f));
+        Frames(2);
+        Choose(game + "_E", "Action");
+        Assert.False(Until(() => Box != null, 3f));
+        Assert.False(GameObject.Find(game + "/ouija/ColliderOuiJa").GetComponent<OuiJaDetectLetter>().disable);
+    }
+
     [Fact]
     public void HaborymsHeadsSpeakInTheirScenesAndThroughTheBust()
     {

@@ -153,22 +153,22 @@ public class MiniGameTests : Game
     // The planchette dragged onto each letter in turn, once the board's cut scene has played.
     static void Spell(string word)
     {
-        NewGame(Scenes.MiniGameRooms["ouija"]);
+        NewGame(Scenes.MiniGameRooms["miniGameOuiJa"]);
         GameSingleton.Instance.GameDataManager.UpdateCutScene("03_06_grenier_ouija_cutscene");
-        Open<miniGameOuiJa>("ouija");
-        foreach (char c in word) Drag(Screen("planchette"), Screen("abraham/" + c));
+        Open<miniGameOuiJa>("miniGameOuiJa");
+        foreach (char c in word) Drag(Screen("ouija"), Screen("abraham/" + c));
     }
 
     [Fact]
     public void SpiritBoardSpelledTheFathersNameAnswersYesThenSolves()
     {
         Spell("ABRAHAM");
-        var answer = Piece("planchette").GetComponent<ouijaController>();
+        var answer = Piece("ouija").GetComponent<ouijaController>();
         Assert.True(answer.isWriting);
         Assert.True(Until(() => answer.currentLetter == 'y', 3f));
         Assert.True(Until(() => !answer.isWriting, 5f));
         Closes();
-        Assert.True(Solved("ouija_E"));
+        Assert.True(Solved("miniGameOuiJa_E"));
         Assert.False(Solved("ouija_easter"));
     }
 
@@ -176,9 +176,9 @@ public class MiniGameTests : Game
     public void SpiritBoardTakesTheFatherWordOfThePlayersLanguageToo()
     {
         Spell("FATHER");
-        Assert.True(Until(() => !Piece("planchette").GetComponent<ouijaController>().isWriting, 6f));
+        Assert.True(Until(() => !Piece("ouija").GetComponent<ouijaController>().isWriting, 6f));
         Closes();
-        Assert.True(Solved("ouija_E"));
+        Assert.True(Solved("miniGameOuiJa_E"));
     }
 
     [Fact]
@@ -187,7 +187,7 @@ public class MiniGameTests : Game
         Spell("LETHIS");
         Closes();
         Assert.True(Solved("ouija_easter"));
-        Assert.False(Solved("ouija_E"));
+        Assert.False(Solved("miniGameOuiJa_E"));
     }
 
     [Fact]
