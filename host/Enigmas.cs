@@ -79,10 +79,7 @@ public static partial class Scenes
 
     static partial void RoomEnigmas(string level)
     {
-        var chain = new[] { MiniGameRooms.Values.Last() }.Concat(EnigmaRooms).ToArray();
-        int at = Array.IndexOf(chain, level);
-        if (at > 0) Portal(level, "portalLeft", chain[at - 1], -1f);
-        if (at >= 0 && at < chain.Length - 1) Portal(level, "portalRight", chain[at + 1], 1f);
+        Chain(level, new[] { MiniGameRooms.Values.Last() }.Concat(EnigmaRooms).ToArray());
         switch (level)
         {
             case "01_05_cuisine": Cuisine(); break;

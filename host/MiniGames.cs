@@ -24,10 +24,7 @@ public static partial class Scenes
     static partial void RoomMiniGames(string level)
     {
         // The mini-game rooms follow the route's last room, each one's right portal leading to the next.
-        var chain = new[] { Route[Route.Length - 1] }.Concat(MiniGameRooms.Values).ToArray();
-        int at = Array.IndexOf(chain, level);
-        if (at > 0) Portal(level, "portalLeft", chain[at - 1], -1f);
-        if (at >= 0 && at < chain.Length - 1) Portal(level, "portalRight", chain[at + 1], 1f);
+        Chain(level, new[] { Route[Route.Length - 1] }.Concat(MiniGameRooms.Values).ToArray());
         foreach (var game in MiniGameRooms.Where(p => p.Value == level).Select(p => p.Key))
         {
             var start = Obj(game + "_E", null, typeof(BoxCollider2D), typeof(AudioSource), typeof(MouseComponent),

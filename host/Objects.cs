@@ -81,10 +81,7 @@ public static partial class Scenes
         highlight.markerPrefab = Resources.Load<GameObject>("Prefabs/Marker");
         var stuff = GameObject.Find("Stuff").transform;
         // The shed and the plant cave lie left of the first room, through portals.
-        string[] west = { Route[0], "01_09_remise", "02_17_CAVERNE-VEGETALE" };
-        int at = System.Array.IndexOf(west, level);
-        if (at > 0) Portal(level, "portalRight", west[at - 1], 1f);
-        if (at >= 0 && at < west.Length - 1) Portal(level, "portalLeft", west[at + 1], -1f);
+        Chain(level, new[] { "02_17_CAVERNE-VEGETALE", "01_09_remise", Route[0] });
         if (level == "01_09_remise")
         {
             var floor = Zone("Floor", stuff, new Vector3(0f, -4f, 0f), new Vector2(18f, 2f));

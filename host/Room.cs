@@ -56,9 +56,7 @@ public static partial class Scenes
             bands.leftBand.transform.localScale = bands.rightBand.transform.localScale = new Vector3(10f, 20f, 1f);
         }
 
-        int at = Array.IndexOf(Route, level);
-        if (at > 0) Portal(level, "portalLeft", Route[at - 1], -1f);
-        if (at >= 0 && at < Route.Length - 1) Portal(level, "portalRight", Route[at + 1], 1f);
+        Chain(level, Route);
         ExploreRoom(level);
 
         RoomObjects(level); RoomEnigmas(level); RoomMiniGames(level); RoomJournal(level); RoomCutScenes(level); RoomSound(level);
@@ -66,6 +64,14 @@ public static partial class Scenes
 
     // A portal on the left (side -1) or right (side 1) edge, and in this room the start point of
     // the ghost coming back through the next room's portal on the other side.
+    // Rooms in a row, west to east: in this level, the portals to its neighbours in the row.
+    static void Chain(string level, string[] rooms)
+    {
+        int at = Array.IndexOf(rooms, level);
+        if (at > 0) Portal(level, "portalLeft", rooms[at - 1], -1f);
+        if (at >= 0 && at < rooms.Length - 1) Portal(level, "portalRight", rooms[at + 1], 1f);
+    }
+
     static void Portal(string level, string name, string next, float side)
     {
         var portal = Obj(name, null, typeof(BoxCollider2D), typeof(MouseComponent), typeof(PortalComponent));

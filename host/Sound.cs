@@ -54,10 +54,7 @@ public static partial class Scenes
             lift.pathSoundComing = "Sounds FX/lift_coming"; lift.pathSoundGoing = "Sounds FX/lift_going";
             lift.pathSoundOpen = "Sounds FX/lift_open"; lift.pathSoundClose = "Sounds FX/lift_close"; lift.pathSoundInterrupt = "Sounds FX/lift_stop";
         }
-        var chain = new[] { EnigmaRooms.Last(), AmbientRoom, MusicRoom };
-        int at = Array.IndexOf(chain, level);
-        if (at > 0) Portal(level, "portalLeft", chain[at - 1], -1f);
-        if (at >= 0 && at < chain.Length - 1) Portal(level, "portalRight", chain[at + 1], 1f);
+        Chain(level, new[] { EnigmaRooms.Last(), AmbientRoom, MusicRoom });
         if (level == AmbientRoom) Greenhouse();
         if (level == MusicRoom) MusicRoomThings();
     }
