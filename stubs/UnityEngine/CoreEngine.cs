@@ -1,4 +1,4 @@
-// Stand-in for the Unity player loop: messages by name, Awake/Start order, coroutines, Invoke,
+// Stand-in for the Unity player loop: messages by name, Awake/Start order, coroutines,
 // deferred Destroy, Instantiate, scene loading, and the mouse and trigger messages of the frame.
 using System;
 using System.Collections;
@@ -33,17 +33,13 @@ namespace UnityEngine
         internal string scene;
         public bool allowSceneActivation { get; set; } = true;
         public bool isDone { get; internal set; }
-        public float progress { get { return isDone ? 1f : 0.9f; } }
     }
 
     // The engine's state and frame loop. The host and the tests drive it through the public members.
     public static class Engine
     {
-        internal class Invocation { public MonoBehaviour owner; public string method; public float time, repeat; }
-
         internal static readonly List<GameObject> sceneObjects = new List<GameObject>();
         internal static readonly List<Object> destroyQueue = new List<Object>();
-        internal static readonly List<Invocation> invokes = new List<Invocation>();
         static readonly List<Coroutine> coroutines = new List<Coroutine>();
         static readonly List<(float time, Action action)> delayed = new List<(float, Action)>();
         static List<Component> awakeQueue = new List<Component>();
@@ -77,7 +73,7 @@ namespace UnityEngine
         public static void Reset()
         {
             foreach (var g in sceneObjects.ToList()) if (g.transform.parent == null) DestroyNow(g);
-            sceneObjects.Clear(); destroyQueue.Clear(); invokes.Clear(); coroutines.Clear(); delayed.Clear();
+            sceneObjects.Clear(); destroyQueue.Clear(); coroutines.Clear(); delayed.Clear();
             awakeQueue.Clear(); awoken.Clear(); enabledCalled.Clear(); started.Clear(); asyncLoads.Clear();
             touching.Clear(); hovered = pressed = null; pendingScene = null; loading = buildingAsset = 0;
             SceneBuilders.Clear(); DefaultSceneBuilder = null; SceneNames.Clear(); SceneLoading = null; Errors.Clear();
@@ -122,7 +118,6 @@ namespace UnityEngine
             var updating = new List<Behaviour>();
             ForEachBehaviour(b => { if (started.Contains(b)) updating.Add(b); });
             foreach (var b in updating) if (b && b.isActiveAndEnabled) Call(b, "Update", null);
-            RunInvokes();
             foreach (var c in coroutines.ToList())
                 if (!c.done && !c.endOfFrame && c.steppedFrame != FrameCount && Ready(c)) StepCoroutine(c);
             ForEachBehaviour(b => { if (started.Contains(b)) Call(b, "LateUpdate", null); });
@@ -307,7 +302,7 @@ namespace UnityEngine
             if (enabledCalled.Remove(c)) Call(c, "OnDisable", null);
             if (awoken.Remove(c)) Call(c, "OnDestroy", null);
             started.Remove(c);
-            if (c is MonoBehaviour mb) { StopCoroutines(mb, x => true); invokes.RemoveAll(i => i.owner == mb); }
+            if (c is MonoBehaviour mb) StopCoroutines(mb, x => true);
             c.destroyed = mark;
         }
 
@@ -422,22 +417,6 @@ namespace UnityEngine
                     case WaitForEndOfFrame _: c.endOfFrame = true; return;
                     default: return;
                 }
-            }
-        }
-
-        internal static void AddInvoke(MonoBehaviour owner, string method, float time, float repeat)
-        {
-            invokes.Add(new Invocation { owner = owner, method = method, time = Time.time + time, repeat = repeat });
-        }
-
-        static void RunInvokes()
-        {
-            foreach (var i in invokes.ToList())
-            {
-                if (!i.owner) { invokes.Remove(i); continue; }
-                if (i.time > Time.time + 1e-5f || !i.owner.gameObject.activeInHierarchy) continue;
-                if (i.repeat > 0f) i.time += i.repeat; else invokes.Remove(i);
-                Call(i.owner, i.method, null);
             }
         }
 
