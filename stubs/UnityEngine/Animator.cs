@@ -140,20 +140,8 @@ namespace UnityEngine
         public void SetBool(string name, bool value) { bools[name] = value; }
         public bool GetBool(string name) { return bools.TryGetValue(name, out var v) && v; }
         public void SetTrigger(string name) { bools[name] = true; triggers.Add(name); }
-        public void ResetTrigger(string name) { bools[name] = false; }
         public void SetFloat(string name, float value) { floats[name] = value; }
-        public float GetFloat(string name) { return floats.TryGetValue(name, out var v) ? v : 0f; }
-        public void SetInteger(string name, int value) { ints[name] = value; }
         public int GetInteger(string name) { return ints.TryGetValue(name, out var v) ? v : 0; }
-
-        public void Play(string stateName, int layer = -1, float normalizedTime = 0f)
-        {
-            if (controller == null) return;
-            Enter(controller.Find(stateName));
-            if (state == null) return;
-            stateTime = normalizedTime * state.length;
-            fresh = normalizedTime <= 0f;
-        }
 
         public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layer)
         {

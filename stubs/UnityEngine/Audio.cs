@@ -1,7 +1,7 @@
 // Stand-in for Unity's audio: AudioSource (playback state, no sound), AudioClip, AudioRolloffMode.
 namespace UnityEngine
 {
-    public enum AudioRolloffMode { Logarithmic, Linear, Custom }
+    public enum AudioRolloffMode { }
 
     public class AudioClip : Object
     {
@@ -32,7 +32,6 @@ namespace UnityEngine
         public AudioRolloffMode rolloffMode { get; set; }
         public float maxDistance { get; set; } = 500f;
         public float time { get; set; }
-        internal AudioClip lastOneShot;
 
         public float volume
         {
@@ -53,11 +52,6 @@ namespace UnityEngine
         {
             playing = false;
             time = 0f;
-        }
-
-        public void PlayOneShot(AudioClip clip, float volumeScale = 1f)
-        {
-            if (clip != null && enabled && gameObject.activeInHierarchy) lastOneShot = clip;
         }
 
         void OnEnable()

@@ -6,12 +6,10 @@ using System.Linq;
 namespace UnityEngine
 {
     public enum CollisionDetectionMode2D { Discrete, Continuous }
-    public enum RigidbodyType2D { Dynamic, Kinematic, Static }
 
     public struct LayerMask
     {
         public int value;
-        public static implicit operator int(LayerMask m) { return m.value; }
         public static implicit operator LayerMask(int v) { return new LayerMask { value = v }; }
     }
 
@@ -35,7 +33,6 @@ namespace UnityEngine
             var b = bounds;
             return point.x >= b.min.x && point.x <= b.max.x && point.y >= b.min.y && point.y <= b.max.y;
         }
-        public Rigidbody2D attachedRigidbody { get { return GetComponentInParent<Rigidbody2D>(); } }
     }
 
     public class BoxCollider2D : Collider2D
@@ -61,12 +58,9 @@ namespace UnityEngine
 
     public class Rigidbody2D : Component
     {
-        public bool isKinematic, freezeRotation, fixedAngle, simulated = true;
+        public bool isKinematic, freezeRotation, fixedAngle;
         public Vector2 velocity;
-        public float angularVelocity, gravityScale = 1f, mass = 1f, drag, angularDrag;
         public CollisionDetectionMode2D collisionDetectionMode;
-        public RigidbodyType2D bodyType;
-        public void AddForce(Vector2 force) { velocity += force / mass * Time.fixedDeltaTime; }
     }
 
     public struct RaycastHit2D
@@ -74,8 +68,6 @@ namespace UnityEngine
         public Collider2D collider;
         public Vector2 point;
         public float distance;
-        public Transform transform { get { return collider ? collider.transform : null; } }
-        public static implicit operator bool(RaycastHit2D hit) { return hit.collider != null; }
     }
 
     public struct RaycastHit
@@ -83,7 +75,6 @@ namespace UnityEngine
         public Collider2D collider;
         public Vector3 point;
         public float distance;
-        public Transform transform { get { return collider ? collider.transform : null; } }
     }
 
     public static class Physics2D
@@ -103,11 +94,6 @@ namespace UnityEngine
 
         internal static void Step() { Engine.Triggers(Colliders()); }
 
-        public static Collider2D OverlapPoint(Vector2 point, int layerMask = DefaultRaycastLayers)
-        {
-            return Colliders().Where(c => (layerMask & (1 << c.gameObject.layer)) != 0 && c.OverlapPoint(point))
-                .OrderBy(c => c.transform.position.z).FirstOrDefault();
-        }
 
         public static RaycastHit2D Raycast(Vector2 origin, Vector2 direction, float distance = Mathf.Infinity, int layerMask = DefaultRaycastLayers)
         {
@@ -152,6 +138,5 @@ namespace UnityEngine
             hit = new RaycastHit { collider = c, point = new Vector3(origin.x, origin.y, c.transform.position.z), distance = Mathf.Abs(c.transform.position.z - origin.z) };
             return true;
         }
-        public static bool Raycast(Ray ray, out RaycastHit hit) { return Raycast(ray.origin, ray.direction, out hit); }
     }
 }

@@ -14,7 +14,6 @@ namespace UnityEngine
 
         // Replaced, never changed in place, so copies made by Instantiate don't share particles.
         Particle[] particles = new Particle[0];
-        bool playing = true, paused;
 
         public float startSpeed = 5f;
         public float startSize = 1f;
@@ -24,15 +23,7 @@ namespace UnityEngine
         public bool loop = true;
         public int maxParticles = 1000;
 
-        public bool isPlaying => playing && !paused;
-        public bool isPaused => paused;
-        public bool isStopped => !playing && particles.Length == 0;
         public int particleCount => particles.Length;
-
-        public void Play() { playing = true; paused = false; }
-        public void Pause() { if (playing) paused = true; }
-        public void Stop() { playing = false; paused = false; }
-        public void Clear() { particles = new Particle[0]; }
 
         public void Emit(int count)
         {
