@@ -1,5 +1,6 @@
 // Any level: one plain room with what GameSingleton and the level's scripts look up.
 using System;
+using System.Linq;
 using Goetia;
 using Pathfinding;
 using UnityEngine;
@@ -10,6 +11,15 @@ public static partial class Scenes
     // The rooms joined by portals, in order: each one's right portal leads to the next, its left portal back.
     public static readonly string[] Route = { "00_01_depart", "00_03_facade", "01_01_hall" };
     // Every room spans x -16..16 and y -7..7, larger than the view (about 17.8 × 10) on both axes.
+    // The rooms of the cut scenes, sigils and the ending, in a row east of the music room.
+    public static readonly string[] StoryRooms =
+    {
+        "01_02_vestibule", "01_02_ENTREE-MAISON", "01_05_cage-escalier", "01_11_NEXUS", "01_16_CHAMBRE-GABRIEL",
+        "01_38_cabinet-of-curiosities", "02_01_foret", "02_04_jardin", "02_05_puits", "02_06_SACRISTIE", "02_08_rdc-tour",
+        "02_08_TOUR-HAUT", "02_09_SOUS-SOL-TOUR", "02_10_TUNNEL", "02_11_caverne-cachee", "02_14_scierie", "02_14_TOUR-SOMMET",
+        "02_15_TOMBEAU", "03_04_combles", "03_05_GRENIER", "03_07_chambre-chat", "03_10_salon-musique", "04_09_caverne",
+        "04_12_salle-des-statues", "06_03_CRYPTE",
+    };
     public static readonly Vector2 RoomMin = new Vector2(-16f, -7f), RoomMax = new Vector2(16f, 7f);
 
     static void Room(string level)
@@ -57,6 +67,7 @@ public static partial class Scenes
         }
 
         Chain(level, Route);
+        Chain(level, new[] { MusicRoom }.Concat(StoryRooms).ToArray());
         ExploreRoom(level);
 
         RoomObjects(level); RoomEnigmas(level); RoomMiniGames(level); RoomJournal(level); RoomCutScenes(level); RoomSound(level);
