@@ -33,12 +33,6 @@ namespace UnityEngine
             set { shared = value; instanced = false; }
         }
 
-        public Material sharedMaterial
-        {
-            get { return sharedMaterials.Length > 0 ? sharedMaterials[0] : null; }
-            set { sharedMaterials = new[] { value }; }
-        }
-
         // Like Unity, the first access to material(s) gives this renderer its own copies.
         public Material[] materials
         {
@@ -71,7 +65,6 @@ namespace UnityEngine
     {
         public Sprite sprite;
         public Color color = Color.white;
-        public bool flipX, flipY;
 
         internal override string DefaultShader => "Sprites/Default";
 
@@ -124,8 +117,6 @@ namespace UnityEngine
         public Shader shader;
         public Color color = Color.white;
 
-        internal Material() { }
-
         public Material(Shader shader) { this.shader = shader; }
 
         public Material(Material source)
@@ -138,7 +129,6 @@ namespace UnityEngine
         }
 
         public void SetTexture(string propertyName, Texture texture) { textures[propertyName] = texture; }
-        public Texture GetTexture(string propertyName) { return textures.TryGetValue(propertyName, out var t) ? t : null; }
         public void SetTextureOffset(string propertyName, Vector2 offset) { offsets[propertyName] = offset; }
         public Vector2 GetTextureOffset(string propertyName) { return offsets.TryGetValue(propertyName, out var o) ? o : Vector2.zero; }
     }
@@ -154,8 +144,6 @@ namespace UnityEngine
     {
         Color[] pixels;
 
-        internal Texture2D() : this(32, 32) { }
-
         public Texture2D(int width, int height)
         {
             w = Math.Max(1, width);
@@ -166,7 +154,6 @@ namespace UnityEngine
         // Coordinates outside the texture repeat, as with the default wrap mode.
         int Index(int x, int y) { return ((y % h + h) % h) * w + ((x % w + w) % w); }
 
-        public Color GetPixel(int x, int y) { return pixels[Index(x, y)]; }
         public void SetPixel(int x, int y, Color color) { pixels[Index(x, y)] = color; }
         public Color[] GetPixels() { return (Color[])pixels.Clone(); }
 
@@ -228,12 +215,6 @@ namespace UnityEngine
             this.pixelsPerUnit = pixelsPerUnit;
         }
 
-        // pivot is normalised (0..1) here and kept in pixels, as Unity does.
-        public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot, float pixelsPerUnit = 100f)
-        {
-            return new Sprite(texture, rect, pivot, pixelsPerUnit);
-        }
-
         // Local bounds in units, the pivot at the origin.
         public Bounds bounds
         {
@@ -251,14 +232,10 @@ namespace UnityEngine
         internal Font() { }
     }
 
-    public enum LightType { Spot, Directional, Point, Area }
-
     public sealed class Light : Behaviour
     {
-        public LightType type = LightType.Point;
         public float intensity = 1f;
         public Color color = Color.white;
-        public float range = 10f;
         public float spotAngle = 30f;
     }
 
@@ -267,7 +244,6 @@ namespace UnityEngine
     public sealed class Cloth : Component
     {
         public ClothSphereColliderPair[] sphereColliders = new ClothSphereColliderPair[0];
-        public Vector3 externalAcceleration;
         public Vector3 randomAcceleration;
     }
 
@@ -289,8 +265,6 @@ namespace UnityEngine
         Mesh shared;
         bool instanced;
 
-        public Mesh sharedMesh { get { return shared; } set { shared = value; instanced = false; } }
-
         // The first access gives this filter its own copy of the shared mesh.
         public Mesh mesh
         {
@@ -306,7 +280,7 @@ namespace UnityEngine
 
 namespace UnityEngine.Rendering
 {
-    public enum ShadowCastingMode { Off, On, TwoSided, ShadowsOnly }
+    public enum ShadowCastingMode { On = 1 }
 }
 
 namespace UnityEngine.Sprites
