@@ -9,7 +9,6 @@ using System.Reflection;
 namespace UnityEngine
 {
     public class YieldInstruction { }
-    public sealed class WaitForEndOfFrame : YieldInstruction { }
     public sealed class WaitForSeconds : YieldInstruction
     {
         internal readonly float seconds;
@@ -24,7 +23,7 @@ namespace UnityEngine
         internal readonly Stack<IEnumerator> stack = new Stack<IEnumerator>();
         internal object waitFor;
         internal float resumeAt;
-        internal bool endOfFrame, done;
+        internal bool done;
         internal int steppedFrame = -1;
     }
 
@@ -119,9 +118,8 @@ namespace UnityEngine
             ForEachBehaviour(b => { if (started.Contains(b)) updating.Add(b); });
             foreach (var b in updating) if (b && b.isActiveAndEnabled) Call(b, "Update", null);
             foreach (var c in coroutines.ToList())
-                if (!c.done && !c.endOfFrame && c.steppedFrame != FrameCount && Ready(c)) StepCoroutine(c);
+                if (!c.done && c.steppedFrame != FrameCount && Ready(c)) StepCoroutine(c);
             ForEachBehaviour(b => { if (started.Contains(b)) Call(b, "LateUpdate", null); });
-            foreach (var c in coroutines.ToList()) if (!c.done && c.endOfFrame) { c.endOfFrame = false; StepCoroutine(c); }
             coroutines.RemoveAll(c => c.done);
             FlushDestroys();
             foreach (var op in asyncLoads.ToList())
@@ -414,7 +412,6 @@ namespace UnityEngine
                     case Coroutine other: c.waitFor = other; return;
                     case AsyncOperation op: c.waitFor = op; return;
                     case WaitForSeconds w: c.resumeAt = Time.time + w.seconds; return;
-                    case WaitForEndOfFrame _: c.endOfFrame = true; return;
                     default: return;
                 }
             }

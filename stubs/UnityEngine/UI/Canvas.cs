@@ -1,13 +1,12 @@
-// Stand-in for Unity's Canvas, CanvasGroup and CanvasRenderer: state only, nothing is drawn; a camera
+// Stand-in for Unity's Canvas and CanvasRenderer: state only, nothing is drawn; a camera
 // canvas follows its camera.
 namespace UnityEngine
 {
-    public enum RenderMode { ScreenSpaceOverlay, ScreenSpaceCamera, WorldSpace }
+    public enum RenderMode { ScreenSpaceCamera = 1, WorldSpace }
 
     public class Canvas : Behaviour
     {
         public string sortingLayerName = "Default";
-        public int sortingOrder;
         public Camera worldCamera;
         public RenderMode renderMode;
         public float planeDistance = 100f;
@@ -37,14 +36,6 @@ namespace UnityEngine
         }
     }
 
-    public class CanvasGroup : Behaviour
-    {
-        float alphaValue = 1f;
-        public float alpha { get { return alphaValue; } set { alphaValue = Mathf.Clamp01(value); } }
-        public bool interactable = true;
-        public bool blocksRaycasts = true;
-    }
-
     public class CanvasRenderer : Component
     {
         Color color = Color.white;
@@ -52,8 +43,6 @@ namespace UnityEngine
 
         public void SetColor(Color c) { color = c; }
         public Color GetColor() { return color; }
-        public void SetAlpha(float a) { color.a = a; }
-        public float GetAlpha() { return color.a; }
 
         public int materialCount
         {

@@ -26,7 +26,6 @@ namespace UnityEngine.Events
 
         protected void Add(Delegate call) { if (call != null) calls.Add(call); }
         protected void Remove(Delegate call) { int i = calls.LastIndexOf(call); if (i >= 0) calls.RemoveAt(i); }
-        public void RemoveAllListeners() { calls.Clear(); }
         // Listeners added or removed while invoking take effect on the next Invoke.
         protected Delegate[] Snapshot() { return calls.ToArray(); }
     }
@@ -35,7 +34,6 @@ namespace UnityEngine.Events
     public class UnityEvent : UnityEventBase
     {
         public void AddListener(UnityAction call) { Add(call); }
-        public void RemoveListener(UnityAction call) { Remove(call); }
         public void AddPersistentListener(UnityAction call) { AddPersistent(call); }
         public void Invoke() { foreach (UnityAction a in Persistent(typeof(UnityAction))) a(); foreach (UnityAction a in Snapshot()) a(); }
     }

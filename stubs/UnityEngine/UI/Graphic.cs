@@ -58,11 +58,6 @@ namespace UnityEngine.UI
             if (duration <= 0f || !isActiveAndEnabled) StepFade(duration);
         }
 
-        public void CrossFadeAlpha(float alpha, float duration, bool ignoreTimeScale)
-        {
-            CrossFadeColor(new Color(1f, 1f, 1f, alpha), duration, ignoreTimeScale, true, false);
-        }
-
         void StepFade(float dt)
         {
             fadeElapsed += dt;
@@ -134,14 +129,8 @@ namespace UnityEngine.UI
 
     public class Image : MaskableGraphic
     {
-        public enum Type { Simple, Sliced, Tiled, Filled }
-
         public Sprite sprite;
         public Sprite overrideSprite;
-        public Type type;
-        public bool preserveAspect;
-        float fill = 1f;
-        public float fillAmount { get { return fill; } set { fill = Mathf.Clamp01(value); } }
 
         Sprite Shown { get { return overrideSprite != null ? overrideSprite : sprite; } }
         // The shown sprite's size in pixels (one sprite pixel per canvas unit).

@@ -1,4 +1,4 @@
-// Stand-in for Unity's UI controls (Selectable, Button, Toggle, Scrollbar, Slider, Dropdown, InputField): values and events, no input handling of their own.
+// Stand-in for Unity's UI controls (Selectable, Button, Toggle, Scrollbar, Dropdown, InputField): values and events, no input handling of their own.
 using System;
 using System.Collections.Generic;
 using UnityEngine.Events;
@@ -63,28 +63,12 @@ namespace UnityEngine.UI
     {
         [Serializable] public class ScrollEvent : UnityEvent<float> { }
         public ScrollEvent onValueChanged = new ScrollEvent();
-        float val, sizeValue = 0.2f;
+        float val;
 
         public float value
         {
             get { return val; }
             set { float v = Mathf.Clamp01(value); if (v == val) return; val = v; onValueChanged.Invoke(val); }
-        }
-        public float size { get { return sizeValue; } set { sizeValue = Mathf.Clamp01(value); } }
-    }
-
-    public class Slider : Selectable
-    {
-        [Serializable] public class SliderEvent : UnityEvent<float> { }
-        public SliderEvent onValueChanged = new SliderEvent();
-        float val, min, max = 1f;
-
-        public float minValue { get { return min; } set { min = value; this.value = val; } }
-        public float maxValue { get { return max; } set { max = value; this.value = val; } }
-        public float value
-        {
-            get { return val; }
-            set { float v = Mathf.Clamp(value, min, max); if (v == val) return; val = v; onValueChanged.Invoke(val); }
         }
     }
 
@@ -124,19 +108,13 @@ namespace UnityEngine.UI
             if (captionText != null)
                 captionText.text = options.Count > 0 ? options[Mathf.Clamp(val, 0, options.Count - 1)].text : "";
         }
-
-        public void AddOptions(List<OptionData> list) { options.AddRange(list); RefreshShownValue(); }
-        public void AddOptions(List<string> list) { foreach (string s in list) options.Add(new OptionData(s)); RefreshShownValue(); }
-        public void ClearOptions() { options.Clear(); val = 0; RefreshShownValue(); }
     }
 
     public class InputField : Selectable
     {
         [Serializable] public class OnChangeEvent : UnityEvent<string> { }
-        [Serializable] public class SubmitEvent : UnityEvent<string> { }
 
         public OnChangeEvent onValueChanged = new OnChangeEvent();
-        public SubmitEvent onEndEdit = new SubmitEvent();
         public OnChangeEvent onValueChange { get { return onValueChanged; } }
         public int characterLimit;
         string textValue = "";
@@ -157,7 +135,5 @@ namespace UnityEngine.UI
         }
 
         public void ActivateInputField() { isFocused = true; }
-        // Ends editing as Enter or a click elsewhere would: the field loses focus and onEndEdit fires.
-        public void DeactivateInputField() { if (!isFocused) return; isFocused = false; onEndEdit.Invoke(textValue); }
     }
 }
