@@ -96,8 +96,10 @@ namespace UnityEngine
 
     public class Camera : Behaviour
     {
+        public bool orthographic = true;
         public float orthographicSize = 5f;
         public Color backgroundColor;
+        public float depth;
 
         public static Camera main
         {

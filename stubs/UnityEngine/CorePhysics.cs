@@ -6,6 +6,7 @@ using System.Linq;
 namespace UnityEngine
 {
     public enum CollisionDetectionMode2D { Discrete, Continuous }
+    public enum RigidbodyType2D { Dynamic, Kinematic, Static }
 
     public struct LayerMask
     {
@@ -58,9 +59,11 @@ namespace UnityEngine
 
     public class Rigidbody2D : Component
     {
-        public bool isKinematic, freezeRotation, fixedAngle;
+        public bool isKinematic, freezeRotation, fixedAngle, simulated = true;
         public Vector2 velocity;
+        public float angularVelocity, gravityScale = 1f, mass = 1f, drag, angularDrag;
         public CollisionDetectionMode2D collisionDetectionMode;
+        public RigidbodyType2D bodyType;
     }
 
     public struct RaycastHit2D

@@ -65,6 +65,7 @@ namespace UnityEngine
     {
         public Sprite sprite;
         public Color color = Color.white;
+        public bool flipX, flipY;
 
         internal override string DefaultShader => "Sprites/Default";
 
@@ -232,10 +233,14 @@ namespace UnityEngine
         internal Font() { }
     }
 
+    public enum LightType { Spot, Directional, Point, Area }
+
     public sealed class Light : Behaviour
     {
+        public LightType type = LightType.Point;
         public float intensity = 1f;
         public Color color = Color.white;
+        public float range = 10f;
         public float spotAngle = 30f;
     }
 
@@ -244,6 +249,7 @@ namespace UnityEngine
     public sealed class Cloth : Component
     {
         public ClothSphereColliderPair[] sphereColliders = new ClothSphereColliderPair[0];
+        public Vector3 externalAcceleration;
         public Vector3 randomAcceleration;
     }
 

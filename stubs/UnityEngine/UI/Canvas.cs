@@ -7,6 +7,7 @@ namespace UnityEngine
     public class Canvas : Behaviour
     {
         public string sortingLayerName = "Default";
+        public int sortingOrder;
         public Camera worldCamera;
         public RenderMode renderMode;
         public float planeDistance = 100f;

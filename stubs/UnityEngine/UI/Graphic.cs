@@ -129,8 +129,12 @@ namespace UnityEngine.UI
 
     public class Image : MaskableGraphic
     {
+        public enum Type { Simple, Sliced, Tiled, Filled }
+
         public Sprite sprite;
         public Sprite overrideSprite;
+        public Type type;
+        public bool preserveAspect;
 
         Sprite Shown { get { return overrideSprite != null ? overrideSprite : sprite; } }
         // The shown sprite's size in pixels (one sprite pixel per canvas unit).
