@@ -29,7 +29,7 @@ public static class Program
         return 0;
     }
 
-    // One command: wait SECONDS | key KEYCODE | mouse X Y | click X Y | button NAME | type TEXT | quit.
+    // One command: wait SECONDS | key KEYCODE | press KEYCODE | release KEYCODE | mouse X Y | click X Y | button NAME | type TEXT | quit.
     public static string Run(string command)
     {
         string[] words = command.Split(' ', 2, StringSplitOptions.RemoveEmptyEntries);
@@ -44,6 +44,11 @@ public static class Program
             case "key":
                 if (!Enum.TryParse(arg, true, out KeyCode key)) return "no key " + arg;
                 Scenes.Key(key);
+                return null;
+            case "press":
+            case "release":
+                if (!Enum.TryParse(arg, true, out KeyCode held)) return "no key " + arg;
+                Input.SetKey(held, words[0] == "press"); Engine.Step();
                 return null;
             case "mouse":
             case "click":
