@@ -328,10 +328,10 @@ public class EnigmaTests : Game
         Assert.True(Solved("01_08_cellier_E04"));
         Dismiss();
 
-        Possess("Bottle");
-        Assert.False(Solved("01_08_cellier_E06"));
-        DropAt(-2f, 3f);
-        Assert.True(Until(() => Solved("01_08_cellier_E06"), 1f));
+        // The bottle is taken from the ghost once possessed.
+        Choose("Bottle", "Posses");
+        Assert.True(Until(() => Solved("01_08_cellier_E06"), 7f));
+        Assert.Null(Possessed);
         Assert.Empty(Engine.Errors);
     }
 

@@ -67,16 +67,17 @@ public class MiniGameTests : Game
     }
 
     [Fact]
-    public void RotationDialCountsTurnsOfEachButtonAndEscapeLeavesItUnsolved()
+    public void RotationDialCountsTurnsOfEachButtonPastAWrongOneAndEscapeLeavesItUnsolved()
     {
         Open<MiniGameCodeOrderRotation>("rotationDial");
-        Click("R", "L", "L");
-        Assert.Equal(30f, Piece("dial").transform.eulerAngles.z, 1);
+        Click("L");
         Scenes.Key(KeyCode.Escape);
         Closes();
         Assert.False(Solved("rotationDial_E"));
         Open<MiniGameCodeOrderRotation>("rotationDial");
-        Click("L", "L", "R");
+        Click("R", "L", "L");
+        Assert.Equal(30f, Piece("dial").transform.eulerAngles.z, 1);
+        Click("R");
         Closes();
         Assert.True(Solved("rotationDial_E"));
     }

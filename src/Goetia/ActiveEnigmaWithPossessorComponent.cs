@@ -27,7 +27,8 @@ namespace Goetia
 
                 if (objPosessible != null && objPosessible.Possessor != null && !dontUnpossess)
                 {
-                    if (!unpossess)
+                    // RemovePossessor is ignored while the possess animation plays: wait for its end.
+                    if (!unpossess && !objPosessible.animPossess)
                     {
                         // The enigma fires on a later frame, once the possessor is gone.
                         objPosessible.RemovePossessor();

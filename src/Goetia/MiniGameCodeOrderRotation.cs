@@ -44,8 +44,16 @@ namespace Goetia
                 currentCode += rotationCount;
             }
 
-            // Only a string of exactly the code's length can match. Longer strings are trimmed
-            // below.
+            if (currentCode.Length > code.Length)
+            {
+                // When too long, drop the first character, then keep dropping until the string
+                // starts with 'R' or 'L' again, so only the oldest whole entry goes.
+                currentCode = currentCode.Remove(0, 1);
+                while (currentCode.Length > 0 && (currentCode[0] != 'R' && currentCode[0] != 'L'))
+                    currentCode = currentCode.Remove(0, 1);
+            }
+
+            // Only a string of exactly the code's length can match.
             if (currentCode.Length == code.Length)
             {
                 if (currentCode == code)
@@ -74,14 +82,6 @@ namespace Goetia
                         quit();
                     }
                 }
-            }
-            else if (currentCode.Length > code.Length)
-            {
-                // When too long, drop the first character, then keep dropping until the string
-                // starts with 'R' or 'L' again, so only the oldest whole entry goes.
-                currentCode = currentCode.Remove(0, 1);
-                while (currentCode.Length > 0 && (currentCode[0] != 'R' && currentCode[0] != 'L'))
-                    currentCode = currentCode.Remove(0, 1);
             }
         }
     }
