@@ -100,6 +100,8 @@ public class MenuTests : Game
         var labels = Object.FindObjectsOfType<LocalizationUITranslator>().Select(t => t.GetComponent<Text>().text).ToList();
         Assert.Contains("Quitter", labels);
         Assert.DoesNotContain(labels, t => t.StartsWith("menu_"));
+        Scenes.Button("Options");
+        Assert.Equal("Français", GameObject.Find("Language/Label").GetComponent<Text>().text);
     }
 
     [Fact]
@@ -160,6 +162,10 @@ public class MenuTests : Game
         Scenes.Button("Resolution");
         Assert.Equal("1024x768", GameObject.Find("Resolution/Label").GetComponent<Text>().text);
         Assert.True(GameObject.Find("Windowed").GetComponent<Toggle>().isOn);
+
+        // Started again, the player is in the mode last set.
+        Engine.Reset();
+        Assert.Equal((1024, 768, false), (Screen.width, Screen.height, Screen.fullScreen));
     }
 
     [Fact]

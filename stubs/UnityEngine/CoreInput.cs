@@ -70,9 +70,9 @@ namespace UnityEngine
 
     public static class Screen
     {
-        public static int width { get; private set; } = 1920;
-        public static int height { get; private set; } = 1080;
-        public static bool fullScreen { get; set; } = true;
+        public static int width { get; private set; }
+        public static int height { get; private set; }
+        public static bool fullScreen { get; set; }
         public static Resolution[] resolutions { get; set; } =
         {
             new Resolution { width = 800, height = 600, refreshRate = 60 },
@@ -81,8 +81,22 @@ namespace UnityEngine
             new Resolution { width = 1600, height = 900, refreshRate = 60 },
             new Resolution { width = 1920, height = 1080, refreshRate = 60 },
         };
-        public static void SetResolution(int w, int h, bool full) { width = w; height = h; fullScreen = full; }
-        internal static void Reset() { SetResolution(1920, 1080, true); }
+        // As the player does, the last mode set is kept with the preferences (PlayerPrefs.DeleteAll
+        // clears it) and the next start begins in it.
+        static Screen() { Reset(); }
+        public static void SetResolution(int w, int h, bool full)
+        {
+            width = w; height = h; fullScreen = full;
+            PlayerPrefs.SetInt("Screenmanager Resolution Width", w);
+            PlayerPrefs.SetInt("Screenmanager Resolution Height", h);
+            PlayerPrefs.SetInt("Screenmanager Fullscreen mode", full ? 1 : 0);
+        }
+        internal static void Reset()
+        {
+            width = PlayerPrefs.GetInt("Screenmanager Resolution Width", 1920);
+            height = PlayerPrefs.GetInt("Screenmanager Resolution Height", 1080);
+            fullScreen = PlayerPrefs.GetInt("Screenmanager Fullscreen mode", 1) == 1;
+        }
     }
 
     public enum CursorMode { ForceSoftware = 1 }

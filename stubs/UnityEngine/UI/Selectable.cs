@@ -103,6 +103,9 @@ namespace UnityEngine.UI
             }
         }
 
+        // As in Unity, the caption shows the value's option from the start.
+        void Start() { RefreshShownValue(); }
+
         public void RefreshShownValue()
         {
             if (captionText != null)
