@@ -38,6 +38,8 @@ public static partial class Scenes
         foreach (string name in new[] { "Resume", "BackToMenu", "Quit", "Codex", "Journal" })
             Ui(name, menu.transform, typeof(Image), typeof(Button)).GetComponent<Button>().interactable = name != "Codex" && name != "Journal";
         Fader(null);
+        // The light that the stored brightness sets, as in the menu and the disclaimer.
+        Obj("Light", null, typeof(Light), typeof(BrightnessController));
 
         var astar = Obj("AStar", null, typeof(AstarPath)).GetComponent<AstarPath>();
         var grid = (GridGraph)astar.astarData.AddGraph(typeof(GridGraph));

@@ -138,6 +138,10 @@ public class MenuTests : Game
         Assert.True(NewGameToDisclaimer());
         Frames(1);
         Assert.Equal(0.3f, GameObject.Find("Light").GetComponent<Light>().intensity, 3);
+        Scenes.Click(960, 540);
+        Assert.True(Until(() => Application.loadedLevelName == "00_01_depart", 3f));
+        Frames(1);
+        Assert.Equal(0.3f, GameObject.Find("Light").GetComponent<Light>().intensity, 3);
     }
 
     [Fact]
