@@ -16,18 +16,19 @@ public static partial class Scenes
         SoundManager(MusicSingleton.Ambiants.none);
         var menu = Obj("MenuController").AddComponent<MenuController>();
 
-        var panelMenu = Ui("PanelMenu", canvas, typeof(KeyController), typeof(AssetRatioController));
-        var buttons = Ui("Buttons", panelMenu.transform);
+        var panelMenu = Ui("PanelMenu", canvas, typeof(AssetRatioController));
+        // The menu's buttons and each popup have their own KeyController: the keys drive only what is shown.
+        var buttons = Ui("Buttons", panelMenu.transform, typeof(KeyController));
         MenuButton("NewGame", buttons.transform, 0, "menu_new_game", menu.RunNewGame);
         menu.buttonContinue = MenuButton("Continue", buttons.transform, 1, "menu_continue", menu.LoadGame).gameObject;
         MenuButton("Options", buttons.transform, 2, "menu_options", menu.ShowOption);
         MenuButton("Exit", buttons.transform, 3, "menu_exit", menu.ExitGame);
         menu.buttons = buttons;
-        menu.popup = Ui("Popup", canvas);
+        menu.popup = Ui("Popup", canvas, typeof(KeyController));
         Label(menu.popup.transform, "menu_new_game_confirm");
         MenuButton("Yes", menu.popup.transform, 0, "menu_yes", menu.StartNewGame);
         MenuButton("Cancel", menu.popup.transform, 1, "menu_cancel", menu.CancelPopup);
-        menu.errorPopup = Ui("ErrorPopup", canvas);
+        menu.errorPopup = Ui("ErrorPopup", canvas, typeof(KeyController));
         Label(menu.errorPopup.transform, "menu_save_error");
         MenuButton("Ok", menu.errorPopup.transform, 0, "menu_ok", menu.CancelPopup);
         menu.loading = Ui("Loading", canvas);

@@ -217,6 +217,13 @@ public class MenuTests : Game
         Assert.True(Shown("PanelOption"));
         Keys(KeyCode.A);
         Assert.True(Shown("PanelBrightness"));
+
+        File.WriteAllText(SavePath, "{objects:[]}{enigmas:[]}{version:10}{currentLevel:00_02_jardin}");
+        Menu();
+        Keys(KeyCode.A);
+        Assert.True(Shown("Popup"));
+        Keys(KeyCode.DownArrow, KeyCode.A);
+        Assert.True(Shown("Buttons"));
     }
 
     [Fact]
