@@ -49,7 +49,13 @@ public static partial class Scenes
             Ui("picto", box.transform.Find("Label"), typeof(Image));
             return box;
         });
-        Resources.RegisterPrefab("Prefabs/Marker", () => Sprite("Marker", null, Color.white).AddComponent<LinkTwoObjects>().gameObject);
+        // A Ctrl marker is hidden until HightlightObjectController shows it over an object.
+        Resources.RegisterPrefab("Prefabs/Marker", () =>
+        {
+            var marker = Sprite("Marker", null, Color.white);
+            marker.GetComponent<SpriteRenderer>().enabled = false;
+            return marker.AddComponent<LinkTwoObjects>().gameObject;
+        });
         foreach (string name in new[] { "Lantern", "Candlestick" })
         {
             string n = name;

@@ -40,6 +40,7 @@ public class ObjectTests : Game
     public void HoldingCtrlMarksTheObjectsThatCanBeUsed()
     {
         NewGame("01_09_remise");
+        Assert.DoesNotContain(Object.FindObjectsOfType<LinkTwoObjects>(), m => m.GetComponent<SpriteRenderer>().enabled);
         Input.SetKey(KeyCode.LeftControl, true);
         Frames(2);
         var shown = Object.FindObjectsOfType<LinkTwoObjects>().Where(m => m.GetComponent<SpriteRenderer>().enabled).ToList();
