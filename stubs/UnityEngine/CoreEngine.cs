@@ -47,6 +47,7 @@ namespace UnityEngine
         static readonly List<AsyncOperation> asyncLoads = new List<AsyncOperation>();
         static HashSet<(Collider2D, Collider2D)> touching = new HashSet<(Collider2D, Collider2D)>();
         static GameObject hovered, pressed;
+        static List<GameObject> pointed = new List<GameObject>();
         static string pendingScene;
         static float fixedTime;
         internal static int buildingAsset, loading;
@@ -74,7 +75,7 @@ namespace UnityEngine
             foreach (var g in sceneObjects.ToList()) if (g.transform.parent == null) DestroyNow(g);
             sceneObjects.Clear(); destroyQueue.Clear(); coroutines.Clear(); delayed.Clear();
             awakeQueue.Clear(); awoken.Clear(); enabledCalled.Clear(); started.Clear(); asyncLoads.Clear();
-            touching.Clear(); hovered = pressed = null; pendingScene = null; loading = buildingAsset = 0;
+            touching.Clear(); hovered = pressed = null; pointed.Clear(); pendingScene = null; loading = buildingAsset = 0;
             SceneBuilders.Clear(); DefaultSceneBuilder = null; SceneNames.Clear(); SceneLoading = null; Errors.Clear();
             Resources.Clear(); Input.Reset(); Time.Reset(); Screen.Reset(); Application.loadedLevelName = ""; QuitRequested = false;
             fixedTime = 0f; FrameCount = 0;
@@ -435,6 +436,13 @@ namespace UnityEngine
                 hovered = over;
                 if (over) SendEnabled(over, "OnMouseEnter");
             }
+            // The event system's pointer enter and exit go to the object under the mouse and its
+            // parents: moving between an object's children is no exit from it.
+            var path = new List<GameObject>();
+            for (var t = over ? over.transform : null; t != null; t = t.parent) path.Add(t.gameObject);
+            foreach (var g in pointed.Except(path).ToList()) SendPointer(g, "OnPointerExit");
+            foreach (var g in path.Except(pointed).ToList()) SendPointer(g, "OnPointerEnter");
+            pointed = path;
             if (over) SendEnabled(over, "OnMouseOver");
             if (Input.GetMouseButtonDown(0) && over) { pressed = over; SendEnabled(over, "OnMouseDown"); }
             if (pressed && Input.GetMouseButton(0)) SendEnabled(pressed, "OnMouseDrag");
@@ -450,6 +458,13 @@ namespace UnityEngine
         static void SendEnabled(GameObject g, string name)
         {
             foreach (var c in g.components.ToList()) if (c is MonoBehaviour b && b && b.enabled && awoken.Contains(b)) Call(b, name, null);
+        }
+
+        // Only active objects' enabled scripts get the pointer's events.
+        static void SendPointer(GameObject g, string name)
+        {
+            if (g && g.activeInHierarchy)
+                foreach (var c in g.components.ToList()) if (c is MonoBehaviour b && b && b.isActiveAndEnabled && awoken.Contains(b)) Call(b, name, new EventSystems.PointerEventData());
         }
 
         // Trigger messages between overlapping colliders, one of them a trigger; disabled scripts get them too.

@@ -15,13 +15,18 @@ namespace UnityEngine.Events
         List<PersistentCall> persistent = new List<PersistentCall>();
 
         [Serializable]
-        public class PersistentCall { public Object target; public System.Reflection.MethodInfo method; }
+        public class PersistentCall { public Object target; public System.Reflection.MethodInfo method; public bool boolArgument; }
 
         // The editor's side: a call on a scene object, invoked before the runtime listeners.
-        protected void AddPersistent(Delegate call) { persistent.Add(new PersistentCall { target = (Object)call.Target, method = call.Method }); }
+        protected void AddPersistent(Delegate call, bool argument = false) { persistent.Add(new PersistentCall { target = (Object)call.Target, method = call.Method, boolArgument = argument }); }
         protected IEnumerable<Delegate> Persistent(Type type)
         {
             foreach (var p in persistent.ToArray()) if (p.target) yield return Delegate.CreateDelegate(type, p.target, p.method);
+        }
+        // Persistent calls of a method taking a bool, each with the bool set in the editor.
+        protected IEnumerable<(UnityAction<bool> call, bool argument)> PersistentBool()
+        {
+            foreach (var p in persistent.ToArray()) if (p.target) yield return ((UnityAction<bool>)Delegate.CreateDelegate(typeof(UnityAction<bool>), p.target, p.method), p.boolArgument);
         }
 
         protected void Add(Delegate call) { if (call != null) calls.Add(call); }
@@ -43,6 +48,12 @@ namespace UnityEngine.Events
     {
         public void AddListener(UnityAction<T0> call) { Add(call); }
         public void RemoveListener(UnityAction<T0> call) { Remove(call); }
-        public void Invoke(T0 arg0) { foreach (UnityAction<T0> a in Snapshot()) a(arg0); }
+        // The editor's UnityEventTools.AddBoolPersistentListener: the call gets that bool, not the event's argument.
+        public void AddBoolPersistentListener(UnityAction<bool> call, bool argument) { AddPersistent(call, argument); }
+        public void Invoke(T0 arg0)
+        {
+            foreach (var (call, argument) in PersistentBool()) call(argument);
+            foreach (UnityAction<T0> a in Snapshot()) a(arg0);
+        }
     }
 }
