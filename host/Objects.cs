@@ -3,6 +3,7 @@
 using Goetia;
 using UnityEngine;
 using UnityEngine.Events;
+using UnityEngine.EventSystems;
 using UnityEngine.UI;
 
 public static partial class Scenes
@@ -37,6 +38,14 @@ public static partial class Scenes
                 mb.selectedColor = Color.yellow;
                 mb.disabledColor = Color.grey;
                 mb.OnClick.AddPersistentListener(clicks[i]);
+            }
+            // The bar's event trigger: the pointer entering the bar or its buttons, then leaving them, calls OnHover.
+            var trigger = bar.AddComponent<EventTrigger>();
+            foreach (var over in new[] { true, false })
+            {
+                var entry = new EventTrigger.Entry { eventID = over ? EventTriggerType.PointerEnter : EventTriggerType.PointerExit };
+                entry.callback.AddBoolPersistentListener(menu.OnHover, over);
+                trigger.triggers.Add(entry);
             }
             return bar;
         });

@@ -30,7 +30,7 @@ public class ObjectTests : Game
         Assert.Equal(new[] { true, false, true }, new[] { "Posses", "Action", "Look" }.Select(b => bar.transform.Find(b).GetComponent<MenuButtonComponent>().interactable));
         Assert.True(Ghost.disabled);
         Frames(10);
-        Click(lantern + new Vector3(0f, 300f, 0f));
+        Scenes.Mouse(lantern.x, lantern.y + 300f);
         Assert.False(bar.gameObject.activeInHierarchy);
         Assert.False(Ghost.disabled);
         Assert.Empty(Engine.Errors);
