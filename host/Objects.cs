@@ -157,6 +157,7 @@ public static partial class Scenes
             var branch = Stuff<PosessibleBranchComponent>("Branch", new Vector3(-4.187f, 1.665f, 0f), stuff);
             branch.GetComponent<GoetiaComponent>().originLevel = level;
             branch.GetComponent<PosessibleBranchComponent>().enigmaBranchOut = "02_17_CAVERNE-VEGETALE_E02";
+            branch.GetComponent<PosessibleBranchComponent>().idMessageSoulLess = "02_17_CAVERNE-VEGETALE_branch";
             Obj("02_17_CAVERNE-VEGETALE_E02", stuff, typeof(EnigmaComponent)).tag = "Enigma";
         }
     }

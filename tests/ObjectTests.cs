@@ -187,11 +187,15 @@ public class ObjectTests : Game
     public void ABigObjectIsRefusedWithoutTheStrongSoul()
     {
         NewGame("02_17_CAVERNE-VEGETALE");
-        Choose("Statue", "Posses");
-        Assert.Equal("Statue", Possessed.name);
-        Assert.True(Until(() => Possessed == null && Box != null, 10f));
-        Assert.Equal(Said("02_17_CAVERNE-VEGETALE_statue"), BoxText);
-        Dismiss();
+        foreach (string big in new[] { "Statue", "Branch" })
+        {
+            Choose(big, "Posses");
+            Assert.Equal(big, Possessed.name);
+            Assert.True(Until(() => Possessed == null && Box != null, 10f));
+            Assert.Equal(Said("02_17_CAVERNE-VEGETALE_" + big.ToLower()), BoxText);
+            Dismiss();
+            Assert.False(Ghost.blockTranslate);
+        }
 
         Ghost.strongSoul = true;
         Choose("Statue", "Posses");
