@@ -34,8 +34,8 @@ public static partial class Scenes
         });
         foreach (string name in new[] { "Key", "Crate", "Candelabra" })
         {
-            string n = name;
-            Resources.RegisterPrefab("Prefabs/graphic/stuff/" + n, () => Carried(n, Vector3.zero, null));
+            string n = name, origin = n == "Candelabra" ? "01_06_salon" : "01_08_cellier";
+            Resources.RegisterPrefab("Prefabs/graphic/stuff/" + n, () => Origin(Carried(n, Vector3.zero, null), origin));
         }
         Resources.RegisterPrefab("Prefabs/subtitles", () =>
         {

@@ -13,7 +13,7 @@ public static partial class Scenes
             Obj("reload", null, typeof(ReloadGame));
         };
         Resources.RegisterPrefab("Prefabs/graphic/ghostie", Ghostie);
-        Resources.RegisterPrefab("Prefabs/graphic/stuff/Amphora", () => Stuff<PosessibleComponent>("Amphora", Vector3.zero, null));
+        Resources.RegisterPrefab("Prefabs/graphic/stuff/Amphora", () => Origin(Stuff<PosessibleComponent>("Amphora", Vector3.zero, null), Route[Route.Length - 1]));
         Resources.RegisterPrefab("Prefabs/graphic/nature/fog", () =>
         {
             var fog = Obj("fog", null, typeof(ParticleEmitter), typeof(ParticleRenderer));

@@ -68,7 +68,7 @@ public static partial class Scenes
         foreach (string name in new[] { "Lantern", "Candlestick" })
         {
             string n = name;
-            Resources.RegisterPrefab("Prefabs/graphic/stuff/" + n, () => Stuff<PosessibleComponent>(n, Vector3.zero, null));
+            Resources.RegisterPrefab("Prefabs/graphic/stuff/" + n, () => Origin(Stuff<PosessibleComponent>(n, Vector3.zero, null), "01_09_remise"));
         }
     }
 
@@ -199,5 +199,12 @@ public static partial class Scenes
         Sprite("Glow", g.transform, Color.clear);
         g.AddComponent<T>().materialSound = PosessibleComponent.ObjectMaterialSound.Metal;
         return g;
+    }
+
+    // A carried thing's prefab holds the level it comes from, which its save record keeps wherever it is rebuilt.
+    static GameObject Origin(GameObject stuff, string level)
+    {
+        stuff.GetComponent<GoetiaComponent>().originLevel = level;
+        return stuff;
     }
 }

@@ -184,16 +184,17 @@ public class SaveTests : Game
     [Fact]
     public void BackToMenuSavesAndContinuePutsTheObjectBack()
     {
-        Resume(Save("00_01_depart", Obj(Torch, "00_01_depart", "02_08_TOUR")), "00_01_depart");
-        GameObject.Find("Stuff/" + Torch).transform.localPosition = new Vector3(5f, -2f, 0f);
+        Resume(Save("00_01_depart", Obj("Lantern", "00_01_depart", "01_09_remise")), "00_01_depart");
+        GameObject.Find("Stuff/Lantern").transform.localPosition = new Vector3(5f, -2f, 0f);
         Scenes.Key(KeyCode.Escape);
         Frames(10);
         Assert.True(Scenes.Button("BackToMenu"));
         Assert.True(Until(() => Application.loadedLevelName == "Menu", 10f));
+        Assert.Equal("01_09_remise", Saved(SaveFile, "Lantern")["originLevel"].Value);
         Engine.Step();
         Assert.True(Scenes.Button("Continue"));
         Assert.True(Until(() => GameSingleton.Instance.CurrentLevelName == "00_01_depart", 5f));
-        Assert.Equal(new Vector3(5f, -2f, 0f), GameObject.Find("Stuff/" + Torch).transform.localPosition);
+        Assert.Equal(new Vector3(5f, -2f, 0f), GameObject.Find("Stuff/Lantern").transform.localPosition);
     }
 
     [Fact]
