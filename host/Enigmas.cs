@@ -32,10 +32,10 @@ public static partial class Scenes
             PageButton("Close", page, 7f, true, true).transform.localPosition = new Vector3(7f, 4f, -1f);
             return page;
         });
-        foreach (string name in new[] { "Key", "Crate", "Candelabra" })
+        foreach (string name in new[] { "Key", "Crate", "Candelabra", "Candle", "Bottle", "Torch", "Urn" })
         {
             string n = name, origin = n == "Candelabra" ? "01_06_salon" : "01_08_cellier";
-            Resources.RegisterPrefab("Prefabs/graphic/stuff/" + n, () => Origin(Carried(n, Vector3.zero, null), origin));
+            Resources.RegisterPrefab("Prefabs/graphic/stuff/" + n, () => Origin(n == "Torch" ? Torch(Vector3.zero, null) : Carried(n, Vector3.zero, null), origin));
         }
         Resources.RegisterPrefab("Prefabs/subtitles", () =>
         {
@@ -373,10 +373,7 @@ public static partial class Scenes
         spot.nomsTriggerPrereq = new[] { E + "E07" };
         spot.disableEnigmaBeforePrereq = true;
 
-        var torch = Carried("Torch", new Vector3(0f, -3f, 0f), stuff);
-        Obj("TorchCollider", torch.transform, typeof(CircleCollider2D)).layer = 2;
-        var fire = Sprite("Fire", torch.transform, Color.white);
-        With<activeObjectComponent>(torch, c => { c.enigmaName = E + "E09"; c.objectsToActivate = new[] { fire }; });
+        Torch(new Vector3(0f, -3f, 0f), stuff);
         With<DestroyIfEnigmaElseTrigger>(Obj("TorchLit"), c => c.enigma = E + "E09");
         var water = Thing("Water", 2f, -3f);
         water.GetComponent<Collider2D>().isTrigger = true;
@@ -399,6 +396,16 @@ public static partial class Scenes
             c.Objects = new[] { "Key" };
             c.otherDetector = far;
         });
+    }
+
+    // The torch, whose fire burns while E09 is solved and whose collider the water feels.
+    static GameObject Torch(Vector3 at, Transform parent)
+    {
+        var torch = Carried("Torch", at, parent);
+        Obj("TorchCollider", torch.transform, typeof(CircleCollider2D)).layer = 2;
+        var fire = Sprite("Fire", torch.transform, Color.white);
+        With<activeObjectComponent>(torch, c => { c.enigmaName = "01_08_cellier_E09"; c.objectsToActivate = new[] { fire }; });
+        return torch;
     }
 
     // A niche that keeps one thing in the save under "niche_manoir", shared by two rooms.

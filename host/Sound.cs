@@ -38,7 +38,7 @@ public static partial class Scenes
     static partial void RoomSound(string level)
     {
         SoundManager(level.StartsWith("0") ? MusicSingleton.Ambiants.Forest_ambiance : MusicSingleton.Ambiants.Blackwood_Inside_ambiance);
-        var candle = Obj("Candle", null, typeof(Light), typeof(CanddleComponent));
+        var candle = Obj("CandleLight", null, typeof(Light), typeof(CanddleComponent));
         var flicker = candle.GetComponent<CanddleComponent>();
         flicker.limitBas = 0.6f; flicker.limitHaut = 1f; flicker.pas = 0.05f; flicker.minIntens = 0.3f;
         Sprite("Firefly", null, Color.yellow).AddComponent<FireflyAnimation>().speed = 0.5f;

@@ -128,18 +128,20 @@ public class ObjectTests : Game
         Assert.Empty(Engine.Errors);
     }
 
-    [Fact]
-    public void ACarriedObjectGoesThroughAPortalWithTheGhost()
+    [Theory]
+    [InlineData("01_09_remise", "Lantern", "00_01_depart")]
+    [InlineData("01_08_cellier", "Candle", "03_12_ecurie")]
+    public void ACarriedObjectGoesThroughAPortalWithTheGhost(string level, string thing, string next)
     {
-        NewGame("01_09_remise");
-        Choose("Lantern", "Posses");
+        NewGame(level);
+        Choose(thing, "Posses");
         Assert.True(Until(() => Ghost.transform.localScale.x == 0f, 10f));
         Scenes.Mouse(1900f, 540f);
         Frames(300);
         ClickOn(GameObject.Find("portalRight"));
-        Assert.True(Until(() => Application.loadedLevelName == "00_01_depart", 10f));
+        Assert.True(Until(() => Application.loadedLevelName == next, 10f));
         Frames(5);
-        Assert.Equal("Lantern", Possessed.name);
+        Assert.Equal(thing, Possessed.name);
         Assert.Equal(Ghost.transform.position, Possessed.transform.position);
     }
 

@@ -69,7 +69,7 @@ public class SoundTests : Game
     public void TheRoomsCandleFlickersAndItsFireflyDrifts()
     {
         NewGame();
-        var candle = GameObject.Find("Candle").GetComponent<Light>();
+        var candle = GameObject.Find("CandleLight").GetComponent<Light>();
         var firefly = GameObject.Find("Firefly").transform;
         Vector3 start = firefly.position;
         float low = float.MaxValue, high = float.MinValue;
