@@ -178,8 +178,9 @@ public static partial class Scenes
             c.spriteOpen = Resources.Load<Sprite>("door_open");
             c.spriteClose = Resources.Load<Sprite>("door_closed");
         });
-        With<WallComponent>(Thing("Wall", 8f, 0f), c => c.enigmaName = E + "E01");
-        With<WallComponentPicture>(Thing("PictureWall", 8f, 2f), c => c.enigmaName = E + "E04");
+        // The walls are obstacles on a layer in the grid's mask, until their enigma moves them to layer 0.
+        With<WallComponent>(Thing("Wall", 8f, 0f), c => c.enigmaName = E + "E01").gameObject.layer = 12;
+        With<WallComponentPicture>(Thing("PictureWall", 8f, 2f), c => c.enigmaName = E + "E04").gameObject.layer = 12;
         var barrier = Thing("Barrier", 3f, -1f, typeof(SpriteRenderer));
         barrier.layer = 8;
         barrier.GetComponent<SpriteRenderer>().color = new Color(1f, 1f, 1f, 0f);

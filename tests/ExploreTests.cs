@@ -58,11 +58,16 @@ public class ExploreTests : Game
         Assert.Empty(Engine.Errors);
     }
 
-    // The barrier's layer 8 is in the grid's mask only while the ghost carries something.
+    // The kitchen's wall is always in the grid's mask, its barrier's layer 8 only while the ghost carries something.
     [Fact]
-    public void CarryingACrateTheGhostGoesAroundTheKitchensBarrierUntilItsEnigmaLiftsIt()
+    public void TheGhostGoesAroundTheKitchensWallAndCarryingACrateItsBarrierUntilItsEnigmaLiftsIt()
     {
-        NewGame("01_08_cellier");
+        NewGame("01_05_cuisine");
+        var path = Ghost.GetComponent<Pathfinding.Seeker>().StartPath(new Vector3(6f, 0f, -4f), new Vector3(10f, 0f, -4f), null).vectorPath;
+        Assert.Contains(path, p => Mathf.Abs(p.y) > 0.5f);
+        GameSingleton.Instance.GoToLevel("01_08_cellier");
+        Assert.True(Until(() => Application.loadedLevelName == "01_08_cellier", 5f));
+        Frames(5);
         Choose("Crate", "Posses");
         Assert.True(Until(() => Possessed != null && Utils.callersObject.Count == 0, 5f));
         GameSingleton.Instance.GoToLevel("01_05_cuisine");
