@@ -460,12 +460,14 @@ public static partial class Scenes
             c.enigmaToEnableIfWrongName = E + "E06";
         });
         Enigma(E + "E07", 6f, -2f);
-        var altar = With<CodeObjectComponent>(Obj("Altar", null, typeof(AudioSource)), c =>
+        var altar = With<CodeObjectComponent>(Obj("Altar", null, typeof(AudioSource), typeof(MessageBoxComponent)), c =>
         {
             c.finalCode = "ABC";
             c.codeWithoutOrder = new[] { "A", "B", "C" };
             c.enigmaName = E + "E07";
             c.isTimed = false;
+            c.displayMessIfWrong = true;
+            c.idMessageWrong = E + "altar_wrong";
         });
         string[] keys = { "1", "2", "3", "A", "B", "C" };
         for (int i = 0; i < keys.Length; i++)

@@ -167,6 +167,8 @@ public class EnigmaTests : Game
 
         ClickOn("A"); ClickOn("A"); ClickOn("C");
         Assert.False(Solved("03_12_ecurie_E07"));
+        Assert.NotNull(Box);
+        Dismiss();
         ClickOn("C"); ClickOn("B"); ClickOn("A");
         Assert.True(Solved("03_12_ecurie_E07"));
         Assert.Empty(Engine.Errors);
