@@ -32,10 +32,10 @@ public static partial class Scenes
             PageButton("Close", page, 7f, true, true).transform.localPosition = new Vector3(7f, 4f, -1f);
             return page;
         });
-        foreach (string name in new[] { "Key", "Crate", "Candelabra" })
+        foreach (string name in new[] { "Key", "Crate", "Candelabra", "Candle", "Bottle", "Torch", "Urn" })
         {
-            string n = name;
-            Resources.RegisterPrefab("Prefabs/graphic/stuff/" + n, () => Carried(n, Vector3.zero, null));
+            string n = name, origin = n == "Candelabra" ? "01_06_salon" : "01_08_cellier";
+            Resources.RegisterPrefab("Prefabs/graphic/stuff/" + n, () => Origin(n == "Torch" ? Torch(Vector3.zero, null) : Carried(n, Vector3.zero, null), origin));
         }
         Resources.RegisterPrefab("Prefabs/subtitles", () =>
         {
@@ -178,8 +178,9 @@ public static partial class Scenes
             c.spriteOpen = Resources.Load<Sprite>("door_open");
             c.spriteClose = Resources.Load<Sprite>("door_closed");
         });
-        With<WallComponent>(Thing("Wall", 8f, 0f), c => c.enigmaName = E + "E01");
-        With<WallComponentPicture>(Thing("PictureWall", 8f, 2f), c => c.enigmaName = E + "E04");
+        // The walls are obstacles on a layer in the grid's mask, until their enigma moves them to layer 0.
+        With<WallComponent>(Thing("Wall", 8f, 0f), c => c.enigmaName = E + "E01").gameObject.layer = 12;
+        With<WallComponentPicture>(Thing("PictureWall", 8f, 2f), c => c.enigmaName = E + "E04").gameObject.layer = 12;
         var barrier = Thing("Barrier", 3f, -1f, typeof(SpriteRenderer));
         barrier.layer = 8;
         barrier.GetComponent<SpriteRenderer>().color = new Color(1f, 1f, 1f, 0f);
@@ -373,10 +374,7 @@ public static partial class Scenes
         spot.nomsTriggerPrereq = new[] { E + "E07" };
         spot.disableEnigmaBeforePrereq = true;
 
-        var torch = Carried("Torch", new Vector3(0f, -3f, 0f), stuff);
-        Obj("TorchCollider", torch.transform, typeof(CircleCollider2D)).layer = 2;
-        var fire = Sprite("Fire", torch.transform, Color.white);
-        With<activeObjectComponent>(torch, c => { c.enigmaName = E + "E09"; c.objectsToActivate = new[] { fire }; });
+        Torch(new Vector3(0f, -3f, 0f), stuff);
         With<DestroyIfEnigmaElseTrigger>(Obj("TorchLit"), c => c.enigma = E + "E09");
         var water = Thing("Water", 2f, -3f);
         water.GetComponent<Collider2D>().isTrigger = true;
@@ -399,6 +397,16 @@ public static partial class Scenes
             c.Objects = new[] { "Key" };
             c.otherDetector = far;
         });
+    }
+
+    // The torch, whose fire burns while E09 is solved and whose collider the water feels.
+    static GameObject Torch(Vector3 at, Transform parent)
+    {
+        var torch = Carried("Torch", at, parent);
+        Obj("TorchCollider", torch.transform, typeof(CircleCollider2D)).layer = 2;
+        var fire = Sprite("Fire", torch.transform, Color.white);
+        With<activeObjectComponent>(torch, c => { c.enigmaName = "01_08_cellier_E09"; c.objectsToActivate = new[] { fire }; });
+        return torch;
     }
 
     // A niche that keeps one thing in the save under "niche_manoir", shared by two rooms.
@@ -452,12 +460,14 @@ public static partial class Scenes
             c.enigmaToEnableIfWrongName = E + "E06";
         });
         Enigma(E + "E07", 6f, -2f);
-        var altar = With<CodeObjectComponent>(Obj("Altar", null, typeof(AudioSource)), c =>
+        var altar = With<CodeObjectComponent>(Obj("Altar", null, typeof(AudioSource), typeof(MessageBoxComponent)), c =>
         {
             c.finalCode = "ABC";
             c.codeWithoutOrder = new[] { "A", "B", "C" };
             c.enigmaName = E + "E07";
             c.isTimed = false;
+            c.displayMessIfWrong = true;
+            c.idMessageWrong = E + "altar_wrong";
         });
         string[] keys = { "1", "2", "3", "A", "B", "C" };
         for (int i = 0; i < keys.Length; i++)

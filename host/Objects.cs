@@ -3,6 +3,7 @@
 using Goetia;
 using UnityEngine;
 using UnityEngine.Events;
+using UnityEngine.EventSystems;
 using UnityEngine.UI;
 
 public static partial class Scenes
@@ -38,6 +39,14 @@ public static partial class Scenes
                 mb.disabledColor = Color.grey;
                 mb.OnClick.AddPersistentListener(clicks[i]);
             }
+            // The bar's event trigger: the pointer entering the bar or its buttons, then leaving them, calls OnHover.
+            var trigger = bar.AddComponent<EventTrigger>();
+            foreach (var over in new[] { true, false })
+            {
+                var entry = new EventTrigger.Entry { eventID = over ? EventTriggerType.PointerEnter : EventTriggerType.PointerExit };
+                entry.callback.AddBoolPersistentListener(menu.OnHover, over);
+                trigger.triggers.Add(entry);
+            }
             return bar;
         });
         Resources.RegisterPrefab("Prefabs/MessageBox", () => TextBox("MessageBox"));
@@ -49,11 +58,17 @@ public static partial class Scenes
             Ui("picto", box.transform.Find("Label"), typeof(Image));
             return box;
         });
-        Resources.RegisterPrefab("Prefabs/Marker", () => Sprite("Marker", null, Color.white).AddComponent<LinkTwoObjects>().gameObject);
+        // A Ctrl marker is hidden until HightlightObjectController shows it over an object.
+        Resources.RegisterPrefab("Prefabs/Marker", () =>
+        {
+            var marker = Sprite("Marker", null, Color.white);
+            marker.GetComponent<SpriteRenderer>().enabled = false;
+            return marker.AddComponent<LinkTwoObjects>().gameObject;
+        });
         foreach (string name in new[] { "Lantern", "Candlestick" })
         {
             string n = name;
-            Resources.RegisterPrefab("Prefabs/graphic/stuff/" + n, () => Stuff<PosessibleComponent>(n, Vector3.zero, null));
+            Resources.RegisterPrefab("Prefabs/graphic/stuff/" + n, () => Origin(Stuff<PosessibleComponent>(n, Vector3.zero, null), "01_09_remise"));
         }
     }
 
@@ -142,6 +157,7 @@ public static partial class Scenes
             var branch = Stuff<PosessibleBranchComponent>("Branch", new Vector3(-4.187f, 1.665f, 0f), stuff);
             branch.GetComponent<GoetiaComponent>().originLevel = level;
             branch.GetComponent<PosessibleBranchComponent>().enigmaBranchOut = "02_17_CAVERNE-VEGETALE_E02";
+            branch.GetComponent<PosessibleBranchComponent>().idMessageSoulLess = "02_17_CAVERNE-VEGETALE_branch";
             Obj("02_17_CAVERNE-VEGETALE_E02", stuff, typeof(EnigmaComponent)).tag = "Enigma";
         }
     }
@@ -183,5 +199,12 @@ public static partial class Scenes
         Sprite("Glow", g.transform, Color.clear);
         g.AddComponent<T>().materialSound = PosessibleComponent.ObjectMaterialSound.Metal;
         return g;
+    }
+
+    // A carried thing's prefab holds the level it comes from, which its save record keeps wherever it is rebuilt.
+    static GameObject Origin(GameObject stuff, string level)
+    {
+        stuff.GetComponent<GoetiaComponent>().originLevel = level;
+        return stuff;
     }
 }

@@ -140,6 +140,10 @@ public class MenuTests : Game
         Assert.True(NewGameToDisclaimer());
         Frames(1);
         Assert.Equal(0.3f, GameObject.Find("Light").GetComponent<Light>().intensity, 3);
+        Scenes.Click(960, 540);
+        Assert.True(Until(() => Application.loadedLevelName == "00_01_depart", 3f));
+        Frames(1);
+        Assert.Equal(0.3f, GameObject.Find("Light").GetComponent<Light>().intensity, 3);
     }
 
     [Fact]
@@ -219,6 +223,13 @@ public class MenuTests : Game
         Assert.True(Shown("PanelOption"));
         Keys(KeyCode.A);
         Assert.True(Shown("PanelBrightness"));
+
+        File.WriteAllText(SavePath, "{objects:[]}{enigmas:[]}{version:10}{currentLevel:00_02_jardin}");
+        Menu();
+        Keys(KeyCode.A);
+        Assert.True(Shown("Popup"));
+        Keys(KeyCode.DownArrow, KeyCode.A);
+        Assert.True(Shown("Buttons"));
     }
 
     [Fact]

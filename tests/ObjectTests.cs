@@ -30,7 +30,7 @@ public class ObjectTests : Game
         Assert.Equal(new[] { true, false, true }, new[] { "Posses", "Action", "Look" }.Select(b => bar.transform.Find(b).GetComponent<MenuButtonComponent>().interactable));
         Assert.True(Ghost.disabled);
         Frames(10);
-        Click(lantern + new Vector3(0f, 300f, 0f));
+        Scenes.Mouse(lantern.x, lantern.y + 300f);
         Assert.False(bar.gameObject.activeInHierarchy);
         Assert.False(Ghost.disabled);
         Assert.Empty(Engine.Errors);
@@ -40,6 +40,7 @@ public class ObjectTests : Game
     public void HoldingCtrlMarksTheObjectsThatCanBeUsed()
     {
         NewGame("01_09_remise");
+        Assert.DoesNotContain(Object.FindObjectsOfType<LinkTwoObjects>(), m => m.GetComponent<SpriteRenderer>().enabled);
         Input.SetKey(KeyCode.LeftControl, true);
         Frames(2);
         var shown = Object.FindObjectsOfType<LinkTwoObjects>().Where(m => m.GetComponent<SpriteRenderer>().enabled).ToList();
@@ -127,18 +128,20 @@ public class ObjectTests : Game
         Assert.Empty(Engine.Errors);
     }
 
-    [Fact]
-    public void ACarriedObjectGoesThroughAPortalWithTheGhost()
+    [Theory]
+    [InlineData("01_09_remise", "Lantern", "00_01_depart")]
+    [InlineData("01_08_cellier", "Candle", "03_12_ecurie")]
+    public void ACarriedObjectGoesThroughAPortalWithTheGhost(string level, string thing, string next)
     {
-        NewGame("01_09_remise");
-        Choose("Lantern", "Posses");
+        NewGame(level);
+        Choose(thing, "Posses");
         Assert.True(Until(() => Ghost.transform.localScale.x == 0f, 10f));
         Scenes.Mouse(1900f, 540f);
         Frames(300);
         ClickOn(GameObject.Find("portalRight"));
-        Assert.True(Until(() => Application.loadedLevelName == "00_01_depart", 10f));
+        Assert.True(Until(() => Application.loadedLevelName == next, 10f));
         Frames(5);
-        Assert.Equal("Lantern", Possessed.name);
+        Assert.Equal(thing, Possessed.name);
         Assert.Equal(Ghost.transform.position, Possessed.transform.position);
     }
 
@@ -186,11 +189,15 @@ public class ObjectTests : Game
     public void ABigObjectIsRefusedWithoutTheStrongSoul()
     {
         NewGame("02_17_CAVERNE-VEGETALE");
-        Choose("Statue", "Posses");
-        Assert.Equal("Statue", Possessed.name);
-        Assert.True(Until(() => Possessed == null && Box != null, 10f));
-        Assert.Equal(Said("02_17_CAVERNE-VEGETALE_statue"), BoxText);
-        Dismiss();
+        foreach (string big in new[] { "Statue", "Branch" })
+        {
+            Choose(big, "Posses");
+            Assert.Equal(big, Possessed.name);
+            Assert.True(Until(() => Possessed == null && Box != null, 10f));
+            Assert.Equal(Said("02_17_CAVERNE-VEGETALE_" + big.ToLower()), BoxText);
+            Dismiss();
+            Assert.False(Ghost.blockTranslate);
+        }
 
         Ghost.strongSoul = true;
         Choose("Statue", "Posses");
