@@ -35,6 +35,9 @@ public static partial class Scenes
             var action = start.GetComponent<ActionStartMiniGame>();
             action.namePrefabGame = game;
             if (game == "pendule") action.journalEnigma = start.GetComponent<EnigmaComponent>();
+            // The games that close themselves once solved cannot be started again then.
+            action.disableActionWhenEnigmaOk = game == "placement" || game == "calque";
+            action.enigmaDisableAction = start.name;
         }
         // What the spirit board's hidden word and the fuse board's slots switch on and off.
         var enigmas = level == MiniGameRooms["miniGameOuiJa"] ? new[] { "ouija_easter" }
@@ -170,11 +173,12 @@ public static partial class Scenes
             var gem = Piece("gem", board, -4f, -2f, 0.8f, 0.8f, typeof(DragNDropComponent));
             var key = Piece("key", board, -2f, -2f, 0.8f, 0.8f, typeof(DragNDropMultiLocationComponent));
             var ring = Piece("ring", board, 0f, -2f, 0.8f, 0.8f, typeof(DragNDropComponent));
-            Slot("slot_gem", board, -4f, 2f);
+            // Each piece's own place, where a solved board puts it back when opened again.
+            gem.GetComponent<DragNDropComponent>().correctLocation = Slot("slot_gem", board, -4f, 2f);
             Slot("slot1_key", board, -2f, 2f);
-            key.GetComponent<DragNDropComponent>().realCorrectLocation = Slot("slot2_key", board, 0f, 2f);
+            key.GetComponent<DragNDropComponent>().correctLocation = key.GetComponent<DragNDropComponent>().realCorrectLocation = Slot("slot2_key", board, 0f, 2f);
             key.GetComponent<DragNDropComponent>().dontDisableDrapNDrop = true;
-            Slot("slot_ring", board, 2f, 2f);
+            ring.GetComponent<DragNDropComponent>().correctLocation = Slot("slot_ring", board, 2f, 2f);
             ring.GetComponent<DragNDropComponent>().disableDetection = true;
             var detector = Piece("detector", ring.transform, 0f, 0f, 0.2f, 0.2f, typeof(DetectorComponent));
             detector.layer = 2;
@@ -224,7 +228,7 @@ public static partial class Scenes
             sheet.GetComponent<DragNDropComponent>().clickRotateObject = true;
             sheet.GetComponent<GoetiaComponent>().objectId = "calque";
             sheet.GetComponent<GoetiaComponent>().originLevel = "miniGameCalque";
-            Slot("slot_sheet", board, 2f, 1f);
+            sheet.GetComponent<DragNDropComponent>().correctLocation = Slot("slot_sheet", board, 2f, 1f);
             Fades(g, sheet, board.gameObject);
         });
         Prefab<MiniGameComponent>("pendule", g =>

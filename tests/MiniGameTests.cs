@@ -205,6 +205,9 @@ public class MiniGameTests : Game
         Drag("board/key", 0f, 2f);
         Closes();
         Assert.True(Solved("placement_E"));
+        Choose("placement_E", "Action");
+        Frames(5);
+        Assert.Null(GameObject.Find("placement"));
     }
 
     [Fact]
