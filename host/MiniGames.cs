@@ -228,6 +228,10 @@ public static partial class Scenes
             sheet.GetComponent<DragNDropComponent>().clickRotateObject = true;
             sheet.GetComponent<GoetiaComponent>().objectId = "calque";
             sheet.GetComponent<GoetiaComponent>().originLevel = "miniGameCalque";
+            // Saved under no room: no room loads it, LayerComponent still finds it, and the sheet is not
+            // destroyed as a stray copy when opened again.
+            sheet.GetComponent<GoetiaComponent>().currentLevel = "calque";
+            sheet.GetComponent<GoetiaComponent>().disableSecurityTwin = true;
             sheet.GetComponent<DragNDropComponent>().correctLocation = Slot("slot_sheet", board, 2f, 1f);
             Fades(g, sheet, board.gameObject);
         });

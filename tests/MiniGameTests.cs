@@ -274,6 +274,11 @@ public class MiniGameTests : Game
         Drag(Screen("board/sheet"), Screen(2f, 1f), 20);
         Closes();
         Assert.True(Solved("calque_E"));
+        var room = Camera.main.gameObject;
+        GameSingleton.Instance.GoToLevel(Scenes.MiniGameRooms["calque"]);
+        Assert.True(Until(() => room == null, 5f));
+        Frames(10);
+        Assert.Empty(Engine.Errors);
     }
 
     [Fact]
