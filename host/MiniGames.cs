@@ -19,12 +19,13 @@ public static partial class Scenes
         ["sacristie"] = "02_07_SACRISTIE", ["fuses"] = "04_03_COULOIR-BUNKER", ["cave"] = "04_09_CAVERNE",
         ["calque"] = "04_10_RUINE", ["pendule"] = "04_12_SALLE-DES-STATUES", ["balance"] = "02_12_SALLE-DES-COFFRES",
     };
-    public const string PillarId = "05_13_R-ruines_z3-pilier-amovible";
+    // The pillar that the cave photo moves, in its room after the cave's.
+    public const string PillarId = "05_13_R-ruines_z3-pilier-amovible", PillarRoom = "05_13_R-ruines";
 
     static partial void RoomMiniGames(string level)
     {
         // The mini-game rooms follow the route's last room, each one's right portal leading to the next.
-        Chain(level, new[] { Route[Route.Length - 1] }.Concat(MiniGameRooms.Values).ToArray());
+        Chain(level, new[] { Route[Route.Length - 1] }.Concat(MiniGameRooms.Values.SelectMany(r => r == MiniGameRooms["cave"] ? new[] { r, PillarRoom } : new[] { r })).ToArray());
         foreach (var game in MiniGameRooms.Where(p => p.Value == level).Select(p => p.Key))
         {
             var start = Obj(game + "_E", null, typeof(BoxCollider2D), typeof(AudioSource), typeof(MouseComponent),
@@ -47,6 +48,7 @@ public static partial class Scenes
 
     static partial void InstallMiniGames()
     {
+        Resources.RegisterPrefab("Prefabs/graphic/stuff/" + PillarId, () => Stuff<PosessibleComponent>(PillarId, Vector3.zero, null));
         Prefab<MiniGameCodeOrder>("codeOrder", g =>
         {
             g.code = "BDA";
@@ -217,7 +219,7 @@ public static partial class Scenes
             g.objInPhoto = Piece("pillar", board, 1f, -1f, 0.8f, 0.8f, typeof(DragNDropComponent));
             g.initialObjectPos = new Vector3(4f, -1f, -0.5f);
             g.objectName = PillarId;
-            g.levelName = "05_13_R-ruines";
+            g.levelName = PillarRoom;
             Fades(g, g.objInPhoto, board.gameObject);
         });
         Prefab<MiniGameDragNDropComponent>("calque", g =>

@@ -256,6 +256,11 @@ public class MiniGameTests : Game
         Assert.Equal(-1f + 1f / 0.81625f, pillar.position.y, 3);
         Open<MiniGameCaveBehaviour>("cave");
         Assert.Equal(3f, Piece("board/pillar").transform.localPosition.x, 3);
+        Scenes.Key(KeyCode.Escape);
+        Closes();
+        GameSingleton.Instance.GoToLevel(Scenes.PillarRoom);
+        Assert.True(Until(() => GameObject.Find(Scenes.PillarId) != null, 5f));
+        Assert.Equal(pillar.position, GameObject.Find(Scenes.PillarId).transform.position);
     }
 
     [Fact]
