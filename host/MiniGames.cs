@@ -28,10 +28,13 @@ public static partial class Scenes
         Chain(level, new[] { Route[Route.Length - 1] }.Concat(MiniGameRooms.Values.SelectMany(r => r == MiniGameRooms["cave"] ? new[] { r, PillarRoom } : new[] { r })).ToArray());
         foreach (var game in MiniGameRooms.Where(p => p.Value == level).Select(p => p.Key))
         {
-            var start = Obj(game + "_E", null, typeof(BoxCollider2D), typeof(AudioSource), typeof(MouseComponent),
-                typeof(EnigmaComponent), typeof(ActionStartMiniGame));
+            // The spirit board's start lies clear of the letters and words of the board shown over it,
+            // among the room's things: the board's letter detector reads the parent of what it touches.
+            bool ouija = game == "miniGameOuiJa";
+            var start = Obj(game + "_E", ouija ? GameObject.Find("Stuff").transform : null, typeof(BoxCollider2D), typeof(AudioSource),
+                typeof(MouseComponent), typeof(EnigmaComponent), typeof(ActionStartMiniGame));
             start.tag = "Enigma";
-            start.transform.position = new Vector3(3f, -1f, 0f);
+            start.transform.position = ouija ? new Vector3(-7f, -3.5f, 0f) : new Vector3(3f, -1f, 0f);
             start.GetComponent<BoxCollider2D>().size = new Vector2(2f, 2f);
             var action = start.GetComponent<ActionStartMiniGame>();
             action.namePrefabGame = game;

@@ -156,6 +156,7 @@ public class MiniGameTests : Game
         NewGame(Scenes.MiniGameRooms["miniGameOuiJa"]);
         GameSingleton.Instance.GameDataManager.UpdateCutScene("03_06_grenier_ouija_cutscene");
         Open<miniGameOuiJa>("miniGameOuiJa");
+        Drag(Screen("ouija"), Camera.main.WorldToScreenPoint(GameObject.Find("miniGameOuiJa_E").transform.position));
         foreach (char c in word) Drag(Screen("ouija"), Screen("abraham/" + c));
     }
 
