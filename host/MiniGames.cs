@@ -253,9 +253,10 @@ public static partial class Scenes
             var plate = Piece("plate", g.transform, 2f, 0f, 3f, 1f, typeof(scriptDetectObjectBalance)).GetComponent<scriptDetectObjectBalance>();
             plate.GetComponent<Collider2D>().isTrigger = true;
             plate.enigma = "balance_E";
-            plate.weightToPut = 5f;
+            plate.weightToPut = 50f;
             plate.aiguille = Piece("needle", g.transform, 2f, 2f, 0f, 0f).transform;
-            var weights = new[] { 2, 3, 5 }.Select((w, i) =>
+            // The needle turns by 0.1944 times each weight, rounded down to whole degrees: weights in tens.
+            var weights = new[] { 20, 30, 50 }.Select((w, i) =>
             {
                 var piece = Piece("weight" + w, board, -5f + 1.5f * i, -2f, 0.8f, 0.8f, typeof(DragNDropComponent), typeof(WeightObject));
                 piece.tag = "Posessible";

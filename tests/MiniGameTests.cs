@@ -308,11 +308,11 @@ public class MiniGameTests : Game
     public void ScaleSolvesWhenTheWeightsOnItMakeTheRightSum()
     {
         Open<MiniGameComponent>("balance");
-        Drag("board/weight2", 1f, 0f);
+        Drag("board/weight20", 1f, 0f);
         Frames(10);
-        Assert.NotEqual(10f, Piece("needle").transform.eulerAngles.z);
+        Assert.Equal(7f, Piece("needle").transform.eulerAngles.z, 1);
         Assert.False(Solved("balance_E"));
-        Drag("board/weight3", 3f, 0f);
+        Drag("board/weight30", 3f, 0f);
         Assert.True(Until(() => Solved("balance_E"), 1f));
         Click("exit");
         Closes();
