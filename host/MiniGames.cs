@@ -47,6 +47,17 @@ public static partial class Scenes
         var enigmas = level == MiniGameRooms["miniGameOuiJa"] ? new[] { "ouija_easter" }
             : level == MiniGameRooms["fuses"] ? new[] { 1, 2, 3 }.SelectMany(i => new[] { "fuse" + i + "_on", "fuse" + i + "_off" }) : new string[0];
         foreach (var name in enigmas) Obj(name, null, typeof(EnigmaComponent));
+        // The radio's knob turns about world points with the radio at the room's centre, where the
+        // camera stays: this room is as large as the view, its portals at the view's edges.
+        if (level == MiniGameRooms["miniGameRadio"])
+        {
+            var cam = UnityEngine.Camera.main;
+            var view = new Vector3(cam.orthographicSize * cam.aspect, cam.orthographicSize, 0f);
+            GameObject.Find("bottomLeft").transform.position = -view;
+            GameObject.Find("topRight").transform.position = view;
+            foreach (var t in UnityEngine.Object.FindObjectsOfType<Transform>().Where(t => t.name.EndsWith("portalLeft") || t.name.EndsWith("portalRight")))
+                t.position = Vector3.Scale(t.position, new Vector3(view.x / RoomMax.x, 1f, 1f));
+        }
     }
 
     static partial void InstallMiniGames()
@@ -99,7 +110,8 @@ public static partial class Scenes
         Prefab<MiniGameRadio>("miniGameRadio", g =>
         {
             // The knob's quadrants are world points around it (right, bottom, left, top), so the
-            // radio is tuned with the camera at the room's centre, as the game places it.
+            // radio is tuned with the camera at the room's centre, as the game places it (its room
+            // does not scroll).
             var knob = Piece("knob", g.transform, -3f, -1f, 2.4f, 2.4f).AddComponent<potarComponent>();
             knob.sectors = new[] { new Vector3(-2f, -1f), new Vector3(-3f, -2f), new Vector3(-4f, -1f), new Vector3(-3f, 0f) };
             knob.pointer = g.pointer = Piece("pointer", g.transform, -1f, 2f, 0.2f, 0.5f, typeof(pointerComponent));
@@ -111,6 +123,12 @@ public static partial class Scenes
             g.button = knob;
             g.noiseObject = Obj("noise", g.transform, typeof(AudioSource));
             g.voiceObject = Obj("voice", g.transform, typeof(AudioSource));
+            // Both play from the start, looping; the game sets their volumes.
+            foreach (var s in new[] { g.noiseObject, g.voiceObject }.Select(o => o.GetComponent<AudioSource>()))
+            {
+                s.clip = Resources.Load<AudioClip>("sounds/Sounds FX/radio_" + s.name);
+                s.loop = true;
+            }
             Fades(g, knob.gameObject, g.pointer, g.correctZone);
         });
         Prefab<MinigameWriterComponent>("writer", g =>

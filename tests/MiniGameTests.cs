@@ -121,8 +121,12 @@ public class MiniGameTests : Game
     [Fact]
     public void RadioTunedByTurningTheKnobUntilTheVoiceHoldsASecond()
     {
+        NewGame(Scenes.MiniGameRooms["miniGameRadio"]);
+        Scenes.Mouse(1910f, 540f);
+        Frames(100);
         var game = Open<MiniGameRadio>("miniGameRadio");
         var voice = Piece("voice").GetComponent<AudioSource>();
+        Assert.True(voice.isPlaying && Piece("noise").GetComponent<AudioSource>().isPlaying);
         Input.SetMousePosition(Screen(-2.05f, -1.05f));
         Input.SetMouseButton(0, true);
         for (int i = 0; i <= 80 && !game.isOk; i++) { Input.SetMousePosition(Screen(-2.05f - i * 0.011f, -1.05f - i * 0.011f)); Engine.Step(); }
@@ -130,6 +134,7 @@ public class MiniGameTests : Game
         Assert.True(voice.volume > 0f);
         Frames(60);
         Assert.Equal(PlayerPrefs.GetFloat("Sound"), voice.volume);
+        Assert.True(voice.isPlaying);
         Input.SetMouseButton(0, false);
         Closes();
         Assert.True(Solved("miniGameRadio_E"));
