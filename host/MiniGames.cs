@@ -305,6 +305,12 @@ public static partial class Scenes
             game.elementsBoxToActivate = new GameObject[0];
             Fades(game, exit.gameObject);
             build(game);
+            // Every button's picture for each state, up and down.
+            foreach (var b in root.GetComponentsInChildren<ButtonComponent>())
+            {
+                b.spriteOn = Resources.Load<UnityEngine.Sprite>("minigame/" + name + "/" + b.name + "_on");
+                b.GetComponent<SpriteRenderer>().sprite = b.spriteOff = Resources.Load<UnityEngine.Sprite>("minigame/" + name + "/" + b.name + "_off");
+            }
             return root;
         });
     }

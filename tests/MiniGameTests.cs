@@ -60,6 +60,7 @@ public class MiniGameTests : Game
         Click("D", "B", "A");
         Assert.Equal("", game.currentCode);
         Assert.False(Piece("D").GetComponent<ButtonComponent>().isOn);
+        Assert.Equal("D_off", Piece("D").GetComponent<SpriteRenderer>().sprite.name);
         Assert.False(Solved("codeOrder_E"));
         Click("B", "D", "A");
         Closes();
