@@ -287,7 +287,8 @@ public static partial class Scenes
                 scene.initPosition = new Vector3(-2f, -2f, -4f);
                 scene.initPositionCam = new Vector3(0f, 0f, -10f);
                 scene.cutsceneName = "01_38_cabinet-of-curiosities_haborym" + (++turn);
-                scene.enigmaPrereq = "01_38_cabinet-of-curiosities_E0" + turn;
+                // The enigmas named as the achievements' rules spell them.
+                scene.enigmaPrereq = "01_38_CABINET OF CURIOSITIES_E0" + turn;
                 PlayerEnigma(scene.enigmaPrereq, new Vector3(-5f, 6f - 4f * turn, 0f));
                 // Each speaking state starts its head's talk (an animation event calling the controller).
                 var states = HaborymStates[turn - 1].Split(' ').SelectMany(s => s.StartsWith("Text") ? new[] { s + " ok" + s }

@@ -175,6 +175,8 @@ public class CutSceneTests : Game, System.IDisposable
         Assert.Equal(2, Read(() => Seen(room + "_haborym3")));
         Assert.False(Locked);
         Assert.Empty(Engine.Errors);
+        Solve("01_04_bureau_E05", "03_14_CHAMBRE-ALEXANDER_E01", "01_16_CHAMBRE-GABRIEL_E02", "04_13_CATACOMBES_E01", "02_15_TOMBEAU_E01");
+        Assert.Contains(Achievement.Freed, store.unlocked);
     }
 
     static void Carry(string level, string thing)
