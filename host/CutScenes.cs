@@ -275,7 +275,7 @@ public static partial class Scenes
             // the bust that speaks for them when looked at.
             string[] heads = { "cat", "snake", "woman" };
             var spines = heads.Select(h => Obj(h, null, typeof(SkeletonAnimation)).GetComponent<SkeletonAnimation>()).ToArray();
-            foreach (var head in spines) { head.tag = "Haborym"; head.AnimationName = "idle"; head.loop = true; }
+            foreach (var head in spines) { head.tag = "Haborym"; head.loop = true; head.AnimationName = "idle"; }
             var haborym = Obj("Haborym", null, typeof(Animator), typeof(MessageBoxComponent), typeof(cutSceneHaborim1Controller),
                 typeof(CutsceneHaborim2Controller), typeof(CutsceneHaborymSigilComponent));
             haborym.GetComponent<CutsceneHaborim2Controller>().enabled = false;

@@ -158,6 +158,8 @@ public class CutSceneTests : Game, System.IDisposable
         const string room = "01_38_cabinet-of-curiosities";
         NewGame(room);
         var snake = GameObject.Find("snake").GetComponent<SkeletonAnimation>();
+        Frames(60);
+        Assert.Equal("idle", snake.AnimationName);
         MouseAt(-5f, 2f);
         Assert.True(Until(() => snake.AnimationName == "talk", 20f));
         Assert.Equal(23, Read(() => Seen(room + "_haborym1")));
