@@ -12,6 +12,7 @@ public static partial class Scenes
     {
         Engine.SceneBuilders["Credit"] = Credit;
         Resources.RegisterPrefab("Prefabs/graphic/stuff/Violin", () => Stuff<PosessibleComponent>("Violin", Vector3.zero, null));
+        Resources.RegisterPrefab("Prefabs/graphic/stuff/Saw", () => Stuff<PosessibleComponent>("Saw", Vector3.zero, null));
         // The priest's spirit that the priest scenes bring in; its animation moves the camera.
         Resources.RegisterPrefab("Prefabs/graphic/priest", () => Sprite("priest", null, Color.white).AddComponent<AnimatorTravellingComponent>().gameObject);
     }
@@ -176,11 +177,18 @@ public static partial class Scenes
         }
         else if (level == "02_05_puits")
             Obj("02_05_puits_E01", null, typeof(EnigmaComponent));
+        else if (level == "02_14_TOUR-SOMMET")
+        {
+            // The saw that the sawmill next door needs brought in.
+            Stuff<PosessibleComponent>("Saw", new Vector3(-5f, -3f, 0f), null);
+        }
         else if (level == "02_14_scierie")
         {
-            // The saw carried to the bench swings to its place and cuts (an enigma solved at the end).
-            Stuff<PosessibleComponent>("Saw", new Vector3(-5f, -3f, 0f), null);
-            PlayerEnigma("02_14_scierie_E01", new Vector3(5f, 0f, 0f));
+            // Come in carrying the saw (its enigma), the ghost takes it to the bench, where it swings to
+            // its place and cuts (an enigma solved at the end); the scene needs the saw possessed.
+            var bench = Obj("02_14_scierie_E01", null, typeof(EnigmaComponent));
+            bench.tag = "Enigma";
+            bench.GetComponent<EnigmaComponent>().objToPossessToTriggEnigma = "Saw";
             var saw = CutScene<CutSceneSawComponent>("02_14_scierie_saw", typeof(AudioSource));
             saw.enigmaPrereq = "02_14_scierie_E01";
             saw.enigmaToTrigg = Obj("02_14_scierie_E02", null, typeof(EnigmaComponent)).GetComponent<EnigmaComponent>();

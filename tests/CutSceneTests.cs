@@ -281,12 +281,20 @@ public class CutSceneTests : Game, System.IDisposable
     [Fact]
     public void TheSawCarriedToTheBenchSwingsToItsPlace()
     {
-        Carry("02_14_scierie", "Saw");
+        NewGame("02_14_scierie");
         MouseAt(5f, 0f);
+        Frames(150);
+        Assert.Empty(Engine.Errors);
+        Reenter("02_14_TOUR-SOMMET");
+        Frames(30);
+        Choose("Saw", "Posses");
+        Assert.True(Until(() => Possessed != null && Possessed.name == "Saw", 5f));
+        GameSingleton.Instance.GoToLevel("02_14_scierie");
         Assert.True(Until(() => Locked, 30f));
         Assert.Equal(0, Read(() => Seen("02_14_scierie_saw")));
         Assert.Contains("02_14_scierie_E02", GameSingleton.Instance.GameDataManager.Enigmas);
-        Assert.Equal(7.2156f, GameObject.Find("Saw").transform.eulerAngles.z, 3);
+        // Left tilted; carried again, it tilts from then on (a frame's turn at most here).
+        Assert.InRange(GameObject.Find("Saw").transform.eulerAngles.z, 7.2156f - 2f, 7.2156f + 2f);
         Assert.False(Locked);
         Assert.Empty(Engine.Errors);
     }
