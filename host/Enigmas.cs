@@ -469,20 +469,21 @@ public static partial class Scenes
         }
     }
     // Job 23: a book of three pages (E01), a stele's texts (E02), the portrait's close-up (E03),
-    // after which the book shows its annotated page.
+    // after which the book shows its annotated page. The pages are named after their zone, as the
+    // codex lists them.
     static void Bibliotheque()
     {
         const string E = "01_03_bibliotheque_";
         var book = With<ActionShowImageComponent>(Enigma(E + "E01", -6f, 0f, typeof(MessageBoxComponent), typeof(AudioSource)).gameObject, c =>
         {
-            c.imgName = new[] { "grimoire_p1", "grimoire_p2", "grimoire_p3" };
+            c.imgName = new[] { "01_grimoire_p1", "01_grimoire_p2", "01_grimoire_p3" };
             c.soundPath = "page";
         });
-        With<ChangeSpriteToDisplayActionComponent>(book.gameObject, c => { c.enigma = E + "E03"; c.imgToChange = new[] { "grimoire_annote" }; c.asic = book; });
+        With<ChangeSpriteToDisplayActionComponent>(book.gameObject, c => { c.enigma = E + "E03"; c.imgToChange = new[] { "01_grimoire_annote" }; c.asic = book; });
         var canvas = GameObject.Find("Canvas_UI").transform;
         With<ActionSteleComponent>(Enigma(E + "E02", -3f, 0f, typeof(MessageBoxComponent), typeof(AudioSource)).gameObject, c =>
         {
-            c.imgName = new[] { "stele" };
+            c.imgName = new[] { "01_stele" };
             c.isLocalized = false;
             c.namesToDisplay = new[] { "stele_text1", "stele_text2", "stele_text3" };
             c.uiTextL = Ui("SteleLeft", canvas, typeof(Text)).GetComponent<Text>();
@@ -498,6 +499,6 @@ public static partial class Scenes
         box.enabled = false;
         closeup.AddComponent<MessageBoxComponent>();
         closeup.AddComponent<AudioSource>();
-        With<showSpriteComponent>(closeup, c => { c.enigmaName = E + "E03"; c.imgName = "portrait_closeup"; });
+        With<showSpriteComponent>(closeup, c => { c.enigmaName = E + "E03"; c.imgName = "01_portrait_closeup"; });
     }
 }

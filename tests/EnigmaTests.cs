@@ -179,14 +179,14 @@ public class EnigmaTests : Game
         NewGame("01_03_bibliotheque");
         Act("01_03_bibliotheque_E01");
         var page = Get<SpriteRenderer>("Text(Clone)");
-        Assert.Equal("grimoire_p1_French", page.sprite.name);
-        Assert.Contains("grimoire_p3", Save.Codex);
+        Assert.Equal("01_grimoire_p1_French", page.sprite.name);
+        Assert.Contains("01_grimoire_p3", Save.Codex);
         Assert.True(Until(() => page.color.a >= 1f, 2f));
         Frames(15);
         ClickOn("Previous");
-        Assert.Equal("grimoire_p1_French", page.sprite.name);
+        Assert.Equal("01_grimoire_p1_French", page.sprite.name);
         ClickOn("Next"); Frames(15); ClickOn("Next"); Frames(15);
-        Assert.Equal("grimoire_p3_French", page.sprite.name);
+        Assert.Equal("01_grimoire_p3_French", page.sprite.name);
         Assert.False(Get<SpriteRenderer>("Next").enabled);
         Assert.Null(GameObject.Find("subtitles"));
         ClickOn("Close");
@@ -213,13 +213,13 @@ public class EnigmaTests : Game
         ClickOn("Portrait");
         var closeup = Get<SpriteRenderer>("PortraitCloseup");
         Assert.True(Until(() => closeup.color.a >= 1f, 2f));
-        Assert.Contains("portrait_closeup", Save.Codex);
+        Assert.Contains("01_portrait_closeup", Save.Codex);
         ClickOn("PortraitCloseup");
         Assert.True(Until(() => Solved("01_03_bibliotheque_E03"), 2f));
         Frames(2);
         Act("01_03_bibliotheque_E01");
-        Assert.Equal("grimoire_annote_English", Get<SpriteRenderer>("Text(Clone)").sprite.name);
-        Assert.DoesNotContain("grimoire_annote", Save.Codex);
+        Assert.Equal("01_grimoire_annote_English", Get<SpriteRenderer>("Text(Clone)").sprite.name);
+        Assert.DoesNotContain("01_grimoire_annote", Save.Codex);
         Assert.Empty(Engine.Errors);
     }
 

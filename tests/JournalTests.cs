@@ -214,5 +214,8 @@ public class JournalTests : Game
         Frames(2);
         Assert.False(particles.loop);
         Assert.True(Until(() => particles == null, 6f));
+        Scenes.Key(KeyCode.C);
+        Frames(6);
+        Assert.Equal(new[] { "01_grimoire_p1", "01_grimoire_p2", "01_grimoire_p3" }, Pages);
     }
 }
