@@ -80,7 +80,7 @@ public static partial class Scenes
             anim.cutsceneTutoName = "cutsceneTutoSigil";
             anim.idMessage = "tuto_sigil1";
             if (anim is MapZoneAnimation reveal) reveal.zoneName = s.reveal;
-            else anim.glow = Sprite("glow", sigil.transform, Color.clear).GetComponent<SpriteRenderer>();
+            else anim.glow = Sprite("glow", sigil.transform, new Color(1f, 1f, 1f, 0f)).GetComponent<SpriteRenderer>();
             sigil.SetActive(false);
             controller.sigils = new[] { sigil };
         }
@@ -198,10 +198,11 @@ public static partial class Scenes
         zoom.exitButton = UiButton("ZoomExit", zoom.transform, zoom.Quit).GetComponent<Image>();
         zoom.nextButton = UiButton("ZoomNext", zoom.transform, zoom.Next).GetComponent<Image>();
         zoom.previousButton = UiButton("ZoomPrevious", zoom.transform, zoom.Previous).GetComponent<Image>();
-        foreach (var b in new[] { zoom.exitButton, zoom.nextButton, zoom.previousButton }) b.color = Color.clear;
+        // White, hidden: the zoom raises only their alpha.
+        foreach (var b in new[] { zoom.exitButton, zoom.nextButton, zoom.previousButton }) b.color = new Color(1f, 1f, 1f, 0f);
         zoom.foregroundZoom = Ui("ForegroundZoom", panel.transform, typeof(Image));
         zoom.foregroundZoom.SetActive(false);
-        zoom.GetComponent<Image>().color = Color.clear;
+        zoom.GetComponent<Image>().color = new Color(1f, 1f, 1f, 0f);
         zoom.gameObject.SetActive(false);
     }
 }

@@ -74,7 +74,7 @@ public class JournalTests : Game
         Assert.True(GameSingleton.Instance.IsZoomOn);
         var zoom = GameObject.Find("zoom").GetComponent<Image>();
         Assert.Equal("00_plan_1", zoom.sprite.name);
-        Assert.True(Until(() => GameObject.Find("ZoomExit").GetComponent<Image>().color.a >= 1f, 2f));
+        Assert.True(Until(() => GameObject.Find("ZoomExit").GetComponent<Image>().color == Color.white && zoom.color == Color.white, 2f));
         Assert.True(Scenes.Button("ZoomNext"));
         Assert.Equal("00_plan_2", zoom.sprite.name);
         Assert.False(Shown("ZoomNext"));
@@ -131,7 +131,7 @@ public class JournalTests : Game
         Assert.Equal("map01(Clone)", ShownMap.name);
         Assert.True(GameSingleton.Instance.disableHUD);
         var glow = ShownMap.transform.Find("sigil_01_16_CHAMBRE-GABRIEL_E02/glow").GetComponent<SpriteRenderer>();
-        Assert.True(Until(() => glow.color.a >= 1f, 3f));
+        Assert.True(Until(() => glow.color == Color.white, 3f));
 
         Assert.True(Until(() => Save.CutScenes.Contains("cutsceneSigil_01_16_CHAMBRE-GABRIEL_E02"), 5f));
         Assert.Null(ShownMap);
