@@ -28,16 +28,26 @@ public static partial class Scenes
     public static GameObject SoundManager(MusicSingleton.Ambiants ambiant)
     {
         var g = Obj("SoundManager", null, typeof(AudioSource));
-        Obj("Ambiant", g.transform, typeof(AudioSource));
+        // The ambience goes on for as long as the zone lasts, as the music does.
+        Obj("Ambiant", g.transform, typeof(AudioSource)).GetComponent<AudioSource>().loop = true;
         var music = g.AddComponent<MusicSingleton>();
         music.idxSetAmbiant = ambiant;
         music.PrefabSoundEnigma = (GameObject)Resources.Load("Prefabs/sound/enigma");
         return g;
     }
 
+    // Each zone's ambience, by the level name's zone (its prefix, which also picks the music): the
+    // grounds, the manor, the forest, the village, the caves, the labyrinth; none for the end.
+    static readonly Dictionary<string, MusicSingleton.Ambiants> ZoneAmbiants = new Dictionary<string, MusicSingleton.Ambiants>
+    {
+        ["00"] = MusicSingleton.Ambiants.Blackwood_Outside_ambiance, ["01"] = MusicSingleton.Ambiants.Blackwood_Inside_ambiance,
+        ["02"] = MusicSingleton.Ambiants.Forest_ambiance, ["03"] = MusicSingleton.Ambiants.Oakmarsh_Abandoned_town_ambiance_RE,
+        ["04"] = MusicSingleton.Ambiants.Cavern, ["05"] = MusicSingleton.Ambiants.Labyrinth_Outside_ambiance,
+    };
+
     static partial void RoomSound(string level)
     {
-        SoundManager(level.StartsWith("0") ? MusicSingleton.Ambiants.Forest_ambiance : MusicSingleton.Ambiants.Blackwood_Inside_ambiance);
+        SoundManager(ZoneAmbiants.TryGetValue(level.Split('_')[0], out var ambiant) ? ambiant : MusicSingleton.Ambiants.none);
         var candle = Obj("Candle", null, typeof(Light), typeof(CanddleComponent));
         var flicker = candle.GetComponent<CanddleComponent>();
         flicker.limitBas = 0.6f; flicker.limitHaut = 1f; flicker.pas = 0.05f; flicker.minIntens = 0.3f;

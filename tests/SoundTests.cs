@@ -13,6 +13,8 @@ public class SoundTests : Game
     {
         NewGame("00_01_depart");
         Assert.True(Until(() => Music.clip.name == "ext_01" && Music.volume == MusicSingleton.MusicVolume, 6f));
+        var ambiance = GameObject.Find("Ambiant").GetComponent<AudioSource>();
+        string outside = ambiance.clip.name;
 
         GameSingleton.Instance.GoToLevel("01_01_hall");
         Assert.True(Until(() => Application.loadedLevelName == "01_01_hall", 5f));
@@ -23,6 +25,8 @@ public class SoundTests : Game
         Assert.True(Music.isPlaying);
         Assert.True(Until(() => Music.volume == MusicSingleton.MusicVolume, 5f));
         Assert.Single(Object.FindObjectsOfType<MusicSingleton>());
+        Assert.NotEqual(outside, ambiance.clip.name);
+        Assert.True(ambiance.isPlaying);
     }
 
     [Fact]
