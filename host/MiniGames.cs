@@ -19,31 +19,50 @@ public static partial class Scenes
         ["sacristie"] = "02_07_SACRISTIE", ["fuses"] = "04_03_COULOIR-BUNKER", ["cave"] = "04_09_CAVERNE",
         ["calque"] = "04_10_RUINE", ["pendule"] = "04_12_SALLE-DES-STATUES", ["balance"] = "02_12_SALLE-DES-COFFRES",
     };
-    public const string PillarId = "05_13_R-ruines_z3-pilier-amovible";
+    // The pillar that the cave photo moves, in its room after the cave's.
+    public const string PillarId = "05_13_R-ruines_z3-pilier-amovible", PillarRoom = "05_13_R-ruines";
 
     static partial void RoomMiniGames(string level)
     {
         // The mini-game rooms follow the route's last room, each one's right portal leading to the next.
-        Chain(level, new[] { Route[Route.Length - 1] }.Concat(MiniGameRooms.Values).ToArray());
+        Chain(level, new[] { Route[Route.Length - 1] }.Concat(MiniGameRooms.Values.SelectMany(r => r == MiniGameRooms["cave"] ? new[] { r, PillarRoom } : new[] { r })).ToArray());
         foreach (var game in MiniGameRooms.Where(p => p.Value == level).Select(p => p.Key))
         {
-            var start = Obj(game + "_E", null, typeof(BoxCollider2D), typeof(AudioSource), typeof(MouseComponent),
-                typeof(EnigmaComponent), typeof(ActionStartMiniGame));
+            // The spirit board's start lies clear of the letters and words of the board shown over it,
+            // among the room's things: the board's letter detector reads the parent of what it touches.
+            bool ouija = game == "miniGameOuiJa";
+            var start = Obj(game + "_E", ouija ? GameObject.Find("Stuff").transform : null, typeof(BoxCollider2D), typeof(AudioSource),
+                typeof(MouseComponent), typeof(EnigmaComponent), typeof(ActionStartMiniGame));
             start.tag = "Enigma";
-            start.transform.position = new Vector3(3f, -1f, 0f);
+            start.transform.position = ouija ? new Vector3(-7f, -3.5f, 0f) : new Vector3(3f, -1f, 0f);
             start.GetComponent<BoxCollider2D>().size = new Vector2(2f, 2f);
             var action = start.GetComponent<ActionStartMiniGame>();
             action.namePrefabGame = game;
             if (game == "pendule") action.journalEnigma = start.GetComponent<EnigmaComponent>();
+            // The games that close themselves once solved cannot be started again then.
+            action.disableActionWhenEnigmaOk = game == "placement" || game == "calque";
+            action.enigmaDisableAction = start.name;
         }
         // What the spirit board's hidden word and the fuse board's slots switch on and off.
         var enigmas = level == MiniGameRooms["miniGameOuiJa"] ? new[] { "ouija_easter" }
             : level == MiniGameRooms["fuses"] ? new[] { 1, 2, 3 }.SelectMany(i => new[] { "fuse" + i + "_on", "fuse" + i + "_off" }) : new string[0];
         foreach (var name in enigmas) Obj(name, null, typeof(EnigmaComponent));
+        // The radio's knob turns about world points with the radio at the room's centre, where the
+        // camera stays: this room is as large as the view, its portals at the view's edges.
+        if (level == MiniGameRooms["miniGameRadio"])
+        {
+            var cam = UnityEngine.Camera.main;
+            var view = new Vector3(cam.orthographicSize * cam.aspect, cam.orthographicSize, 0f);
+            GameObject.Find("bottomLeft").transform.position = -view;
+            GameObject.Find("topRight").transform.position = view;
+            foreach (var t in UnityEngine.Object.FindObjectsOfType<Transform>().Where(t => t.name.EndsWith("portalLeft") || t.name.EndsWith("portalRight")))
+                t.position = Vector3.Scale(t.position, new Vector3(view.x / RoomMax.x, 1f, 1f));
+        }
     }
 
     static partial void InstallMiniGames()
     {
+        Resources.RegisterPrefab("Prefabs/graphic/stuff/" + PillarId, () => Stuff<PosessibleComponent>(PillarId, Vector3.zero, null));
         Prefab<MiniGameCodeOrder>("codeOrder", g =>
         {
             g.code = "BDA";
@@ -91,7 +110,8 @@ public static partial class Scenes
         Prefab<MiniGameRadio>("miniGameRadio", g =>
         {
             // The knob's quadrants are world points around it (right, bottom, left, top), so the
-            // radio is tuned with the camera at the room's centre, as the game places it.
+            // radio is tuned with the camera at the room's centre, as the game places it (its room
+            // does not scroll).
             var knob = Piece("knob", g.transform, -3f, -1f, 2.4f, 2.4f).AddComponent<potarComponent>();
             knob.sectors = new[] { new Vector3(-2f, -1f), new Vector3(-3f, -2f), new Vector3(-4f, -1f), new Vector3(-3f, 0f) };
             knob.pointer = g.pointer = Piece("pointer", g.transform, -1f, 2f, 0.2f, 0.5f, typeof(pointerComponent));
@@ -103,6 +123,12 @@ public static partial class Scenes
             g.button = knob;
             g.noiseObject = Obj("noise", g.transform, typeof(AudioSource));
             g.voiceObject = Obj("voice", g.transform, typeof(AudioSource));
+            // Both play from the start, looping; the game sets their volumes.
+            foreach (var s in new[] { g.noiseObject, g.voiceObject }.Select(o => o.GetComponent<AudioSource>()))
+            {
+                s.clip = Resources.Load<AudioClip>("sounds/Sounds FX/radio_" + s.name);
+                s.loop = true;
+            }
             Fades(g, knob.gameObject, g.pointer, g.correctZone);
         });
         Prefab<MinigameWriterComponent>("writer", g =>
@@ -170,11 +196,12 @@ public static partial class Scenes
             var gem = Piece("gem", board, -4f, -2f, 0.8f, 0.8f, typeof(DragNDropComponent));
             var key = Piece("key", board, -2f, -2f, 0.8f, 0.8f, typeof(DragNDropMultiLocationComponent));
             var ring = Piece("ring", board, 0f, -2f, 0.8f, 0.8f, typeof(DragNDropComponent));
-            Slot("slot_gem", board, -4f, 2f);
+            // Each piece's own place, where a solved board puts it back when opened again.
+            gem.GetComponent<DragNDropComponent>().correctLocation = Slot("slot_gem", board, -4f, 2f);
             Slot("slot1_key", board, -2f, 2f);
-            key.GetComponent<DragNDropComponent>().realCorrectLocation = Slot("slot2_key", board, 0f, 2f);
+            key.GetComponent<DragNDropComponent>().correctLocation = key.GetComponent<DragNDropComponent>().realCorrectLocation = Slot("slot2_key", board, 0f, 2f);
             key.GetComponent<DragNDropComponent>().dontDisableDrapNDrop = true;
-            Slot("slot_ring", board, 2f, 2f);
+            ring.GetComponent<DragNDropComponent>().correctLocation = Slot("slot_ring", board, 2f, 2f);
             ring.GetComponent<DragNDropComponent>().disableDetection = true;
             var detector = Piece("detector", ring.transform, 0f, 0f, 0.2f, 0.2f, typeof(DetectorComponent));
             detector.layer = 2;
@@ -213,7 +240,7 @@ public static partial class Scenes
             g.objInPhoto = Piece("pillar", board, 1f, -1f, 0.8f, 0.8f, typeof(DragNDropComponent));
             g.initialObjectPos = new Vector3(4f, -1f, -0.5f);
             g.objectName = PillarId;
-            g.levelName = "05_13_R-ruines";
+            g.levelName = PillarRoom;
             Fades(g, g.objInPhoto, board.gameObject);
         });
         Prefab<MiniGameDragNDropComponent>("calque", g =>
@@ -224,7 +251,11 @@ public static partial class Scenes
             sheet.GetComponent<DragNDropComponent>().clickRotateObject = true;
             sheet.GetComponent<GoetiaComponent>().objectId = "calque";
             sheet.GetComponent<GoetiaComponent>().originLevel = "miniGameCalque";
-            Slot("slot_sheet", board, 2f, 1f);
+            // Saved under no room: no room loads it, LayerComponent still finds it, and the sheet is not
+            // destroyed as a stray copy when opened again.
+            sheet.GetComponent<GoetiaComponent>().currentLevel = "calque";
+            sheet.GetComponent<GoetiaComponent>().disableSecurityTwin = true;
+            sheet.GetComponent<DragNDropComponent>().correctLocation = Slot("slot_sheet", board, 2f, 1f);
             Fades(g, sheet, board.gameObject);
         });
         Prefab<MiniGameComponent>("pendule", g =>
@@ -240,9 +271,10 @@ public static partial class Scenes
             var plate = Piece("plate", g.transform, 2f, 0f, 3f, 1f, typeof(scriptDetectObjectBalance)).GetComponent<scriptDetectObjectBalance>();
             plate.GetComponent<Collider2D>().isTrigger = true;
             plate.enigma = "balance_E";
-            plate.weightToPut = 5f;
+            plate.weightToPut = 50f;
             plate.aiguille = Piece("needle", g.transform, 2f, 2f, 0f, 0f).transform;
-            var weights = new[] { 2, 3, 5 }.Select((w, i) =>
+            // The needle turns by 0.1944 times each weight, rounded down to whole degrees: weights in tens.
+            var weights = new[] { 20, 30, 50 }.Select((w, i) =>
             {
                 var piece = Piece("weight" + w, board, -5f + 1.5f * i, -2f, 0.8f, 0.8f, typeof(DragNDropComponent), typeof(WeightObject));
                 piece.tag = "Posessible";
@@ -273,6 +305,12 @@ public static partial class Scenes
             game.elementsBoxToActivate = new GameObject[0];
             Fades(game, exit.gameObject);
             build(game);
+            // Every button's picture for each state, up and down.
+            foreach (var b in root.GetComponentsInChildren<ButtonComponent>())
+            {
+                b.spriteOn = Resources.Load<UnityEngine.Sprite>("minigame/" + name + "/" + b.name + "_on");
+                b.GetComponent<SpriteRenderer>().sprite = b.spriteOff = Resources.Load<UnityEngine.Sprite>("minigame/" + name + "/" + b.name + "_off");
+            }
             return root;
         });
     }

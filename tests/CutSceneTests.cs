@@ -158,6 +158,8 @@ public class CutSceneTests : Game, System.IDisposable
         const string room = "01_38_cabinet-of-curiosities";
         NewGame(room);
         var snake = GameObject.Find("snake").GetComponent<SkeletonAnimation>();
+        Frames(60);
+        Assert.Equal("idle", snake.AnimationName);
         MouseAt(-5f, 2f);
         Assert.True(Until(() => snake.AnimationName == "talk", 20f));
         Assert.Equal(23, Read(() => Seen(room + "_haborym1")));
@@ -175,6 +177,8 @@ public class CutSceneTests : Game, System.IDisposable
         Assert.Equal(2, Read(() => Seen(room + "_haborym3")));
         Assert.False(Locked);
         Assert.Empty(Engine.Errors);
+        Solve("01_04_bureau_E05", "03_14_CHAMBRE-ALEXANDER_E01", "01_16_CHAMBRE-GABRIEL_E02", "04_13_CATACOMBES_E01", "02_15_TOMBEAU_E01");
+        Assert.Contains(Achievement.Freed, store.unlocked);
     }
 
     static void Carry(string level, string thing)
@@ -277,12 +281,20 @@ public class CutSceneTests : Game, System.IDisposable
     [Fact]
     public void TheSawCarriedToTheBenchSwingsToItsPlace()
     {
-        Carry("02_14_scierie", "Saw");
+        NewGame("02_14_scierie");
         MouseAt(5f, 0f);
+        Frames(150);
+        Assert.Empty(Engine.Errors);
+        Reenter("02_14_TOUR-SOMMET");
+        Frames(30);
+        Choose("Saw", "Posses");
+        Assert.True(Until(() => Possessed != null && Possessed.name == "Saw", 5f));
+        GameSingleton.Instance.GoToLevel("02_14_scierie");
         Assert.True(Until(() => Locked, 30f));
         Assert.Equal(0, Read(() => Seen("02_14_scierie_saw")));
         Assert.Contains("02_14_scierie_E02", GameSingleton.Instance.GameDataManager.Enigmas);
-        Assert.Equal(7.2156f, GameObject.Find("Saw").transform.eulerAngles.z, 3);
+        // Left tilted; carried again, it tilts from then on (a frame's turn at most here).
+        Assert.InRange(GameObject.Find("Saw").transform.eulerAngles.z, 7.2156f - 2f, 7.2156f + 2f);
         Assert.False(Locked);
         Assert.Empty(Engine.Errors);
     }

@@ -60,6 +60,7 @@ public class MiniGameTests : Game
         Click("D", "B", "A");
         Assert.Equal("", game.currentCode);
         Assert.False(Piece("D").GetComponent<ButtonComponent>().isOn);
+        Assert.Equal("D_off", Piece("D").GetComponent<SpriteRenderer>().sprite.name);
         Assert.False(Solved("codeOrder_E"));
         Click("B", "D", "A");
         Closes();
@@ -122,8 +123,12 @@ public class MiniGameTests : Game
     [Fact]
     public void RadioTunedByTurningTheKnobUntilTheVoiceHoldsASecond()
     {
+        NewGame(Scenes.MiniGameRooms["miniGameRadio"]);
+        Scenes.Mouse(1910f, 540f);
+        Frames(100);
         var game = Open<MiniGameRadio>("miniGameRadio");
         var voice = Piece("voice").GetComponent<AudioSource>();
+        Assert.True(voice.isPlaying && Piece("noise").GetComponent<AudioSource>().isPlaying);
         Input.SetMousePosition(Screen(-2.05f, -1.05f));
         Input.SetMouseButton(0, true);
         for (int i = 0; i <= 80 && !game.isOk; i++) { Input.SetMousePosition(Screen(-2.05f - i * 0.011f, -1.05f - i * 0.011f)); Engine.Step(); }
@@ -131,6 +136,7 @@ public class MiniGameTests : Game
         Assert.True(voice.volume > 0f);
         Frames(60);
         Assert.Equal(PlayerPrefs.GetFloat("Sound"), voice.volume);
+        Assert.True(voice.isPlaying);
         Input.SetMouseButton(0, false);
         Closes();
         Assert.True(Solved("miniGameRadio_E"));
@@ -157,6 +163,7 @@ public class MiniGameTests : Game
         NewGame(Scenes.MiniGameRooms["miniGameOuiJa"]);
         GameSingleton.Instance.GameDataManager.UpdateCutScene("03_06_grenier_ouija_cutscene");
         Open<miniGameOuiJa>("miniGameOuiJa");
+        Drag(Screen("ouija"), Camera.main.WorldToScreenPoint(GameObject.Find("miniGameOuiJa_E").transform.position));
         foreach (char c in word) Drag(Screen("ouija"), Screen("abraham/" + c));
     }
 
@@ -206,6 +213,9 @@ public class MiniGameTests : Game
         Drag("board/key", 0f, 2f);
         Closes();
         Assert.True(Solved("placement_E"));
+        Choose("placement_E", "Action");
+        Frames(5);
+        Assert.Null(GameObject.Find("placement"));
     }
 
     [Fact]
@@ -254,6 +264,11 @@ public class MiniGameTests : Game
         Assert.Equal(-1f + 1f / 0.81625f, pillar.position.y, 3);
         Open<MiniGameCaveBehaviour>("cave");
         Assert.Equal(3f, Piece("board/pillar").transform.localPosition.x, 3);
+        Scenes.Key(KeyCode.Escape);
+        Closes();
+        GameSingleton.Instance.GoToLevel(Scenes.PillarRoom);
+        Assert.True(Until(() => GameObject.Find(Scenes.PillarId) != null, 5f));
+        Assert.Equal(pillar.position, GameObject.Find(Scenes.PillarId).transform.position);
     }
 
     [Fact]
@@ -272,6 +287,11 @@ public class MiniGameTests : Game
         Drag(Screen("board/sheet"), Screen(2f, 1f), 20);
         Closes();
         Assert.True(Solved("calque_E"));
+        var room = Camera.main.gameObject;
+        GameSingleton.Instance.GoToLevel(Scenes.MiniGameRooms["calque"]);
+        Assert.True(Until(() => room == null, 5f));
+        Frames(10);
+        Assert.Empty(Engine.Errors);
     }
 
     [Fact]
@@ -295,11 +315,11 @@ public class MiniGameTests : Game
     public void ScaleSolvesWhenTheWeightsOnItMakeTheRightSum()
     {
         Open<MiniGameComponent>("balance");
-        Drag("board/weight2", 1f, 0f);
+        Drag("board/weight20", 1f, 0f);
         Frames(10);
-        Assert.NotEqual(10f, Piece("needle").transform.eulerAngles.z);
+        Assert.Equal(7f, Piece("needle").transform.eulerAngles.z, 1);
         Assert.False(Solved("balance_E"));
-        Drag("board/weight3", 3f, 0f);
+        Drag("board/weight30", 3f, 0f);
         Assert.True(Until(() => Solved("balance_E"), 1f));
         Click("exit");
         Closes();
