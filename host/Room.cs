@@ -10,7 +10,7 @@ public static partial class Scenes
 {
     // The rooms joined by portals, in order: each one's right portal leads to the next, its left portal back.
     public static readonly string[] Route = { "00_01_depart", "00_03_facade", "01_01_hall" };
-    // Every room spans x -16..16 and y -7..7, larger than the view (about 17.8 × 10) on both axes.
+    // Every room (but the radio's, only the view) spans x -16..16 and y -7..7, larger than the view (about 17.8 × 10) on both axes.
     // The rooms of the cut scenes, sigils and the ending, in a row east of the music room.
     public static readonly string[] StoryRooms =
     {
