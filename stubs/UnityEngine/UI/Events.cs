@@ -19,14 +19,10 @@ namespace UnityEngine.Events
 
         // The editor's side: a call on a scene object, invoked before the runtime listeners.
         protected void AddPersistent(Delegate call, bool argument = false) { persistent.Add(new PersistentCall { target = (Object)call.Target, method = call.Method, boolArgument = argument }); }
-        protected IEnumerable<Delegate> Persistent(Type type)
+        // Each persistent call as a delegate of that type, with the bool argument set in the editor.
+        protected IEnumerable<(Delegate call, bool argument)> Persistent(Type type)
         {
-            foreach (var p in persistent.ToArray()) if (p.target) yield return Delegate.CreateDelegate(type, p.target, p.method);
-        }
-        // Persistent calls of a method taking a bool, each with the bool set in the editor.
-        protected IEnumerable<(UnityAction<bool> call, bool argument)> PersistentBool()
-        {
-            foreach (var p in persistent.ToArray()) if (p.target) yield return ((UnityAction<bool>)Delegate.CreateDelegate(typeof(UnityAction<bool>), p.target, p.method), p.boolArgument);
+            foreach (var p in persistent.ToArray()) if (p.target) yield return (Delegate.CreateDelegate(type, p.target, p.method), p.boolArgument);
         }
 
         protected void Add(Delegate call) { if (call != null) calls.Add(call); }
@@ -40,7 +36,7 @@ namespace UnityEngine.Events
     {
         public void AddListener(UnityAction call) { Add(call); }
         public void AddPersistentListener(UnityAction call) { AddPersistent(call); }
-        public void Invoke() { foreach (UnityAction a in Persistent(typeof(UnityAction))) a(); foreach (UnityAction a in Snapshot()) a(); }
+        public void Invoke() { foreach (var (a, _) in Persistent(typeof(UnityAction))) ((UnityAction)a)(); foreach (UnityAction a in Snapshot()) a(); }
     }
 
     [Serializable]
@@ -52,7 +48,7 @@ namespace UnityEngine.Events
         public void AddBoolPersistentListener(UnityAction<bool> call, bool argument) { AddPersistent(call, argument); }
         public void Invoke(T0 arg0)
         {
-            foreach (var (call, argument) in PersistentBool()) call(argument);
+            foreach (var (call, argument) in Persistent(typeof(UnityAction<bool>))) ((UnityAction<bool>)call)(argument);
             foreach (UnityAction<T0> a in Snapshot()) a(arg0);
         }
     }
