@@ -282,8 +282,14 @@ public static partial class Scenes
             // Haborym's three heads (Spine), their scenes driven by one animator on the scene object, and
             // the bust that speaks for them when looked at.
             string[] heads = { "cat", "snake", "woman" };
-            var spines = heads.Select(h => Obj(h, null, typeof(SkeletonAnimation)).GetComponent<SkeletonAnimation>()).ToArray();
-            foreach (var head in spines) { head.tag = "Haborym"; head.loop = true; head.AnimationName = "idle"; }
+            var spines = heads.Select(h => Obj(h, null, typeof(SkeletonAnimation), typeof(AudioSource), typeof(CharacterSoundComponent))
+                .GetComponent<SkeletonAnimation>()).ToArray();
+            // Each head is a speaker, with its voice, as the ghost is.
+            foreach (var head in spines)
+            {
+                head.tag = "Haborym"; head.loop = true; head.AnimationName = "idle";
+                head.GetComponent<CharacterSoundComponent>().speachs = new[] { "haborym_" + head.name + "_speech" };
+            }
             var haborym = Obj("Haborym", null, typeof(Animator), typeof(MessageBoxComponent), typeof(cutSceneHaborim1Controller),
                 typeof(CutsceneHaborim2Controller), typeof(CutsceneHaborymSigilComponent));
             haborym.GetComponent<CutsceneHaborim2Controller>().enabled = false;
@@ -298,13 +304,15 @@ public static partial class Scenes
                 // The enigmas named as the achievements' rules spell them.
                 scene.enigmaPrereq = "01_38_CABINET OF CURIOSITIES_E0" + turn;
                 PlayerEnigma(scene.enigmaPrereq, new Vector3(-5f, 6f - 4f * turn, 0f));
-                // Each speaking state starts its head's talk (an animation event calling the controller).
+                // Each speaking state starts its head's talk and its end state sets it back to idle (animation
+                // events calling the controller).
                 var states = HaborymStates[turn - 1].Split(' ').SelectMany(s => s.StartsWith("Text") ? new[] { s + " ok" + s }
                     : char.IsDigit(s[^1]) ? new[] { s + "Start", s + "Speak ok" + s, s + "End" } : new[] { s }).ToArray();
                 scene.animCutScene = Chain(states);
-                foreach (var st in states.Where(x => x.Contains("Start")))
+                foreach (var st in states.Where(x => x.Contains("Start") || x.EndsWith("End") && x != "End"))
                     foreach (var h in heads.Where(h => st.StartsWith(char.ToUpper(h[0]) + h.Substring(1)) || st.StartsWith("All")))
-                        scene.animCutScene.AddEvent(st.Split(' ')[0], 0.5f, "changeAnimation" + char.ToUpper(h[0]) + h.Substring(1), "talk");
+                        scene.animCutScene.AddEvent(st.Split(' ')[0], 0.5f, "changeAnimation" + char.ToUpper(h[0]) + h.Substring(1),
+                            st.Contains("Start") ? "talk" : "idle");
             }
             var bust = Clickable<MultiMessageBoxHaborimComponent>("Bust", new Vector3(5f, 2f, 0f), null);
             bust.idMess = new[] { "01_38_cabinet-of-curiosities_bust1", "01_38_cabinet-of-curiosities_bust2" };

@@ -43,6 +43,10 @@ public static partial class Scenes
             action.disableActionWhenEnigmaOk = game == "placement" || game == "calque";
             action.enigmaDisableAction = start.name;
         }
+        // The pillar stands in its own room where the cave photo first shows it; a saved record places it once moved.
+        if (level == PillarRoom)
+            Origin(Stuff<PosessibleComponent>(PillarId, new Vector3(4f, -1f, -0.5f), GameObject.Find("Stuff").transform), PillarRoom)
+                .GetComponent<GoetiaComponent>().currentLevel = PillarRoom;
         // What the spirit board's hidden word and the fuse board's slots switch on and off.
         var enigmas = level == MiniGameRooms["miniGameOuiJa"] ? new[] { "ouija_easter" }
             : level == MiniGameRooms["fuses"] ? new[] { 1, 2, 3 }.SelectMany(i => new[] { "fuse" + i + "_on", "fuse" + i + "_off" }) : new string[0];

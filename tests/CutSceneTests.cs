@@ -164,17 +164,25 @@ public class CutSceneTests : Game, System.IDisposable
         Assert.True(Until(() => snake.AnimationName == "talk", 20f));
         Assert.Equal(23, Read(() => Seen(room + "_haborym1")));
         Assert.Contains("01_38_CABINET-OF-CURIOSITIES-J-", GameSingleton.Instance.GameDataManager.Enigmas);
+        var heads = new[] { "cat", "snake", "woman" }.Select(h => GameObject.Find(h).GetComponent<SkeletonAnimation>()).ToArray();
+        Assert.All(heads, h => Assert.Equal("idle", h.AnimationName));
 
-        snake.AnimationName = "idle";
         Choose("Bust", "Look");
         Assert.True(Until(() => snake.AnimationName == "talk", 3f));
+        // A click while the text fades in shows the whole text and stops the head's voice.
+        Frames(60);
+        Scenes.Click(1176f, 540f);
+        Frames(2);
+        Assert.True(Box.transform.Find("Label").GetComponent<UnityEngine.UI.Text>().color.a >= 1f);
         Assert.Equal(2, Read(() => snake.AnimationName != "talk", 10f));
         Assert.True(Until(() => snake.AnimationName == "idle" && snake.timeScale == 0f, 3f));
 
         MouseAt(-5f, -2f);
         Assert.Equal(6, Read(() => Seen(room + "_haborym2")));
+        Assert.True(Until(() => heads.All(h => h.AnimationName == "idle"), 5f));
         MouseAt(-5f, -6f);
         Assert.Equal(2, Read(() => Seen(room + "_haborym3")));
+        Assert.True(Until(() => heads.All(h => h.AnimationName == "idle"), 5f));
         Assert.False(Locked);
         Assert.Empty(Engine.Errors);
         Solve("01_04_bureau_E05", "03_14_CHAMBRE-ALEXANDER_E01", "01_16_CHAMBRE-GABRIEL_E02", "04_13_CATACOMBES_E01", "02_15_TOMBEAU_E01");

@@ -254,6 +254,8 @@ public class MiniGameTests : Game
     [Fact]
     public void CavePhotoWritesThePillarsPlaceBackToItsLevelAndShowsItThere()
     {
+        NewGame(Scenes.PillarRoom);
+        Assert.Equal(new Vector3(4f, -1f, -0.5f), GameObject.Find(Scenes.PillarId).transform.position);
         Open<MiniGameCaveBehaviour>("cave");
         Drag("board/pillar", 3f, 0f);
         Scenes.Key(KeyCode.Escape);
@@ -269,6 +271,8 @@ public class MiniGameTests : Game
         GameSingleton.Instance.GoToLevel(Scenes.PillarRoom);
         Assert.True(Until(() => GameObject.Find(Scenes.PillarId) != null, 5f));
         Assert.Equal(pillar.position, GameObject.Find(Scenes.PillarId).transform.position);
+        Frames(2);
+        Assert.Single(Object.FindObjectsOfType<GoetiaComponent>(), g => g.name == Scenes.PillarId);
     }
 
     [Fact]
