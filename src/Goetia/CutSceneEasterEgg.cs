@@ -41,11 +41,11 @@ namespace Goetia
 		public override void Update ()
 		{
 			if (!isTrigger) {
-				// Checked every frame, so saving this name elsewhere stops the scene even
-				// mid-play.
+				// Checked every frame until the scene starts, so saving this name elsewhere keeps
+				// it from starting; once started, it plays to its end.
 				List<string> cursrecScenes = manager.CutScenes;
 				foreach (string curscreScene in cursrecScenes) {
-					if (curscreScene.Contains (name)) {
+					if (!go && curscreScene.Contains (name)) {
 						isTrigger = true;
 					}
 				}
@@ -122,6 +122,10 @@ namespace Goetia
 				}
 				if(anim ==null){
 					Debug.LogError("Missing animator");
+					// Nothing can play: what was taken above is given back.
+					Utils.enableDisableScrolling(false, gameObject.GetHashCode().ToString());
+					Utils.enableDisablePlayerControl(false, gameObject.GetHashCode().ToString());
+					go = false;
 					return;
 				}
 
