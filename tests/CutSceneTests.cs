@@ -116,12 +116,55 @@ public class CutSceneTests : Game, System.IDisposable
         Assert.Equal(boxes, Read(() => Seen(scene)));
         Frames(2);
         Assert.False(Locked);
+        Assert.False(GameObject.FindWithTag("Player").GetComponent<PossessorComponent>().unpossessDisabled);
         Assert.True(after());
         Assert.Empty(Engine.Errors);
 
         Reenter(level);
         MouseAt(x, y);
         Assert.False(Until(() => Locked, 3f));
+    }
+
+    // The easter egg plays on its own animator: without one it does not play, and the ghost stays free.
+    [Fact]
+    public void AnEasterEggWithoutItsAnimatorLeavesTheGhostFree()
+    {
+        NewGame("01_02_vestibule");
+        Object.Destroy(GameObject.Find("01_02_vestibule_easteregg").GetComponent<Animator>());
+        Frames(1);
+        MouseAt(-5f, 0f);
+        Frames(150);
+        Assert.False(Locked);
+        Assert.False(GameSingleton.Instance.disableScrolling);
+        Assert.Empty(Engine.Errors);
+    }
+
+    // The easter egg's name saved while it plays (as by a copy of it) does not stop it half way.
+    [Fact]
+    public void AnEasterEggSavedWhileItPlaysStillEnds()
+    {
+        NewGame("01_02_vestibule");
+        MouseAt(-5f, 0f);
+        Assert.True(Until(() => Locked, 5f));
+        GameSingleton.Instance.GameDataManager.UpdateCutScene("01_02_vestibule_easteregg");
+        Assert.True(Until(() => !Locked, 10f));
+        Assert.False(GameSingleton.Instance.disableScrolling);
+        Assert.False(GameObject.FindWithTag("Player").GetComponent<PossessorComponent>().unpossessDisabled);
+    }
+
+    // Once the red ivy's scene is over it does nothing more: the bars of another scene stay in.
+    [Fact]
+    public void TheRedIvysSceneEndsOnce()
+    {
+        NewGame("04_09_caverne");
+        MouseAt(-5f, 0f);
+        Assert.True(Until(() => Locked, 5f));
+        Assert.Equal(1, Read(() => Seen("04_09_caverne_ivy")));
+        Frames(2);
+        var bar = GameObject.Find("blackUp").GetComponent<Animator>();
+        bar.SetBool("goIn", true);
+        Frames(2);
+        Assert.True(bar.GetBool("goIn"));
     }
 
     // The spirit board's scene plays as its mini-game first opens, the planchette spelling its
@@ -174,6 +217,14 @@ public class CutSceneTests : Game, System.IDisposable
         Scenes.Click(1176f, 540f);
         Frames(2);
         Assert.True(Box.transform.Find("Label").GetComponent<UnityEngine.UI.Text>().color.a >= 1f);
+        Assert.Equal(2, Read(() => snake.AnimationName != "talk", 10f));
+        // Held down a few frames, the click still only shows the whole text.
+        Choose("Bust", "Look");
+        Assert.True(Until(() => snake.AnimationName == "talk", 3f));
+        Frames(60);
+        Input.SetMouseButton(0, true); Frames(5);
+        Input.SetMouseButton(0, false); Frames(2);
+        Assert.NotNull(Box);
         Assert.Equal(2, Read(() => snake.AnimationName != "talk", 10f));
         Assert.True(Until(() => snake.AnimationName == "idle" && snake.timeScale == 0f, 3f));
 
@@ -283,11 +334,16 @@ public class CutSceneTests : Game, System.IDisposable
         Frames(2);
         Assert.Null(GameObject.Find("02_04_jardin_see"));
         Assert.False(Locked);
+        Assert.False(GameSingleton.Instance.disableScrolling);
+        // Back in the garden, the scene already seen does not start again.
+        Assert.False(Until(() => Application.loadedLevelName != "02_04_jardin", 5f));
         Assert.Empty(Engine.Errors);
     }
 
-    [Fact]
-    public void TheSawCarriedToTheBenchSwingsToItsPlace()
+    [Theory]
+    [InlineData(90f)]
+    [InlineData(-90f)]
+    public void TheSawCarriedToTheBenchSwingsToItsPlace(float turn)
     {
         NewGame("02_14_scierie");
         MouseAt(5f, 0f);
@@ -298,6 +354,8 @@ public class CutSceneTests : Game, System.IDisposable
         Choose("Saw", "Posses");
         Assert.True(Until(() => Possessed != null && Possessed.name == "Saw", 5f));
         GameSingleton.Instance.GoToLevel("02_14_scierie");
+        Assert.True(Until(() => Application.loadedLevelName == "02_14_scierie", 5f));
+        GameObject.Find("02_14_scierie_saw").GetComponent<CutSceneSawComponent>().initRotation = new Vector3(0f, 0f, turn);
         Assert.True(Until(() => Locked, 30f));
         Assert.Equal(0, Read(() => Seen("02_14_scierie_saw")));
         Assert.Contains("02_14_scierie_E02", GameSingleton.Instance.GameDataManager.Enigmas);

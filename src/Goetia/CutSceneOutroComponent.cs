@@ -107,6 +107,7 @@ namespace Goetia {
 						Destroy(player.GetComponent<MultipleSpineManager>());
 						player.transform.position = posPlayer;
 						Utils.enableDisablePlayerControl(false, this.gameObject.GetHashCode().ToString());
+						player.GetComponent<PossessorComponent>().unpossessDisabled = false;
 					}
 					// detection états de l'animation
 					else

@@ -25,6 +25,7 @@ namespace Goetia
 		private GameObject saw;
 		private Quaternion angle;
 		private float speed = 0.005f;
+		private float turnStart;
 
 		
 		// Use this for initialization
@@ -143,19 +144,17 @@ namespace Goetia
 						dist = distance.magnitude;
 
 
-						// dist2 compares Euler angles component by component, in degrees.
-						distance = initRotation - saw.transform.rotation.eulerAngles;
-						float dist2 = distance.magnitude;
+						// dist2 is the angle still to turn, in degrees.
+						float dist2 = Quaternion.Angle(saw.transform.rotation, angle);
 						// Turning happens only while the object is at least 1 degree off. The
 						// ready test accepts anything under 2.
 						if(dist2 >= 1) {
 							// Freezing the body's rotation keeps physics from turning it against
 							// the Slerp.
 							saw.GetComponent<Rigidbody2D>().fixedAngle = true;
-							// t is Time.time * 0.005, and Time.time counts from game start. That
-							// gives 0.5 at 100 s. From 200 s on, Slerp clamps t to 1 and the
-							// object snaps straight to angle.
-							saw.transform.rotation = Quaternion.Slerp(saw.transform.rotation, angle, Time.time * speed);
+							// t is 0.005 per second since the turn started, so the object turns
+							// smoothly whenever the scene plays.
+							saw.transform.rotation = Quaternion.Slerp(saw.transform.rotation, angle, (Time.time - turnStart) * speed);
 						}
 
 						if(dist < 0.05 && dist2 < 2){
@@ -190,6 +189,7 @@ namespace Goetia
 						//Rotation
 						angle = new Quaternion();
 						angle.eulerAngles = initRotation;
+						turnStart = Time.time;
 						saw = player.GetComponent<PossessorComponent>().Possessed.gameObject;
 
 						startBlackBar();
