@@ -66,7 +66,7 @@ namespace Goetia
 
         /// <summary>
         /// Until go is set, this waits for the enigma to trigger while no message box is open.
-        /// After that, doCutscene runs every frame.
+        /// After that, doCutscene runs every frame until the scene ends.
         /// </summary>
         void Update()
         {
@@ -137,6 +137,8 @@ namespace Goetia
                     stopBlackBar();
 
                     player.transform.position = posPlayer;
+                    // The scene is over: Update stops, as for a scene already seen.
+                    this.enabled = false;
                 }
                 else
                 {

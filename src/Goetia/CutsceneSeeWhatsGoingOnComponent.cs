@@ -22,10 +22,11 @@ namespace Goetia
         {
             gdm = GameSingleton.Instance.GameDataManager;
             // When EnigmaToActivate is already recorded, there is nothing left to show, so this
-            // object removes itself.
+            // object removes itself, and gets no Update before it is gone.
             if (gdm.Enigmas.Contains(EnigmaToActivate))
             {
                 Destroy(this.gameObject);
+                this.enabled = false;
             }
             portalToEnable = new List<BoxCollider2D>();
             objectsToEnable = new List<Collider2D>();
