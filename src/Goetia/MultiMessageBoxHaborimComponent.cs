@@ -21,7 +21,7 @@ namespace Goetia
 			if(newCamBox!=null)
 			{
 				//Test if member skip the message
-				if (Input.GetMouseButton (0) && mNextAction > 1.0f && newCamBox != null && boxOn == true && GameSingleton.Instance.UiIsOn() == false )
+				if (Input.GetMouseButtonUp (0) && mNextAction > 1.0f && newCamBox != null && boxOn == true && GameSingleton.Instance.UiIsOn() == false )
 				{
 					//if there is still some char to be displayed
 					if(pDialogMessage.color.a < 1.0f )
