@@ -167,6 +167,25 @@ public class CutSceneTests : Game, System.IDisposable
         Assert.True(bar.GetBool("goIn"));
     }
 
+    // The church scene carries the ghost; carried back over the zone that started it, the scene goes on
+    // and the ghost is free at its end.
+    [Fact]
+    public void TheChurchSceneIsNotStartedAgainWhileItPlays()
+    {
+        NewGame("02_08_rdc-tour");
+        MouseAt(5f, 0f);
+        Assert.True(Until(() => Locked, 5f));
+        Assert.True(Until(() => Box != null, 10f));
+        var player = GameObject.FindWithTag("Player");
+        GameObject.Find("AnimCutSceneMalphas").transform.position += new Vector3(5f, 0f, 0f) - player.transform.position;
+        Assert.Equal(10, Read(() => Seen("02_08_rdc-tour_cutscene")));
+        Frames(2);
+        Assert.False(Locked);
+        MouseAt(-5f, 0f);
+        Assert.True(Until(() => player.transform.position.x < -4f, 5f));
+        Assert.Empty(Engine.Errors);
+    }
+
     // The spirit board's scene plays as its mini-game first opens, the planchette spelling its
     // words between the texts; the letters are read only after it, and it does not play again.
     [Fact]

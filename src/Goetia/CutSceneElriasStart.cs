@@ -146,9 +146,9 @@ namespace Goetia
 
 		void OnTriggerEnter2D(Collider2D other) 
 		{
-			// Only the "PlayerSprite" tag starts it, and isTrigger stops replays after it is
-			// saved.
-			if (other.tag == "PlayerSprite"  && !isTrigger) {
+			// Only the "PlayerSprite" tag starts it, isTrigger stops replays after it is saved,
+			// and go a restart while it plays.
+			if (other.tag == "PlayerSprite"  && !isTrigger && !go) {
 				go = true;
 				anim = animatorObject.GetComponent<Animator>();
 				DisabledPlayer(initPosition);

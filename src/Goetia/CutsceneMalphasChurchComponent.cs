@@ -80,8 +80,9 @@ namespace Goetia
         void OnTriggerEnter2D(Collider2D other)
         {
 
-            // isTrigger stops a second entry from restarting a scene that has already played.
-            if (other.tag == "PlayerSprite" && (!this.isTrigger))
+            // isTrigger stops a second entry from restarting a scene that has already played, and
+            // go one that is still playing.
+            if (other.tag == "PlayerSprite" && (!this.isTrigger) && (!this.go))
             {
 
                 this.go = true;
