@@ -33,7 +33,7 @@ namespace Goetia
 			gameSingl = GameSingleton.Instance;
 		}
 		
-		void FixedUpdate () {
+		void Update () {
 
 			if(Input.GetKeyUp(KeyCode.Escape)){
 				fadeOut = true;
@@ -41,7 +41,7 @@ namespace Goetia
 
 			if (fadeOut) {
 				GameObject fader = GameObject.FindGameObjectWithTag ("Fader");
-				// EndScene is polled every FixedUpdate until it reports true, and only then is
+				// EndScene is polled every Update until it reports true, and only then is
 				// "Reload" loaded.
 				if(fader.GetComponent<FaderComponent>().EndScene()){
 					GameObject.Destroy(gameSingl);

@@ -127,7 +127,7 @@ public class CutSceneHallComponent : CutSceneComponent
 		if (zoneNameFadeIn)
 		{
 			Color color = this.ZoneName.color;
-			color.a += Time.deltaTime;
+			color.a = Mathf.Min(1f, color.a + Time.deltaTime);
 
 			ZoneName.color = color;
 
