@@ -62,13 +62,14 @@ namespace Goetia
 
 			if(!isTrigger)
 			{
-				// This is rechecked every frame, so the scene stops as soon as any recorded name
-				// contains this object's name, including one recorded by another object.
+				// This is rechecked every frame until the scene starts, so it does not start once any
+				// recorded name contains this object's name, including one recorded by another
+				// object; once started, it plays to its end.
 				List<string> cutScenes = manager.CutScenes;
 				
 				foreach(string cutScene in cutScenes)
 				{
-					if(cutScene.Contains (name))
+					if(!go && cutScene.Contains (name))
 						isTrigger = true;
 				}
 

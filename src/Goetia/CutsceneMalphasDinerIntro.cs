@@ -66,7 +66,7 @@ namespace Goetia
         void OnTriggerEnter2D(Collider2D other)
         {
 
-            if (other.tag == "PlayerSprite" && (!this.isTrigger))
+            if (other.tag == "PlayerSprite" && (!this.isTrigger) && (!this.go))
             {
 
                 this.go = true;
