@@ -15,7 +15,10 @@ public class AnimatorChromaticEffect : MonoBehaviour {
 			vignette = Camera.main.GetComponent<UnityStandardAssets.ImageEffects.VignetteAndChromaticAberration> ();
 		}
 		// Started by name so stopAberation can stop them by the same strings; renaming a coroutine
-		// means changing both.
+		// means changing both. The ramps down must stop first, as in stopAberation.
+		StopCoroutine ("StopAberationAxial");
+		StopCoroutine ("StopAberationBlur");
+		StopCoroutine ("StopNoise");
 		StartCoroutine ("StartAberationAxial");
 		StartCoroutine ("StartAberationBlur");
 		StartCoroutine ("StartNoise");

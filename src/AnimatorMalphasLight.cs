@@ -6,11 +6,13 @@ public class AnimatorMalphasLight : MonoBehaviour {
 
 	public Light[] spotLights;
 	private List<Coroutine> coroutinesSpinning;
+	private List<Coroutine> coroutinesIntensity;
 	private float intensity = 2f;
 	private bool isDestroying;
 	// Use this for initialization
 	void Start () {
 		coroutinesSpinning = new List<Coroutine> ();
+		coroutinesIntensity = new List<Coroutine> ();
 	}
 	
 	// Update is called once per frame
@@ -20,13 +22,18 @@ public class AnimatorMalphasLight : MonoBehaviour {
 
 	public void startSpinning(){
 		foreach(Light l in spotLights){
-			StartCoroutine (coroutineIntensity(l));
-			// Only spin coroutines are kept, since destroyLight stops them as a group.
+			// The fade-ins are kept so that StopSpinning stops them before fading out.
+			coroutinesIntensity.Add(StartCoroutine (coroutineIntensity(l)));
+			// Spin coroutines are kept, since destroyLight stops them as a group.
 			coroutinesSpinning.Add(StartCoroutine (coroutineSpinning(l)));
 		}
 	}
 
 	public void StopSpinning(){
+		foreach(Coroutine c in coroutinesIntensity){
+			StopCoroutine (c);
+		}
+		coroutinesIntensity.Clear ();
 		foreach (Light l in spotLights) {
 			StartCoroutine (coroutineFadeintensity (l));
 		}

@@ -40,7 +40,7 @@ public class GlowScaleEffect : MonoBehaviour
 			// New targets are drawn around the original scale, not the current one, so the
 			// deformation stays centred.
 			float ranged = UnityEngine.Random.Range((float)(scale.x) - (scale.x * RandRange), (float)(scale.x) + (scale.x * RandRange));
-			float ranged2 = ranged;
+			float ranged2 = UnityEngine.Random.Range((float)(scale.y) - (scale.y * RandRange), (float)(scale.y) + (scale.y * RandRange));
 			ScaleDeform = new Vector3 (ranged, ranged2, scale.z);
 		}
 		else {

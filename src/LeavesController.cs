@@ -21,7 +21,7 @@ public class LeavesController : MonoBehaviour {
 	// Use this for initialization
 	void Start () {
 		animator = GetComponent<Animator> ();
-		globalDelay = timerMin+(Random.value * timerMax - timerMin);
+		globalDelay = timerMin+(Random.value * (timerMax - timerMin));
 	}
 	
 	// Update is called once per frame
@@ -44,7 +44,7 @@ public class LeavesController : MonoBehaviour {
 					// Parks the leaf at x = 50 until the next spawn.
 					pos.x = 50;
 					transform.position = pos;
-					globalDelay = timerMin+(Random.value * timerMax - timerMin);
+					globalDelay = timerMin+(Random.value * (timerMax - timerMin));
 				}
 			}
 		}

@@ -140,6 +140,66 @@ public class SoundTests : Game
         Assert.Equal(0f, dust[0].velocity.z);
     }
 
+    // The storm's lights and aberration turned back while still ramping: the lights fade out and go,
+    // the aberration started again while falling rises to its full values and stays there.
+    [Fact]
+    public void TheStormsEffectsTurnBackWhileStillRamping()
+    {
+        var storm = Scenes.Obj("Storm");
+        var spot = Scenes.Obj("spot", null, typeof(Light)).GetComponent<Light>();
+        spot.intensity = 0f;
+        var lights = storm.AddComponent<AnimatorMalphasLight>();
+        lights.spotLights = new[] { spot };
+        var effect = storm.AddComponent<AnimatorChromaticEffect>();
+        effect.vignette = storm.AddComponent<VignetteAndChromaticAberration>();
+        effect.noise = storm.AddComponent<NoiseAndGrain>();
+        Frames(1);
+        lights.startSpinning();
+        effect.startAberation();
+        Frames(25);
+        lights.StopSpinning();
+        effect.stopAberation();
+        Frames(10);
+        effect.startAberation();
+        Assert.True(Until(() => spot == null, 3f));
+        Assert.True(Until(() => effect.vignette.axialAberration >= 5f && effect.noise.intensityMultiplier >= 0.4f, 6f));
+        Frames(100);
+        Assert.True(effect.vignette.axialAberration >= 5f && effect.vignette.blurDistance >= 5f && effect.noise.intensityMultiplier >= 0.4f);
+    }
+
+    // A glow taller than wide keeps deforming around its own width and height.
+    [Fact]
+    public void AGlowDeformsAroundItsOwnWidthAndHeight()
+    {
+        var halo = Scenes.Obj("GlowHalo");
+        halo.transform.localScale = new Vector3(1f, 4f, 1f);
+        var glow = halo.AddComponent<GlowScaleEffect>();
+        glow.RandRange = 0.1f; glow.timeDeform = 0.2f;
+        for (int i = 0; i < 100; i++)
+        {
+            Frames(1);
+            Assert.InRange(halo.transform.localScale.x, 0.9f, 1.1f);
+            Assert.InRange(halo.transform.localScale.y, 3.6f, 4.4f);
+        }
+    }
+
+    // A falling leaf waits at least its shortest delay before each fall.
+    [Fact]
+    public void AFallingLeafWaitsAtLeastItsShortestDelay()
+    {
+        var falling = new RuntimeAnimatorController().AddState("idle", 0.1f).AddState("leave", 2f);
+        falling.AddTransition("idle", "leave", "go").AddTransition("leave", "idle");
+        var leaf = Scenes.Obj("FallingLeaf", null, typeof(Animator));
+        leaf.transform.position = new Vector3(50f, 2f, 0f);
+        leaf.GetComponent<Animator>().runtimeAnimatorController = falling;
+        var controller = leaf.AddComponent<LeavesController>();
+        controller.zoneSpawn = new[] { new Vector2(-8f, 8f) }; controller.timerMin = 20f; controller.timerMax = 20f;
+        Assert.False(Until(() => leaf.transform.position.x != 50f, 19.9f));
+        Assert.True(Until(() => leaf.transform.position.x != 50f, 0.5f));
+        Assert.True(Until(() => leaf.transform.position.x == 50f, 3f));
+        Assert.False(Until(() => leaf.transform.position.x != 50f, 19.9f));
+    }
+
     [Fact]
     public void LastingMusicHushesTheZonesFollowsItsRoomVolumesThenGivesTheMusicBack()
     {
