@@ -44,7 +44,7 @@ public class ProgressIndicator : MonoBehaviour
 
     private void UpdateProgress(string notUsed)
     {
-        if (text == null)
+        if (text == null || gameDataManager == null)
         {
             return;
         }
@@ -84,6 +84,9 @@ public class ProgressIndicator : MonoBehaviour
     /// </summary>
     private void OnDestroy()
     {
-        gameDataManager.OnEnigmaUpdated.RemoveListener(UpdateProgress);
+        if (gameDataManager != null)
+        {
+            gameDataManager.OnEnigmaUpdated.RemoveListener(UpdateProgress);
+        }
     }
 }

@@ -174,6 +174,17 @@ public class JournalTests : Game
         Assert.True(Save.IsJournalEntryRead("journal_manor_step2"));
     }
 
+    // The progress shown where no game is loaded starts and goes without an error.
+    [Fact]
+    public void TheProgressWithNoGameStartsAndGoesQuietly()
+    {
+        var progress = Scenes.Ui("Progress", null, typeof(Text), typeof(ProgressIndicator));
+        Frames(2);
+        Object.Destroy(progress);
+        Frames(1);
+        Assert.Empty(Engine.Errors);
+    }
+
     [Fact]
     public void AContinuedGameOpensJournalCodexAndMapOnTheZoneOfItsLevel()
     {
