@@ -49,21 +49,27 @@ public class ouijaController : MonoBehaviour {
                     currentLetter = currentWord[index];
 
                     //pour les mots et les chiffres, ce qu'il y a les plus bas sur le ouija
-                    if (currentWord.IndexOf("yes") == 0)
+                    if (currentWord == "yes")
                     {
                         indexChar = 36;
                     }
-                    else if (currentWord.IndexOf("no") == 0)
+                    else if (currentWord == "no")
                     {
                         indexChar = 37;
                     }
-                    else if (currentWord.IndexOf("goodbye") == 0)
+                    else if (currentWord == "goodbye")
                     {
                         indexChar = 38;
                     }
                     else
                     {
                         indexChar = findIndexChar(currentLetter);
+                    }
+
+                    // A whole word takes its one spot once, as a single step.
+                    if (indexChar >= 36)
+                    {
+                        index = currentWord.Length - 1;
                     }
 
                     timerPause = 0;

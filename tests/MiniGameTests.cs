@@ -180,6 +180,25 @@ public class MiniGameTests : Game
         Assert.False(Solved("ouija_easter"));
     }
 
+    // A word that begins as "no" does is spelled letter by letter, not pointed at the "no" spot; "yes"
+    // is pointed at for one pause, not one per letter.
+    [Fact]
+    public void SpiritBoardSpellsAWordBeginningAsNoLetterByLetterAndPointsAtYesOnce()
+    {
+        Spell("");
+        var planchette = Piece("ouija").GetComponent<ouijaController>();
+        Assert.True(Until(() => !planchette.isWriting, 2f));
+        planchette.writeWord("note");
+        Assert.True(Until(() => Vector3.Distance(planchette.transform.localPosition, planchette.positions['n' - 'a']) < 0.05f, 6f));
+        Assert.True(Until(() => Vector3.Distance(planchette.transform.localPosition, planchette.positions['e' - 'a']) < 0.05f, 6f));
+        Assert.True(Until(() => !planchette.isWriting, 6f));
+        planchette.writeWord("yes");
+        Assert.True(Until(() => Vector3.Distance(planchette.transform.localPosition, planchette.positions[36]) < 0.05f, 6f));
+        int held = 0;
+        for (; held < 100 && Vector3.Distance(planchette.transform.localPosition, planchette.positions[36]) < 0.05f; held++) Frames(1);
+        Assert.InRange(held, 10, 15);
+    }
+
     [Fact]
     public void SpiritBoardTakesTheFatherWordOfThePlayersLanguageToo()
     {
