@@ -32,13 +32,13 @@ public class CameraFollowTarget : MonoBehaviour {
 		double cornerBottom = topRight.transform.position.y;
 		
 		Vector3 pos = transform.position;
-		// An axis follows the target only while both viewport corners lie within the marker bounds
-		// on that axis.
-		if(cameraBottomLeft.origin.x >= cornerLeft)
-			if(cameraTopRight.origin.x <= cornerRight)
+		// An axis follows the target only while both viewport corners, moved with the camera onto the
+		// target, lie within the marker bounds on that axis.
+		if(cameraBottomLeft.origin.x + objectToFollow.transform.position.x - pos.x >= cornerLeft)
+			if(cameraTopRight.origin.x + objectToFollow.transform.position.x - pos.x <= cornerRight)
 				pos.x = objectToFollow.transform.position.x;
-		if(cameraBottomLeft.origin.y >= cornerTop)
-			if(cameraTopRight.origin.y <= cornerBottom)
+		if(cameraBottomLeft.origin.y + objectToFollow.transform.position.y - pos.y >= cornerTop)
+			if(cameraTopRight.origin.y + objectToFollow.transform.position.y - pos.y <= cornerBottom)
 				pos.y = objectToFollow.transform.position.y;
 		transform.position = pos;
 

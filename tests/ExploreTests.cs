@@ -139,6 +139,23 @@ public class ExploreTests : Game
         Assert.Equal(-4f, sky.position.x, 3);
     }
 
+    // A camera that follows its target stops short of the markers and follows it again when it comes back.
+    [Fact]
+    public void ACameraFollowingItsTargetToABorderFollowsItBackAgain()
+    {
+        var cam = Scenes.Camera(new Vector3(0f, 0f, -10f));
+        Scenes.Obj("topRight").transform.position = new Vector3(16f, 7f, 0f);
+        Scenes.Obj("bottomLeft").transform.position = new Vector3(-16f, -7f, 0f);
+        var target = Scenes.Obj("Target");
+        cam.AddComponent<CameraFollowTarget>().objectToFollow = target;
+        Frames(1);
+        for (int i = 0; i < 100; i++) { target.transform.position += Vector3.right * 0.3f; Frames(1); }
+        Assert.InRange(Cam.x + HalfWidth, 15f, 16f);
+        target.transform.position = new Vector3(1f, 0f, 0f);
+        Frames(1);
+        Assert.Equal(1f, Cam.x);
+    }
+
     [Fact]
     public void ARoomThatRestrainsScrollingKeepsTheCameraNearItsStart()
     {
