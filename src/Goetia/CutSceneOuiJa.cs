@@ -129,9 +129,10 @@ public class CutSceneOuiJa : CutSceneComponent
 								indiceEtatCour++;
 							}
 						}
-						else if (!ouija.isWriting && !lastOuijaWrittingValue)
+						else if (!ouija.isWriting && !lastOuijaWrittingValue && !anim.GetBool(states[indiceEtatCour].TriggerName))
 						{				
-							// Only the first message key is written on the board.
+							// Only the first message key is written on the board, once: a trigger bool
+							// already set means it was written while the Animator is still leaving.
 							Pair<char, string> result = Localization.GetTextFromKey(states[indiceEtatCour].Messages[0]);
 							
 							ouija.writeWord(result.Second);
