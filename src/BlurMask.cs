@@ -33,8 +33,8 @@ using UnityEngine;
 	}
 	  protected Material materialLerp {
 		get {
-			// Textures are bound only when this material is created, on the first OnRenderImage
-			// after unblur is set. Later frames reuse those bindings.
+			// Textures are bound when this material is created, on the first OnRenderImage after
+			// unblur is set, and again by each OnRenderImage to its own frame.
 			if (m_MaterialLerp == null) {
 				m_MaterialLerp = new Material(lerpShader);
 				m_MaterialLerp.SetTexture("_MainTex", unblur);
@@ -112,6 +112,8 @@ using UnityEngine;
 			buffer = buffer1; 
 		} 
 		blur = buffer;
+		materialLerp.SetTexture("_MainTex", unblur);
+		materialLerp.SetTexture("_BlurTex", blur);
 
 		Graphics.Blit (buffer, destination, materialLerp); 
 		RenderTexture.ReleaseTemporary (buffer);
