@@ -14,10 +14,10 @@ public class ChangeTimeScaleComponent : MonoBehaviour {
 	void Update () {
         float distance = Vector3.Distance(player.transform.position, this.transform.position);
         // Outside this range timeScale keeps its last value. Inside it, e.g. distance 0.3 with
-        // player z 0 gives 1 - 0.3 - 0 = 0.7.
+        // player z 0 gives 1 - 0.3 + 0 = 0.7.
         if (distance - Mathf.Abs(player.transform.position.z) < 1f)
         {
-            sk.timeScale = 1f - distance - player.transform.position.z;
+            sk.timeScale = 1f - distance + Mathf.Abs(player.transform.position.z);
         }
 	}
 }

@@ -91,7 +91,7 @@ public class KeyController : MonoBehaviour {
 	{
 		// On the first enable this runs before Start, so pageButtons is still null and Start does
 		// the first selection. Later enables reset to the top.
-		if (pageButtons != null)
+		if (pageButtons != null && pageButtons.Length > 0)
 		{
 			currentPosition = 0;
 			pageButtons[0].Select();

@@ -10,9 +10,11 @@ namespace Goetia
 		static string textureName = "_MainTex";
 	
 		/// <summary>
-		/// Static, so shared by all instances; each instance adds its own step every frame.
+		/// Static, so shared by all instances; the first instance updated in a frame adds that frame's
+		/// step.
 		/// </summary>
 		static Vector2 uvOffset = Vector2.zero;
+		static float timeOffset = -1f;
 	
 		Renderer r;
 	
@@ -24,7 +26,11 @@ namespace Goetia
 		// Update is called once per frame
 		void LateUpdate() 
 		{
-			uvOffset += ( uvAnimationRate * Time.deltaTime );
+			if( timeOffset != Time.time )
+			{
+				timeOffset = Time.time;
+				uvOffset += ( uvAnimationRate * Time.deltaTime );
+			}
 			// The offset keeps advancing while the renderer is hidden.
 			if( r.enabled )
 			{
