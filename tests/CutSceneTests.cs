@@ -152,6 +152,30 @@ public class CutSceneTests : Game, System.IDisposable
         Assert.False(GameObject.Find(game + "/ouija/ColliderOuiJa").GetComponent<OuiJaDetectLetter>().disable);
     }
 
+    // Each of the scene's three words is spelled once, though the Animator takes a while to leave
+    // the state that spells it.
+    [Fact]
+    public void TheSpiritBoardsSceneSpellsEachWordOnceWhileItsStateIsLeft()
+    {
+        const string game = "miniGameOuiJa", scene = "03_06_grenier_ouija_cutscene";
+        NewGame(Scenes.MiniGameRooms[game]);
+        Choose(game + "_E", "Action");
+        Frames(1);
+        GameObject.Find(scene).GetComponent<CutSceneOuiJa>().animCutScene.Blend("OuiJa1", 0.25f).Blend("OuiJa2", 0.25f).Blend("OuiJa3", 0.25f);
+        var planchette = GameObject.Find(game + "/ouija").GetComponent<ouijaController>();
+        int words = 0, shown = 0;
+        bool writing = false;
+        Assert.True(Until(() =>
+        {
+            if (planchette.isWriting && !writing) words++;
+            writing = planchette.isWriting;
+            if (Box == null) shown = 0;
+            else if (++shown > 110) Scenes.Click(1176f, 540f);
+            return Seen(scene);
+        }, 240f));
+        Assert.Equal(3, words);
+    }
+
     [Fact]
     public void HaborymsHeadsSpeakInTheirScenesAndThroughTheBust()
     {

@@ -11,6 +11,7 @@ namespace UnityEngine
     //   c.AddTransition("open", "opened");           // no condition: fires when the state's length has played
     //   c.AddTransition("Any State", "idle", "!open", "cpt > 5", "n == 2");
     //   c.AddEvent("open", 0.5f, "playSound", "door"); // SendMessage when normalizedTime reaches 0.5
+    //   c.Blend("open", 0.25f);                       // transitions out of "open" take 0.25 s, "open" staying current
     // The first state added is the default state.
     public class RuntimeAnimatorController : Object
     {
@@ -35,6 +36,7 @@ namespace UnityEngine
         {
             public State to;
             public List<Condition> conditions = new List<Condition>();
+            public float duration;
         }
 
         internal const string AnyState = "Any State";
@@ -74,6 +76,12 @@ namespace UnityEngine
             return this;
         }
 
+        public RuntimeAnimatorController Blend(string from, float seconds)
+        {
+            foreach (var t in Find(from).transitions) t.duration = seconds;
+            return this;
+        }
+
         internal State Find(string name)
         {
             foreach (var s in states)
@@ -108,7 +116,8 @@ namespace UnityEngine
         readonly Dictionary<string, int> ints = new Dictionary<string, int>();
         RuntimeAnimatorController controller;
         RuntimeAnimatorController.State state;
-        float stateTime;
+        RuntimeAnimatorController.Transition leaving;
+        float stateTime, leaveTime;
         bool fresh;
 
         public float speed { get; set; } = 1f;
@@ -158,6 +167,7 @@ namespace UnityEngine
         void Enter(RuntimeAnimatorController.State s)
         {
             state = s;
+            leaving = null;
             stateTime = 0f;
             fresh = true;
         }
@@ -171,11 +181,18 @@ namespace UnityEngine
             float to = Normalized(stateTime);
             if (to > from) FireEvents(from, to);
             if (state == null || controller == null) return;
+            if (leaving != null)
+            {
+                // A transition with a duration keeps its source as the current state until it ends.
+                if ((leaveTime -= Time.deltaTime * speed) <= 0f) Enter(leaving.to);
+                return;
+            }
             var t = Pick(controller.anyTransitions, true) ?? Pick(state.transitions, false);
             if (t == null) return;
             foreach (var c in t.conditions)
                 if (triggers.Contains(c.param)) { bools[c.param] = false; triggers.Remove(c.param); }
-            Enter(t.to);
+            if (t.duration > 0f) { leaving = t; leaveTime = t.duration; }
+            else Enter(t.to);
         }
 
         // Events at normalized time e fire once per loop (e, 1 + e, ...) when crossed in (from, to].
