@@ -128,6 +128,45 @@ public class ObjectTests : Game
         Assert.Empty(Engine.Errors);
     }
 
+    [Fact]
+    public void ACarriedObjectTiltsTheShortWayWhenItTurnsBack()
+    {
+        NewGame("01_09_remise");
+        Choose("Lantern", "Posses");
+        var lantern = GameObject.Find("Lantern");
+        Assert.True(Until(() => Ghost.transform.localScale.x == 0f, 10f));
+        foreach (float x in new[] { 8f, -8f })
+        {
+            Point(x, -2f);
+            for (int i = 0; i < 150; i++)
+            {
+                Frames(1);
+                float z = lantern.transform.eulerAngles.z;
+                Assert.True(z <= 45.5f || z >= 314.5f, "tilted to " + z);
+            }
+        }
+    }
+
+    [Fact]
+    public void AnObjectWithoutAGlowIsPossessedAndLeft()
+    {
+        NewGame("01_09_remise");
+        var bucket = new GameObject("Bucket");
+        bucket.transform.position = new Vector3(2f, -2f, 0f);
+        bucket.AddComponent<SpriteRenderer>();
+        bucket.AddComponent<BoxCollider2D>();
+        bucket.AddComponent<Rigidbody2D>();
+        bucket.AddComponent<GoetiaComponent>().objectId = "Bucket";
+        new GameObject("ObjSprite").AddComponent<SpriteRenderer>().transform.SetParent(bucket.transform, false);
+        var posessible = bucket.AddComponent<PosessibleComponent>();
+        Frames(2);
+        posessible.RunPosses();
+        Assert.True(Until(() => Ghost.transform.localScale.x == 0f && Possessed == posessible, 10f));
+        Scenes.Key(KeyCode.Mouse1);
+        Assert.True(Until(() => Possessed == null, 5f));
+        Assert.Empty(Engine.Errors);
+    }
+
     [Theory]
     [InlineData("01_09_remise", "Lantern", "00_01_depart")]
     [InlineData("01_08_cellier", "Candle", "03_12_ecurie")]

@@ -109,8 +109,8 @@ namespace Goetia
 			this.movementBlocked = false;
 			this.lastGlowTest = 0f;
 			this.body = GetComponent<Rigidbody2D>();
-			// Child lookups are optional here. Later methods such as directUnpossess and
-			// EndAnimUnpossess dereference objSprite and glowObject without a check.
+			// Child lookups are optional here. Later methods such as directUnpossess dereference
+			// objSprite and glowObject without a check, and EndAnimUnpossess objSprite.
 			if(transform.FindChild("ObjSprite") != null)
 			{
 				this.objSprite = transform.FindChild("ObjSprite").gameObject;
@@ -319,9 +319,9 @@ namespace Goetia
 				angle = (((Mathf.Sign(vel)*(-45.0f)*Mathf.Min((Mathf.Abs(vel)/0.3f),1.0f))+360f)%360f);
 			}
 
-			// Moves the target one third of the way toward the new angle each frame. RotateTowards
-			// then caps the turn at 90 degrees per second.
-			targetAngle = ((targetAngle*2f)+angle)/3f;
+			// Moves the target one third of the way toward the new angle each frame, the short way
+			// round. RotateTowards then caps the turn at 90 degrees per second.
+			targetAngle = (targetAngle+((angle-targetAngle+540f)%360f-180f)/3f+360f)%360f;
 			Quaternion current = this.gameObject.transform.rotation;
 			Quaternion target = Quaternion.Euler(0,0,targetAngle);
 			
@@ -407,9 +407,9 @@ namespace Goetia
 								}
 								this.glowObject.GetComponent<SpriteRenderer>().sortingLayerName = "Foreground";
 								this.glowObject.GetComponent<SpriteRenderer>().sortingOrder = 0;
+								glowObject.layer = 18;
 							}
 							
-							glowObject.layer = 18;
 							this.possessor.Possess(this);
 							
 							this.enableDisable(0);
@@ -731,13 +731,19 @@ namespace Goetia
 			}
 			
 			this.objSpriteRenderer.sortingLayerName = "Character";
-			this.glowObject.GetComponent<SpriteRenderer>().sortingLayerName = "Character";
+			if(this.glowObject != null)
+			{
+				this.glowObject.GetComponent<SpriteRenderer>().sortingLayerName = "Character";
+			}
 			
 			this.gameObject.transform.parent = GameObject.Find("Stuff").transform;
 			
 			Utils.enableDisableScrolling(false,this.gameObject.GetHashCode().ToString() );
 			
-			this.glowObject.layer = 23; // do not block mouse
+			if(this.glowObject != null)
+			{
+				this.glowObject.layer = 23; // do not block mouse
+			}
 			
 			this.body.isKinematic = false;	
 			
