@@ -119,7 +119,7 @@ namespace Goetia
 				// save leaves it unset, so a restored door is not animated again.
 				if (enigmaComponent.firstActivation && open == false) {
 					open = true;
-					if (animatorOpen != null) {
+					if (animatorOpen != null && anim != null) {
 						anim.runtimeAnimatorController = animatorOpen;
 					}
 					if (anim != null) {
@@ -198,7 +198,7 @@ namespace Goetia
 					Close ();
 				}
 
-			} else if (manager.Enigmas.Contains (enigmaCloseName)) {
+			} else if (manager != null && manager.Enigmas.Contains (enigmaCloseName)) {
 				Close ();
 			}
 
@@ -244,8 +244,8 @@ namespace Goetia
 
 				if (enigmaComponent.trigger) {
 
+					open = true;
 					if (sprite != null) {
-						open = true;
 						sprite.sprite = spriteOpen;
 					}
 
@@ -290,8 +290,9 @@ namespace Goetia
 
 				}
 
-			} else if (manager.Enigmas.Contains(enigmaName)) {
+			} else if (manager != null && manager.Enigmas.Contains(enigmaName)) {
 
+				open = true;
 				if (setObjectToPositionIfEnigmaTrigg) {
 					transform.localPosition = endPosition;
 					Quaternion newQua;
