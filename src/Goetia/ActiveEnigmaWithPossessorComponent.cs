@@ -37,9 +37,9 @@ namespace Goetia
                 }
                 else
                 {
-                    // With dontUnpossess this calls activTrigg every frame; activTrigg ignores
-                    // repeats once trigger is set.
-                    if (unpossess || dontUnpossess)
+                    // With dontUnpossess this calls activTrigg every frame while the object is
+                    // possessed; activTrigg ignores repeats once trigger is set.
+                    if (unpossess || (dontUnpossess && objPosessible != null && objPosessible.Possessor != null))
                     {
                         GameObject.Find(enigmaName).GetComponent<EnigmaComponent>().activTrigg();
                         unpossess = false;
