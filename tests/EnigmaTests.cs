@@ -98,6 +98,54 @@ public class EnigmaTests : Game
     }
 
     [Fact]
+    public void ADoorOpenedFromTheSaveAloneClosesWithItsCloseEnigma()
+    {
+        NewGame("01_05_cuisine");
+        Save.UpdateEnigma("01_05_cuisine_E12");
+        var door = new GameObject("SideDoor");
+        door.layer = 8;
+        var c = door.AddComponent<DoorComponent>();
+        c.enigmaName = "01_05_cuisine_E12";
+        c.enigmaCloseName = "01_05_cuisine_E05";
+        Frames(2);
+        Assert.Equal(0, door.layer);
+        Act("01_05_cuisine_E05");
+        Frames(2);
+        Assert.Equal(8, door.layer);
+        Assert.Empty(Engine.Errors);
+    }
+
+    [Fact]
+    public void AWallSolvedInTheSaveAloneLeavesAPortalItMustNotOpen()
+    {
+        NewGame("01_05_cuisine");
+        Save.UpdateEnigma("01_05_cuisine_E12");
+        var portal = GameObject.Find("DoorPortal");
+        var wall = new GameObject("SideWall").AddComponent<WallComponent>();
+        wall.enigmaName = "01_05_cuisine_E12";
+        wall.portal = portal;
+        wall.dontEnabledPortal = true;
+        Assert.True(Until(() => GameObject.Find("SideWall") == null, 1f));
+        Assert.False(portal.GetComponent<Collider2D>().enabled);
+        Assert.Empty(Engine.Errors);
+    }
+
+    [Fact]
+    public void AnObjectThatCannotBePossessedTriggersItsEnigmaWhenDestroyed()
+    {
+        NewGame("01_05_cuisine");
+        var cobweb = new GameObject("Cobweb").AddComponent<DestroyObjectWhenEnigmaOK>();
+        cobweb.EnigmaName = "01_05_cuisine_E01";
+        cobweb.destroyObjectTriggEnigma = true;
+        cobweb.EnigmaNameToTrigger = "01_05_cuisine_E03";
+        Frames(2);
+        Act("01_05_cuisine_E01");
+        Assert.True(Until(() => GameObject.Find("Cobweb") == null, 1f));
+        Assert.True(Solved("01_05_cuisine_E03"));
+        Assert.Empty(Engine.Errors);
+    }
+
+    [Fact]
     public void CodePanelsOpenKeepAWrongCodeAndTheirWheelsSolveThem()
     {
         NewGame("03_12_ecurie");
@@ -334,6 +382,22 @@ public class EnigmaTests : Game
         Choose("Bottle", "Posses");
         Assert.True(Until(() => Solved("01_08_cellier_E06"), 7f));
         Assert.Null(Possessed);
+        Assert.Empty(Engine.Errors);
+    }
+
+    [Fact]
+    public void AWatchThatLeavesTheGhostInWaitsForThePossession()
+    {
+        NewGame("01_08_cellier");
+        var watch = new GameObject("CandleWatch").AddComponent<ActiveEnigmaWithPossessorComponent>();
+        watch.enigmaName = "01_08_cellier_E06";
+        watch.objectToPossess = "Candle";
+        watch.dontUnpossess = true;
+        Frames(5);
+        Assert.False(Solved("01_08_cellier_E06"));
+        Possess("Candle");
+        Assert.True(Until(() => Solved("01_08_cellier_E06"), 1f));
+        Assert.Equal("Candle", Possessed.name);
         Assert.Empty(Engine.Errors);
     }
 

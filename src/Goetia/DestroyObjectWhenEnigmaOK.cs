@@ -66,6 +66,10 @@ namespace Goetia {
 							Destroy(gameObject);
 					}
 				} else {
+					if(destroyObjectTriggEnigma && enigmaComponentToTrigger != null) {
+						enigmaComponentToTrigger.activTrigg();
+					}
+
 					// Without a PosessibleComponent, the first call starts the delayed destroy and
 					// a later call destroys at once, whatever delayDestroy says.
 					if(!isDelayed) {

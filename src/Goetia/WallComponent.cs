@@ -75,8 +75,10 @@ namespace Goetia
 				gameObject.layer = 0;
 				AstarPath.active.Scan ();
 				if (portal != null) {
-					portal.GetComponent<Collider2D> ().enabled = true;
-					portal.GetComponent<PortalComponent> ().isActive = true;
+					if (!dontEnabledPortal) {
+						portal.GetComponent<Collider2D> ().enabled = true;
+						portal.GetComponent<PortalComponent> ().isActive = true;
+					}
 					if (enabledObjectsToPass) {
 						portal.GetComponent<PortalComponent> ().canIPassWithObject = true;
 					}
