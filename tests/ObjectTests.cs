@@ -206,6 +206,25 @@ public class ObjectTests : Game
     }
 
     [Fact]
+    public void WhatVisionRevealsSwapsItsHitBoxOnceEachWay()
+    {
+        Continue("01_09_remise", "01_09_remise_E01-S-");
+        var sign = GameObject.Find("HiddenSign");
+        sign.GetComponent<showSpriteVisionComponent>().changeHitBox = true;
+        var visionBox = sign.AddComponent<BoxCollider2D>();
+        visionBox.enabled = false;
+        var box = sign.GetComponent<Collider2D>();
+        Choose("Lantern", "Posses");
+        Assert.True(Until(() => sign.GetComponent<SpriteRenderer>().color.a >= 1f, 5f));
+        Assert.False(box.enabled);
+        Assert.True(visionBox.enabled);
+        Scenes.Key(KeyCode.Mouse1);
+        Assert.True(Until(() => sign.GetComponent<SpriteRenderer>().color.a <= 0f, 5f));
+        Assert.True(box.enabled);
+        Assert.False(visionBox.enabled);
+    }
+
+    [Fact]
     public void ABigObjectIsRefusedWithoutTheStrongSoul()
     {
         NewGame("02_17_CAVERNE-VEGETALE");
@@ -234,6 +253,22 @@ public class ObjectTests : Game
         Point(4f, -3f);
         Assert.True(Until(() => GameSingleton.Instance.GameDataManager.Enigmas.Contains("02_17_CAVERNE-VEGETALE_E02"), 5f));
         Assert.False(Ghost.disabled);
+    }
+
+    [Fact]
+    public void ABranchLeftWhereItWasPlacedStaysStuck()
+    {
+        Continue("02_17_CAVERNE-VEGETALE", "02_17_CAVERNE-VEGETALE_E01-S-");
+        var branch = GameObject.Find("Branch");
+        branch.transform.position = new Vector3(3f, 0f, 0f);
+        branch.GetComponent<PosessibleBranchComponent>().originPosition = new Vector3(3f, 0f, -4f);
+        Choose("Branch", "Posses");
+        Point(2.5f, 0f);
+        Assert.True(Until(() => Ghost.disableWandering, 10f));
+        Scenes.Key(KeyCode.Mouse1);
+        Assert.True(Until(() => Possessed == null, 5f));
+        Assert.DoesNotContain("02_17_CAVERNE-VEGETALE_E02", GameSingleton.Instance.GameDataManager.Enigmas);
+        Assert.True(branch.GetComponent<Rigidbody2D>().isKinematic);
     }
 
     [Fact]

@@ -163,7 +163,7 @@ namespace Goetia
 			{
 				this.GetComponent<Rigidbody2D>().isKinematic = false;
 			}
-			else if (GameSingleton.Instance.CurrentLevelName != this.goetia.originLevel || (Vector3.Distance(this.transform.position, new Vector3(-4.187f, 1.665f, -4f)) >= this.removeBranchDistance)) 
+			else if (GameSingleton.Instance.CurrentLevelName != this.goetia.originLevel || (Vector3.Distance(this.transform.position, this.originPosition) >= this.removeBranchDistance)) 
 			{
 				this.gameSingleton.GameDataManager.UpdateEnigma(this.enigmaBranchOut);
 				this.GetComponent<Rigidbody2D>().isKinematic = false;

@@ -76,7 +76,8 @@ namespace Goetia
                             this.renderer.color = new Color(1, 1, 1, this.renderer.color.a + Time.deltaTime /2.0f);
                             // The collider and hit-box swap are applied on the first fading frame,
                             // not once fully visible.
-                            this.gameObject.GetComponent<Collider2D>().enabled = true;
+                            if (!this.changeHitBox || !this.boxVisionOn)
+                                this.gameObject.GetComponent<Collider2D>().enabled = true;
 
                             if (this.changeHitBox && !this.boxVisionOn)
                             {
@@ -100,7 +101,8 @@ namespace Goetia
                         {
                             this.renderer.color = new Color(1, 1, 1, this.renderer.color.a - Time.deltaTime /2.0f);
 
-                            this.gameObject.GetComponent<Collider2D>().enabled = false;
+                            if (!this.changeHitBox || this.boxVisionOn)
+                                this.gameObject.GetComponent<Collider2D>().enabled = false;
 
                             if (this.changeHitBox && this.boxVisionOn)
                             {
