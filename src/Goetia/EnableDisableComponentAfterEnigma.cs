@@ -25,8 +25,10 @@ namespace Goetia
             if (gdm == null)
             {
                 Debug.LogError("Could not find game data manager");
-                // Destroying itself here keeps Update from running without a manager.
+                // Destroy is deferred to the end of the frame, so it is also disabled here to keep
+                // Update from running without a manager.
                 Destroy(this);
+                enabled = false;
                 return;
             }
         }

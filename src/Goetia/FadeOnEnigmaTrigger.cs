@@ -56,6 +56,7 @@ namespace Goetia
                 t += Time.deltaTime / duration;
                 yield return null;
             }
+            sprite.color = to;
         }
     }
 }
