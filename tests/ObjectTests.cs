@@ -145,6 +145,13 @@ public class ObjectTests : Game
         Assert.True(Until(() => Ghost.transform.localScale.x == 0f && Possessed == posessible, 10f));
         Scenes.Key(KeyCode.Mouse1);
         Assert.True(Until(() => Possessed == null, 5f));
+        // Possessed at once, as when it is carried into a level, then let go at once.
+        var possessor = GameObject.FindWithTag("Player").GetComponent<PossessorComponent>();
+        posessible.Possessor = possessor;
+        possessor.runPossesfromGhost("Bucket");
+        Assert.Equal(posessible, Possessed);
+        possessor.runUnpossesfromGhost("Bucket");
+        Assert.Null(Possessed);
         Assert.Empty(Engine.Errors);
     }
 

@@ -109,8 +109,8 @@ namespace Goetia
 			this.movementBlocked = false;
 			this.lastGlowTest = 0f;
 			this.body = GetComponent<Rigidbody2D>();
-			// Child lookups are optional here. Later methods such as directUnpossess dereference
-			// objSprite and glowObject without a check, and EndAnimUnpossess objSprite.
+			// Child lookups are optional here. Later methods such as directUnpossess and
+			// EndAnimUnpossess dereference objSprite without a check.
 			if(transform.FindChild("ObjSprite") != null)
 			{
 				this.objSprite = transform.FindChild("ObjSprite").gameObject;
@@ -452,16 +452,19 @@ namespace Goetia
 		{
 			this.body.isKinematic = true;
 			
-			if(this.glowObject == null)
+			if(this.glowObject == null && this.gameObject.transform.Find("Glow") != null)
 			{
 				this.glowObject = this.gameObject.transform.Find("Glow").gameObject;
 			}
 			this.objSprite = this.transform.FindChild("ObjSprite").gameObject;
 			this.objSpriteRenderer = this.objSprite.GetComponent<Renderer>();
-			glowObject.layer = 18; // unblockITEM
+			if(this.glowObject != null)
+			{
+				glowObject.layer = 18; // unblockITEM
 
-			this.glowObject.GetComponent<SpriteRenderer>().sortingLayerName = "Foreground";
-			this.glowObject.GetComponent<SpriteRenderer>().sortingOrder = 0;//BACK
+				this.glowObject.GetComponent<SpriteRenderer>().sortingLayerName = "Foreground";
+				this.glowObject.GetComponent<SpriteRenderer>().sortingOrder = 0;//BACK
+			}
 			this.objSpriteRenderer.sortingLayerName = "Foreground";
 			
 			this.body.collisionDetectionMode = CollisionDetectionMode2D.Continuous;
@@ -498,13 +501,19 @@ namespace Goetia
 			this.GetComponent<Collider2D>().enabled = true;
 
 			this.objSpriteRenderer.sortingLayerName = "Character";
-			this.glowObject.GetComponent<SpriteRenderer>().sortingLayerName = "Character";
+			if(this.glowObject != null)
+			{
+				this.glowObject.GetComponent<SpriteRenderer>().sortingLayerName = "Character";
+			}
 			
 			this.gameObject.transform.parent = GameObject.Find("Stuff").transform;
 			
 			Utils.enableDisableScrolling(false, this.gameObject.GetHashCode().ToString() );
 			
-			this.glowObject.layer = 23; // do not block mouse
+			if(this.glowObject != null)
+			{
+				this.glowObject.layer = 23; // do not block mouse
+			}
 		
 			this.body.isKinematic = false;	
 		
