@@ -155,6 +155,7 @@ public class SoundTests : Game
         Assert.True(Until(() => lasting.volume == 0.5f * MusicSingleton.MusicVolume, 2f));
         TakePortal(1f, Scenes.AmbientRoom);
         Frames(70);
+        Assert.Empty(Engine.Errors);
         float left = lasting.volume;
         Assert.True(left > 0.5f * MusicSingleton.MusicVolume);
         Scenes.Mouse(1910f, 540f);
@@ -163,6 +164,23 @@ public class SoundTests : Game
         Assert.True(Until(() => !lasting, 20f));
         Assert.False(Music.mute);
         Assert.Equal(MusicSingleton.MusicVolume, Music.volume);
+    }
+
+    [Fact]
+    public void LastingMusicFallsSilentInARoomOffItsListAfterTheGradientRoom()
+    {
+        NewGame(Scenes.EnigmaRooms.Last());
+        TakePortal(1f, Scenes.AmbientRoom);
+        var lasting = Get<AudioSource>("LastingMusic");
+        Assert.True(Until(() => lasting.isPlaying, 1f));
+        TakePortal(-1f, Scenes.EnigmaRooms.Last());
+        TakePortal(1f, Scenes.AmbientRoom);
+        Frames(70);
+        GameSingleton.Instance.GoToLevel("01_05_cuisine");
+        Assert.True(Until(() => Application.loadedLevelName == "01_05_cuisine", 5f));
+        Assert.True(Until(() => lasting.volume == 0f, 3f));
+        Frames(20);
+        Assert.Equal(0f, lasting.volume);
     }
 
     [Fact]

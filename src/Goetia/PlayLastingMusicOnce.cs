@@ -95,6 +95,7 @@ namespace Goetia {
       yield return new WaitForSeconds(0.2f);
       // Rooms missing from volumePerRoom get volume 0.
       float volume = 0f;
+      gradient = false;
 
       string levelName = Application.loadedLevelName;
       foreach (var pair in volumePerRoom) {
@@ -135,7 +136,7 @@ namespace Goetia {
     void GetLevelMarkers() {
       topRight = GameObject.Find("topRight");
       bottomLeft = GameObject.Find("bottomLeft");
-      player = null;
+      player = GameObject.FindGameObjectWithTag("Player");
     }
   }
 }
