@@ -71,6 +71,7 @@ namespace Goetia
             if (currentTutoBox == tutoName)
             {
                 Destroy(newCamBox.gameObject);
+                boxOn = false;
             }
         }
 
@@ -225,7 +226,7 @@ namespace Goetia
 			}
 			else if ((objectTopExtent) < -(canvasWidth / 2))
 			{
-				newPos.y -= (objectTopExtent - (-(canvasWidth / 2)));
+				newPos.y -= (objectTopExtent - (-(canvasWidth / 2))) - hMess;
 			}
 
 			// Effective movement
