@@ -93,6 +93,30 @@ public class JournalTests : Game
     }
 
     [Fact]
+    public void AOnePageBookZoomsWithNoPageButtonsAfterABookOfTwo()
+    {
+        Continue("02_05_NEF-EGLISE", Scenes.MapEnigma);
+        Save.UpdateCodex(new[] { "00_plan_1", "00_plan_2", "02_fresco_1" });
+        Scenes.Key(KeyCode.C);
+        Frames(6);
+        Assert.True(Scenes.Button("Codex01"));
+        Assert.True(Scenes.Button("page"));
+        Assert.True(Scenes.Button("MainImage"));
+        Assert.True(Until(() => GameObject.Find("ZoomExit").GetComponent<Image>().color == Color.white, 2f));
+        Scenes.Key(KeyCode.Escape);
+        Assert.True(Until(() => !Shown("zoom"), 2f));
+
+        Assert.True(Scenes.Button("Codex02"));
+        Assert.True(Scenes.Button("page"));
+        Assert.True(Scenes.Button("MainImage"));
+        Assert.Equal("02_fresco_1", GameObject.Find("zoom").GetComponent<Image>().sprite.name);
+        Assert.True(Until(() => GameObject.Find("ZoomExit").GetComponent<Image>().color == Color.white, 2f));
+        Assert.False(Scenes.Button("ZoomNext"));
+        Assert.False(Scenes.Button("ZoomPrevious"));
+        Assert.Empty(Engine.Errors);
+    }
+
+    [Fact]
     public void TabShowsNoMapBeforeTheFacadeSignThenTheZonesMapWithItsVisitedRooms()
     {
         NewGame("00_03_facade");

@@ -141,7 +141,11 @@ namespace Goetia
 			if (imgs.Count > 1)
 				fadeInNextprevButtons = true;
 			else
+			{
 				fadeInNextprevButtons = false;
+				nextButton.gameObject.SetActive(false);
+				previousButton.gameObject.SetActive(false);
+			}
 		}
 
 		public List<Sprite> RegroupSameBookImages(Sprite refImg, List<Sprite> spriteList)
