@@ -55,6 +55,18 @@ public class JournalTests : Game
     }
 
     [Fact]
+    public void AJournalInASceneWithNoLevelHelperStartsWithItsZonesEmpty()
+    {
+        var journal = Scenes.Obj("Panel - journal").AddComponent<JournalController>();
+        var zone = Scenes.Obj("Zone1", journal.transform, typeof(Image), typeof(JournalZoneSelector)).GetComponent<JournalZoneSelector>();
+        zone.asterisque = Scenes.Obj("asterisque", zone.transform);
+        journal.zoneSelectors = new[] { zone };
+        Frames(1);
+        Assert.Empty(Engine.Errors);
+        Assert.True(zone.Empty && zone.Read);
+    }
+
+    [Fact]
     public void TheSignAddsPagesToTheCodexWhereAPageIsChosenZoomedAndTurned()
     {
         NewGame("00_03_facade");

@@ -193,7 +193,7 @@ namespace Goetia
 			return false;
 		}
 
-		private Dictionary<string, Dictionary<string, List<string>>> zoneProgress;
+		private Dictionary<string, Dictionary<string, List<string>>> zoneProgress = new Dictionary<string, Dictionary<string, List<string>>>();
 		private Dictionary<string, Dictionary<string, int>> zoneMaxSteps;
 
 		/// <summary>
