@@ -235,4 +235,21 @@ public class ObjectTests : Game
         Frames(1);
         Assert.True(painting.messageBoxDisabled);
     }
+
+    [Fact]
+    public void TheTextBeforePossessionShowsOnlyUntilAnObjectWithNoBlockingEnigmaIsPossessible()
+    {
+        NewGame("01_09_remise");
+        var lantern = GameObject.Find("Lantern").GetComponent<MessageBoxComponent>();
+        lantern.textBeforePossesEnabled = "01_09_remise_painting";
+        lantern.GetComponent<GoetiaComponent>().isPossessible = false;
+        lantern.Display();
+        Assert.Equal(Said("01_09_remise_painting"), BoxText);
+        lantern.destroyMessageBox();
+        Frames(1);
+
+        lantern.GetComponent<GoetiaComponent>().isPossessible = true;
+        lantern.Display();
+        Assert.Equal(Said("01_09_remise_lantern"), BoxText);
+    }
 }

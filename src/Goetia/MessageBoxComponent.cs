@@ -123,7 +123,7 @@ namespace Goetia
 			// The text shown before possession is enabled takes priority over the action and over
 			// every look message.
 			if (this.textBeforePossesEnabled != null && this.textBeforePossesEnabled.Length > 0
-				&& ((enigmaBlockPossession == string.Empty && !GetComponent<GoetiaComponent>().isPossessible) || !GameSingleton.Instance.GameDataManager.Enigmas.Contains(enigmaBlockPossession)))
+				&& ((enigmaBlockPossession == string.Empty && !GetComponent<GoetiaComponent>().isPossessible) || (enigmaBlockPossession != string.Empty && !GameSingleton.Instance.GameDataManager.Enigmas.Contains(enigmaBlockPossession))))
 			{
 				this.Display(message, textBeforePossesEnabled);
 			}
