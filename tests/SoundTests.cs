@@ -27,6 +27,12 @@ public class SoundTests : Game
         Assert.Single(Object.FindObjectsOfType<MusicSingleton>());
         Assert.NotEqual(outside, ambiance.clip.name);
         Assert.True(ambiance.isPlaying);
+
+        GameSingleton.Instance.GoToLevel("02_05_NEF-EGLISE");
+        Assert.True(Until(() => Application.loadedLevelName == "02_05_NEF-EGLISE", 5f));
+        Frames(10);
+        Assert.True(Music.volume > 0f);
+        Assert.True(Until(() => Music.volume == 0f, 5f));
     }
 
     [Fact]
