@@ -489,7 +489,7 @@ namespace Goetia {
           instance.playMusic(musicName[idxSetMusics][index], true);
         }
         else if (idxSetMusics == -1) {
-          instance.playMusic(MENU_MUSIC);
+          instance.playMusic(MENU_MUSIC, true);
         }
         else if (idxSetMusics == -2) {
           instance.playMusic(null);
