@@ -81,8 +81,9 @@ namespace Goetia
 				}
 
 				gameObject.SetActive(true);
-				// Repeated entries start overlapping coroutines that fight over the color.
-				StartCoroutine(Animation());
+				// A repeated entry restarts the flash rather than running a second one over it.
+				StopCoroutine("Animation");
+				StartCoroutine("Animation");
 			}
 		}
 
