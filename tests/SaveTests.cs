@@ -105,6 +105,20 @@ public class SaveTests : Game
     }
 
     [Fact]
+    public void ASaveOfVersion5IsContinuedAndBroughtToVersion10()
+    {
+        File.WriteAllText(SaveFile, "{version:5,currentLevel:\"00_03_facade\",enigmas:[{id:\"02_11_CAVERNE_E02\"}],cutScenes:[{id:CutSceneIntro}],codex:[],rooms:[],readJournalEntries:[],objects:["
+            + Obj("02_03_foret1_OBJETS.boite-cachee", "02_03_FORET1", "02_03_FORET1") + "]}");
+        Continue();
+        Assert.True(Until(() => GameSingleton.Instance.CurrentLevelName == "00_03_facade", 5f));
+        Assert.False(Shown("ErrorPopup"));
+        var save = JSONNode.Parse(File.ReadAllText(SaveFile));
+        Assert.Equal("10", save["version"].Value);
+        Assert.Equal(-1, save["objects"].AsArray.FindIndex("02_03_foret1_OBJETS.boite-cachee"));
+        Assert.Contains("02_11_CAVERNE_E02-S-", GameSingleton.Instance.GameDataManager.Enigmas);
+    }
+
+    [Fact]
     public void ThePlayersOwnSaveIsKeptOverTheSharedOne()
     {
         File.WriteAllText(Path.Combine(dataPath, "saveFile.json"), "{version:10,currentLevel:\"01_01_OLD\",objects:[],enigmas:[]}");

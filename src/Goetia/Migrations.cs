@@ -48,11 +48,13 @@ namespace Goetia
 
         public void Migrate() {
             // Calls MigrationN by reflection for each N from SaveVersion to GameVersion - 1. For
-            // example, a save at version 8 runs Migration8, then Migration9. A public MigrationN
-            // must exist for every N in that range, or GetMethod returns null and the call throws.
+            // example, a save at version 8 runs Migration8, then Migration9. A version without a
+            // public MigrationN (those below 6) has nothing to migrate and is skipped.
             // Each migration also calls the next one directly.
             for (int i = SaveVersion; i<GameVersion; i++) {
-                this.GetType().GetMethod("Migration" + i).Invoke(this, null);
+                MethodInfo migration = this.GetType().GetMethod("Migration" + i);
+                if (migration != null)
+                    migration.Invoke(this, null);
             }
             Save();
         }
