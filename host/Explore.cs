@@ -5,6 +5,9 @@ using UnityEngine;
 
 public static partial class Scenes
 {
+    // A room with a pen east of its centre, closed on all sides: no path leads in from outside.
+    public const string PenRoom = "00_02_enclos";
+
     static partial void InstallExplore()
     {
         Engine.SceneBuilders["Reload"] = () =>
@@ -43,6 +46,17 @@ public static partial class Scenes
                 var start = Obj(Route[Route.Length - 1] + "-" + way);
                 start.transform.position = new Vector3(x, -2f, -10f);
                 Obj("ghostiePosition", start.transform).transform.position = new Vector3(x, -2f, -4f);
+            }
+        }
+        else if (level == PenRoom)
+        {
+            // Walls on layer 12, in the grid's mask, around x 3.5..6.5, y -1.5..1.5.
+            foreach (var (x, y, w, h) in new[] { (5f, 1.75f, 4f, 0.5f), (5f, -1.75f, 4f, 0.5f), (3.25f, 0f, 0.5f, 4f), (6.75f, 0f, 0.5f, 4f) })
+            {
+                var wall = Obj("penWall", null, typeof(BoxCollider2D));
+                wall.layer = 12;
+                wall.transform.position = new Vector3(x, y, 0f);
+                wall.GetComponent<BoxCollider2D>().size = new Vector2(w, h);
             }
         }
     }

@@ -91,6 +91,22 @@ public class ExploreTests : Game
         Assert.Empty(Engine.Errors);
     }
 
+    // The ghost's first path, from the room's centre into the closed pen, fails; once the mouse
+    // points outside the pen, the ghost follows it.
+    [Fact]
+    public void TheGhostWhoseFirstPathFailsFollowsTheMouseOutsideThePen()
+    {
+        NewGame();
+        MouseAt(5f, 0f);
+        GameSingleton.Instance.GoToLevel(Scenes.PenRoom);
+        Assert.True(Until(() => Application.loadedLevelName == Scenes.PenRoom, 5f));
+        Frames(10);
+        Assert.True(Vector2.Distance(Ghost.transform.position, Vector2.zero) < 0.5f);
+        MouseAt(-4f, 0f);
+        Assert.True(GhostReaches(-4f, 0f, out _));
+        Assert.Empty(Engine.Errors);
+    }
+
     [Fact]
     public void APathGoesAroundABlockedCellOnlyOnALayerInTheMask()
     {

@@ -338,8 +338,8 @@ public void ForceMovementToTarget(){
 					if(Astar)
 					{
 						// Repaths at most every 0.025 s of accumulated time, and only once the
-						// previous request has returned. The timer only advances while a path
-						// exists.
+						// previous request has returned. The timer advances with or without a
+						// path, so a failed request is tried again.
 						if (timer > 0.025 && distance > distArret && canIStartPath) {
 							timer = 0;
 							canIStartPath = false;
@@ -367,8 +367,8 @@ public void ForceMovementToTarget(){
 							else if (!disableWandering) {
 								wandering();
 							}
-							timer += Time.deltaTime;
 						}
+						timer += Time.deltaTime;
 					}
 					else{
 						mouv.Normalize();
