@@ -57,6 +57,7 @@ public class MiniGameTests : Game
     public void CodeOrderStartsAgainAfterAWrongOrderAndOpensInTheRightOne()
     {
         var game = Open<MiniGameCodeOrder>("codeOrder");
+        game.journalEnigmaAfterOpen = Scenes.Obj("codeOrder_journal", null, typeof(EnigmaComponent)).GetComponent<EnigmaComponent>();
         Click("D", "B", "A");
         Assert.Equal("", game.currentCode);
         Assert.False(Piece("D").GetComponent<ButtonComponent>().isOn);
@@ -65,6 +66,7 @@ public class MiniGameTests : Game
         Click("B", "D", "A");
         Closes();
         Assert.True(Solved("codeOrder_E"));
+        Assert.True(Solved("codeOrder_journal"));
     }
 
     [Fact]

@@ -89,7 +89,7 @@ namespace Goetia
 					msgWinIsShow = true;
 				}
 				enigma.GetComponent<EnigmaComponent>().activTrigg();
-				fadeOut = true;
+				quit();
 			}
 			
 		}
