@@ -159,6 +159,24 @@ public class MiniGameTests : Game
         Assert.True(Solved("writer_E"));
     }
 
+    // The paper turned a full circle in steps of 45 degrees: the moon printed upright on it still
+    // counts as upright.
+    [Fact]
+    public void WriterCountsASymbolTurnedBackUprightWithItsPaper()
+    {
+        var writer = Open<MinigameWriterComponent>("writer");
+        writer.goodRotation = new[] { 0 };
+        var spin = Scenes.Obj("spin", root.transform, typeof(SpriteRenderer), typeof(RotationButtonComponent)).GetComponent<RotationButtonComponent>();
+        spin.rotateSprite = true;
+        spin.ObjectToRotate = Piece("paper");
+        spin.degree = 45f;
+        Click("moon");
+        for (int i = 0; i < 8; i++) { spin.buttonPress(); Frames(15); }
+        Click("mirror", "zodiac");
+        Closes();
+        Assert.True(Solved("writer_E"));
+    }
+
     // The planchette dragged onto each letter in turn, once the board's cut scene has played.
     static void Spell(string word)
     {

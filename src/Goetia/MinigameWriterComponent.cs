@@ -44,8 +44,8 @@ namespace Goetia
                         if (s.color.a == 1.0f && s.sprite.name == goodSymbols[i])
                         {
                             // eulerAngles.z lies in [0, 360), so goodRotation must too: a -90
-                            // rotation reads as 270.
-                            if (Mathf.RoundToInt(s.transform.rotation.eulerAngles.z) == goodRotation[i])
+                            // rotation reads as 270. An angle just below 360 rounds to 0.
+                            if (Mathf.RoundToInt(s.transform.rotation.eulerAngles.z) % 360 == goodRotation[i])
                             {
                                 listSymbol.Add(i);
                                 symbol_ok++;
