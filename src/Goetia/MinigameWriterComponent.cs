@@ -49,6 +49,7 @@ namespace Goetia
                             {
                                 listSymbol.Add(i);
                                 symbol_ok++;
+                                break;
                             }
                         }
                     }
