@@ -289,6 +289,7 @@ namespace Goetia {
 			float lastD = d;
 			while(d > 0.2f && d <= lastD)
 			{
+				lastD = d;
 				var vecLine = (target - player.transform.position);
 				ghost.TranslateSelf(vecLine.normalized * 0.15f);
 				d = Vector2.Distance (target, player.transform.position);
