@@ -399,6 +399,11 @@ namespace Goetia{
         /// </summary>
         void OnApplicationQuit()
         {
+            // Before any save is loaded (start level) there is nothing to save.
+            if (gameDataManager == null || _currentLevelName == null)
+            {
+                return;
+            }
 			//on récupère tous les objets Goetia
             GoetiaComponent[] objects = FindObjectsOfType(typeof(GoetiaComponent)) as GoetiaComponent[];
             List<BaseObjectData> list = new List<BaseObjectData>();
