@@ -27,6 +27,7 @@ namespace Goetia
             if (file == null)
             {
                 Debug.Log("fichier non existant");
+                return;
             }
 
             JSONNode Data = JSONNode.Parse(file.text);
