@@ -119,9 +119,9 @@ namespace Goetia
 								// The offset comes from the box collider if there is one, else the
 								// circle collider, whichever is enabled. Polygons use the object's
 								// position. The marker's z is −8.
-								if (bc != null) {
+								if (bc != null && bc.enabled) {
 									markers [index].transform.position = new Vector3 (m.gameObject.transform.position.x + bc.offset.x, m.gameObject.transform.position.y + bc.offset.y, -8);
-								} else if (cc != null) {
+								} else if (cc != null && cc.enabled) {
 									markers [index].transform.position = new Vector3 (m.gameObject.transform.position.x + cc.offset.x, m.gameObject.transform.position.y + cc.offset.y, -8);
 								} else {
 									markers [index].transform.position = m.gameObject.transform.position;
