@@ -57,6 +57,7 @@ public class MiniGameTests : Game
     public void CodeOrderStartsAgainAfterAWrongOrderAndOpensInTheRightOne()
     {
         var game = Open<MiniGameCodeOrder>("codeOrder");
+        game.journalEnigmaAfterOpen = Scenes.Obj("codeOrder_journal", null, typeof(EnigmaComponent)).GetComponent<EnigmaComponent>();
         Click("D", "B", "A");
         Assert.Equal("", game.currentCode);
         Assert.False(Piece("D").GetComponent<ButtonComponent>().isOn);
@@ -65,6 +66,7 @@ public class MiniGameTests : Game
         Click("B", "D", "A");
         Closes();
         Assert.True(Solved("codeOrder_E"));
+        Assert.True(Solved("codeOrder_journal"));
     }
 
     [Fact]
@@ -153,6 +155,24 @@ public class MiniGameTests : Game
         Click("erase");
         Assert.Null(first.sprite);
         Click("rotate", "moon", "zodiac");
+        Closes();
+        Assert.True(Solved("writer_E"));
+    }
+
+    // The paper turned a full circle in steps of 45 degrees: the moon printed upright on it still
+    // counts as upright.
+    [Fact]
+    public void WriterCountsASymbolTurnedBackUprightWithItsPaper()
+    {
+        var writer = Open<MinigameWriterComponent>("writer");
+        writer.goodRotation = new[] { 0 };
+        var spin = Scenes.Obj("spin", root.transform, typeof(SpriteRenderer), typeof(RotationButtonComponent)).GetComponent<RotationButtonComponent>();
+        spin.rotateSprite = true;
+        spin.ObjectToRotate = Piece("paper");
+        spin.degree = 45f;
+        Click("moon");
+        for (int i = 0; i < 8; i++) { spin.buttonPress(); Frames(15); }
+        Click("mirror", "zodiac");
         Closes();
         Assert.True(Solved("writer_E"));
     }
