@@ -1257,14 +1257,17 @@ namespace Goetia{
 				{
 					if (button.name.Contains("Resume"))
 					{
+						button.onClick.RemoveListener(resume);
 						button.onClick.AddListener(resume);
 					}
 					else if (button.name.Contains("BackToMenu"))
 					{
+						button.onClick.RemoveListener(goToMenu);
 						button.onClick.AddListener(goToMenu);
 					}
 					else if (button.name.Contains("Quit"))
 					{
+						button.onClick.RemoveListener(quit);
 						button.onClick.AddListener(quit);
 					}
 					else if (button.name.Contains("Codex"))
@@ -1272,6 +1275,7 @@ namespace Goetia{
 						if (gameDataManager.Codex.Count != 0)
 						{
 							button.interactable = true;
+							button.onClick.RemoveListener(showCodex);
 							button.onClick.AddListener(showCodex);
 						}
 					}
@@ -1280,6 +1284,7 @@ namespace Goetia{
                         if (!JournalController.EMPTY)
                         {
                             button.interactable = true;
+                            button.onClick.RemoveListener(showJournal);
                             button.onClick.AddListener(showJournal);
                         }
                     }

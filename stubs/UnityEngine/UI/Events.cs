@@ -35,6 +35,7 @@ namespace UnityEngine.Events
     public class UnityEvent : UnityEventBase
     {
         public void AddListener(UnityAction call) { Add(call); }
+        public void RemoveListener(UnityAction call) { Remove(call); }
         public void AddPersistentListener(UnityAction call) { AddPersistent(call); }
         public void Invoke() { foreach (var (a, _) in Persistent(typeof(UnityAction))) ((UnityAction)a)(); foreach (UnityAction a in Snapshot()) a(); }
     }
