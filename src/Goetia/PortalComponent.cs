@@ -286,8 +286,8 @@ namespace Goetia {
 		private IEnumerator MoveThenPrepareTransition(Vector3 target, int dir)
 		{
 			float d = Vector2.Distance (target, player.transform.position);
-			float lastD = d;
-			while(d > 0.2f && d <= lastD)
+			float lastD = Mathf.Infinity;
+			while(d > 0.2f && d < lastD)
 			{
 				lastD = d;
 				var vecLine = (target - player.transform.position);
