@@ -51,10 +51,10 @@ public static partial class Scenes
         });
     }
 
-    // A code panel: its sprite and one "Position_combiN" marker per wheel.
+    // A code panel: its sprite, clear until it fades in, and one "Position_combiN" marker per wheel.
     static GameObject CodePanel(string name, int wheels)
     {
-        var panel = Obj(name, null, typeof(SpriteRenderer));
+        var panel = Sprite(name, null, new Color(1f, 1f, 1f, 0f));
         panel.transform.position = new Vector3(0f, 0f, -5f);
         for (int i = 0; i < wheels; i++)
             Obj("Position_combi" + i, panel.transform).transform.localPosition = new Vector3(2f * i - (wheels - 1), 0f, -1f);

@@ -121,9 +121,40 @@ public class EnigmaTests : Game
         Act("03_12_ecurie_E02");
         Frames(70);
         Assert.Equal("moon", Get<SpriteRenderer>("combi_0").sprite.name);
+        Assert.Equal(-6f, GameObject.Find("combi_0").transform.localPosition.z);
         ClickOn("combi_0");
         ClickOn("combi_1");
         Assert.True(Solved("03_12_ecurie_E02"));
+        Assert.Empty(Engine.Errors);
+    }
+
+    // A symbol panel closed with Escape, or gone while opening, leaves the next panel's locks alone.
+    [Fact]
+    public void AClosedSymbolPanelLeavesTheNextPanelLocked()
+    {
+        NewGame("03_12_ecurie");
+        Act("03_12_ecurie_E02");
+        Frames(70);
+        Scenes.Key(KeyCode.Escape);
+        Assert.True(Until(() => GameObject.Find("combi_0") == null, 3f));
+        Act("03_12_ecurie_E01");
+        Scenes.Key(KeyCode.Escape);
+        Assert.True(GameSingleton.Instance.disableHUD);
+        Assert.True(GameObject.FindWithTag("Player").GetComponent<PossessorComponent>().unpossessDisabled);
+        Assert.Empty(Engine.Errors);
+    }
+
+    [Fact]
+    public void ASymbolPanelGoneWhileOpeningLeavesTheNextPanelLocked()
+    {
+        NewGame("03_12_ecurie");
+        Act("03_12_ecurie_E02");
+        UnityEngine.Object.Destroy(GameObject.Find("combi_0").transform.parent.gameObject);
+        Frames(5);
+        Act("03_12_ecurie_E01");
+        Frames(5);
+        Assert.True(GameSingleton.Instance.disableHUD);
+        Assert.True(GameObject.FindWithTag("Player").GetComponent<PossessorComponent>().unpossessDisabled);
         Assert.Empty(Engine.Errors);
     }
 

@@ -198,13 +198,13 @@ namespace Goetia
                     imgs[i].GetComponent<SpriteRenderer>().sprite = Resources.Load(path, typeof(Sprite)) as Sprite;
                     imgs[i].transform.parent = imgs[0].transform;
 
-                    // Slot i goes to the local position of "Position_combi" + (i - 1), e.g. slot 1
-                    // at Position_combi0. That object must exist and be active, or Find returns
-                    // null.
+                    // Slot i goes to the local x and y of "Position_combi" + (i - 1), e.g. slot 1
+                    // at Position_combi0, at z -6. That object must exist and be active, or Find
+                    // returns null.
                     GameObject spawn = GameObject.Find("Position_combi" + (i - 1));
                     Vector3 vectSpawn = spawn.transform.localPosition;
                     vectSpawn.z = -6; //sinon passe derriere le panneau
-                    imgs[i].transform.localPosition = spawn.transform.localPosition;
+                    imgs[i].transform.localPosition = vectSpawn;
 
                     imgs[i].name = "combi_" + (i - 1);
 
