@@ -139,6 +139,7 @@ namespace Goetia
         {
             if(imgsRend[0] == null)
             {
+                fadeIn = false;
                 quit();
                 return;
             }
