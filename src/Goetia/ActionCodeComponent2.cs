@@ -39,7 +39,8 @@ namespace Goetia
                 // used.
                 gameObject.GetComponent<Collider2D>().enabled = false;
             }
-            // imgs stays null until initImg runs. Input is ignored while a message box is shown.
+            // imgs is null until initImg runs and again once FadeOut has finished. Input is ignored
+            // while a message box is shown.
             if ((imgs != null) && !messageComponent.BoxOn)
             {
 
@@ -118,6 +119,7 @@ namespace Goetia
 
                     fadeOut = false;
                 }
+                imgs = null;
                 if (enigma != null && enigma.trigger && idMessageAfterAction != string.Empty)
                 {
                     messageComponent.Display(message, idMessageAfterAction);
