@@ -320,7 +320,7 @@ public static partial class Scenes
             c.liftDoor.transform.position = new Vector3(-6f, -2f, 0f);
             c.colliderLift = cage;
             c.ptRef = Obj("LiftFloor");
-            c.ptRef.transform.position = new Vector3(-7f, -3f, 0f);
+            c.ptRef.transform.position = new Vector3(-6f, -3f, 0f);
             c.liftName = "lift_manoir";
             c.enigmaDoorOpen = open;
             c.enigmaDoorClose = close;

@@ -306,15 +306,19 @@ public class EnigmaTests : Game
         Assert.Equal(-0.8f, GameObject.Find("LiftDoor").transform.position.y, 1);
         Assert.True(Until(() => Utils.callersObject.Count == 0, 1f));
 
+        // Left of the lift's floor point, which stands under the middle of the cage.
         Possess("Candelabra");
-        DropAt(-6f, -2f);
+        DropAt(-6.5f, -2f);
         Frames(3);
+        var at = GameObject.Find("Candelabra").transform.position;
         Act("Lift");
         Assert.True(Until(() => GameObject.Find("Candelabra") == null, 3f));
         Assert.Equal("lift_manoir", Save.getObject("Candelabra").currentLevel);
         Assert.True(Until(() => Utils.callersObject.Count == 0, 6f));
         Act("Lift");
         Assert.NotNull(GameObject.Find("Candelabra(Clone)"));
+        Assert.Equal(at.x, GameObject.Find("Candelabra(Clone)").transform.position.x, 3);
+        Assert.Equal(at.y, GameObject.Find("Candelabra(Clone)").transform.position.y, 3);
         Assert.Empty(Engine.Errors);
     }
 

@@ -177,11 +177,11 @@ namespace Goetia
                         obj.GetComponent<GoetiaComponent>().currentLevel = liftName;
                         //calcul le nouvelle position level
 
-                        float x = Mathf.Abs(obj.transform.position.x - ptRef.transform.position.x);
-                        float y = Mathf.Abs(obj.transform.position.y - ptRef.transform.position.y);
+                        float x = obj.transform.position.x - ptRef.transform.position.x;
+                        float y = obj.transform.position.y - ptRef.transform.position.y;
 
-                        // Saved as the distance from ptRef. An object at (5, 2) with ptRef at (3,
-                        // 1) is saved as (2, 1), and SpawnObject adds ptRef back to get (5, 2).
+                        // Saved as the signed offset from ptRef. An object at (5, 2) with ptRef at
+                        // (3, 1) is saved as (2, 1), and SpawnObject adds ptRef back to get (5, 2).
                         obj.transform.position = new Vector3(x, y, obj.transform.position.z);
 
                         tmpBodl.Add(singleton.GoetiaComponentToData(obj.GetComponent<GoetiaComponent>()));
@@ -333,8 +333,8 @@ namespace Goetia
 
                 //update les coordonnées
 
-                float x = Mathf.Abs(obj.transform.position.x - ptRef.transform.position.x);
-                float y = Mathf.Abs(obj.transform.position.y - ptRef.transform.position.y);
+                float x = obj.transform.position.x - ptRef.transform.position.x;
+                float y = obj.transform.position.y - ptRef.transform.position.y;
 
                 tmpGo.transform.position = new Vector3(x, y, obj.transform.position.z);
 
