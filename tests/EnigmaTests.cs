@@ -452,4 +452,17 @@ public class EnigmaTests : Game
         Assert.Null(Possessed);
         Assert.Empty(Engine.Errors);
     }
+
+    [Fact]
+    public void APlaceGivenAnOrientationBelowZeroStillCompletes()
+    {
+        NewGame("01_08_cellier");
+        Get<ActionPlacesObjectAtCorrectLocationComponent>("01_08_cellier_E05").correctOrientation = new Vector3(0f, 0f, -90f);
+        Possess("Candle");
+        Act("01_08_cellier_E05");
+        Assert.True(Until(() => Solved("01_08_cellier_E05"), 10f));
+        Assert.Equal(new Vector3(4f, -1f, -4f), GameObject.Find("Candle").transform.position);
+        Assert.Null(Possessed);
+        Assert.Empty(Engine.Errors);
+    }
 }

@@ -63,9 +63,9 @@ namespace Goetia
             {
                 // Possessed must stay non-null while the move is in progress.
                 Transform objTransform = possessor.Possessed.transform;
-                // Euler angles are compared component by component, in degrees.
-                Vector3 diffOrientation = correctOrientation - objTransform.rotation.eulerAngles;
-                float angleDistance = diffOrientation.magnitude;
+                // The rotations are compared, in degrees, so an orientation given as -90 matches
+                // the 270 that the object's Euler angles read back.
+                float angleDistance = Quaternion.Angle(objTransform.rotation, angle);
 
                 Vector2 p2 = new Vector2(correctLocation.x, correctLocation.y);
                 // Distance is measured from the player to the target, in x and y only.
