@@ -257,6 +257,20 @@ public class EnigmaTests : Game
     }
 
     [Fact]
+    public void ASteleOfOneTextShowsItOnTheLeft()
+    {
+        NewGame("01_03_bibliotheque");
+        Get<ActionSteleComponent>("01_03_bibliotheque_E02").namesToDisplay = new[] { "stele_text1" };
+        Act("01_03_bibliotheque_E02");
+        Assert.Equal("stele_text1", Get<Text>("SteleLeft").text);
+        Assert.Equal("", Get<Text>("SteleRight").text);
+        Frames(60);
+        ClickOn("Close");
+        Assert.True(Until(() => Solved("01_03_bibliotheque_E02"), 2f));
+        Assert.Empty(Engine.Errors);
+    }
+
+    [Fact]
     public void SwitchesRunesBellsAndPaintingsActOnWhatTheyAreWiredTo()
     {
         NewGame("01_06_salon");

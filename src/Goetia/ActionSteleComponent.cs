@@ -115,12 +115,14 @@ namespace Goetia
 				string name;
 				char splitChar;
 				// Fills the left side from entry 0 and the right side from entry 1, leaving the
-				// index at 1. This needs at least two entries.
+				// index at 1. With a single entry the right side stays empty.
 				Goetia.TextUtils.GetLocalizationData(namesToDisplay[indiceCour], out name, out splitChar);
 				if (name != string.Empty)
 					uiTextL.text = name;
 				++indiceCour;
-				Goetia.TextUtils.GetLocalizationData(namesToDisplay[indiceCour], out name, out splitChar);
+				name = string.Empty;
+				if (indiceCour < namesToDisplay.Length)
+					Goetia.TextUtils.GetLocalizationData(namesToDisplay[indiceCour], out name, out splitChar);
 				if (name != string.Empty)
 					uiTextR.text = name;
 				else
