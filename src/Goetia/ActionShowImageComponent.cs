@@ -115,7 +115,7 @@ namespace Goetia
 					}
 					// Alpha moves by deltaTime each frame, so a full fade takes about one second,
 					// roughly 60 frames at 60 fps.
-					imgRend.color = new Color(imgRend.color.r, imgRend.color.b, imgRend.color.g, imgRend.color.a + Time.deltaTime);
+					imgRend.color = new Color(imgRend.color.r, imgRend.color.g, imgRend.color.b, imgRend.color.a + Time.deltaTime);
 					foreach (SpriteRenderer rend in allRenderers)
 						rend.color = imgRend.color;
 					if (imgRend.color.a >= 1)
@@ -129,7 +129,7 @@ namespace Goetia
 				if (fadeOut)
 				{
 					imgRend.color = new Color(imgRend.color.r, 
-						imgRend.color.b, imgRend.color.g,
+						imgRend.color.g, imgRend.color.b,
 						imgRend.color.a - Time.deltaTime);
 					foreach (SpriteRenderer rend in allRenderers)
 						rend.color = imgRend.color;

@@ -54,7 +54,7 @@ namespace Goetia
 							GetComponent<AudioSource>().Play();
 						}
 					}
-					imgRend.color = new Color(imgRend.color.r, imgRend.color.b, imgRend.color.g, imgRend.color.a + Time.deltaTime);
+					imgRend.color = new Color(imgRend.color.r, imgRend.color.g, imgRend.color.b, imgRend.color.a + Time.deltaTime);
 					foreach (SpriteRenderer rend in allRenderers)
 						rend.color = imgRend.color;
 					// The text fields copy the sprite's alpha so they fade together with it.
@@ -70,7 +70,7 @@ namespace Goetia
 				if (fadeOut)
 				{
 					imgRend.color = new Color(imgRend.color.r, 
-						imgRend.color.b, imgRend.color.g,
+						imgRend.color.g, imgRend.color.b,
 						imgRend.color.a - Time.deltaTime);
 					foreach (SpriteRenderer rend in allRenderers)
 						rend.color = imgRend.color;
@@ -181,8 +181,10 @@ namespace Goetia
 							else
 								uiTextL.text = name;
 						}
-						else
+						else if (monoPage || next)
 							uiTextR.text = string.Empty;
+						else
+							uiTextL.text = string.Empty;
 					}
 					else
 						uiTextR.text = string.Empty;
