@@ -206,6 +206,37 @@ public class EnigmaTests : Game
     }
 
     [Fact]
+    public void AnUntimedCodeOfOneTryStartsOverAfterAWrongCode()
+    {
+        NewGame("03_12_ecurie");
+        var dial = Get<CodeObjectComponent>("Dial");
+        dial.isTimed = false;
+        dial.oneCodePerTry = true;
+        ClickOn("1"); ClickOn("1"); ClickOn("1");
+        Assert.Equal("", dial.currentCode);
+        ClickOn("3"); ClickOn("1"); ClickOn("2");
+        Assert.True(Solved("03_12_ecurie_E05"));
+        Assert.Empty(Engine.Errors);
+    }
+
+    [Fact]
+    public void ATimedAltarCountsDownAgainAfterAWrongOrder()
+    {
+        NewGame("03_12_ecurie");
+        var altar = Get<CodeObjectComponent>("Altar");
+        altar.isTimed = true;
+        altar.countdown = 3f;
+        ClickOn("A"); ClickOn("A"); ClickOn("C");
+        Assert.NotNull(Box);
+        Dismiss();
+        ClickOn("B");
+        Assert.Equal("B", altar.currentCode);
+        Scenes.Wait(3.1f);
+        Assert.Equal("", altar.currentCode);
+        Assert.Empty(Engine.Errors);
+    }
+
+    [Fact]
     public void ABookShowsItsPagesInTheLanguageAddsThemToTheCodexAndClosesSolved()
     {
         PlayerPrefs.SetString("language", "French");

@@ -151,8 +151,10 @@ namespace Goetia
             {
                 // Timer is set just under countdown, so once Update adds the next frame time or
                 // so, the timed fail path runs. This only happens when isTimed is set and the
-                // countdown has started.
+                // countdown has started. Without it, the input is cleared here.
                 timer = countdown - Time.deltaTime;
+                if (!isTimed)
+                    currentCode = string.Empty;
                 if (enigmaToEnableIfWrong != null)
                 {
                     enigmaToEnableIfWrong.activTrigg();
