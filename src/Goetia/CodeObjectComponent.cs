@@ -206,9 +206,10 @@ namespace Goetia
                 }
                 else
                 {
-                    // Update's countdown branch needs timer < countdown, so it no longer runs from
-                    // here.
-                    timer = countdown;
+                    // The countdown stops here, and the next attempt's first input starts it
+                    // afresh.
+                    timer = 0.0f;
+                    isCountdownStart = false;
                     if(displayMessIfWrong)
                     {
                         GetComponent<MessageBoxComponent>().Display(string.Empty,idMessageWrong);
