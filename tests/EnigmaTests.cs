@@ -427,6 +427,21 @@ public class EnigmaTests : Game
         Assert.Empty(Engine.Errors);
     }
 
+    // A right click on the way to the niche does not drop what goes into it.
+    [Fact]
+    public void AThingOnItsWayIntoTheNicheIsStoredThoughTheGhostLetsGo()
+    {
+        NewGame("01_08_cellier");
+        Possess("Key");
+        Act("Niche");
+        Scenes.Key(KeyCode.Mouse1);
+        Assert.True(Until(() => GameObject.Find("Key") == null, 5f));
+        Assert.Null(Possessed);
+        Assert.Equal("Key", Save.GetObjectInLevel("niche_manoir").Single().prefabName);
+        Assert.True(Until(() => Utils.callersObject.Count == 0, 2f));
+        Assert.Empty(Engine.Errors);
+    }
+
     [Fact]
     public void AThingStoredInOneRoomIsTakenOutInAnother()
     {

@@ -105,6 +105,9 @@ namespace Goetia
 			GhostieComponent	ghostie = player.GetComponent<GhostieComponent>();
 			Utils.enableDisableObject(0, gameObject.GetHashCode().ToString());
 			Utils.enableDisablePortal(0, gameObject.GetHashCode().ToString());
+			// The object to store stays possessed until it is in.
+			if (putIn)
+				possessor.unpossessDisabled = true;
 			GameObject retrieveObject = null;
 
 			if (!putIn)
@@ -157,13 +160,15 @@ namespace Goetia
 				this.obj.GetComponent<GoetiaComponent>().currentLevel = TeleportName;
 				objUpdates.Add(singleton.GoetiaComponentToData(this.obj.GetComponent<GoetiaComponent>()));
 				unpossesLaunch = true;
-				while (possessor.Possessed.animUnPossess && unpossesLaunch)
+				// Read from the object itself, as Possessed is null once unpossessing has finished.
+				while (unpossesLaunch && this.obj.GetComponent<PosessibleComponent>().animUnPossess)
 				{
 					// Holds the object at 90° while the unpossess animation plays.
 					this.obj.transform.rotation = to;
 					yield return null;
 				}
 				gameData.UpdateObjects(objUpdates);
+				possessor.unpossessDisabled = false;
 			}
 			else
 			{
