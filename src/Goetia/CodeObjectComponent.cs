@@ -151,7 +151,7 @@ namespace Goetia
             {
                 // Timer is set just under countdown, so once Update adds the next frame time or
                 // so, the timed fail path runs. This only happens when isTimed is set and the
-                // countdown has started. Without it, the input is cleared here.
+                // countdown has started. An untimed code clears the input here instead.
                 timer = countdown - Time.deltaTime;
                 if (!isTimed)
                     currentCode = string.Empty;
