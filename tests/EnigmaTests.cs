@@ -169,9 +169,40 @@ public class EnigmaTests : Game
         Act("03_12_ecurie_E02");
         Frames(70);
         Assert.Equal("moon", Get<SpriteRenderer>("combi_0").sprite.name);
+        Assert.Equal(-6f, GameObject.Find("combi_0").transform.localPosition.z);
         ClickOn("combi_0");
         ClickOn("combi_1");
         Assert.True(Solved("03_12_ecurie_E02"));
+        Assert.Empty(Engine.Errors);
+    }
+
+    // A symbol panel closed with Escape, or gone while opening, leaves the next panel's locks alone.
+    [Fact]
+    public void AClosedSymbolPanelLeavesTheNextPanelLocked()
+    {
+        NewGame("03_12_ecurie");
+        Act("03_12_ecurie_E02");
+        Frames(70);
+        Scenes.Key(KeyCode.Escape);
+        Assert.True(Until(() => GameObject.Find("combi_0") == null, 3f));
+        Act("03_12_ecurie_E01");
+        Scenes.Key(KeyCode.Escape);
+        Assert.True(GameSingleton.Instance.disableHUD);
+        Assert.True(GameObject.FindWithTag("Player").GetComponent<PossessorComponent>().unpossessDisabled);
+        Assert.Empty(Engine.Errors);
+    }
+
+    [Fact]
+    public void ASymbolPanelGoneWhileOpeningLeavesTheNextPanelLocked()
+    {
+        NewGame("03_12_ecurie");
+        Act("03_12_ecurie_E02");
+        UnityEngine.Object.Destroy(GameObject.Find("combi_0").transform.parent.gameObject);
+        Frames(5);
+        Act("03_12_ecurie_E01");
+        Frames(5);
+        Assert.True(GameSingleton.Instance.disableHUD);
+        Assert.True(GameObject.FindWithTag("Player").GetComponent<PossessorComponent>().unpossessDisabled);
         Assert.Empty(Engine.Errors);
     }
 
@@ -219,6 +250,37 @@ public class EnigmaTests : Game
         Dismiss();
         ClickOn("C"); ClickOn("B"); ClickOn("A");
         Assert.True(Solved("03_12_ecurie_E07"));
+        Assert.Empty(Engine.Errors);
+    }
+
+    [Fact]
+    public void AnUntimedCodeOfOneTryStartsOverAfterAWrongCode()
+    {
+        NewGame("03_12_ecurie");
+        var dial = Get<CodeObjectComponent>("Dial");
+        dial.isTimed = false;
+        dial.oneCodePerTry = true;
+        ClickOn("1"); ClickOn("1"); ClickOn("1");
+        Assert.Equal("", dial.currentCode);
+        ClickOn("3"); ClickOn("1"); ClickOn("2");
+        Assert.True(Solved("03_12_ecurie_E05"));
+        Assert.Empty(Engine.Errors);
+    }
+
+    [Fact]
+    public void ATimedAltarCountsDownAgainAfterAWrongOrder()
+    {
+        NewGame("03_12_ecurie");
+        var altar = Get<CodeObjectComponent>("Altar");
+        altar.isTimed = true;
+        altar.countdown = 3f;
+        ClickOn("A"); ClickOn("A"); ClickOn("C");
+        Assert.NotNull(Box);
+        Dismiss();
+        ClickOn("B");
+        Assert.Equal("B", altar.currentCode);
+        Scenes.Wait(3.1f);
+        Assert.Equal("", altar.currentCode);
         Assert.Empty(Engine.Errors);
     }
 
@@ -274,6 +336,20 @@ public class EnigmaTests : Game
     }
 
     [Fact]
+    public void ASteleOfOneTextShowsItOnTheLeft()
+    {
+        NewGame("01_03_bibliotheque");
+        Get<ActionSteleComponent>("01_03_bibliotheque_E02").namesToDisplay = new[] { "stele_text1" };
+        Act("01_03_bibliotheque_E02");
+        Assert.Equal("stele_text1", Get<Text>("SteleLeft").text);
+        Assert.Equal("", Get<Text>("SteleRight").text);
+        Frames(60);
+        ClickOn("Close");
+        Assert.True(Until(() => Solved("01_03_bibliotheque_E02"), 2f));
+        Assert.Empty(Engine.Errors);
+    }
+
+    [Fact]
     public void SwitchesRunesBellsAndPaintingsActOnWhatTheyAreWiredTo()
     {
         NewGame("01_06_salon");
@@ -323,15 +399,19 @@ public class EnigmaTests : Game
         Assert.Equal(-0.8f, GameObject.Find("LiftDoor").transform.position.y, 1);
         Assert.True(Until(() => Utils.callersObject.Count == 0, 1f));
 
+        // Left of the lift's floor point, which stands under the middle of the cage.
         Possess("Candelabra");
-        DropAt(-6f, -2f);
+        DropAt(-6.5f, -2f);
         Frames(3);
+        var at = GameObject.Find("Candelabra").transform.position;
         Act("Lift");
         Assert.True(Until(() => GameObject.Find("Candelabra") == null, 3f));
         Assert.Equal("lift_manoir", Save.getObject("Candelabra").currentLevel);
         Assert.True(Until(() => Utils.callersObject.Count == 0, 6f));
         Act("Lift");
         Assert.NotNull(GameObject.Find("Candelabra(Clone)"));
+        Assert.Equal(at.x, GameObject.Find("Candelabra(Clone)").transform.position.x, 3);
+        Assert.Equal(at.y, GameObject.Find("Candelabra(Clone)").transform.position.y, 3);
         Assert.Empty(Engine.Errors);
     }
 
@@ -411,6 +491,21 @@ public class EnigmaTests : Game
         Assert.Empty(Engine.Errors);
     }
 
+    // A right click on the way to the niche does not drop what goes into it.
+    [Fact]
+    public void AThingOnItsWayIntoTheNicheIsStoredThoughTheGhostLetsGo()
+    {
+        NewGame("01_08_cellier");
+        Possess("Key");
+        Act("Niche");
+        Scenes.Key(KeyCode.Mouse1);
+        Assert.True(Until(() => GameObject.Find("Key") == null, 5f));
+        Assert.Null(Possessed);
+        Assert.Equal("Key", Save.GetObjectInLevel("niche_manoir").Single().prefabName);
+        Assert.True(Until(() => Utils.callersObject.Count == 0, 2f));
+        Assert.Empty(Engine.Errors);
+    }
+
     [Fact]
     public void AThingStoredInOneRoomIsTakenOutInAnother()
     {
@@ -478,6 +573,19 @@ public class EnigmaTests : Game
         var candle = GameObject.Find("Candle");
         Assert.Equal(new Vector3(4f, -1f, -4f), candle.transform.position);
         Assert.Null(candle.GetComponent<PosessibleComponent>());
+        Assert.Null(Possessed);
+        Assert.Empty(Engine.Errors);
+    }
+
+    [Fact]
+    public void APlaceGivenAnOrientationBelowZeroStillCompletes()
+    {
+        NewGame("01_08_cellier");
+        Get<ActionPlacesObjectAtCorrectLocationComponent>("01_08_cellier_E05").correctOrientation = new Vector3(0f, 0f, -90f);
+        Possess("Candle");
+        Act("01_08_cellier_E05");
+        Assert.True(Until(() => Solved("01_08_cellier_E05"), 10f));
+        Assert.Equal(new Vector3(4f, -1f, -4f), GameObject.Find("Candle").transform.position);
         Assert.Null(Possessed);
         Assert.Empty(Engine.Errors);
     }

@@ -151,8 +151,10 @@ namespace Goetia
             {
                 // Timer is set just under countdown, so once Update adds the next frame time or
                 // so, the timed fail path runs. This only happens when isTimed is set and the
-                // countdown has started.
+                // countdown has started. An untimed code clears the input here instead.
                 timer = countdown - Time.deltaTime;
+                if (!isTimed)
+                    currentCode = string.Empty;
                 if (enigmaToEnableIfWrong != null)
                 {
                     enigmaToEnableIfWrong.activTrigg();
@@ -204,9 +206,10 @@ namespace Goetia
                 }
                 else
                 {
-                    // Update's countdown branch needs timer < countdown, so it no longer runs from
-                    // here.
-                    timer = countdown;
+                    // The countdown stops here, and the next attempt's first input starts it
+                    // afresh.
+                    timer = 0.0f;
+                    isCountdownStart = false;
                     if(displayMessIfWrong)
                     {
                         GetComponent<MessageBoxComponent>().Display(string.Empty,idMessageWrong);
