@@ -129,6 +129,25 @@ public class ObjectTests : Game
     }
 
     [Fact]
+    public void ACarriedObjectTiltsTheShortWayWhenItTurnsBack()
+    {
+        NewGame("01_09_remise");
+        Choose("Lantern", "Posses");
+        var lantern = GameObject.Find("Lantern");
+        Assert.True(Until(() => Ghost.transform.localScale.x == 0f, 10f));
+        foreach (float x in new[] { 8f, -8f })
+        {
+            Point(x, -2f);
+            for (int i = 0; i < 150; i++)
+            {
+                Frames(1);
+                float z = lantern.transform.eulerAngles.z;
+                Assert.True(z <= 45.5f || z >= 314.5f, "tilted to " + z);
+            }
+        }
+    }
+
+    [Fact]
     public void AnObjectWithoutAGlowIsPossessedAndLeft()
     {
         NewGame("01_09_remise");

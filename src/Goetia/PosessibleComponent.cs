@@ -319,9 +319,9 @@ namespace Goetia
 				angle = (((Mathf.Sign(vel)*(-45.0f)*Mathf.Min((Mathf.Abs(vel)/0.3f),1.0f))+360f)%360f);
 			}
 
-			// Moves the target one third of the way toward the new angle each frame. RotateTowards
-			// then caps the turn at 90 degrees per second.
-			targetAngle = ((targetAngle*2f)+angle)/3f;
+			// Moves the target one third of the way toward the new angle each frame, the short way
+			// round. RotateTowards then caps the turn at 90 degrees per second.
+			targetAngle = (targetAngle+((angle-targetAngle+540f)%360f-180f)/3f+360f)%360f;
 			Quaternion current = this.gameObject.transform.rotation;
 			Quaternion target = Quaternion.Euler(0,0,targetAngle);
 			
