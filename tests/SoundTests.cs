@@ -229,7 +229,7 @@ public class SoundTests : Game
         Assert.True(lasting.volume < left);
         Assert.True(Until(() => !lasting, 20f));
         Assert.False(Music.mute);
-        Assert.Equal(MusicSingleton.MusicVolume, Music.volume);
+        Assert.True(Until(() => Music.volume == MusicSingleton.MusicVolume, 3f));
     }
 
     [Fact]

@@ -423,10 +423,11 @@ namespace Goetia {
           if (audioAmbiant.volume < ambiantVolume) {
             audioAmbiant.volume = ((audioAmbiant.volume / AmbiantVolume) + Time.deltaTime / fadeoutDuration) * AmbiantVolume;
           }
-          source.volume = MusicVolume;
-          audioAmbiant.volume = AmbiantVolume;
           yield return null;
         }
+
+        source.volume = MusicVolume;
+        audioAmbiant.volume = AmbiantVolume;
       }
     }
 
