@@ -102,9 +102,9 @@ namespace Goetia
                 var color = imgsRend[0].color;
                 // Alpha drops by Time.deltaTime each frame, so a full fade takes about one second.
                 // Every renderer takes the background's colour.
-                var fadeIn = new Color(color.r, color.g, color.b, color.a - Time.deltaTime);
+                var fadeColor = new Color(color.r, color.g, color.b, color.a - Time.deltaTime);
                 foreach (var imgRend in imgsRend)
-                    imgRend.color = fadeIn;
+                    imgRend.color = fadeColor;
             }
             // Finishes when alpha reaches 0 or the background is gone. The locks are released
             // under the same hash-code caller key initImg used.
@@ -137,9 +137,9 @@ namespace Goetia
                 return;
             }
             var color = imgsRend[0].color;
-            var fadeIn = new Color(color.r, color.g, color.b, color.a + Time.deltaTime);
-            foreach (var t in imgsRend)
-                t.color = fadeIn;
+            var fadeColor = new Color(color.r, color.g, color.b, color.a + Time.deltaTime);
+            foreach (var imgRend in imgsRend)
+                imgRend.color = fadeColor;
             // Portals lock and clicks are accepted only after the panel is fully opaque.
             if (imgsRend[0].color.a >= 1)
             {
@@ -180,8 +180,8 @@ namespace Goetia
                     imgs[i].GetComponent<SpriteRenderer>().sprite = Resources.Load(imgToLoad, typeof(Sprite)) as Sprite;
                     imgs[i].transform.parent = imgs[0].transform;
                     // Needs scene objects named Position_combi0 onwards, one per wheel.
-                    GameObject tmp = GameObject.Find("Position_combi" + (i - 1));
-                    imgs[i].transform.localPosition = tmp.transform.localPosition;
+                    GameObject spawn = GameObject.Find("Position_combi" + (i - 1));
+                    imgs[i].transform.localPosition = spawn.transform.localPosition;
                     imgs[i].name = "combi_" + (i - 1);
                     var combiComponent = imgs[i].GetComponent<CombiComponent>();
                     combiComponent.nbMaxCombi = nbCombi;
@@ -189,12 +189,12 @@ namespace Goetia
                     combiComponent.actionCodeComponent = this;
                     combiComponent.index = initCode[i - 1] - '0';
                     // Each wheel cycles through imgName[1] to imgName[nbCombi].
-                    string[] tmpList2 = new string[nbCombi];
+                    string[] combiNames = new string[nbCombi];
                     for (int j = 0; j < nbCombi; j++)
                     {
-                        tmpList2[j] = imgName[j + 1];
+                        combiNames[j] = imgName[j + 1];
                     }
-                    combiComponent.imgs = tmpList2;
+                    combiComponent.imgs = combiNames;
                 }
                 imgsRend[i] = imgs[i].GetComponent<SpriteRenderer>();
             }
