@@ -235,13 +235,13 @@ namespace Goetia
                             nameSpritesTemp[j] = imgName[j];
                         }
                     }
-                    CombiComponent caca = imgs[i].GetComponent<CombiComponent>();
-                    caca.nbMaxCombi = nbCombi;
-                    caca.path = filePath;
-                    caca.imgs = nameSpritesTemp;
-                    caca.actionCodeComponent = this;
+                    CombiComponent combiComponent = imgs[i].GetComponent<CombiComponent>();
+                    combiComponent.nbMaxCombi = nbCombi;
+                    combiComponent.path = filePath;
+                    combiComponent.imgs = nameSpritesTemp;
+                    combiComponent.actionCodeComponent = this;
                     // The wheel starts on the symbol it shows, so its first click moves to the next one.
-                    caca.index = System.Array.IndexOf(nameSpritesTemp, initCode[i - 1]);
+                    combiComponent.index = System.Array.IndexOf(nameSpritesTemp, initCode[i - 1]);
                 }
                 imgsRend[i] = imgs[i].GetComponent<SpriteRenderer>();
 
