@@ -321,7 +321,7 @@ namespace Goetia
 
             foreach (GameObject obj in objToLift)
             {
-                GameObject tmpGo = Instantiate(obj) as GameObject;
+                GameObject tmpGo = Instantiate(obj);
 
                 GoetiaComponent gc = obj.GetComponent<GoetiaComponent>();
                 gc.saveObject = false; //sinon metterai 2 objets dans le prefab
