@@ -46,8 +46,8 @@ namespace Goetia {
             // something is stored under TeleportName.
             if (possessor.Possessed != null) {
                 bool objectCanInteract = false;
-                foreach(string obk in objectsToTeleport) {
-                    if(obk == possessor.Possessed.name) {
+                foreach(string objectName in objectsToTeleport) {
+                    if(objectName == possessor.Possessed.name) {
                         objectCanInteract = true;
                     }
                 }
@@ -62,8 +62,8 @@ namespace Goetia {
         public override void doIt() {
             if (possessor.Possessed != null) {
                 bool objectCanInteract = false;
-                foreach(string obk in objectsToTeleport) {
-                    if(obk == possessor.Possessed.name) {
+                foreach(string objectName in objectsToTeleport) {
+                    if(objectName == possessor.Possessed.name) {
                         objectCanInteract = true;
                     }
                 }
