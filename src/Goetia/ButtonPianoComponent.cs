@@ -23,10 +23,10 @@ namespace Goetia
 				// Without InstantiateAudioSource the pool stays empty and no note plays.
 				for (int i = 0; i < 15; i ++) {
 					GameObject go = new GameObject ();
-					AudioSource temp = go.AddComponent<AudioSource> ();
-					temp.clip = ias.clip;
-					temp.playOnAwake = false;
-					sources.Add (temp);
+					AudioSource source = go.AddComponent<AudioSource> ();
+					source.clip = ias.clip;
+					source.playOnAwake = false;
+					sources.Add (source);
 					go.transform.SetParent (transform);
 				}
 			}
