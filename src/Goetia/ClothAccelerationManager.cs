@@ -22,8 +22,8 @@ namespace Goetia
 			int i = 0;
 			// i counts only solved enigmas, so the final value is accelerations[solvedCount - 1],
 			// e.g. two solved gives accelerations[1].
-			foreach(string str in enigmas) {
-				if(gdm.Enigmas.Contains(str)) {
+			foreach(string enigma in enigmas) {
+				if(gdm.Enigmas.Contains(enigma)) {
 					cloth.randomAcceleration = accelerations[i];
 					i ++;
 				}
