@@ -34,7 +34,7 @@ namespace Goetia
         {
             // Start runs once per object. When a persisted copy comes back into a scene, only the
             // newly loaded copy with the same name runs this check, and it removes itself.
-            Object[] obj = FindObjectsOfType(typeof(CodeObjectComponent));
+            Object[] codeObjects = FindObjectsOfType(typeof(CodeObjectComponent));
 
             // An already solved code removes its object. Destroy is deferred, so the rest of Start
             // still runs.
@@ -43,9 +43,9 @@ namespace Goetia
                 Destroy(gameObject);
             }
 
-            for (int cpt = 0; cpt < obj.Length; cpt++)
+            for (int cpt = 0; cpt < codeObjects.Length; cpt++)
             {
-                if (obj[cpt].name == name && obj[cpt].GetHashCode() != GetHashCode())
+                if (codeObjects[cpt].name == name && codeObjects[cpt].GetHashCode() != GetHashCode())
                 {
                     Destroy(gameObject);
                 }
@@ -185,9 +185,9 @@ namespace Goetia
             if (currentCode.Length == finalCode.Length)
             {
                 bool isWin = true;
-                foreach (string str in codeWithoutOrder)
+                foreach (string piece in codeWithoutOrder)
                 {
-                    if (!currentCode.Contains(str))
+                    if (!currentCode.Contains(piece))
                     {
                         isWin = false;
                         break;
