@@ -154,30 +154,30 @@ namespace Goetia
 			// The prefix is the leading numeric parts plus the first non-numeric part. For
 			// example, "03_page_2" gives "03_page", which matches "03_page_1" and "03_page_2".
 			// Matching uses Contains, not StartsWith.
-			string[] array = refImg.name.Split('_');
-			string s1 = string.Empty;
+			string[] parts = refImg.name.Split('_');
+			string prefix = string.Empty;
 
-			for (int i = 0; i < array.Length; i++)
+			for (int i = 0; i < parts.Length; i++)
 			{
 				int number;
 
-				if (int.TryParse(array[i], out number))
+				if (int.TryParse(parts[i], out number))
 				{
-					s1 += array[i];
+					prefix += parts[i];
 				}
 				else
 				{
-					s1 += array[i];
+					prefix += parts[i];
 					break;
 				}
 
-				if (i < array.Length - 1)
-					s1 += "_";
+				if (i < parts.Length - 1)
+					prefix += "_";
 			}
 
 			foreach (Sprite img in spriteList)
 			{
-				if (img.name.Contains(s1))
+				if (img.name.Contains(prefix))
 					toReturn.Add(img);
 			}
 
