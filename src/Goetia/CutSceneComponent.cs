@@ -140,10 +140,10 @@ namespace Goetia
 		{
 			// Subclasses pass 0 at the start and 1 at the end, each time with this object's hash
 			// string, so both calls use the same key.
-			bool b1 = Utils.enableDisableObject(mode, gameObject.GetHashCode().ToString());
-			bool b2 = Utils.enableDisablePortal(mode, gameObject.GetHashCode().ToString());
+			bool objectsChanged = Utils.enableDisableObject(mode, gameObject.GetHashCode().ToString());
+			bool portalsChanged = Utils.enableDisablePortal(mode, gameObject.GetHashCode().ToString());
 			// Both calls always run before the results are combined.
-			return b1 && b2;
+			return objectsChanged && portalsChanged;
 		}
 
 		//calls the method about dialog with the player as a default speaker
@@ -230,11 +230,11 @@ namespace Goetia
 		void Start()
 		{
 			manager = GameSingleton.Instance.GameDataManager;
-			List<string> cursrecScenes = manager.CutScenes;
+			List<string> cutScenes = manager.CutScenes;
 			// Contains means any saved name that includes this object's name also counts as seen.
 			// For example, a saved "Intro2" would match an object named "Intro".
-			foreach (string curscreScene in cursrecScenes) {
-				if (curscreScene.Contains (name)) {
+			foreach (string cutScene in cutScenes) {
+				if (cutScene.Contains (name)) {
 					isTrigger = true;
 				}
 			}
@@ -283,7 +283,7 @@ namespace Goetia
 				if (indiceEtatCour >= states.Length) {
 					// Position is kept across teardown so the player stays where the animation
 					// left it.
-					Vector3 temp = player.transform.position;
+					Vector3 playerPosition = player.transform.position;
 					// Set first so later frames skip all of Update.
 					isTrigger = true;
 					manager.UpdateCutScene (name);
@@ -292,7 +292,7 @@ namespace Goetia
 					Destroy (player.GetComponent<Animator> ());
 					enableDisable (1);
 					stopBlackBar ();				
-					player.transform.position = temp;
+					player.transform.position = playerPosition;
 				} else {
 					//Pour chaque etat dans le quel on peut afficher la message box...
 					if ((states [indiceEtatCour] != null) && (anim.GetCurrentAnimatorStateInfo (0).IsName (states [indiceEtatCour].NomEtat))) {
