@@ -114,7 +114,7 @@ namespace Goetia
 						{
 							Debug.LogWarning("Deprecated attribute, use CutSceneComponent.JournalEnigma");
 
-							GameObject levelHelperObject = GameObject.Find("LevelHelper") as GameObject;
+							GameObject levelHelperObject = GameObject.Find("LevelHelper");
 							if(levelHelperObject != null)
 							{
 								GameSingleton levelHelper = levelHelperObject.GetComponent<GameSingleton>();
