@@ -153,7 +153,7 @@ namespace Goetia
 						go = true;
 
 						// The states are matched against the priest's Animator, not the player's.
-						priest = (GameObject)Instantiate (priestPrefab);
+						priest = Instantiate (priestPrefab);
 						priest.GetComponent<AnimatorTravellingComponent>().cameraEndPosition = this.CameraFinAnimPos;
 						anim = priest.AddComponent<Animator>();
 

@@ -155,7 +155,7 @@ namespace Goetia
 					{
 						go = true;
 						
-						priest = (GameObject)Instantiate (priestPrefab);
+						priest = Instantiate (priestPrefab);
 						priest.GetComponent<AnimatorTravellingComponent>().cameraEndPosition = this.CameraFinAnimPos;
 						// States are matched against the priest's Animator, not the player's.
 						anim = priest.AddComponent<Animator>();

@@ -175,7 +175,7 @@ namespace Goetia
 
                         if (go)
                         {
-                            priest = (GameObject)Instantiate(priestPrefab);
+                            priest = Instantiate(priestPrefab);
                             priest.GetComponent<AnimatorTravellingComponent>().cameraEndPosition = CameraFinAnimPos;
                             anim = priest.AddComponent<Animator>();
 

@@ -100,7 +100,7 @@ namespace Goetia
             // Canvas that stands for the dialog box
             GameObject canvas = GameObject.Find("Canvas_UI");
 
-            newCamBox = Instantiate(tutoBox) as GameObject;
+            newCamBox = Instantiate(tutoBox);
             newCamBox.transform.SetParent(canvas.transform);
             newCamBox.transform.localScale = new Vector3(1, 1, 1);
 
