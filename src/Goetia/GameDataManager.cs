@@ -64,7 +64,7 @@ namespace Goetia{
 			if (_createNew || !File.Exists(_fileName)) {
 				// Blank save with every registry empty and version 10. Nothing reaches disk until
 				// a later write.
-				fileContent = "{objects:[]}{enigmas:[]}{cutScenes:[]}{codex:[]}{rooms:[]}{readJournalEntries:[]}{version:"+10+"}";
+				fileContent = "{objects:[]}{enigmas:[]}{cutScenes:[]}{codex:[]}{rooms:[]}{readJournalEntries:[]}{version:"+Migrations.GameVersion+"}";
 			} else {
 			    using (StreamReader sr = new StreamReader(_fileName, Encoding.UTF8)) {
 			        fileContent = sr.ReadToEnd();
