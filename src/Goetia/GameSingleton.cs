@@ -122,7 +122,7 @@ namespace Goetia{
 		
 		private Color colorPointer = new Color (1.0f, 1.0f, 1.0f);
 
-        private static bool firsttMove = true;
+        private static bool firstMove = true;
 
         private static string BASE_TEXTURE = "Cursor/";
 
@@ -204,7 +204,7 @@ namespace Goetia{
 			islevelChanging = false;
 
             // Start runs once, so the 0.3 s block applies to the first level only.
-            firsttMove = true; // Bloque le mouvement de level s'il a lieu au premier déplacement
+            firstMove = true; // Bloque le mouvement de level s'il a lieu au premier déplacement
             texture = BASE_TEXTURE + "cursor_normal";
             StartCoroutine("DelayFirstMove");
         }
@@ -213,7 +213,7 @@ namespace Goetia{
 		IEnumerator DelayFirstMove()
    		{
       		yield return new WaitForSeconds(0.3f);
-      		firsttMove = false;
+      		firstMove = false;
     	}
 		#endregion
 		
@@ -773,7 +773,7 @@ namespace Goetia{
 			if (mousePosition.x > maxRight && ghostPosition.x > (minLeft*2.0))
             {
                 SetTimerScroll();
-                if ((topRightCam.origin.x < camMaxX && !firsttMove)) {
+                if ((topRightCam.origin.x < camMaxX && !firstMove)) {
                     x = ValDeplacement;
                     y = 0.0F;
                     if (mousePosition.y > maxTop && ghostPosition.y > minDown)
@@ -793,14 +793,14 @@ namespace Goetia{
                     }
                 }
                 else if (mousePosition.y > maxTop && ghostPosition.y > minDown) {
-                    if (topRightCam.origin.y < camMaxY && !firsttMove)
+                    if (topRightCam.origin.y < camMaxY && !firstMove)
                     { // haut
                         y = ValDeplacement;
                     }
                 }
                 else if (mousePosition.y < minDown && ghostPosition.y < maxTop)
                 {
-                    if (bottomLeftCam.origin.y > camMinY && !firsttMove)
+                    if (bottomLeftCam.origin.y > camMinY && !firstMove)
                     { // bas
                         y = -ValDeplacement;
                     }
@@ -817,20 +817,20 @@ namespace Goetia{
                 // In the left zone the move is diagonal upward only when the mouse is also in the
                 // top zone and there is room above. The bottom zone gives diagonal downward, and
                 // anywhere else y is reset to 0.
-                if ((bottomLeftCam.origin.x > camMinX && !firsttMove))
+                if ((bottomLeftCam.origin.x > camMinX && !firstMove))
                 {
                     x = -ValDeplacementDiag;
                     y = ValDeplacementDiag;
                     if (mousePosition.y > maxTop && ghostPosition.y > minDown)
                     {
-                        if (topRightCam.origin.y >= camMaxY || firsttMove)
+                        if (topRightCam.origin.y >= camMaxY || firstMove)
                         {
                             y = 0.0F;
                         }
                     }
                     else if (mousePosition.y < minDown && ghostPosition.y < maxTop)
                     {
-                        if (bottomLeftCam.origin.y > camMinY && !firsttMove)
+                        if (bottomLeftCam.origin.y > camMinY && !firstMove)
                         {// gauche diag bas
                             y = -ValDeplacementDiag;
                         }
@@ -845,7 +845,7 @@ namespace Goetia{
                     }
                 }else if (mousePosition.y > maxTop && ghostPosition.y > minDown)
                 {
-                    if (topRightCam.origin.y < camMaxY && !firsttMove)
+                    if (topRightCam.origin.y < camMaxY && !firstMove)
                     { // haut
                         y = ValDeplacement;
                     }
@@ -853,7 +853,7 @@ namespace Goetia{
                 }
                 else if (mousePosition.y < minDown && ghostPosition.y < maxTop)
                 {
-                    if (bottomLeftCam.origin.y > camMinY && !firsttMove)
+                    if (bottomLeftCam.origin.y > camMinY && !firstMove)
                     { // bas
                         y = -ValDeplacement;
                     }
@@ -868,7 +868,7 @@ namespace Goetia{
 			else if (mousePosition.y > maxTop && ghostPosition.y > (minDown*2.0))
 			{
                 SetTimerScroll();
-                if ((topRightCam.origin.y < camMaxY && !firsttMove))
+                if ((topRightCam.origin.y < camMaxY && !firstMove))
                 {
                     x = 0.0F;
                     y = ValDeplacement;
@@ -884,7 +884,7 @@ namespace Goetia{
                 // Scrolling down ramps up faster than the other directions, which use
                 // rapportScroll = 4.
                 SetTimerScroll(3);
-                if ((bottomLeftCam.origin.y > camMinY && !firsttMove))
+                if ((bottomLeftCam.origin.y > camMinY && !firstMove))
                 {
                     y = -ValDeplacement;
                     x = 0.0F;
