@@ -901,15 +901,15 @@ namespace Goetia{
 			/**
 			 * On vérifie si il n'y a pas un overplay avec les cam max et min
 			 * */
-			if((float)(bottomLeftCam.origin.y+y) < camMinY){
-				y -= (float)(((float)(bottomLeftCam.origin.y+y)) - camMinY);
-			}else if((float)(topRightCam.origin.y+y) > camMaxY){
-				y -= (float)(((float)(topRightCam.origin.y+y)) - camMaxY);
+			if(bottomLeftCam.origin.y+y < camMinY){
+				y -= (float)((bottomLeftCam.origin.y+y) - camMinY);
+			}else if(topRightCam.origin.y+y > camMaxY){
+				y -= (float)((topRightCam.origin.y+y) - camMaxY);
 			}
-			if((float)(bottomLeftCam.origin.x+x) < camMinX){
-				x -= (float)(((float)(bottomLeftCam.origin.x+x)) - camMinX);
-			}else if((float)(topRightCam.origin.x+x) > camMaxX){
-				x -= (float)(((float)(topRightCam.origin.x+x)) - camMaxX);
+			if(bottomLeftCam.origin.x+x < camMinX){
+				x -= (float)((bottomLeftCam.origin.x+x) - camMinX);
+			}else if(topRightCam.origin.x+x > camMaxX){
+				x -= (float)((topRightCam.origin.x+x) - camMaxX);
 			}
 			
 			// An axis is zeroed when the room fits the view on that axis, or when the camera
