@@ -19,18 +19,18 @@ namespace Goetia
 
         void SpawnLeaf()
         {
-            GameObject maxGO = GameObject.Find("bottomLeft");
-            GameObject minGO = GameObject.Find("topRight");
+            GameObject bottomLeft = GameObject.Find("bottomLeft");
+            GameObject topRight = GameObject.Find("topRight");
 
             GameObject leaf = Instantiate(leafPrefab) as GameObject;
             // The leaf's x is picked between the x positions of the two markers. Its y is fixed at
             // -11.
-            float maxY = minGO.transform.position.x;
-            float minY = maxGO.transform.position.x;
-            float randomY = UnityEngine.Random.Range(minY, maxY);
-            float posZ = -11f;
+            float maxX = topRight.transform.position.x;
+            float minX = bottomLeft.transform.position.x;
+            float randomX = UnityEngine.Random.Range(minX, maxX);
+            float posY = -11f;
             leaf.transform.SetParent(this.gameObject.transform);
-            leaf.transform.position = new Vector3(randomY, posZ, 0);
+            leaf.transform.position = new Vector3(randomX, posY, 0);
 
             SpineManager spine = leaf.GetComponent<SpineManager>();
             // Each leaf destroys itself when its animation ends.
