@@ -127,8 +127,7 @@ namespace Goetia
 
 		Vector3 GetTarget()
 		{
-			Vector3 targ = Camera.main.ScreenToWorldPoint(Input.mousePosition);
-			return targ;
+			return Camera.main.ScreenToWorldPoint(Input.mousePosition);
 		}
 		public void resetTarget(){
 			target = GetTarget();
