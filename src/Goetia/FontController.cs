@@ -20,7 +20,7 @@ namespace Goetia
         {
             // Scrollbar range 0..1 maps onto sizes 10..20, so each point of size is 0.1. For
             // example, 14 sits at 0.4.
-            step = 1f / ((float)(MAX_FONT_SIZE - MIN_FONT_SIZE));
+            step = 1f / (MAX_FONT_SIZE - MIN_FONT_SIZE);
 
 
             currentFontSize =PlayerPrefs.GetInt("FontSize", -1);
