@@ -23,9 +23,9 @@ namespace Goetia
 				enigma = enigmaObj.GetComponent<EnigmaComponent> ();
 			}
 
-			GameObject enigmaObj2 = GameObject.Find (secondEnigmaID);
-			if (enigmaObj2 != null) {
-				enigmaSecond = enigmaObj2.GetComponent<EnigmaComponent> ();
+			GameObject secondEnigmaObj = GameObject.Find (secondEnigmaID);
+			if (secondEnigmaObj != null) {
+				enigmaSecond = secondEnigmaObj.GetComponent<EnigmaComponent> ();
 			}
 		}
 
