@@ -43,10 +43,10 @@ namespace Goetia
 		public void showMap() {
 			mapIsShown = true;
 
-			string temp = GameObject.Find ("LevelHelper").GetComponent<GameSingleton> ().CurrentLevelName;
+			string levelName = GameObject.Find ("LevelHelper").GetComponent<GameSingleton> ().CurrentLevelName;
 	        // The level name starts with the zone number, followed by an underscore. For example,
 	        // "3_x" gives index 2. int.Parse throws if that prefix is not an integer.
-	        currentLvlId = int.Parse (temp.Split ('_') [0]) - 1;
+	        currentLvlId = int.Parse (levelName.Split ('_') [0]) - 1;
 
 	        // A prefix of 0 gives -1 and a prefix of 6 gives 5. Both fall back to the first map.
 	        // Any other value outside 1..5 indexes past the array.
