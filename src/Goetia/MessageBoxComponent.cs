@@ -293,13 +293,13 @@ namespace Goetia
 			{
 				cutscn = cutscene;
 
-				GameObject co = GameObject.Find ("Canvas_UI");
-				GameObject cam = (GameObject)Resources.Load ("Prefabs/MessageBox", typeof(GameObject));
+				GameObject canvas = GameObject.Find ("Canvas_UI");
+				GameObject messageBoxPrefab = (GameObject)Resources.Load ("Prefabs/MessageBox", typeof(GameObject));
 
-				newCamBox = (GameObject)Instantiate (cam);
+				newCamBox = Instantiate (messageBoxPrefab);
 				pDialogMessage = newCamBox.transform.FindChild ("Label").GetComponent<Text> ();
 
-				newCamBox.transform.SetParent (co.transform);
+				newCamBox.transform.SetParent (canvas.transform);
 
 				newCamBox.transform.localScale = Vector3.one;
 
@@ -399,8 +399,8 @@ namespace Goetia
 				x = touchPosition.x + effecX;
 				y = touchPosition.y + effecY;
 				
-				float heightEcran = co.GetComponent<RectTransform>().sizeDelta.y;
-				float widthEcran = co.GetComponent<RectTransform>().sizeDelta.x;
+				float heightEcran = canvas.GetComponent<RectTransform>().sizeDelta.y;
+				float widthEcran = canvas.GetComponent<RectTransform>().sizeDelta.x;
 				
 				if (x > widthEcran/2)
 				{

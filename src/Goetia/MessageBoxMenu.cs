@@ -22,16 +22,16 @@ public class MessageBoxMenu : MessageBoxComponent
         // An empty id shows nothing and leaves any existing box as it is.
         if (id != string.Empty)
         {
-            GameObject panelResolution = GameObject.Find("Canvas_UI");
+            GameObject canvas = GameObject.Find("Canvas_UI");
             // The box is created once and then reused on later calls.
             if (newCamBox == null)
             {
-                GameObject numerisation = (GameObject)Resources.Load("Prefabs/MessageBox", typeof(GameObject));
-                newCamBox = UnityEngine.Object.Instantiate(numerisation);
+                GameObject messageBoxPrefab = (GameObject)Resources.Load("Prefabs/MessageBox", typeof(GameObject));
+                newCamBox = UnityEngine.Object.Instantiate(messageBoxPrefab);
             }
 
             pDialogMessage = (newCamBox.transform.FindChild("Label")).GetComponent<Text>();
-            newCamBox.transform.SetParent(panelResolution.transform);
+            newCamBox.transform.SetParent(canvas.transform);
             newCamBox.transform.localScale = Vector3.one;
 
             float xMin = 0;
@@ -112,8 +112,8 @@ public class MessageBoxMenu : MessageBoxComponent
             yMin = vec.y;
             xMax = vec.x + xMax;
             yMax = vec.y + yMax;
-            float hCan = panelResolution.GetComponent<RectTransform>().sizeDelta.y;
-            float wCan = panelResolution.GetComponent<RectTransform>().sizeDelta.x;
+            float hCan = canvas.GetComponent<RectTransform>().sizeDelta.y;
+            float wCan = canvas.GetComponent<RectTransform>().sizeDelta.x;
 
             // Overflow is pushed back by its amount. For example, canvas width 800 with a box at x
             // 350, width 100: xMax 450 exceeds 400, so x becomes 300. Only one side per axis is
@@ -142,8 +142,8 @@ public class MessageBoxMenu : MessageBoxComponent
 
             // Reparenting keeps the world position. First sibling draws the box behind the other
             // children.
-            GameObject gameObject = GameObject.Find("PanelResolution");
-            newCamBox.transform.SetParent(gameObject.transform);
+            GameObject panelResolution = GameObject.Find("PanelResolution");
+            newCamBox.transform.SetParent(panelResolution.transform);
             newCamBox.transform.SetAsFirstSibling();
         }
 	}
