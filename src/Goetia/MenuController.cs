@@ -36,7 +36,7 @@ public class MenuController : MonoBehaviour {
     /// </summary>
     private bool Transition { get { return transitionToPopup || transitionToErrorPopup || transitionToMenu; } }
 
-    Texture2D t;
+    Texture2D transparentTexture;
     AsyncOperation async;
     GameObject fader;
     bool starting;
@@ -55,8 +55,8 @@ public class MenuController : MonoBehaviour {
             ShowMenu();
     	starting = false;
         fader = GameObject.FindGameObjectWithTag("Fader");
-	    t = new Texture2D(1, 1);
-	    t.SetPixel(1,1, new Color(0f, 0f, 0f, 0f));
+	    transparentTexture = new Texture2D(1, 1);
+	    transparentTexture.SetPixel(1,1, new Color(0f, 0f, 0f, 0f));
 	    buttons.gameObject.SetActive(true);
 	    popup.gameObject.SetActive(false);
 	    errorPopup.gameObject.SetActive(false);
@@ -132,8 +132,8 @@ public class MenuController : MonoBehaviour {
 			buttons.SetActive(false);
 			popup.SetActive(false);
 			errorPopup.SetActive(false);
-            FaderComponent fader_ = fader.GetComponent<FaderComponent>();
-            if (fader_.EndScene())
+            FaderComponent faderComponent = fader.GetComponent<FaderComponent>();
+            if (faderComponent.EndScene())
 			{
 				islevelChanging = false;
 				async.allowSceneActivation = true;
