@@ -33,8 +33,8 @@ namespace Goetia
             JSONNode Data = JSONNode.Parse(file.text);
 
             //on vérifie que c'est le bon format de fichier
-            JSONNode rooms = Data["enigmas"];
-            if (null == rooms)
+            JSONNode enigmasNode = Data["enigmas"];
+            if (null == enigmasNode)
             {
                 Debug.LogError("There is no enigmas node in this file!");
                 return;
