@@ -63,11 +63,11 @@ namespace Goetia
                 if (isCabinet)
                 {
                     // Get the script !
-                    DragNDropComponent DraNDropCompo = elements[i].GetComponent<DragNDropComponent>();
-                    if (DraNDropCompo != null)
+                    DragNDropComponent dragNDropComponent = elements[i].GetComponent<DragNDropComponent>();
+                    if (dragNDropComponent != null)
                     {
                         // If the back is not correct
-                        if (!DraNDropCompo.isOk && i <= 2 || DraNDropCompo.isOk && i > 2)
+                        if (!dragNDropComponent.isOk && i <= 2 || dragNDropComponent.isOk && i > 2)
                         {
                             isOk = false;
                             break;
@@ -76,10 +76,10 @@ namespace Goetia
                 }
                 else
                 {
-                    DragNDropComponent DraNDropCompo = elements[i].GetComponent<DragNDropComponent>();
-                    if (DraNDropCompo != null)
+                    DragNDropComponent dragNDropComponent = elements[i].GetComponent<DragNDropComponent>();
+                    if (dragNDropComponent != null)
                     {
-                        if (!DraNDropCompo.isOk)
+                        if (!dragNDropComponent.isOk)
                         {
                             isOk = false;
                             break;
@@ -109,12 +109,12 @@ namespace Goetia
                 }
                 else
                 {
-                    DragNDropComponent DraNDropCompo = elements[i].GetComponent<DragNDropComponent>();
-                    if (DraNDropCompo != null)
+                    DragNDropComponent dragNDropComponent = elements[i].GetComponent<DragNDropComponent>();
+                    if (dragNDropComponent != null)
                     {
-                        if (!DraNDropCompo.isOk)
+                        if (!dragNDropComponent.isOk)
                         {
-                            DraNDropCompo.setToCorrectPosition();
+                            dragNDropComponent.setToCorrectPosition();
                         }
                     }
                 }
