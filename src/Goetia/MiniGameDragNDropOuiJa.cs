@@ -48,12 +48,12 @@ namespace Goetia
                 base.OnMouseDrag();
         }
 
-        public void updateCurrentWord(string l)
+        public void updateCurrentWord(string letter)
         {
             // Drop the oldest letter first, so the buffer never exceeds maxLength.
             if (currentWord.Length >= this.maxLength)
                 currentWord = currentWord.Remove(0, 1);
-            currentWord += l;
+            currentWord += letter;
 
             if (currentWord.Contains(WORD) || currentWord.Contains(wordFather))
             {
