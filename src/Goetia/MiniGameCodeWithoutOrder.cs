@@ -67,16 +67,16 @@ namespace Goetia
                 // Second pass: any lit switch not listed in code fails the attempt.
                 for(int i = 0; i < currentCode.Length; i ++)
                 {
-                    bool button = false;
+                    bool inCode = false;
                     for (int j = 0; j < code.Length; j++)
                     {
                         if(code[j] == i)
                         {
-                            button = true;
+                            inCode = true;
                             break;
                         }
                     }
-                    if(!button)
+                    if(!inCode)
                     {
                         if (currentCode[i] == "ok")
                         {
