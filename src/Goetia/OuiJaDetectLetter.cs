@@ -41,36 +41,36 @@ namespace Goetia
                 takeInput = false;
                 bool launch = false;
                 // Spot angle for the light; doubled to 26 for "_" and "-".
-                float a = 13;
+                float spotAngle = 13;
 
                 if(other.name == "_" || other.name == "-")
                 {
-                    a *= 2;
+                    spotAngle *= 2;
                 }
 
                 // Reuse an idle light; otherwise clone the template, so overlapping flashes each
                 // get their own.
-                foreach (OuijaLightCursor l in this.lightCursors)
+                foreach (OuijaLightCursor cursor in this.lightCursors)
                 {
-                    if (!l.isPlaying)
+                    if (!cursor.isPlaying)
                     {
-                        l.playAnimation(other.transform.position, a);
+                        cursor.playAnimation(other.transform.position, spotAngle);
                         launch = true;
                         break;
                     }
                 }
                 if (!launch)
                 {
-                    GameObject tmp = (GameObject)Instantiate(lightCursor.gameObject);
-                    tmp.transform.SetParent(this.transform.parent.parent);
-                    OuijaLightCursor l = tmp.GetComponent<OuijaLightCursor>();
+                    GameObject clone = Instantiate(lightCursor.gameObject);
+                    clone.transform.SetParent(this.transform.parent.parent);
+                    OuijaLightCursor cursor = clone.GetComponent<OuijaLightCursor>();
 
                     // The clone copies the template's fields, which may include a playing state,
                     // so reset first.
-                    l.reset();
-                    tmp.transform.position = lightCursor.gameObject.transform.position;
-                    l.playAnimation(other.transform.position, a);
-                    this.lightCursors.Add(l);
+                    cursor.reset();
+                    clone.transform.position = lightCursor.gameObject.transform.position;
+                    cursor.playAnimation(other.transform.position, spotAngle);
+                    this.lightCursors.Add(cursor);
                 }
                 this.transform.parent.GetComponent<MiniGameDragNDropOuiJa>().updateCurrentWord(other.name);
             }
