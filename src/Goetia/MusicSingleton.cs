@@ -276,7 +276,7 @@ namespace Goetia {
     /// still created.
     /// </summary>
     IEnumerator delayListener() {
-      objectSoundEnigma = Instantiate(PrefabSoundEnigma) as GameObject;
+      objectSoundEnigma = Instantiate(PrefabSoundEnigma);
       GameSingleton gs = GameSingleton.Instance;
       if (gs != null) {
         GameDataManager gdm = gs.GameDataManager;
