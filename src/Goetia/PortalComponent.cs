@@ -167,7 +167,7 @@ namespace Goetia {
 						shifter.y = -1f;
 					} // Se decaller de 1f dans le sens de la direction pour éviter de toucher les colliders du joueur
 
-					hit = Physics2D.Raycast((Vector2)playerObj.transform.position, shifter, direction.magnitude, 1 << 27); // Raycast pour ne pas depossess lors d'un portal a gauche ou a droite & ne pas depossess non plus mais passer a travers depuis portal haut / bas
+					hit = Physics2D.Raycast(playerObj.transform.position, shifter, direction.magnitude, 1 << 27); // Raycast pour ne pas depossess lors d'un portal a gauche ou a droite & ne pas depossess non plus mais passer a travers depuis portal haut / bas
 					if (possessor.Possessed == null && hit.collider == null)
 					{
 						playerObj.transform.position = new Vector3(mousePos.x, mousePos.y, playerObj.transform.position.z);
@@ -269,8 +269,8 @@ namespace Goetia {
 			if(changeBackgroundLayer){
 				putBackgroundInForeground();}
 			
-			var ghost = GameObject.FindWithTag("Player");
-			var characSound = ghost.GetComponent<CharacterSoundComponent>();
+			var playerObj = GameObject.FindWithTag("Player");
+			var characSound = playerObj.GetComponent<CharacterSoundComponent>();
 			if(characSound != null)
 			{
 				if(dir != 0)
