@@ -205,8 +205,8 @@ namespace Goetia{
 
 			// Check if MessageBox is here. If so, we leave this function blank
             if(isEnabled && coll.enabled){
-    			GameObject MessageBoxRef = GameObject.FindGameObjectWithTag("MessageBox");
-    			if (MessageBoxRef == null && MenuComponent.CanOpenNew && activeMenu) 
+    			GameObject messageBox = GameObject.FindGameObjectWithTag("MessageBox");
+    			if (messageBox == null && MenuComponent.CanOpenNew && activeMenu) 
     				OpenActionMenu();
             }
 
