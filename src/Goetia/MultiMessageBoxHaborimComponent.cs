@@ -103,9 +103,9 @@ namespace Goetia
 							GetComponent<GoetiaComponent>().isPossessible = true;
 						}
 
-						foreach (GameObject go2 in speakers) {
-							go2.GetComponent<SkeletonAnimation> ().loop = false;
-							go2.GetComponent<SkeletonAnimation> ().AnimationName = "talk_to_idle";
+						foreach (GameObject speaker in speakers) {
+							speaker.GetComponent<SkeletonAnimation> ().loop = false;
+							speaker.GetComponent<SkeletonAnimation> ().AnimationName = "talk_to_idle";
 						}
 						// The handler checks the current animation name, so only the end of
 						// talk_to_idle switches the speakers to idle.
