@@ -30,9 +30,9 @@ namespace Goetia
 					if (pDialogMessage.color.a < 1.0f)
 					{
 						lastSpeaker.stopSound ();
-						Color a = pDialogMessage.color;
-						a.a = 1.0f;
-						pDialogMessage.color = a;
+						Color color = pDialogMessage.color;
+						color.a = 1.0f;
+						pDialogMessage.color = color;
 						mTimeOut = Time.time + 5.0f;
 					}
                     else
