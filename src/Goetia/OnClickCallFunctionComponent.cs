@@ -13,7 +13,7 @@ namespace Goetia
 		public bool playSoundOnClick = false;
 		public bool doNotDisableTheClick = false;
 		bool mouseUp = false;
-		string lastmsgId;
+		string lastMessageText;
 		private AudioSource audioSource;
 
 		void Start()
@@ -39,13 +39,13 @@ namespace Goetia
 					buttonDown = false;
 					mouseUp = false;
 					GameObject.Find (objName).GetComponent (className).SendMessage (functionName);
-				} else if (lastmsgId == Localization.GetTextFromKey (messBoxComp.idMessage).Second.Replace ("\\", string.Empty)) {
+				} else if (lastMessageText == Localization.GetTextFromKey (messBoxComp.idMessage).Second.Replace ("\\", string.Empty)) {
 					buttonDown = false;
 					mouseUp = false;
 					GameObject.Find (objName).GetComponent (className).SendMessage (functionName);
 				}
 			} else if (messBox != null && messBox.GetComponentInChildren<Text> () != null) {
-				lastmsgId = messBox.GetComponentInChildren<Text> ().text;
+				lastMessageText = messBox.GetComponentInChildren<Text> ().text;
 			}
 		}
 
