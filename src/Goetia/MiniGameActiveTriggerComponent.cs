@@ -25,31 +25,31 @@ namespace Goetia
         {
             base.Start();
             gdm = GameSingleton.Instance.GameDataManager;
-            int cpt = 0,cpt2 =0;
+            int fuseIndex = 0,slotIndex =0;
             // Restores the fuses: the k-th solved trigger gets the k-th fuse. If triggers 0 and 2
             // are solved, fuse 0 goes to slot 0 and fuse 1 to slot 2.
             foreach (string str in triggers)
             {      
-                if(gdm.Enigmas.Contains(str) && cpt<fusibles.Length)
+                if(gdm.Enigmas.Contains(str) && fuseIndex<fusibles.Length)
                 {
-                    fusibles[cpt].transform.position = new Vector3(positions[cpt2].transform.position.x, positions[cpt2].transform.position.y,fusibles[cpt].transform.position.z);
-                    cpt++;
+                    fusibles[fuseIndex].transform.position = new Vector3(positions[slotIndex].transform.position.x, positions[slotIndex].transform.position.y,fusibles[fuseIndex].transform.position.z);
+                    fuseIndex++;
                 }
-                cpt2++;
+                slotIndex++;
             }
         }
 
         public override void Update()
         {
             base.Update();
-            for (int cpt = 0; cpt < positions.Length; cpt++)
+            for (int slotIndex = 0; slotIndex < positions.Length; slotIndex++)
             {
                 bool isTriggerOk = false;
-                for(int cpt2 = 0; cpt2 < fusibles.Length;cpt2++)
+                for(int fuseIndex = 0; fuseIndex < fusibles.Length;fuseIndex++)
                 {
                     // Only exact x/y equality counts, so a fuse must have been set to the slot's
                     // coordinates.
-                    if(fusibles[cpt2].transform.position.x==positions[cpt].transform.position.x && fusibles[cpt2].transform.position.y == positions[cpt].transform.position.y)
+                    if(fusibles[fuseIndex].transform.position.x==positions[slotIndex].transform.position.x && fusibles[fuseIndex].transform.position.y == positions[slotIndex].transform.position.y)
                     {
                         isTriggerOk = true;
                     }
@@ -58,19 +58,19 @@ namespace Goetia
                 {
                     // Runs every frame, so the on and off enigmas and the saved data are written
                     // again each frame.
-                    GameObject.Find(triggers[cpt]).GetComponent<EnigmaComponent>().activTrigg();
-                    EnigmaComponent ec = GameObject.Find(triggersOff[cpt]).GetComponent<EnigmaComponent>();
+                    GameObject.Find(triggers[slotIndex]).GetComponent<EnigmaComponent>().activTrigg();
+                    EnigmaComponent ec = GameObject.Find(triggersOff[slotIndex]).GetComponent<EnigmaComponent>();
                     ec.trigger = false;
                     ec.firstActivation = false;
-                    gdm.DeleteEnigma(triggersOff[cpt]);
+                    gdm.DeleteEnigma(triggersOff[slotIndex]);
                 }
                 else
                 {
-                    EnigmaComponent ec = GameObject.Find(triggers[cpt]).GetComponent<EnigmaComponent>();
+                    EnigmaComponent ec = GameObject.Find(triggers[slotIndex]).GetComponent<EnigmaComponent>();
                     ec.trigger = false;
                     ec.firstActivation = false;
-                    gdm.DeleteEnigma(triggers[cpt]);
-                    GameObject.Find(triggersOff[cpt]).GetComponent<EnigmaComponent>().activTrigg();
+                    gdm.DeleteEnigma(triggers[slotIndex]);
+                    GameObject.Find(triggersOff[slotIndex]).GetComponent<EnigmaComponent>().activTrigg();
                     
                 }
             }
