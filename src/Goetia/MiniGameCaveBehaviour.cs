@@ -41,12 +41,12 @@ namespace Goetia
             // scene placement is used.
             if (obj!=null && obj.position!= initialObjectPos)
             {
-                Vector3 v3;
-                v3 = new Vector3();
-                v3.x = obj.position.x * ratio + bx;
-                v3.y = obj.position.y * ratio + by;
-                v3.z = -6;
-                objInPhoto.transform.position = v3;
+                Vector3 photoPosition;
+                photoPosition = new Vector3();
+                photoPosition.x = obj.position.x * ratio + bx;
+                photoPosition.y = obj.position.y * ratio + by;
+                photoPosition.z = -6;
+                objInPhoto.transform.position = photoPosition;
             }
             
 		}
@@ -61,14 +61,14 @@ namespace Goetia
 			this.fadeOut = true;
             if (obj != null)
             {
-                Vector3 v3;
-                v3 = new Vector3();
+                Vector3 levelPosition;
+                levelPosition = new Vector3();
                 // Inverse of the Start mapping. With bx 1.735, photo x 5 gives (5 - 1.735) /
                 // 0.81625 = 4.
-                v3.x = (objInPhoto.transform.position.x - bx) / ratio;
-                v3.y = (objInPhoto.transform.position.y - by) / ratio;
-                obj.position.x = v3.x;
-                obj.position.y = v3.y;
+                levelPosition.x = (objInPhoto.transform.position.x - bx) / ratio;
+                levelPosition.y = (objInPhoto.transform.position.y - by) / ratio;
+                obj.position.x = levelPosition.x;
+                obj.position.y = levelPosition.y;
                 // The saved z is always -0.5.
                 obj.position.z = -0.5f;
                 List<BaseObjectData> updatedObjects = new List<BaseObjectData>();
@@ -87,12 +87,12 @@ namespace Goetia
                 bod.isPossessible = "1";
                 bod.currentLevel = "05_13_R-ruines";
                 bod.originLevel = "05_13_R-ruines";
-                Vector3 v3;
-                v3 = new Vector3();
-                v3.x = (objInPhoto.transform.position.x - bx) / ratio;
-                v3.y = (objInPhoto.transform.position.y - by) / ratio;
-                bod.position.x = v3.x;
-                bod.position.y = v3.y;
+                Vector3 levelPosition;
+                levelPosition = new Vector3();
+                levelPosition.x = (objInPhoto.transform.position.x - bx) / ratio;
+                levelPosition.y = (objInPhoto.transform.position.y - by) / ratio;
+                bod.position.x = levelPosition.x;
+                bod.position.y = levelPosition.y;
                 bod.position.z = -0.5f;
                 bod.rotation = new Quaternion();
                 
