@@ -385,7 +385,7 @@ namespace Goetia
 							ghost.isTargetLocked = true;
 							ghost.distArret = 0f;
 							ghost.Astar = false;
-							this.possessor.GetComponent<CharacterSoundComponent>().playSound(3, 0.5f);
+							this.possessor.GetComponent<CharacterSoundComponent>().playSound(CharacterSoundComponent.POSSES, 0.5f);
 							
 							Transform t = this.transform.FindChild("ObjSprite");
 							if(t != null)
@@ -660,7 +660,7 @@ namespace Goetia
 				// exactly 0.
 				if(echelle == 0.0f )
 				{
-					this.possessor.GetComponent<CharacterSoundComponent>().playSound(4);
+					this.possessor.GetComponent<CharacterSoundComponent>().playSound(CharacterSoundComponent.UNPOSSES);
 					this.enableDisable(0);
 				}
 				// The step is per frame, not per second, so growing back to 1.0 takes 50 frames

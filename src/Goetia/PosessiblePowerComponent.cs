@@ -72,7 +72,7 @@ namespace Goetia
             boxOn = GameObject.FindGameObjectWithTag("MessageBox") != null;
             if (!boxOn)
             {
-                this.possessor.GetComponent<CharacterSoundComponent>().ForcePlayAfterMute(3);
+                this.possessor.GetComponent<CharacterSoundComponent>().ForcePlayAfterMute(CharacterSoundComponent.POSSES);
                 if (Mathf.Abs(this.possessor.transform.position.x - transform.position.x) < 0.5)
                     gameObject.GetComponent<Animator>().SetBool(triggerName, true);
             }
