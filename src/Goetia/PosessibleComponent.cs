@@ -201,7 +201,7 @@ namespace Goetia
 				{
 
 					Renderer r = this.glowObject.GetComponent<Renderer>();
-					if ((bool)r)
+					if (r)
 					{
 						r.sortingLayerName = "Foreground";
 						r.sortingOrder = 9;
@@ -552,26 +552,26 @@ namespace Goetia
 				return;
 			}
 			
-			string str = string.Empty;
+			string clipPath = string.Empty;
 			
 			// GRASS and GRAVEL use one clip regardless of material. Other types build
 			// "<material>_<type>", e.g. Stick with type X gives ".../Stick_X".
 			if (gsc.TypeColliderSound == "GRASS")
 			{
-				str = this.objectSoundPath+"GRASS";
+				clipPath = this.objectSoundPath+"GRASS";
 			}
 			else if (gsc.TypeColliderSound == "GRAVEL")
 			{
-				str = this.objectSoundPath+"GRAVEL";
+				clipPath = this.objectSoundPath+"GRAVEL";
 			}
 			else
 			{
-				str = this.objectSoundPath + this.options[(int) this.materialSound];
-				str = str + "_" + gsc.TypeColliderSound;
+				clipPath = this.objectSoundPath + this.options[(int) this.materialSound];
+				clipPath = clipPath + "_" + gsc.TypeColliderSound;
 			}
 
 			
-			Audio.clip = Resources.Load(str,typeof(AudioClip)) as AudioClip;
+			Audio.clip = Resources.Load(clipPath,typeof(AudioClip)) as AudioClip;
 			Audio.Play();
 			timerSound = 0.0f;
 		}
