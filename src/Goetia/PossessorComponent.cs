@@ -102,7 +102,7 @@ namespace Goetia
                 gridGraph.collision.mask = 0x1F000;
 
             // Possessing and unpossessing switch between the two collision masks above.
-            bool doCollision = Possessed != null && !astarObject.transform.FindChild("DoNotErode") ? true : false;
+            bool doCollision = Possessed != null && !astarObject.transform.FindChild("DoNotErode");
             if (doCollision)
             {
                 SpriteRenderer spriteRenderer = Possessed.gameObject.GetComponent<SpriteRenderer>();
