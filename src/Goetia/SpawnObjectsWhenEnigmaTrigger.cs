@@ -46,7 +46,7 @@ namespace Goetia {
                     // This runs every frame, and these name checks keep a prefab from spawning
                     // twice.
                     if (!gs.GameDataManager.ObjectExist(go.name) && GameObject.Find(go.name) == null) {
-                        GameObject tempGameObject = (GameObject)Instantiate(go);
+                        GameObject tempGameObject = Instantiate(go);
 
                         if(swapSortingLayer){
                             tempGameObject.GetComponent<ChangeSpriteSortingLayer>().SwapSortingLayer();
