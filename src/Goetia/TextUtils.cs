@@ -23,8 +23,7 @@ namespace Goetia
             {
                 Pair<char, string> speakersAndText = Localization.GetTextFromKey(id);
                 string s = speakersAndText.Second.Replace("----", "\n");
-                string char2 = '"'.ToString();
-                s = s.Replace("\"\"", char2);
+                s = s.Replace("\"\"", '"'.ToString());
 
                 text = s;
                 speaker = speakersAndText.First;
