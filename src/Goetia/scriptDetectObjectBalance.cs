@@ -37,14 +37,14 @@ namespace Goetia
 		// Update is called once per frame
 		void Update ()
 		{	
-			float objetct_weight = 0f, object_real_weight = 0f;
+			float object_weight = 0f, object_real_weight = 0f;
 			foreach (GameObject w in listObject) {
 				// Each listed object must carry a WeightObject.
-				objetct_weight += Mathf.Floor (w.GetComponent<WeightObject> ().weight * step);
+				object_weight += Mathf.Floor (w.GetComponent<WeightObject> ().weight * step);
 				object_real_weight += w.GetComponent<WeightObject> ().weight;
 			}
 
-			float totalWeight = weightEmpty + objetct_weight;
+			float totalWeight = weightEmpty + object_weight;
 
 			if (currentWeight < totalWeight) {
 				currentWeight += 1;
