@@ -76,9 +76,9 @@ namespace Goetia
                                     if (so.isPossessible == "1")
                                     {
                                         so.currentLevel = levelToTp;
-                                        List<BaseObjectData> obajectToMove = new List<BaseObjectData>();
-                                        obajectToMove.Add(so);
-                                        this.sg.GameDataManager.UpdateObjects(obajectToMove);
+                                        List<BaseObjectData> objectToMove = new List<BaseObjectData>();
+                                        objectToMove.Add(so);
+                                        this.sg.GameDataManager.UpdateObjects(objectToMove);
                                     }
 
                                     GameObject secondObjectGameObject = GameObject.Find(secondObjectToTeleport);
