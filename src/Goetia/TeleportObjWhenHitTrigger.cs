@@ -13,7 +13,7 @@ namespace Goetia{
 
 	    GameDataManager gdm;
 	    GameSingleton singleton;
-	    int NbObjectAlrearyTeleport;
+	    int NbObjectAlreadyTeleport;
 
 	    void Start()
 	    {
@@ -28,9 +28,9 @@ namespace Goetia{
 	        //On met en place le fait que si l'objet est à cette position, la prochaine position devra etre incrementé. On s'adapte aussi a la levelHauteur pour decaler les objets s'il en deja présent
 	        for (int i = 0; i < currentLvlObject.Count; i++)
 	        {
-	            if (currentLvlObject[i].position.x >= spawnLocation.x + (0.2f * NbObjectAlrearyTeleport) && currentLvlObject[i].position.x < spawnLocation.x + (0.2f * (NbObjectAlrearyTeleport + 1)) || currentLvlObject[i].position.y >= spawnLocation.y + (0.2f * NbObjectAlrearyTeleport) && currentLvlObject[i].position.y < spawnLocation.y + (0.2f * (NbObjectAlrearyTeleport + 1)))
+	            if (currentLvlObject[i].position.x >= spawnLocation.x + (0.2f * NbObjectAlreadyTeleport) && currentLvlObject[i].position.x < spawnLocation.x + (0.2f * (NbObjectAlreadyTeleport + 1)) || currentLvlObject[i].position.y >= spawnLocation.y + (0.2f * NbObjectAlreadyTeleport) && currentLvlObject[i].position.y < spawnLocation.y + (0.2f * (NbObjectAlreadyTeleport + 1)))
 	            {
-	                NbObjectAlrearyTeleport++;
+	                NbObjectAlreadyTeleport++;
 	                i = -1; // re init car on vient de faire un teleport sur une position qui n'etait pas prise
 	            }
 	        }
@@ -51,14 +51,14 @@ namespace Goetia{
 	            // Level and position are set before conversion so the saved record carries them.
 	            // The scene copy is destroyed, and the counter moves on to the next slot.
 	            goComp.currentLevel = this.nextLvl;
-	            objToTeleport.transform.position = new Vector3(spawnLocation.x + (0.2f * NbObjectAlrearyTeleport), spawnLocation.y + (0.2f * NbObjectAlrearyTeleport), objToTeleport.transform.position.z);
+	            objToTeleport.transform.position = new Vector3(spawnLocation.x + (0.2f * NbObjectAlreadyTeleport), spawnLocation.y + (0.2f * NbObjectAlreadyTeleport), objToTeleport.transform.position.z);
 
 	            gameObjects.Add(singleton.GoetiaComponentToData(goComp));
 
 	            Destroy(objToTeleport);
 
 	            gdm.UpdateObjects(gameObjects);
-	            NbObjectAlrearyTeleport++;
+	            NbObjectAlreadyTeleport++;
 
 	        }
 	    }
