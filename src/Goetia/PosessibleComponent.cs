@@ -201,7 +201,7 @@ namespace Goetia
 				{
 
 					Renderer r = this.glowObject.GetComponent<Renderer>();
-					if ((bool)r)
+					if (r)
 					{
 						r.sortingLayerName = "Foreground";
 						r.sortingOrder = 9;
@@ -385,7 +385,7 @@ namespace Goetia
 							ghost.isTargetLocked = true;
 							ghost.distArret = 0f;
 							ghost.Astar = false;
-							this.possessor.GetComponent<CharacterSoundComponent>().playSound(3, 0.5f);
+							this.possessor.GetComponent<CharacterSoundComponent>().playSound(CharacterSoundComponent.POSSES, 0.5f);
 							
 							Transform t = this.transform.FindChild("ObjSprite");
 							if(t != null)
@@ -552,26 +552,26 @@ namespace Goetia
 				return;
 			}
 			
-			string str = string.Empty;
+			string clipPath = string.Empty;
 			
 			// GRASS and GRAVEL use one clip regardless of material. Other types build
 			// "<material>_<type>", e.g. Stick with type X gives ".../Stick_X".
 			if (gsc.TypeColliderSound == "GRASS")
 			{
-				str = this.objectSoundPath+"GRASS";
+				clipPath = this.objectSoundPath+"GRASS";
 			}
 			else if (gsc.TypeColliderSound == "GRAVEL")
 			{
-				str = this.objectSoundPath+"GRAVEL";
+				clipPath = this.objectSoundPath+"GRAVEL";
 			}
 			else
 			{
-				str = this.objectSoundPath + this.options[(int) this.materialSound];
-				str = str + "_" + gsc.TypeColliderSound;
+				clipPath = this.objectSoundPath + this.options[(int) this.materialSound];
+				clipPath = clipPath + "_" + gsc.TypeColliderSound;
 			}
 
 			
-			Audio.clip = Resources.Load(str,typeof(AudioClip)) as AudioClip;
+			Audio.clip = Resources.Load(clipPath,typeof(AudioClip)) as AudioClip;
 			Audio.Play();
 			timerSound = 0.0f;
 		}
@@ -660,7 +660,7 @@ namespace Goetia
 				// exactly 0.
 				if(echelle == 0.0f )
 				{
-					this.possessor.GetComponent<CharacterSoundComponent>().playSound(4);
+					this.possessor.GetComponent<CharacterSoundComponent>().playSound(CharacterSoundComponent.UNPOSSES);
 					this.enableDisable(0);
 				}
 				// The step is per frame, not per second, so growing back to 1.0 takes 50 frames
