@@ -23,9 +23,9 @@ public class GlowScaleEffect : MonoBehaviour
 		scale = transform.localScale;
 		originScale = scale;
 		//distance minimal va de tantX-tantX*0-100 a   tantX+tantX*100 (en float)
-		float ranged = UnityEngine.Random.Range((float)(scale.x) - (scale.x * RandRange), (float)(scale.x) + (scale.x * RandRange));
-		float ranged2 = UnityEngine.Random.Range((float)(scale.y) - (scale.y * RandRange), (float)(scale.y) + (scale.y * RandRange));
-		ScaleDeform = new Vector3 (ranged, ranged2, scale.z);
+		float rangedX = UnityEngine.Random.Range(scale.x - (scale.x * RandRange), scale.x + (scale.x * RandRange));
+		float rangedY = UnityEngine.Random.Range(scale.y - (scale.y * RandRange), scale.y + (scale.y * RandRange));
+		ScaleDeform = new Vector3 (rangedX, rangedY, scale.z);
 	}
 	
 	// Update is called once per frame
@@ -39,9 +39,9 @@ public class GlowScaleEffect : MonoBehaviour
 			originScale = ScaleDeform;
 			// New targets are drawn around the original scale, not the current one, so the
 			// deformation stays centred.
-			float ranged = UnityEngine.Random.Range((float)(scale.x) - (scale.x * RandRange), (float)(scale.x) + (scale.x * RandRange));
-			float ranged2 = UnityEngine.Random.Range((float)(scale.y) - (scale.y * RandRange), (float)(scale.y) + (scale.y * RandRange));
-			ScaleDeform = new Vector3 (ranged, ranged2, scale.z);
+			float rangedX = UnityEngine.Random.Range(scale.x - (scale.x * RandRange), scale.x + (scale.x * RandRange));
+			float rangedY = UnityEngine.Random.Range(scale.y - (scale.y * RandRange), scale.y + (scale.y * RandRange));
+			ScaleDeform = new Vector3 (rangedX, rangedY, scale.z);
 		}
 		else {
 			timer += Time.deltaTime;
