@@ -88,16 +88,16 @@ public class Localization
             fr = match.Groups[1].Value;
             en = match.Groups[2].Value;
             speaker = match.Groups[3].Value;
-            var match2 = System.Text.RegularExpressions.Regex.Match(fr,
+            var frMatch = System.Text.RegularExpressions.Regex.Match(fr,
                                                                     @"^\""(.+)\""",
                                                                     System.Text.RegularExpressions.RegexOptions.Singleline);
-            var match3 = System.Text.RegularExpressions.Regex.Match(en,
+            var enMatch = System.Text.RegularExpressions.Regex.Match(en,
                                                                     @"^\""(.+)\""",
                                                                     System.Text.RegularExpressions.RegexOptions.Singleline);
-            if (match2.Success)
-                fr = match2.Groups[1].Value;
-            if (match3.Success)
-                en = match3.Groups[1].Value;
+            if (frMatch.Success)
+                fr = frMatch.Groups[1].Value;
+            if (enMatch.Success)
+                en = enMatch.Groups[1].Value;
             return true;
         }
         Debug.LogError("Could not import line with key: " + key);
@@ -122,14 +122,14 @@ public class Localization
 
     private static void InitHash()
     {
-        var tmp = Resources.Load(language) as TextAsset;
-        if (tmp == null)
+        var asset = Resources.Load(language) as TextAsset;
+        if (asset == null)
         {
             return;
         }
 
-        var lines = tmp.text.Split('\n');
-        var temp = new Dictionary<string, Pair<char, string>>();
+        var lines = asset.text.Split('\n');
+        var table = new Dictionary<string, Pair<char, string>>();
         for (var i = 0; i < lines.Length; i++)
         {
             var line = lines[i];
@@ -153,10 +153,10 @@ public class Localization
             string key = parsed[0];
             char speaker = split[0][0];
             string text = split[1];
-            temp[key] = new Pair<char, string>(speaker, text);
+            table[key] = new Pair<char, string>(speaker, text);
         }
 
         // The table is replaced only after the whole file is parsed.
-        locData = temp;
+        locData = table;
     }
 }
