@@ -84,33 +84,33 @@ public class CharacterSoundComponent : MonoBehaviour
 
 		if(muted) return;
 		
-		string[] types;
+		string[] clipNames;
 
 		switch(soundType)
 		{
 			case NORMAL:
-				types = speachs;
+				clipNames = speachs;
 			break;
 			case LAUGH:
-				types = laughs;
+				clipNames = laughs;
 			break;
 			case ANGRY:
-				types = angers;
+				clipNames = angers;
 			break;
 			case POSSES:
-				types = possess;
+				clipNames = possess;
 			break;
 			case UNPOSSES:
-				types = unpossess;
+				clipNames = unpossess;
 			break;
 			case PASSING_THROUGH:
-				types = passingThroughs;
+				clipNames = passingThroughs;
 			break;
 			case PASSING_THROUGH_PAPER:
-				types = passingThroughsPaper;
+				clipNames = passingThroughsPaper;
 			break;
 			default:
-				types = null;
+				clipNames = null;
 			break;
 		}
 		// A stored "Sound" preference overrides the requested volume as the fade-in ceiling; -1
@@ -131,12 +131,12 @@ public class CharacterSoundComponent : MonoBehaviour
 				_volume = volume;
 			}
 		}
-		else if (types != null)
+		else if (clipNames != null)
 		{
 			// pick sound randomly
-			string type = types[Random.Range(0, types.Length)];
+			string clipName = clipNames[Random.Range(0, clipNames.Length)];
 
-			source.clip = (AudioClip)Resources.Load("sounds/Sounds FX/" + type, typeof(AudioClip));
+			source.clip = (AudioClip)Resources.Load("sounds/Sounds FX/" + clipName, typeof(AudioClip));
 			// Speech starts at 0.15, capped by volumeMax; other types start silent and fade in.
 			if(soundType == NORMAL) {
 				source.volume = 0.15f;
