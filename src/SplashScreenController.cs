@@ -97,13 +97,13 @@ public class SplashScreenController : MonoBehaviour
             // Alpha goes from 1 at ttl 0 to 0 at ttl -0.8. For example, ttl -0.4 gives 0.4/0.8 =
             // 0.5.
             float vBound = ttc + ttl;
-            float temp = vBound / ttc;
+            float alpha = vBound / ttc;
             SpriteRenderer sp = splashLogo.GetComponent<SpriteRenderer> ();
 
-            if (0.0f < temp) 
+            if (0.0f < alpha) 
             {
                 Color color = sp.color;
-                color.a = temp;
+                color.a = alpha;
                 sp.color = color;
             } else 
             {
