@@ -19,7 +19,7 @@ public class ActiveNoiseAndGrain : MonoBehaviour
         {
             NoiseAndGrain c = gameObject.AddComponent(typeof(NoiseAndGrain)) as NoiseAndGrain;
             NoiseAndGrain prefab = prefabComponent.GetComponent<NoiseAndGrain>();
-            System.Type type = ((NoiseAndGrain)prefabComponent.GetComponent(typeof(NoiseAndGrain))).GetType();
+            System.Type type = prefabComponent.GetComponent(typeof(NoiseAndGrain)).GetType();
             FieldInfo[] fields = type.GetFields();
             // GetFields returns only public fields, so properties and private state keep the
             // defaults of the newly added component.
