@@ -15,9 +15,9 @@ namespace Goetia
 		public override void Start()
 		{
 			manager = GameSingleton.Instance.GameDataManager;
-			List<string> cursrecScenes = manager.CutScenes;
-			foreach (string curscreScene in cursrecScenes) {
-				if (curscreScene.Contains (name)) {
+			List<string> cutScenes = manager.CutScenes;
+			foreach (string cutScene in cutScenes) {
+				if (cutScene.Contains (name)) {
 					isTrigger = true;
 				}
 			}
@@ -43,9 +43,9 @@ namespace Goetia
 			if (!isTrigger) {
 				// Checked every frame until the scene starts, so saving this name elsewhere keeps
 				// it from starting; once started, it plays to its end.
-				List<string> cursrecScenes = manager.CutScenes;
-				foreach (string curscreScene in cursrecScenes) {
-					if (!go && curscreScene.Contains (name)) {
+				List<string> cutScenes = manager.CutScenes;
+				foreach (string cutScene in cutScenes) {
+					if (!go && cutScene.Contains (name)) {
 						isTrigger = true;
 					}
 				}

@@ -15,9 +15,9 @@ namespace Goetia
 		void Start()
 		{
 			manager = GameSingleton.Instance.GameDataManager;
-			List<string> cursrecScenes = manager.CutScenes;
-			foreach (string curscreScene in cursrecScenes) {
-				if (curscreScene.Contains (name)) {
+			List<string> cutScenes = manager.CutScenes;
+			foreach (string cutScene in cutScenes) {
+				if (cutScene.Contains (name)) {
 					isTrigger = true;
 				}
 			}
