@@ -180,8 +180,8 @@ namespace Goetia
                     imgs[i].GetComponent<SpriteRenderer>().sprite = Resources.Load(imgToLoad, typeof(Sprite)) as Sprite;
                     imgs[i].transform.parent = imgs[0].transform;
                     // Needs scene objects named Position_combi0 onwards, one per wheel.
-                    GameObject spawn = GameObject.Find("Position_combi" + (i - 1));
-                    imgs[i].transform.localPosition = spawn.transform.localPosition;
+                    GameObject combiPosition = GameObject.Find("Position_combi" + (i - 1));
+                    imgs[i].transform.localPosition = combiPosition.transform.localPosition;
                     imgs[i].name = "combi_" + (i - 1);
                     var combiComponent = imgs[i].GetComponent<CombiComponent>();
                     combiComponent.nbMaxCombi = nbCombi;
