@@ -32,7 +32,7 @@ namespace Goetia
 			DontDestroyOnLoad (gameObject);
 			markers = new List<GameObject> ();
 			for (int i = 0; i < nbToCreate; i++) {
-				GameObject newMarker = (GameObject)Instantiate (markerPrefab);
+				GameObject newMarker = Instantiate (markerPrefab);
 				newMarker.transform.SetParent (this.transform);
 				markers.Add (newMarker);
 			}
@@ -100,7 +100,7 @@ namespace Goetia
 								
 								} else {
 
-									GameObject newMarker = (GameObject)Instantiate (markerPrefab);
+									GameObject newMarker = Instantiate (markerPrefab);
 									newMarker.transform.SetParent (this.transform);
 									markers.Add (newMarker);
 									renderer = markers [index].GetComponent<SpriteRenderer> ();
