@@ -118,7 +118,7 @@ namespace Goetia
 			
 			GameSingleton.Instance.disableHUD = true;
 			
-			newCamBox = (GameObject)Instantiate(cam);
+			newCamBox = Instantiate(cam);
 			newCamBox.transform.SetParent(co.transform);
 			Vector3 pos = newCamBox.transform.localPosition;
 			pos.z = 0.0f;
