@@ -352,7 +352,7 @@ namespace Goetia
 		private void AddEnigma(int zoneIdx, string zone, int n, bool main, string name, List<string> steps, int maxStep)
 		{
 			bool read = true;
-			GameObject tabObj = (GameObject) Instantiate(tabPrefab);
+			GameObject tabObj = Instantiate(tabPrefab);
 			// A tab counts as complete when the list length equals maxStep, meaning the highest
 			// step number found equals maxStep. Gaps in lower slots are ignored.
 			if (maxStep == steps.Count)
