@@ -22,7 +22,7 @@ namespace Goetia
             GameObject bottomLeft = GameObject.Find("bottomLeft");
             GameObject topRight = GameObject.Find("topRight");
 
-            GameObject leaf = Instantiate(leafPrefab) as GameObject;
+            GameObject leaf = Instantiate(leafPrefab);
             // The leaf's x is picked between the x positions of the two markers. Its y is fixed at
             // -11.
             float maxX = topRight.transform.position.x;
