@@ -57,7 +57,7 @@ namespace Goetia
 	        // therefore computed once per cached instance, not on every opening.
 	        if(mapsInstanciate[currentLvlId] == null) {
 	            
-	            GameObject map = Instantiate(maps[currentLvlId]) as GameObject;
+	            GameObject map = Instantiate(maps[currentLvlId]);
 
 	            map.transform.parent = transform;
 	            // The map is parented here, and a zero local position centres it on this object.
@@ -88,7 +88,7 @@ namespace Goetia
 
 	        if(mapsInstanciate[zone - 1] == null) {
 	            
-	            GameObject map = Instantiate(maps[zone - 1]) as GameObject;
+	            GameObject map = Instantiate(maps[zone - 1]);
 
 	            map.transform.parent = transform;
 	            map.transform.localPosition = new Vector3(0f, 0f, 0f);
@@ -152,7 +152,7 @@ namespace Goetia
 			else {
 				// Instantiated maps start active. The title is set only once the map proves to be
 				// visited.
-				GameObject map = Instantiate(maps[currentLvlId]) as GameObject;
+				GameObject map = Instantiate(maps[currentLvlId]);
 	            map.transform.parent = transform;
 	            map.transform.localPosition = new Vector3(0f, 0f, 0f);
 	            mapsInstanciate[currentLvlId] = map;
@@ -185,7 +185,7 @@ namespace Goetia
 				}
 			}
 			else {
-				GameObject map = Instantiate(maps[currentLvlId]) as GameObject;
+				GameObject map = Instantiate(maps[currentLvlId]);
 	            map.transform.parent = transform;
 	            map.transform.localPosition = new Vector3(0f, 0f, 0f);
 	            mapsInstanciate[currentLvlId] = map;
