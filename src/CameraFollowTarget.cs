@@ -28,8 +28,8 @@ public class CameraFollowTarget : MonoBehaviour {
 		
 		double cornerLeft = bottomLeft.transform.position.x;
 		double cornerRight = topRight.transform.position.x;
-		double cornerTop = bottomLeft.transform.position.y;
-		double cornerBottom = topRight.transform.position.y;
+		double cornerBottom = bottomLeft.transform.position.y;
+		double cornerTop = topRight.transform.position.y;
 		
 		Vector3 pos = transform.position;
 		// An axis follows the target only while both viewport corners, moved with the camera onto the
@@ -37,8 +37,8 @@ public class CameraFollowTarget : MonoBehaviour {
 		if(cameraBottomLeft.origin.x + objectToFollow.transform.position.x - pos.x >= cornerLeft)
 			if(cameraTopRight.origin.x + objectToFollow.transform.position.x - pos.x <= cornerRight)
 				pos.x = objectToFollow.transform.position.x;
-		if(cameraBottomLeft.origin.y + objectToFollow.transform.position.y - pos.y >= cornerTop)
-			if(cameraTopRight.origin.y + objectToFollow.transform.position.y - pos.y <= cornerBottom)
+		if(cameraBottomLeft.origin.y + objectToFollow.transform.position.y - pos.y >= cornerBottom)
+			if(cameraTopRight.origin.y + objectToFollow.transform.position.y - pos.y <= cornerTop)
 				pos.y = objectToFollow.transform.position.y;
 		transform.position = pos;
 
