@@ -1,4 +1,5 @@
 using UnityEngine;
+using Goetia;
 
 public class GlobalSoundComponent : MonoBehaviour
 {
@@ -6,11 +7,11 @@ public class GlobalSoundComponent : MonoBehaviour
 	{
 		AudioSource[] sources = GameObject.FindObjectsOfType<AudioSource>();
 
-		// -1 marks an unset "Sound" pref, and the volume then falls back to 0.01. Sources named
-		// "SoundManager" keep their own volume.
+		// -1 marks an unset "Sound" pref, and the volume then falls back to the ambient default.
+		// Sources named "SoundManager" keep their own volume.
 		float volume = PlayerPrefs.GetFloat("Sound", -1);
 		if (volume == -1) {
-			volume = 0.01f;
+			volume = MusicSingleton.DEFAULT_VOLUME_AMBIANT;
 		}
 
 		foreach (var source in sources) {
@@ -27,7 +28,7 @@ public class GlobalSoundComponent : MonoBehaviour
 
 		float volume = PlayerPrefs.GetFloat("Sound", -1);
 		if (volume == -1) {
-			volume = 0.01f;
+			volume = MusicSingleton.DEFAULT_VOLUME_AMBIANT;
 		}
 
 		foreach (var source in sources) {
