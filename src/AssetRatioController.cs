@@ -13,8 +13,7 @@ public class AssetRatioController : MonoBehaviour {
         
         if (screenRatio < DEFAULT_RATIO) {
             float shrinkRatio = screenRatio / DEFAULT_RATIO ;
-            Vector3 localScale = new Vector3( shrinkRatio , shrinkRatio , 1);
-            transform.localScale = localScale;
+            transform.localScale = new Vector3( shrinkRatio , shrinkRatio , 1);
         }
     }
 }
