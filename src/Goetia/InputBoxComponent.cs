@@ -113,13 +113,13 @@ namespace Goetia
 			this.action = action;
 			close = false;
 
-			GameObject co = GameObject.Find ("Canvas_UI");
-			GameObject cam = (GameObject)Resources.Load("Prefabs/InputBox", typeof (GameObject));
+			GameObject canvas = GameObject.Find ("Canvas_UI");
+			GameObject inputBoxPrefab = (GameObject)Resources.Load("Prefabs/InputBox", typeof (GameObject));
 			
 			GameSingleton.Instance.disableHUD = true;
 			
-			newCamBox = Instantiate(cam);
-			newCamBox.transform.SetParent(co.transform);
+			newCamBox = Instantiate(inputBoxPrefab);
+			newCamBox.transform.SetParent(canvas.transform);
 			Vector3 pos = newCamBox.transform.localPosition;
 			pos.z = 0.0f;
 			newCamBox.transform.localPosition = pos;

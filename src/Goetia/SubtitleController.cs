@@ -30,10 +30,10 @@ public class SubtitleController  : MonoBehaviour
 		{
 			yield return null;
 		}
-		var newCamBoxPrefab = Resources.Load("Prefabs/subtitles", typeof(GameObject));
-		subtitles = Instantiate (newCamBoxPrefab) as GameObject;
-		var uiCamGo = GameObject.Find ("Canvas_UI");
-		subtitles.transform.SetParent (uiCamGo.transform);
+		var subtitlesPrefab = Resources.Load("Prefabs/subtitles", typeof(GameObject));
+		subtitles = Instantiate (subtitlesPrefab) as GameObject;
+		var canvas = GameObject.Find ("Canvas_UI");
+		subtitles.transform.SetParent (canvas.transform);
 		RectTransform subtitlesRectTransform = subtitles.GetComponent<RectTransform>();
 		subtitles.transform.localScale = Vector3.one;
 		subtitles.transform.localPosition = Vector3.zero;
