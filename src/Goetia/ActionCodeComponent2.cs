@@ -204,10 +204,10 @@ namespace Goetia
                     // Slot i goes to the local x and y of "Position_combi" + (i - 1), e.g. slot 1
                     // at Position_combi0, at z -6. That object must exist and be active, or Find
                     // returns null.
-                    GameObject spawn = GameObject.Find("Position_combi" + (i - 1));
-                    Vector3 vectSpawn = spawn.transform.localPosition;
-                    vectSpawn.z = -6; //sinon passe derriere le panneau
-                    imgs[i].transform.localPosition = vectSpawn;
+                    GameObject combiPosition = GameObject.Find("Position_combi" + (i - 1));
+                    Vector3 combiLocalPosition = combiPosition.transform.localPosition;
+                    combiLocalPosition.z = -6; //sinon passe derriere le panneau
+                    imgs[i].transform.localPosition = combiLocalPosition;
 
                     imgs[i].name = "combi_" + (i - 1);
 
