@@ -16,11 +16,11 @@ namespace Goetia
 		static Vector2 uvOffset = Vector2.zero;
 		static float timeOffset = -1f;
 	
-		Renderer r;
+		Renderer cloudRenderer;
 	
 		// Use this for initialization
 		void Start(){
-			r = GetComponent<Renderer>();
+			cloudRenderer = GetComponent<Renderer>();
 		}
 	
 		// Update is called once per frame
@@ -32,9 +32,9 @@ namespace Goetia
 				uvOffset += ( uvAnimationRate * Time.deltaTime );
 			}
 			// The offset keeps advancing while the renderer is hidden.
-			if( r.enabled )
+			if( cloudRenderer.enabled )
 			{
-				r.materials[ materialIndex ].SetTextureOffset( textureName, uvOffset );
+				cloudRenderer.materials[ materialIndex ].SetTextureOffset( textureName, uvOffset );
 			}
 		}
 	}

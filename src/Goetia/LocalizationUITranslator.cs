@@ -13,24 +13,24 @@ namespace Goetia
         
         private string language;
 
-        private Text t;
+        private Text uiText;
 
         void Start()
         {
-            t = GetComponent<Text>();
+            uiText = GetComponent<Text>();
             // The key has to be read before the text is replaced by its translation.
-            key = t.text;
+            key = uiText.text;
             language = Localization.language;
             TextUtils.GetLocalizationData(key, out var txt, out var _);
-            t.text = txt;
+            uiText.text = txt;
         }
 
         void Update()
         {
             if (language != Localization.language)
             {
-                t = GetComponent<Text>();
-                t.text = Localization.GetTextFromKey(key).Second;
+                uiText = GetComponent<Text>();
+                uiText.text = Localization.GetTextFromKey(key).Second;
                 language = Localization.language;
             }
         }

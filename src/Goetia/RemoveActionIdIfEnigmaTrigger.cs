@@ -4,18 +4,18 @@ namespace Goetia
 {	
 	public class RemoveActionIdIfEnigmaTrigger : DisableMessageBoxComponent
 	{
-		ActionComponent a;
+		ActionComponent action;
 		void Start(){
 			this.gdm = GameSingleton.Instance.GameDataManager;
-			this.a = GetComponent<ActionComponent>();
+			this.action = GetComponent<ActionComponent>();
 		}
 		/// <summary>
 		/// Once the enigma is solved, the prerequisite message is cleared and the component turns
 		/// itself off.
 		/// </summary>
 		void Update(){
-			if(this.gdm.Enigmas.Contains(this.enigma) && this.a.idMessagePrecTriggOk != string.Empty){
-				this.a.idMessagePrecTriggOk = string.Empty;
+			if(this.gdm.Enigmas.Contains(this.enigma) && this.action.idMessagePrecTriggOk != string.Empty){
+				this.action.idMessagePrecTriggOk = string.Empty;
 				this.enabled = false;
 			}
 		}		

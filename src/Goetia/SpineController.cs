@@ -12,18 +12,18 @@ namespace Goetia
         public string animName;
         public bool playSound;
 
-        SkeletonAnimation s;
-        EnigmaComponent e;
+        SkeletonAnimation skeletonAnimation;
+        EnigmaComponent enigmaComponent;
 
         // Use this for initialization
         void Start()
         {
-            GameObject ob = GameObject.Find(this.enigma);
-            s = GetComponent<SkeletonAnimation>();
-            // If the enigma object is missing, e stays null and Update does nothing.
-            if (ob != null)
+            GameObject enigmaObject = GameObject.Find(this.enigma);
+            skeletonAnimation = GetComponent<SkeletonAnimation>();
+            // If the enigma object is missing, enigmaComponent stays null and Update does nothing.
+            if (enigmaObject != null)
             {
-                e = ob.GetComponent<EnigmaComponent>();
+                enigmaComponent = enigmaObject.GetComponent<EnigmaComponent>();
             }
         }
 
@@ -32,10 +32,10 @@ namespace Goetia
         {
             // While firstActivation is set, switch once to animName. When only trigger is set,
             // this object is destroyed.
-            if (e != null && e.firstActivation)
+            if (enigmaComponent != null && enigmaComponent.firstActivation)
             {
                 //Not changing every frame state :> 
-                if (s.AnimationName != animName)
+                if (skeletonAnimation.AnimationName != animName)
                 {
                     // With playSound, the first frame starts the audio and the next frame, seeing
                     // it play, switches the animation and clears the flag. The sound therefore
@@ -45,8 +45,8 @@ namespace Goetia
                         AudioSource aus = GetComponent<AudioSource>();
                         if (aus.isPlaying)
                         {
-                            s.loop = isLooping;
-                            s.AnimationName = animName;
+                            skeletonAnimation.loop = isLooping;
+                            skeletonAnimation.AnimationName = animName;
                             playSound = false;
                         }
                         else
@@ -56,12 +56,12 @@ namespace Goetia
                     }
                     else
                     {
-                        s.loop = isLooping;
-                        s.AnimationName = animName;
+                        skeletonAnimation.loop = isLooping;
+                        skeletonAnimation.AnimationName = animName;
                     }
                 }
             }
-            else if (e != null && e.trigger)
+            else if (enigmaComponent != null && enigmaComponent.trigger)
             {
                 Destroy(this.gameObject);
             }
@@ -74,17 +74,17 @@ namespace Goetia
         {
             if (loop == 1)
             {
-                s.loop = true;
+                skeletonAnimation.loop = true;
             }
             else
             {
-                s.loop = false;
+                skeletonAnimation.loop = false;
             }
         }
 
         public void changeAnimation(string n)
         {
-            s.AnimationName = n;
+            skeletonAnimation.AnimationName = n;
         }
 
     }
