@@ -60,15 +60,15 @@ public class CutSceneHall2Component : CutSceneComponent
             if (isInitPosition)
             {
                 CheckUiIsOn();
-                GhostieComponent gui = player.GetComponent<GhostieComponent>();
+                GhostieComponent ghostie = player.GetComponent<GhostieComponent>();
 
                 // Index -1 is a setup frame. It locks control under this object's hash key, swaps
                 // the controller, then moves to state 0.
                 if (indiceEtatCour == -1)
                 {
                     Utils.enableDisablePlayerControl(true, gameObject.GetHashCode().ToString());
-                    gui.Astar = true;
-                    gui.isTargetLocked = false;
+                    ghostie.Astar = true;
+                    ghostie.isTargetLocked = false;
                     anim = player.GetComponent<Animator>();
                     anim.runtimeAnimatorController = animCutScene; 
 

@@ -74,7 +74,7 @@ public class CutSceneHallComponent : CutSceneComponent
 	{
 		if (!isTrigger) 
 		{
-			GhostieComponent gui = player.GetComponent<GhostieComponent>();
+			GhostieComponent ghostie = player.GetComponent<GhostieComponent>();
 
 			CheckUiIsOn();
 			if (indiceEtatCour >= states.Length - 1)
@@ -85,7 +85,7 @@ public class CutSceneHallComponent : CutSceneComponent
 				{
 					Utils.enableDisablePlayerControl(false, gameObject.GetHashCode().ToString());
 					player.GetComponent<PossessorComponent>().unpossessDisabled = false;
-					gui.disableWandering = false;
+					ghostie.disableWandering = false;
 
 					Destroy(player.GetComponent<Animator>());
 					enableDisable(1);

@@ -143,14 +143,14 @@ public class CutSceneMalphas : CutSceneComponent
         if (isInitPosition || directLaunch)
         {
 			CheckUiIsOn();
-            GhostieComponent gui = player.GetComponent<GhostieComponent>();
+            GhostieComponent ghostie = player.GetComponent<GhostieComponent>();
 			// Control locks once the player is within 0.01 of its target. This check repeats every
 			// frame after that.
-			if (Vector3.Distance(player.transform.position, gui.Target) <= 0.01f) {
+			if (Vector3.Distance(player.transform.position, ghostie.Target) <= 0.01f) {
 				Utils.enableDisablePlayerControl(true, gameObject.GetHashCode().ToString());
 				player.GetComponent<PossessorComponent>().unpossessDisabled = true;
-				gui.Astar = true;
-				gui.isTargetLocked = false;
+				ghostie.Astar = true;
+				ghostie.isTargetLocked = false;
 			}
             if (indiceEtatCour == -1)
             {
