@@ -113,16 +113,16 @@ namespace Goetia
 				}
 				initImg();
 				string name;
-				char splitChar;
+				char speaker;
 				// Fills the left side from entry 0 and the right side from entry 1, leaving the
 				// index at 1. With a single entry the right side stays empty.
-				Goetia.TextUtils.GetLocalizationData(namesToDisplay[indiceCour], out name, out splitChar);
+				Goetia.TextUtils.GetLocalizationData(namesToDisplay[indiceCour], out name, out speaker);
 				if (name != string.Empty)
 					uiTextL.text = name;
 				++indiceCour;
 				name = string.Empty;
 				if (indiceCour < namesToDisplay.Length)
-					Goetia.TextUtils.GetLocalizationData(namesToDisplay[indiceCour], out name, out splitChar);
+					Goetia.TextUtils.GetLocalizationData(namesToDisplay[indiceCour], out name, out speaker);
 				if (name != string.Empty)
 					uiTextR.text = name;
 				else
@@ -155,8 +155,8 @@ namespace Goetia
 					if (!next)
 						indiceCour--;
 					string name;
-					char splitChar;
-					Goetia.TextUtils.GetLocalizationData(namesToDisplay[indiceCour], out name, out splitChar);
+					char speaker;
+					Goetia.TextUtils.GetLocalizationData(namesToDisplay[indiceCour], out name, out speaker);
 					if (name != string.Empty)
 					{
 						if (monoPage || next)
@@ -170,7 +170,7 @@ namespace Goetia
 						indiceCour -= 1;
 					if (indiceCour < namesToDisplay.Length)
 					{
-						Goetia.TextUtils.GetLocalizationData(namesToDisplay[indiceCour], out name, out splitChar);
+						Goetia.TextUtils.GetLocalizationData(namesToDisplay[indiceCour], out name, out speaker);
 						// Returns the index to the right-hand entry after a backward turn.
 						if (!next)
 							indiceCour += 1;

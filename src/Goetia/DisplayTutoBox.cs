@@ -125,8 +125,8 @@ namespace Goetia
             message.transform.FindChild("picto").gameObject.SetActive(false);
 
 			string text = string.Empty;
-			char bip = '#';
-			TextUtils.GetLocalizationData(id, out text, out bip);
+			char speaker = '#';
+			TextUtils.GetLocalizationData(id, out text, out speaker);
 
             // With an empty localized text, the prefab's label text is kept.
             if (text != string.Empty)
