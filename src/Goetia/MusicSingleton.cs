@@ -33,8 +33,8 @@ namespace Goetia {
 
     static MusicSingleton instance;
 
-    private float musicVolume = 0.1f;
-    private float ambiantVolume = 0.01f;
+    private float musicVolume = DEFAULT_VOLUME_MUSIC;
+    private float ambiantVolume = DEFAULT_VOLUME_AMBIANT;
     private bool _mute = false;
     private bool _muteMusic = false;
     private bool _playRandom = true;
