@@ -199,34 +199,32 @@ namespace Goetia
 			objectRightExtent = newPos.x + wMess;
 			objectTopExtent = newPos.y + hMess;
 
-			// canvasWidth holds the canvas height and canvasHeight holds its width. The checks
-			// below pair x with canvasHeight and y with canvasWidth.
-			float canvasWidth = canvas.GetComponent<UnityEngine.RectTransform>().sizeDelta.y;
-			float canvasHeight = canvas.GetComponent<UnityEngine.RectTransform>().sizeDelta.x;
+			float canvasHeight = canvas.GetComponent<UnityEngine.RectTransform>().sizeDelta.y;
+			float canvasWidth = canvas.GetComponent<UnityEngine.RectTransform>().sizeDelta.x;
 			
 			// Make it fit at the screen in the camera box
 
-			if ((objectRightExtent) > (canvasHeight / 2))
+			if ((objectRightExtent) > (canvasWidth / 2))
 			{
 
 				// This pulls the right edge back onto the canvas edge. For example, with a canvas
 				// width of 800, x 300 and w 200, x becomes 200.
-				newPos.x -= (objectRightExtent - (canvasHeight / 2));
+				newPos.x -= (objectRightExtent - (canvasWidth / 2));
 
 			}
-			else if ((objectRightExtent) < -(canvasHeight / 2))
+			else if ((objectRightExtent) < -(canvasWidth / 2))
 			{
 				// The result places the left edge at minus half the canvas width.
-				newPos.x -= (objectRightExtent - (-(canvasHeight / 2))) - wMess;
+				newPos.x -= (objectRightExtent - (-(canvasWidth / 2))) - wMess;
 			}
 
-			if ((objectTopExtent) > (canvasWidth / 2))
+			if ((objectTopExtent) > (canvasHeight / 2))
 			{
-				newPos.y -= (objectTopExtent - (canvasWidth / 2));
+				newPos.y -= (objectTopExtent - (canvasHeight / 2));
 			}
-			else if ((objectTopExtent) < -(canvasWidth / 2))
+			else if ((objectTopExtent) < -(canvasHeight / 2))
 			{
-				newPos.y -= (objectTopExtent - (-(canvasWidth / 2))) - hMess;
+				newPos.y -= (objectTopExtent - (-(canvasHeight / 2))) - hMess;
 			}
 
 			// Effective movement
