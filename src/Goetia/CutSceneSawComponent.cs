@@ -144,11 +144,10 @@ namespace Goetia
 						dist = distance.magnitude;
 
 
-						// dist2 is the angle still to turn, in degrees.
-						float dist2 = Quaternion.Angle(saw.transform.rotation, angle);
+						float angleLeft = Quaternion.Angle(saw.transform.rotation, angle);
 						// Turning happens only while the object is at least 1 degree off. The
 						// ready test accepts anything under 2.
-						if(dist2 >= 1) {
+						if(angleLeft >= 1) {
 							// Freezing the body's rotation keeps physics from turning it against
 							// the Slerp.
 							saw.GetComponent<Rigidbody2D>().fixedAngle = true;
@@ -157,7 +156,7 @@ namespace Goetia
 							saw.transform.rotation = Quaternion.Slerp(saw.transform.rotation, angle, (Time.time - turnStart) * speed);
 						}
 
-						if(dist < 0.05 && dist2 < 2){
+						if(dist < 0.05 && angleLeft < 2){
 							isInitPosition = true;
 						}
 					}
