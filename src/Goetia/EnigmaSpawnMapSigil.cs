@@ -68,14 +68,14 @@ namespace Goetia
 			// A box appearing and then disappearing counts as one. With nbMessage 2 that means
 			// show, close, show, close.
 			int n = 0;
-			bool count = false;
+			bool boxOpen = false;
 			while (nbMessage > n && directCutscene != true) {
 
 				GameObject messBox = GameObject.FindGameObjectWithTag ("MessageBox");
-				if (messBox != null && count == false) {
-					count = true;
-				} else if (count == true && messBox == null) {
-					count = false;
+				if (messBox != null && boxOpen == false) {
+					boxOpen = true;
+				} else if (boxOpen == true && messBox == null) {
+					boxOpen = false;
 					n++;
 				}
 
