@@ -214,14 +214,14 @@ public class CutSceneMalphas : CutSceneComponent
             var camDestination = camStartPosition + distance * distMagnitudeCam * speed / 40f;
             // When ReboundCamera changes an axis, the target axis is moved to the clamped value
             // too. This lets the remaining distance reach zero.
-            var change = ReboundCameraTravelling.ReboundCamera(camDestination);
-            if (change.x != camDestination.x) {
-                camDestination.x = change.x;
-                initPositionCam.x = change.x;
+            var reboundPosition = ReboundCameraTravelling.ReboundCamera(camDestination);
+            if (reboundPosition.x != camDestination.x) {
+                camDestination.x = reboundPosition.x;
+                initPositionCam.x = reboundPosition.x;
             }
-            if (change.y != camDestination.y) {
-                camDestination.y = change.y;
-                initPositionCam.y = change.y;
+            if (reboundPosition.y != camDestination.y) {
+                camDestination.y = reboundPosition.y;
+                initPositionCam.y = reboundPosition.y;
             }
             Camera.main.transform.position = camDestination;
 

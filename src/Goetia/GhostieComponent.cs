@@ -380,8 +380,8 @@ public void ForceMovementToTarget(){
 				// Zero-input steps keep draining the averaging history, so the ghost eases to a
 				// stop. The history is cleared once the oldest entry is zero.
 				if (directionTMF != Vector3.zero) {	// Évite la saccade lors du retournement de direction
-					var directionChange = ComputeNewPosition(Vector3.zero, 0);
-					ApplyNewPosition(directionChange);			
+					var newPosition = ComputeNewPosition(Vector3.zero, 0);
+					ApplyNewPosition(newPosition);			
 				}else {
 					ResetMovementVectors();
 					if (!disableWandering) {

@@ -23,12 +23,12 @@ namespace Goetia{
 	        // Slot n covers [spawn + 0.2n, spawn + 0.2(n+1)) on x or on y. Any saved object in the
 	        // current slot moves n on and restarts the scan. Example: spawn x 5 with an object at
 	        // 5.1 starts at 5.2.
-	        List<BaseObjectData> currentLvlObject = gdm.GetObjectInLevel(nextLvl);
+	        List<BaseObjectData> nextLvlObjects = gdm.GetObjectInLevel(nextLvl);
 
 	        //On met en place le fait que si l'objet est à cette position, la prochaine position devra etre incrementé. On s'adapte aussi a la levelHauteur pour decaler les objets s'il en deja présent
-	        for (int i = 0; i < currentLvlObject.Count; i++)
+	        for (int i = 0; i < nextLvlObjects.Count; i++)
 	        {
-	            if (currentLvlObject[i].position.x >= spawnLocation.x + (0.2f * NbObjectAlreadyTeleport) && currentLvlObject[i].position.x < spawnLocation.x + (0.2f * (NbObjectAlreadyTeleport + 1)) || currentLvlObject[i].position.y >= spawnLocation.y + (0.2f * NbObjectAlreadyTeleport) && currentLvlObject[i].position.y < spawnLocation.y + (0.2f * (NbObjectAlreadyTeleport + 1)))
+	            if (nextLvlObjects[i].position.x >= spawnLocation.x + (0.2f * NbObjectAlreadyTeleport) && nextLvlObjects[i].position.x < spawnLocation.x + (0.2f * (NbObjectAlreadyTeleport + 1)) || nextLvlObjects[i].position.y >= spawnLocation.y + (0.2f * NbObjectAlreadyTeleport) && nextLvlObjects[i].position.y < spawnLocation.y + (0.2f * (NbObjectAlreadyTeleport + 1)))
 	            {
 	                NbObjectAlreadyTeleport++;
 	                i = -1; // re init car on vient de faire un teleport sur une position qui n'etait pas prise
