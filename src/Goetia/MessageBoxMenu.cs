@@ -41,15 +41,15 @@ public class MessageBoxMenu : MessageBoxComponent
             pDialogMessage.fontSize = fontSize;
             Vector2 vec;
             string realText;
-            char playerType;
-            TextUtils.GetLocalizationData(id, out realText, out playerType);
+            char speaker;
+            TextUtils.GetLocalizationData(id, out realText, out speaker);
             // An empty localized text keeps the previous label text.
             if (realText != string.Empty) {
                 pDialogMessage.text = realText;
             }
 
             // Speaker letter picks the box sprite. Any other letter keeps the current sprite.
-            switch (playerType) {
+            switch (speaker) {
                 case 'A':
                     newCamBox.GetComponent<Image>().sprite = GlobalSettings.Instance.abigailTextBox;
                     break;

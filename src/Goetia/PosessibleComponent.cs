@@ -732,11 +732,11 @@ namespace Goetia
 			this.enableDisable(1);
 			this.GetComponent<Collider2D>().enabled = true;	
 
-			GameObject glassBox = GameObject.FindGameObjectWithTag("MiniGame");
-			if(null != glassBox)
+			GameObject miniGame = GameObject.FindGameObjectWithTag("MiniGame");
+			if(null != miniGame)
 			{
-				glassBox.SendMessage("enableDisable", 1);
-				glassBox.SendMessage("enableDisable", 2);
+				miniGame.SendMessage("enableDisable", 1);
+				miniGame.SendMessage("enableDisable", 2);
 			}
 			
 			this.objSpriteRenderer.sortingLayerName = "Character";

@@ -50,16 +50,16 @@ public class SubtitleController  : MonoBehaviour
 		if(displaySubtitles)
 		{
 			string spriteText = spriteRenderer.sprite.name.Replace ("_" + Localization.language, string.Empty );
-        var progressiveText = "";
-        char letter;
-        TextUtils.GetLocalizationData (spriteText, out progressiveText, out letter);
+        var subtitle = "";
+        char speaker;
+        TextUtils.GetLocalizationData (spriteText, out subtitle, out speaker);
 
         // When the lookup hands back the key unchanged, the sprite has no subtitle, so the box is
         // removed.
-        if (progressiveText == spriteText)
+        if (subtitle == spriteText)
             Destroy(subtitles);
         else {
-            subtitleText.text = progressiveText;
+            subtitleText.text = subtitle;
             // The box grows to fit the text plus 26 units of padding: for example, a preferred
             // height of 40 gives 66.
             subtitleText.transform.parent.GetComponent<RectTransform>().sizeDelta = new Vector2(0, subtitleText.preferredHeight + 26);
