@@ -73,7 +73,7 @@ namespace Goetia{
                 return _ghost;
             }
         }
-        private string texture;
+        private string texturePath;
 
         private GameDataManager gameDataManager = null;
 		public GameDataManager GameDataManager{get{return gameDataManager;}}
@@ -205,7 +205,7 @@ namespace Goetia{
 
             // Start runs once, so the 0.3 s block applies to the first level only.
             firstMove = true; // Bloque le mouvement de level s'il a lieu au premier déplacement
-            texture = BASE_TEXTURE + "cursor_normal";
+            texturePath = BASE_TEXTURE + "cursor_normal";
             StartCoroutine("DelayFirstMove");
         }
     	
@@ -250,7 +250,7 @@ namespace Goetia{
             if (_nextLevelName == null || _nextLevelName.Length == 0) return;
             
 			// on replace le curseur en mode normal
-			texture = BASE_TEXTURE + "cursor_normal";
+			texturePath = BASE_TEXTURE + "cursor_normal";
             
 			//Tu n'as pas de ghost ? Ici tu en as un
             if (_player == null)
@@ -436,10 +436,10 @@ namespace Goetia{
             gameDataManager.OnEnigmaUpdated.AddListener(delegate(string enigma)
             {
                 // Check for Map Curiosity achievement
-                float curiosityPercent = MilestoneEnigmas.RatioDone(gameDataManager);
+                float curiosityRatio = MilestoneEnigmas.RatioDone(gameDataManager);
                 // Once every milestone enigma is done, this unlock is requested again on each
                 // later enigma update.
-                if (curiosityPercent >= 1.0f)
+                if (curiosityRatio >= 1.0f)
                 {
                     PublishWrapperFactory.Instance.UnlockAchievement(Achievement.Curiosity);
                 }
@@ -608,9 +608,9 @@ namespace Goetia{
                 cursorImage.SetPixels(oldPixels);
                 cursorImage.Apply();
             }
-            texture = BASE_TEXTURE + name;
+            texturePath = BASE_TEXTURE + name;
             colorPointer = color;
-            cursorImage = (Texture2D)Resources.Load(texture, typeof(Texture2D));
+            cursorImage = (Texture2D)Resources.Load(texturePath, typeof(Texture2D));
             oldPixels = cursorImage.GetPixels();
             Color[] currentPixels = new Color[oldPixels.Length];
             for (int i = 0; i < currentPixels.Length; i++)
