@@ -167,18 +167,18 @@ namespace Goetia
                 // Only the player's distance is read here; the player is not moved. Framing ends
                 // once the player is within 0.05 of initPosition, wherever the camera has reached.
                 Vector3 direction = initPosition - player.transform.position;
-                float speed = 0;
-                speed = direction.magnitude;
+                float playerDistance = 0;
+                playerDistance = direction.magnitude;
                 direction.Normalize();
 
                 direction = initPositionCam - Camera.main.transform.position;
-                float speedCam = direction.magnitude;
+                float camDistance = direction.magnitude;
                 direction.Normalize();
                 // Each frame the camera covers 1/40 of the distance still left. For example, 8
                 // units away gives a 0.2 step, and the next frame's step is 7.8 / 40 = 0.195.
-                Vector3 translation = Camera.main.transform.position + direction * speedCam / 40;
-                Camera.main.transform.position = translation;
-                if (speed < 0.05)
+                Vector3 newCamPosition = Camera.main.transform.position + direction * camDistance / 40;
+                Camera.main.transform.position = newCamPosition;
+                if (playerDistance < 0.05)
                 {
                     isInitPosition = true;
                 }

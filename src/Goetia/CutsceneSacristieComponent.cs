@@ -137,26 +137,26 @@ namespace Goetia
                         // In this class initPosition is the camera target. Each frame the camera
                         // covers 1/40 of the remaining distance, so 4 units away gives a 0.1 step.
                         Vector3 direction = initPosition - Camera.main.transform.position;
-                        float speed = 0;
-                        speed = direction.magnitude;
+                        float distance = 0;
+                        distance = direction.magnitude;
                         direction.Normalize();
-                        Vector3 translation = Camera.main.transform.position + direction * speed / 40;
-                        Vector3 reboundCam = ReboundCameraTravelling.ReboundCamera(translation);
+                        Vector3 newCamPosition = Camera.main.transform.position + direction * distance / 40;
+                        Vector3 reboundCam = ReboundCameraTravelling.ReboundCamera(newCamPosition);
                         // When ReboundCamera clamps an axis, the target is moved onto the clamped
                         // value as well. Without this, the distance could never drop below 0.05
                         // and framing would never end.
-                        if (reboundCam.x != translation.x)
+                        if (reboundCam.x != newCamPosition.x)
                         {
-                            translation = new Vector3(reboundCam.x, translation.y, translation.z);
+                            newCamPosition = new Vector3(reboundCam.x, newCamPosition.y, newCamPosition.z);
                             this.initPosition = new Vector3(reboundCam.x, initPosition.y, initPosition.z);
                         }
-                        if (reboundCam.y != translation.y)
+                        if (reboundCam.y != newCamPosition.y)
                         {
-                            translation = new Vector3(translation.x, reboundCam.y, translation.z);
+                            newCamPosition = new Vector3(newCamPosition.x, reboundCam.y, newCamPosition.z);
                             this.initPosition = new Vector3(initPosition.x, reboundCam.y, initPosition.z);
                         }
-                        Camera.main.transform.position = translation;
-                        if (speed < 0.05)
+                        Camera.main.transform.position = newCamPosition;
+                        if (distance < 0.05)
                         {
                             isInitPosition = true;
                         }

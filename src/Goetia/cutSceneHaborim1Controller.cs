@@ -234,16 +234,16 @@ namespace Goetia
                         // Only the player's distance ends framing; the camera covers 1/40 of its
                         // remaining gap each frame.
                         Vector3 direction = initPosition - player.transform.position;
-                        float speed = 0;
-                        speed = direction.magnitude;
+                        float playerDistance = 0;
+                        playerDistance = direction.magnitude;
                         direction.Normalize();
 
                         direction = initPositionCam - Camera.main.transform.position;
-                        float speedCam = direction.magnitude;
+                        float camDistance = direction.magnitude;
                         direction.Normalize();
-                        Vector3 translation = Camera.main.transform.position + direction * speedCam / 40;
-                        Camera.main.transform.position = translation;
-                        if (speed < 0.05)
+                        Vector3 newCamPosition = Camera.main.transform.position + direction * camDistance / 40;
+                        Camera.main.transform.position = newCamPosition;
+                        if (playerDistance < 0.05)
                         {
                             isInitPosition = true;
                         }
