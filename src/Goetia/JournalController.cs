@@ -150,10 +150,10 @@ namespace Goetia
 			}
 			else
 			{
-				bool main = EnigmasUnread(zoneNum + "_main");
-				bool secondary = EnigmasUnread(zoneNum + "_secondary");
+				bool mainUnread = EnigmasUnread(zoneNum + "_main");
+				bool secondaryUnread = EnigmasUnread(zoneNum + "_secondary");
 				zoneSelectors[zone - 1].Empty = false;
-				zoneSelectors[zone - 1].Read = !(main || secondary);
+				zoneSelectors[zone - 1].Read = !(mainUnread || secondaryUnread);
 			}
 		}
 		
