@@ -79,11 +79,11 @@ namespace Goetia
 					else if(this.transform.position.x < mousePos.x)
 					{
 						Vector2 gotoMouse = mousePos - this.transform.position;
-						// 57.29578 converts radians to degrees. With the pointer to the right,
+						// With the pointer to the right,
 						// atan2 is within -90..90, so only directions more than 13 degrees below
 						// horizontal give an angle under 32. For example, a pointer down-right at
 						// -45 degrees gives 0.
-						float angle = Mathf.Atan2(gotoMouse.y, gotoMouse.x) * 57.29578f + 45f;
+						float angle = Mathf.Atan2(gotoMouse.y, gotoMouse.x) * Mathf.Rad2Deg + 45f;
 						if(angle > 329f || angle < 32f)
 						{
 							this.transform.rotation = Quaternion.AngleAxis(angle, Vector3.forward);
