@@ -396,7 +396,10 @@ public class CutSceneTests : Game, System.IDisposable
         Frames(30);
         Choose("Saw", "Posses");
         Assert.True(Until(() => Possessed != null && Possessed.name == "Saw", 5f));
-        GameSingleton.Instance.GoToLevel("02_14_scierie");
+        // Carried west through the portal, as a player does.
+        Scenes.Mouse(20f, 540f);
+        Frames(300);
+        ClickOn(GameObject.Find("portalLeft"));
         Assert.True(Until(() => Application.loadedLevelName == "02_14_scierie", 5f));
         GameObject.Find("02_14_scierie_saw").GetComponent<CutSceneSawComponent>().initRotation = new Vector3(0f, 0f, turn);
         Assert.True(Until(() => Locked, 30f));

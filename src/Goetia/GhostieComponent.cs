@@ -147,7 +147,9 @@ namespace Goetia
 			distWandering = 0;
 			seeker = this.gameObject.GetComponent<Seeker>();
 
-			resetTarget();
+			if (!isTargetLocked) {
+				resetTarget();
+			}
 			//Start a new path to the targetPosition, return the result to the OnPathComplete function
 			if (canIStartPath) {
 				canIStartPath = false;
