@@ -52,10 +52,12 @@ public static partial class Scenes
     }
 
     // A code panel: its sprite, clear until it fades in, and one "Position_combiN" marker per wheel.
+    // At z -3.5, its wheels (local z -1, or -6 for the symbols) lie in front of a carried object
+    // (z -4) and in front of the camera (z -10).
     static GameObject CodePanel(string name, int wheels)
     {
         var panel = Sprite(name, null, new Color(1f, 1f, 1f, 0f));
-        panel.transform.position = new Vector3(0f, 0f, -5f);
+        panel.transform.position = new Vector3(0f, 0f, -3.5f);
         for (int i = 0; i < wheels; i++)
             Obj("Position_combi" + i, panel.transform).transform.localPosition = new Vector3(2f * i - (wheels - 1), 0f, -1f);
         return panel;
@@ -167,6 +169,7 @@ public static partial class Scenes
         var portal = Thing("DoorPortal", -8f, 0f, typeof(MouseComponent), typeof(PortalComponent));
         portal.tag = "Portal";
         portal.GetComponent<Collider2D>().enabled = false;
+        portal.GetComponent<MouseComponent>().activeMenu = false;
         portal.GetComponent<PortalComponent>().nextLevel = "01_05_couloir";
         var door = Thing("Door", -7.5f, 0f, typeof(SpriteRenderer), typeof(Animator), typeof(AudioSource));
         door.layer = 8;

@@ -170,6 +170,7 @@ public class EnigmaTests : Game
         Frames(70);
         Assert.Equal("moon", Get<SpriteRenderer>("combi_0").sprite.name);
         Assert.Equal(-6f, GameObject.Find("combi_0").transform.localPosition.z);
+        Assert.True(Camera.main.WorldToScreenPoint(GameObject.Find("combi_0").transform.position).z > 0f);
         ClickOn("combi_0");
         ClickOn("combi_1");
         Assert.True(Solved("03_12_ecurie_E02"));

@@ -245,6 +245,15 @@ public class ExploreTests : Game
     }
 
     [Fact]
+    public void AClickOnTheKitchensOpenDoorLeadsOn()
+    {
+        Continue("01_05_cuisine", "01_05_cuisine_E01");
+        ClickOn(GameObject.Find("DoorPortal"));
+        Assert.True(Until(() => Application.loadedLevelName == "01_05_couloir", 8f));
+        Assert.False(MenuComponent.Created);
+    }
+
+    [Fact]
     public void AHatchAndAPossessedAmphoraLeadToTheirStartPoints()
     {
         NewGame("01_01_hall");
